@@ -1,0 +1,21 @@
+using System.Windows;
+
+using com.ibm.team.repository.client;
+using com.ibm.team.repository.common;
+
+using com.ibm.team.foundation.exception;
+using com.ibm.team.foundation.query;
+using com.ibm.team.foundation.registry;
+using com.ibm.team.foundation.util;
+
+namespace com.ibm.team.foundation.ui.editors {
+	/// <summary> Creates the RtcEditViewController for an editor document.
+	/// </summary>
+    public interface IRtcEditViewControllerFactory {
+        /// <summary>
+        /// The returned controller drives Save, Refresh and dirty tracking for the document named
+        /// by uniqueFileName and uniqueDocumentId.
+        /// </summary>
+        RtcEditViewController CreateController(DependencyObject parent, string uniqueFileName, uint uniqueDocumentId, bool newArtifact);
+    }
+}

@@ -1,0 +1,9 @@
+namespace com.ibm.team.scm.common.wrappers
+{
+    /// <summary>
+    /// Has no members yet.
+    /// </summary>
+    public class OslcLinkDataInChangeet
+    {
+    }
+}

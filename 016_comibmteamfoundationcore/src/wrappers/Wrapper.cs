@@ -1,0 +1,174 @@
+using System;
+
+namespace com.ibm.team.foundation.core.wrappers
+{
+    /*
+     Wrappers for IDataObjects
+    */  
+    public abstract class Wrapper
+    {
+        /// <summary>
+        /// The Wrapper's server uri
+        /// </summary>
+        public abstract String RepositoryURL { get;}
+        
+        public Wrapper()
+        {
+            // Subclasses that support favorites must set this to true after the base constructor
+            // runs.
+            this.SupportsFavorites = false;
+        }
+
+        /// <summary>
+        /// Arg Validation
+        /// </summary>
+        protected static void AssertNotNullOrEmpty(string name, string arg)
+        {
+            if (string.IsNullOrEmpty(arg))
+                throw new ArgumentNullException(name + " must not be null or empty");
+        }
+
+        protected static void AssertNotNull(string name, object arg)
+        {
+            if (arg == null)
+                throw new ArgumentNullException(name + " must not be null or empty");
+        }
+
+        /*===== Wrapper Properties =====*/
+        /// <summary>
+        /// Context currently operating within
+        /// </summary>
+        public WrapperContext? ContextHint { get; set; }
+
+        /// <summary>
+        /// The view the opertation is being initiated from
+        /// </summary>
+        public WrapperViewContext? ViewHint { get; set; }
+
+        /// <summary>
+        /// does Wrapper support Favorites feature ?
+        /// </summary>
+        public Boolean SupportsFavorites { get; set; }
+
+        /// <summary>
+        /// returns wrapper data 
+        /// </summary>
+        public virtual WrapperData GetWrapperData()
+        {
+            // Only RepoURL is filled in here. Overrides supply the other fields.
+            return new WrapperData()
+            {
+                RepoURL = this.RepositoryURL
+            };
+        }
+    }
+   
+    public class WrapperData
+    {
+        /// <summary>
+        /// Wrapper's server uri
+        /// </summary>
+        public String RepoURL { get; set; }
+
+        /// <summary>
+        /// Wrapper's repositoryId
+        /// </summary>
+        public String RepoId { get; set; }
+
+        /// <summary>
+        /// Name of the Wrapper data if any
+        /// </summary>
+        public String Name { get; set; }
+
+        /// <summary>
+        /// Identifier for the ANY wrapper object
+        /// </summary>
+        public String ItemId { get; set; }
+
+        /// <summary>
+        /// TyoeId for the ANY wrapper object
+        /// </summary>
+        public String TypeId { get; set; }
+
+        /// <summary>
+        /// Owning proj area for the wrapper object
+        /// </summary>
+        public String OwiningPA { get; set; }
+
+        /// <summary>
+        /// image resource representing the wrapper
+        /// </summary>
+        public Uri IconUri { get; set; }
+
+        public static string CombineIds(string id1, string id2)
+        {
+            // For example, "a" and "b" give "a::b". An id that itself contains "::" cannot be
+            // split back out by GetItemIds.
+            return String.Format("{0}::{1}", id1, id2);
+        }
+        public static bool GetItemIds(string combinedString, out string itemid, out string queryId)
+        {
+            itemid = queryId = null;
+            string[] splitIds;
+            if(!String.IsNullOrEmpty(combinedString))
+            {
+                // Empty parts are dropped, so "::b" yields a single part and the method returns
+                // false.
+                splitIds = combinedString.Split(new string[] { "::" }, System.StringSplitOptions.RemoveEmptyEntries);
+                // Both outputs stay null unless exactly two non-empty parts are present.
+                if (splitIds.Length == 2)
+                {
+                    itemid = splitIds[0];
+                    queryId = splitIds[1];
+                    return true;
+                }
+            }
+            return false;
+        }
+    }
+   
+    /// <summary>
+    /// The context in which the wrapper is being initiated
+    /// </summary>
+    public enum WrapperContext
+    {
+        CHANGE_LOCAL,
+        CHANGE_CONFLICT,
+        CHANGE_OUTGOING,
+        CHANGE_INCOMING,
+        CHANGE_SUSPENDED,
+        CHANGESET_INCOMING,
+        CHANGESET_OUTGOING,
+        CHANGESET_SUSPENDED,
+        CHANGESET_CONTENT,
+        /// <summary>
+        /// UNDEFINED is last here, unlike WrapperViewContext where it is the default value 0.
+        /// </summary>
+        UNDEFINED
+    };
+    
+
+    /// <summary>
+    /// Identifies the view originally responsible for RTC wrapper creation
+    /// </summary>
+    public enum WrapperViewContext
+    {
+        /// <summary>
+        /// Being first, UNDEFINED is the default value of this enum.
+        /// </summary>
+        UNDEFINED,
+        PENDING_CHANGES,
+        CHANGESET_EXPLORER,
+        HISTORY,
+        CHANGE_SUMMARY,
+        TEAM_ARTIFACT,
+        WORKITEM,
+        REPOSITORY_FILE_BROWSER,
+        TEAM_ADVISOR,
+        SANDBOX_EXPLORER,
+        EDITOR,
+        WINDOWS_EXPLORER,
+        FAVORITES
+    }
+ 
+}

@@ -1,0 +1,10 @@
+namespace com.ibm.team.scm.ui.historyview.view.inputs
+{
+    /// <summary>
+    /// Has no members.
+    /// </summary>
+    internal class ChangeSetHistoryInput
+    {
+      
+    }
+}

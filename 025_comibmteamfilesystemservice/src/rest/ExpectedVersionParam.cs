@@ -1,0 +1,14 @@
+using com.ibm.team.filesystem.client.rest.parameters;
+using com.ibm.team.filesystem.client.rest.@internal;
+
+namespace com.ibm.team.filesystem.service.rest
+{
+    /// <summary>
+    /// Each entry names an interface and the version the caller expects.
+    /// </summary>
+    public class ExpectedVersionParam : IValidatingParameterWrapper
+	{
+       public ServiceVersionParam[] services;
+       
+       }
+}

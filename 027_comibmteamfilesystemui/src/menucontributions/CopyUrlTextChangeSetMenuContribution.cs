@@ -1,0 +1,104 @@
+using System;
+using System.Collections.Generic;
+using System.Windows.Controls;
+using System.Windows.Input;
+using com.ibm.team.foundation.ui.armmation;
+using com.ibm.team.foundation.ui.handlers;
+using com.ibm.team.foundation.ui.labels;
+using com.ibm.team.foundation.ui.registry;
+using com.ibm.team.filesystem.ui.resources;
+using com.ibm.team.scm.common.wrappers;
+using com.ibm.team.foundation.ui.wpf;
+using com.ibm.team.repository.common;
+using com.ibm.team.repository.common.service;
+using com.ibm.team.repository.client;
+using com.ibm.team.repository.common.website;
+using com.ibm.team.scm.common;
+using com.ibm.team.filesystem.client;
+using com.ibm.team.repository.common.util;
+using com.ibm.team.repository.common.runtime;
+using com.ibm.team.repository.client.internalimpl;
+using com.ibm.team.repository.common.service.rest.impl;
+using com.ibm.team.repository.common.service.rest.client.website;
+using com.ibm.team.filesystem.common.diagnostics;
+using System.Windows;
+using com.ibm.team.filesystem.ui.wizards;
+using com.ibm.team.foundation.ui.wizards;
+using com.ibm.team.foundation.ui.blocks;
+using com.ibm.team.foundation.ui.registry.@internal;
+
+using com.ibm.team.scm.common.dto;
+using com.ibm.team.filesystem.common.@internal;
+using com.ibm.team.foundation.ui.jazzerror;
+using com.ibm.team.foundation.ui;
+using com.ibm.team.foundation.ui.util;
+using com.ibm.team.process.common;
+using com.ibm.team.overview.common.registry;
+using com.ibm.team.filesystem.ui.dto;
+using System.Web;
+
+
+namespace com.ibm.team.filesystem.ui.menucontributions {
+    /// <summary>
+    /// Adds a "copy URL" entry to the context menu when every selected element is a change set.
+    /// </summary>
+    public class CopyUrlTextChangeSetMenuContribution : MenuContribution
+    {
+        public override void CreateMenuItems(Selection selection, ICollection<ContributedMenuItem> result)
+        {
+            if (selection.AreAllOfType(typeof(ChangeSetWrapper)))
+            {
+                ContributedMenuItem item = new ContributedMenuItem();
+                item.Header = FilesystemUIResources.CopyUrl_Menu;
+                item.MenuGroup = MenuGroup.OTHER;
+                // Relevance orders items within the OTHER menu group.
+                item.Relevance = 10;
+                item.Command = FilesystemCommands.CopyChangeSetUri;
+                // The first selected change set is passed as the parameter; the item is shown for
+                // multi-selection but disabled unless exactly one is selected.
+                item.CommandParameter = selection.SelectedElements[0];
+                item.IsEnabled = (selection.Count == 1);
+
+                item.CommandBindings.Add(CreateCopyURLCommandBinding());
+
+                result.Add(item);
+            }
+        }
+
+        static CommandBinding CreateCopyURLCommandBinding()
+        {
+            return new CommandBinding(
+                FilesystemCommands.CopyChangeSetUri, CmdExecuted_CopyURL, CmdCanExecute_CopyURL);
+        }
+
+        static void CmdCanExecute_CopyURL(object sender, CanExecuteRoutedEventArgs e)
+        {
+            // Always executable; enabling is governed by IsEnabled on the menu item.
+            e.CanExecute = true;
+        }
+
+        static void CmdExecuted_CopyURL(object sender, ExecutedRoutedEventArgs e)
+        {
+            try
+            {
+                ChangeSetWrapper changeSetWrapper = e.Parameter as ChangeSetWrapper;
+
+                if (changeSetWrapper != null)
+                {
+                    // Clearing first ensures no earlier clipboard formats remain alongside the new
+                    // text.
+                    Clipboard.Clear();
+                    // The web URI is HTML-encoded before copying, so characters such as "&" become
+                    // entities in the copied text.
+                    Clipboard.SetDataObject(HttpUtility.HtmlEncode(changeSetWrapper.GetWebURI()));
+                }
+            }
+            catch (Exception ex)
+            {
+                // Clipboard access can fail while another process holds it; the error is shown
+                // rather than propagated.
+                MessageDialog.Error(CommonMessages.ERROR_TITLE, ex.Message);
+            }
+        }
+    }
+}

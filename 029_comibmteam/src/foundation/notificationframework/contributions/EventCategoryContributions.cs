@@ -1,0 +1,12 @@
+namespace com.ibm.team.foundation.notificationframework.contributions
+{
+    /// <summary>
+    /// Holds no state; the constructor does nothing.
+    /// </summary>
+    class EventCategoryContributions
+    {
+        public EventCategoryContributions()
+        {
+        }
+    }
+}

@@ -1,0 +1,17 @@
+using System;
+
+using com.ibm.team.foundation.dtos;
+using com.ibm.team.foundation.rest;
+
+namespace com.ibm.team.apt.rest
+{
+    /// <summary>
+    /// Names one page attached to a plan within a project area.
+    /// </summary>
+    public class AttachedPageParams: IParameterWrapper
+    {
+        public String projectAreaId;
+        public String planId;
+        public String pageId;
+    }
+}

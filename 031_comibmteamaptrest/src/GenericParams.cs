@@ -1,0 +1,15 @@
+using System;
+
+using com.ibm.team.foundation.dtos;
+using com.ibm.team.foundation.rest;
+
+namespace com.ibm.team.apt.rest
+{
+    /// <summary>
+    /// Wraps one raw JSON string value passed by a request.
+    /// </summary>
+    public class GenericParams: IParameterWrapper
+    {
+        public String jsonValue;
+    }
+}

@@ -1,0 +1,17 @@
+using System;
+
+using com.ibm.team.foundation.dtos;
+using com.ibm.team.foundation.rest;
+
+namespace com.ibm.team.apt.rest
+{
+    /// <summary>
+    /// Carries stored settings text for a plan and plan mode.
+    /// </summary>
+    public class PlanModifyStoreParams: IParameterWrapper
+    {
+        public String planId;
+        public String store;
+        public String planModeId;
+    }
+}

@@ -1,0 +1,15 @@
+using System;
+
+using com.ibm.team.foundation.dtos;
+using com.ibm.team.foundation.rest;
+
+namespace com.ibm.team.apt.rest
+{
+    /// <summary>
+    /// Carries the project area a request names; the field is left null when the request omits it.
+    /// </summary>
+    public class ProjectAreaParams: IParameterWrapper
+    {
+        public String projectAreaId;
+    }
+}
