@@ -19,9 +19,8 @@ namespace com.ibm.team.foundation.core.utils
             {
                 c = (2 - 2 * luminosity) * saturation;
             }
-            // The intermediate component is simply either 0 or c, not a linear ramp across the
-            // sextant. So hues inside a sextant are not interpolated.
-            float x = ((int)(h_5) % 2) == 0 ? 0 : c;
+            // The intermediate component ramps linearly across each sextant.
+            float x = c * (1 - System.Math.Abs(h_5 % 2 - 1));
             float r1, g1, b1;
             if (h_5 < 1)
             {
