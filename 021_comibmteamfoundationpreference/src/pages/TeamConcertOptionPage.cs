@@ -2,6 +2,7 @@ using System;
 using System.ComponentModel;
 using System.Windows.Forms;
 using System.Windows.Forms.Integration;
+using com.ibm.team.foundation.preference.data;
 using com.ibm.team.foundation.preference.resources;
 using com.ibm.team.foundation.preference.ui;
 using Microsoft.VisualStudio.Shell;
@@ -78,7 +79,10 @@ namespace com.ibm.team.foundation.preference.pages {
        /// </summary>
        private bool useExternalBrowserOption;
       public WebBrowserOptionPage():base(typeof(WebBrowserOptionUI))
-      {}
+      {
+        // Preferences reads the browser choice from the page it is handed.
+        Preferences.Instance.SetWebBrowserOptionPage(this);
+      }
 
       /// <summary>
       /// set the internal and external Browser option value
