@@ -1,4 +1,3 @@
-using com.ibm.team.foundation.core.preferences;
 using com.ibm.team.foundation.preference.pages;
 
 namespace com.ibm.team.foundation.preference.data
@@ -17,11 +16,9 @@ namespace com.ibm.team.foundation.preference.data
     private WebBrowserOptionPage webBrowserOptionPage;
     internal bool useExternalBrowser;
     /// <summary>
-    /// Alerts are on by default; the choice is kept in the user's preferences file.
+    /// Alerts are on by default.
     /// </summary>
-    private const string NOTIFICATION_PREFS = "notification.prefs";
-    private const string NOTIFICATION = "notification";
-    private const string ENABLED = "enabled";
+    private bool enableNotification = true;
 
     private Preferences(){}
     public void SetWebBrowserOptionPage(WebBrowserOptionPage page)
@@ -42,8 +39,8 @@ namespace com.ibm.team.foundation.preference.data
     }
 
       public bool EnableNotification {
-          get { return "true".Equals(UserPreferences.GetPreference(UserPreferences.GetCurrentPreferences(NOTIFICATION_PREFS), NOTIFICATION, ENABLED, "true").Get(ENABLED)); }
-          set { UserPreferences.SetPreference(UserPreferences.GetCurrentPreferences(NOTIFICATION_PREFS), NOTIFICATION, ENABLED, value.ToString().ToLower()); }
+          get { return enableNotification; }
+          set { enableNotification = value; }
       }
   }
 }
