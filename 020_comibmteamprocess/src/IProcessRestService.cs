@@ -34,7 +34,7 @@ namespace com.ibm.team.process
         ProcessAreaDTO[] getProcessAreasForUser(ParmsGetProcessAreasForUser parms, IProgressMonitor monitor);
         ProcessAreaDTO[] getProcessAreaHierarchies(IProgressMonitor monitor);
 
-        ProjectArea[] getProjectAreas(IProgressMonitor monitor);
+        ProjectAreaDTO[] getProjectAreas(IProgressMonitor monitor);
         ProjectAreaDTO[] getAllProjectAreas(ParmsGetAllProjectAreas parms, IProgressMonitor monitor);
         /// <summary>
         /// Returns a generic ResultSetDTO page, unlike getAllProjectAreas, which returns the full

@@ -1,7 +1,6 @@
 using System;
 
 using com.ibm.team.foundation.dtos;
-using com.ibm.team.foundation.rest;
 
 namespace com.ibm.team.apt.rest
 {

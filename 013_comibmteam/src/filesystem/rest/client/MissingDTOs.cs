@@ -1,0 +1,18 @@
+namespace com.ibm.team.scm.dto
+{
+    /// <summary>
+    /// Base of the descriptors of an operation on repository workspaces.
+    /// </summary>
+    [System.Runtime.Serialization.DataContractAttribute(Namespace="com.ibm.team.scm.dto")]
+    public class WorkspaceOperationDescriptor : com.ibm.team.repository.dtos.Value {
+    }
+}
+
+namespace com.ibm.team.filesystem.rest.client.changeset {
+    /// <summary>
+    /// The update report of one component within a StructuredWorkspaceUpdateReportDTO.
+    /// </summary>
+    [System.Runtime.Serialization.DataContractAttribute(Namespace="com.ibm.team.filesystem.rest.client.changeset")]
+    public class StructuredComponentUpdateReportDTO : com.ibm.team.repository.dtos.Value {
+    }
+}
