@@ -1,0 +1,44 @@
+namespace com.ibm.team.repository {
+    using System;
+    using System.Net;
+    using System.Runtime.Serialization;
+
+    /// <summary>
+    /// A repository operation failed: the server refused or could not be reached, or its answer
+    /// could not be used.
+    /// </summary>
+    [Serializable]
+    public class TeamRepositoryException : Exception {
+        public TeamRepositoryException(String message) : base(message) { }
+
+        public TeamRepositoryException(String message, Exception cause) : base(message, cause) { }
+
+        /// <summary>
+        /// A call through a service proxy hands its exception back serialized under Mono.
+        /// </summary>
+        protected TeamRepositoryException(SerializationInfo info, StreamingContext context) : base(info, context) { }
+    }
+
+    /// <summary>
+    /// The server refused a call on behalf of an OSLC provider that wants its own sign-in; the
+    /// response carries the sign-in page in its "X-jazz-web-oauth-url" header.
+    /// </summary>
+    [Serializable]
+    public class OSLCTeamRepositoryException : TeamRepositoryException {
+        public readonly WebResponse httpResponse;
+
+        public OSLCTeamRepositoryException(String message, WebResponse httpResponse, Exception cause)
+            : base(message, cause) {
+            this.httpResponse = httpResponse;
+        }
+
+        protected OSLCTeamRepositoryException(SerializationInfo info, StreamingContext context) : base(info, context) {
+            httpResponse = (WebResponse)info.GetValue("httpResponse", typeof(WebResponse));
+        }
+
+        public override void GetObjectData(SerializationInfo info, StreamingContext context) {
+            base.GetObjectData(info, context);
+            info.AddValue("httpResponse", httpResponse, typeof(WebResponse));
+        }
+    }
+}
