@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
-using com.ibm.team.foundation.core.common;
 using com.ibm.team.foundation.core.encryption;
 using com.ibm.team.foundation.core.preferences;
 using com.ibm.team.repository.common;
@@ -100,7 +99,7 @@ namespace com.ibm.team.repository.client.internalimpl
 						}
 						connectionInfo.UserName = prefs[i].Get(USERNAME);
 					}
-					else if (connectionInfo.AuthType == TeamRepositoryConnectionInfo.AuthenticationType.CERTIFICATE)
+					else if (connectionInfo.AuthType == TeamRepositoryConnectionInfo.AuthenticationType.SSL_CERTIFICATE)
 					{
 						if (connectionInfo.SavePassword)
 						{
@@ -204,7 +203,7 @@ namespace com.ibm.team.repository.client.internalimpl
 				}
 				pref.Put(USERNAME, connectionInfo.UserName);
 			}
-			else if (connectionInfo.AuthType == TeamRepositoryConnectionInfo.AuthenticationType.CERTIFICATE)
+			else if (connectionInfo.AuthType == TeamRepositoryConnectionInfo.AuthenticationType.SSL_CERTIFICATE)
 			{
 				if (connectionInfo.SavePassword)
 				{
