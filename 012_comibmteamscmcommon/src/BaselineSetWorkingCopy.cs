@@ -1,4 +1,3 @@
-using com.ibm.team.filesystem.common;
 using com.ibm.team.repository.common;
 using System.Collections.Generic;
 

@@ -1,9 +1,5 @@
-using com.ibm.team.filesystem.client;
-using com.ibm.team.filesystem.common;
 using com.ibm.team.filesystem.rest.client.core;
-using com.ibm.team.process.client;
 using com.ibm.team.process.common;
-using com.ibm.team.process.common.dto;
 using com.ibm.team.repository.common;
 using component = com.ibm.team.scm.common;
 namespace com.ibm.team.scm.common

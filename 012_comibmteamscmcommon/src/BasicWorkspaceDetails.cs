@@ -1,5 +1,3 @@
-using com.ibm.team.filesystem.common;
-using com.ibm.team.process.common.dto;
 using com.ibm.team.repository;
 using com.ibm.team.repository.common;
 

@@ -1,12 +1,7 @@
 using System;
-using com.ibm.team.filesystem.common;
 using com.ibm.team.filesystem.rest.client.core;
 using com.ibm.team.process.common;
-using com.ibm.team.process.common.dto;
 using com.ibm.team.repository.common;
-using com.ibm.team.scm.common.factories;
-using com.ibm.team.vs.@internal.common.FORMVALIDATIONERRORCODESType;
-using com.ibm.team.vs.@internal.service.exceptions;
 using component = com.ibm.team.scm.common;
 
 namespace com.ibm.team.scm.common

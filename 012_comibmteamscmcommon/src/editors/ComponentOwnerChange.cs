@@ -1,4 +1,4 @@
-using com.ibm.team.vs.@internal.service.dto;
+using com.ibm.team.process.@internal.common.rest;
 using com.ibm.team.process.common;
 
 namespace com.ibm.team.scm.common.editors

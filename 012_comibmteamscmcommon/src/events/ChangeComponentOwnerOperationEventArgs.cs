@@ -1,6 +1,4 @@
 using System;
-using com.ibm.team.ScmTools.client.service;
-using com.ibm.team.ScmTools.service;
 using com.ibm.team.filesystem.rest.client.core;
 using com.ibm.team.repository.common;
 

@@ -1,5 +1,4 @@
 using System;
-using com.ibm.team.filesystem.client;
 using com.ibm.team.repository.common;
 using System.Collections.Generic;
 

@@ -1,7 +1,6 @@
 using com.ibm.team.foundation.core.wrappers;
 using com.ibm.team.repository.dtos;
 using com.ibm.team.scm.common;
-using com.ibm.team.scm.common.@internal.rest.dto;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,5 +1,4 @@
 using System;
-using com.ibm.team.scm.common.@internal.rest.dto;
 using com.ibm.team.foundation.core.wrappers;
 using com.ibm.team.repository.dtos;
 using com.ibm.team.scm.common;

@@ -1,6 +1,5 @@
 using System;
 using com.ibm.team.scm.common;
-using com.ibm.team.scm.common.@internal.rest.dto;
 using com.ibm.team.filesystem.rest.client.sync;
 using com.ibm.team.filesystem.rest.client.core;
 using com.ibm.team.repository.dtos;

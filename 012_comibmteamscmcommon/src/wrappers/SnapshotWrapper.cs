@@ -1,7 +1,6 @@
 using System;
 using com.ibm.team.foundation.core.wrappers;
 using com.ibm.team.filesystem.rest.client.core;
-using com.ibm.team.scm.common.@internal.rest.dto;
 using com.ibm.team.scm.common;
 
 namespace com.ibm.team.scm.common.wrappers
