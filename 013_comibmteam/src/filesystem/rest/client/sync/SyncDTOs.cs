@@ -259,6 +259,12 @@ namespace com.ibm.team.filesystem.rest.client.sync
 
         [DataMember(Name = "changes", Order = 3)]
         public ChangeSyncDTO[] Changes { get; set; }
+
+        /// <summary>
+        /// The change to the folder itself, when the change set changes it.
+        /// </summary>
+        [DataMember(Name = "folderChange", Order = 4)]
+        public ChangeSyncDTO FolderChange { get; set; }
     }
 
     /// <summary>
