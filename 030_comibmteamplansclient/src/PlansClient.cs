@@ -522,6 +522,30 @@ namespace com.ibm.team.plans.client
                 monitor.Done();
             }
         }
+
+        /// <summary>
+        /// The planning configuration of the project area, as the work item editor reads it.
+        /// </summary>
+        public ProjectConfigurationDTO GetProjectConfiguration(ITeamRepository repository, String projectAreaId, IProgressMonitor monitor)
+        {
+            IVSClientPlanRestService service = GetPlansRestService(repository);
+            GetProjectConfigurationParams param = new GetProjectConfigurationParams();
+            param.projectAreaId = projectAreaId;
+            return service.getProjectConfiguration(param, monitor);
+        }
+
+        /// <summary>
+        /// The progress of the work item's plan items in hours and item counts, or null when the
+        /// server has none.
+        /// </summary>
+        public WorkItemProgressWrapper GetWorkItemProgress(ITeamRepository repository, String itemId, IProgressMonitor monitor)
+        {
+            ServiceInterfaceManager manager = RepositoryRestServiceProxy.DefaultInstance.GetServiceInterfaceManagerForRepository(repository);
+            WorkItemParams param = new WorkItemParams();
+            param.itemId = itemId;
+            com.ibm.team.apt.rest.dto.WorkItemProgressDTO dto = manager.GetModeledRestServiceInterface<IPlanRestService>().getWorkItemProgress(param, monitor);
+            return dto != null ? new WorkItemProgressWrapper(dto) : null;
+        }
         
     }
 }
