@@ -499,7 +499,16 @@ namespace com.ibm.team.filesystem.service.fsdaemon
             try
             {
                 RTCTrace.Msg(TraceLevel.Warning, "FileSystemDaemon: daemon stop for CFA " + localFileArea);
-                // Only the stored connection info is cleared here.
+                // A daemon this instance started is ended with the stop command; one found running
+                // belongs to another client and is left running. The stored info is cleared.
+                if (daemonProcess != null)
+                {
+                    Process stopProcess = CreateProcess(scmPath, String.Format(COMMAND_STOP, localFileArea));
+                    stopProcess.Start();
+                    stopProcess.StandardOutput.ReadToEnd();
+                    stopProcess.WaitForExit();
+                    daemonProcess = null;
+                }
                 ConnectionInfo = null;
                 return;
             }

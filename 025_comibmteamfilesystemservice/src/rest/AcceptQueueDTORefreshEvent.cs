@@ -1,5 +1,4 @@
 using com.ibm.team.filesystem.client.rest.parameters;
-using com.ibm.team.filesystem.client.rest.@internal;
 using com.ibm.team.filesystem.service.resources;
 using com.ibm.team.foundation.dtos;
 

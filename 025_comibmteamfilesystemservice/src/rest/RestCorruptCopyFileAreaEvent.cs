@@ -1,6 +1,5 @@
 using System.Runtime.Serialization;
 using com.ibm.team.filesystem.client.rest.parameters;
-using com.ibm.team.filesystem.client.rest.@internal;
 using com.ibm.team.filesystem.service.resources;
 using com.ibm.team.foundation.dtos;
 

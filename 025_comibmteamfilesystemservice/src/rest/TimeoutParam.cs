@@ -1,5 +1,4 @@
 using com.ibm.team.filesystem.client.rest.parameters;
-using com.ibm.team.filesystem.client.rest.@internal;
 
 namespace com.ibm.team.filesystem.service.rest
 {

@@ -16,3 +16,21 @@ namespace com.ibm.team.filesystem.rest.client.changeset {
     public class StructuredComponentUpdateReportDTO : com.ibm.team.repository.dtos.Value {
     }
 }
+
+namespace com.ibm.team.filesystem.rest.client.changeset {
+    /// <summary>
+    /// The answer of a deliver.
+    /// </summary>
+    [System.Runtime.Serialization.DataContractAttribute(Namespace="com.ibm.team.filesystem.rest.client.changeset")]
+    public class DeliverResultDTO : com.ibm.team.repository.dtos.Value {
+    }
+}
+
+namespace com.ibm.team.filesystem.rest.client.changeset {
+    /// <summary>
+    /// The answer of a suspend of change sets (and of a submit for review, which can suspend them).
+    /// </summary>
+    [System.Runtime.Serialization.DataContractAttribute(Namespace="com.ibm.team.filesystem.rest.client.changeset")]
+    public class SuspendResultDTO : com.ibm.team.repository.dtos.Value {
+    }
+}

@@ -1,0 +1,112 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Net.Sockets;
+using com.ibm.team.filesystem.service.fsdaemon;
+using com.ibm.team.foundation.core.client;
+using Xunit;
+
+namespace Tests.filesystem
+{
+    /// <summary>
+    /// Starts, finds and stops the SCM daemon through FilesystemDaemon, with the stand-in scm.exe
+    /// (stubs/scm) in a third-party folder under a temp folder that the install registry points at.
+    /// </summary>
+    public class FilesystemDaemonTests : IDisposable
+    {
+        private readonly string root = Path.Combine(Path.GetTempPath(), "fsdaemon-" + Guid.NewGuid().ToString("N"));
+        private readonly string sandbox;
+        private readonly IInstallRegistryProvider previousRegistry = ClientEnvironment.CurrentApplicationInstallRegistry;
+        private readonly List<FilesystemDaemon> daemons = new List<FilesystemDaemon>();
+
+        public FilesystemDaemonTests()
+        {
+            sandbox = Path.Combine(root, "my sandbox");
+            Directory.CreateDirectory(sandbox);
+            string eclipse = Path.Combine(root, "3rd Party", "scmtools", "eclipse");
+            Directory.CreateDirectory(eclipse);
+            File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "scm.exe"), Path.Combine(eclipse, "scm.exe"));
+            ClientEnvironment.CurrentApplicationInstallRegistry = new InstallRegistry(Path.Combine(root, "3rd Party"));
+        }
+
+        public void Dispose()
+        {
+            daemons.ForEach(d => d.Stop(null));
+            ClientEnvironment.CurrentApplicationInstallRegistry = previousRegistry;
+            Directory.Delete(root, true);
+        }
+
+        private FilesystemDaemon Started(string path)
+        {
+            FilesystemDaemon daemon = new FilesystemDaemon(path);
+            daemons.Add(daemon);
+            daemon.Start(null);
+            return daemon;
+        }
+
+        private static bool Answers(FSDaemonConnectionInfo info)
+        {
+            try
+            {
+                using (new TcpClient("localhost", info.Port)) { return true; }
+            }
+            catch (SocketException)
+            {
+                return false;
+            }
+        }
+
+        [Fact]
+        public void StartRunsADaemonForTheSandbox()
+        {
+            FSDaemonConnectionInfo info = Started(sandbox).ConnectionInfo;
+
+            Assert.True(Answers(info));
+            Assert.Equal(info.Key, DaemonUtils.GetDaemonConnectionInformation(sandbox, null).Key);
+        }
+
+        [Fact]
+        public void StartFindsTheDaemonAlreadyRunningForTheSandbox()
+        {
+            FSDaemonConnectionInfo first = Started(sandbox).ConnectionInfo;
+
+            FSDaemonConnectionInfo second = Started(sandbox).ConnectionInfo;
+
+            Assert.Equal(first.Port, second.Port);
+            Assert.Equal(first.Key, second.Key);
+        }
+
+        [Fact]
+        public void StopEndsTheDaemon()
+        {
+            FilesystemDaemon daemon = Started(sandbox);
+            FSDaemonConnectionInfo info = daemon.ConnectionInfo;
+
+            daemon.Stop(null);
+
+            Assert.Null(daemon.ConnectionInfo);
+            Assert.False(Answers(info));
+            Assert.Null(DaemonUtils.GetDaemonConnectionInformation(sandbox, null));
+        }
+
+        [Fact]
+        public void MissingToolFailsNamingItsPath()
+        {
+            File.Delete(Path.Combine(root, "3rd Party", "scmtools", "eclipse", "scm.exe"));
+
+            FSDaemonConnectionException e = Assert.Throws<FSDaemonConnectionException>(() => new FilesystemDaemon(sandbox));
+            Assert.Contains(Path.Combine("scmtools", "eclipse", "scm.exe"), e.Message);
+        }
+
+        private class InstallRegistry : IInstallRegistryProvider
+        {
+            public InstallRegistry(string thirdPartyFolder) { ThirdPartyFolderPath = thirdPartyFolder; }
+            public string InstallRegKey { get { return null; } }
+            public string InstallPath { get { return null; } }
+            public string ThirdPartyFolderPath { get; private set; }
+            public string InstallBinPath { get { return null; } }
+            public string JREBinPath { get { return null; } }
+            public string HelpPath { get { return null; } }
+        }
+    }
+}
