@@ -9,16 +9,13 @@ namespace com.ibm.team.build.client
     using com.ibm.team.build.service.rest;
     using com.ibm.team.repository.common;
     using com.ibm.team.repository.service.rest;
-    using com.ibm.team.repository.service.rest.exceptions;
     using com.ibm.team.repository.service.rest.internalimpl;
     using com.ibm.team.build.rest;
     using System.Collections;
     using com.ibm.team.repository;
-    using com.ibm.team.jfs.app;
     using com.ibm.team.foundation.core.operationrunner;
     using com.ibm.team.repository.service;
     using System.Resources;
-    using com.ibm.team.scm.client.rest;
     using com.ibm.team.scm;
     using com.ibm.team.build.client.wrappers.compilation;
     public class BuildClient
@@ -257,7 +254,7 @@ namespace com.ibm.team.build.client
                             {
                                 bew.EngineStatus = BuildEngineStatusType.WARNING;
                             }
-                            else if (null != egREc.InProgressBuilds && null != egREc.InProgressBuilds)
+                            else if (null != egREc.InProgressBuilds && egREc.InProgressBuilds.Length > 0)
                             {
                                 bew.EngineStatus = BuildEngineStatusType.BUSY;
                             }

@@ -21,7 +21,7 @@ namespace com.ibm.team.build.client.wrappers
         {
             // Fails construction on a null or empty URL; RepositoryURL has no setter, so the value
             // is fixed here.
-            Wrapper.AssertNotNullOrEmpty(repositoryURL, "Repository URL should not be null or empty");
+            Wrapper.AssertNotNullOrEmpty("Repository URL should not be null or empty", repositoryURL);
             this.repositoryURL = repositoryURL;
             this.Id = id;
             this.ItemId = itemId;

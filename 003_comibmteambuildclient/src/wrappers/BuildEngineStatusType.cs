@@ -8,6 +8,8 @@ namespace com.ibm.team.build.client.wrappers
         INACTIVE,
         WARNING,
         IDLE,
-        BUSY
+        BUSY,
+        // The name that the build tree view gives WARNING.
+        WARN = WARNING
     }
 }

@@ -18,7 +18,7 @@ namespace com.ibm.team.build.client.wrappers
         public BuildEngineWrapper(String repositoryURL)
             : base()
         {
-            Wrapper.AssertNotNullOrEmpty(repositoryURL, "Repository URL should not be null or empty");
+            Wrapper.AssertNotNullOrEmpty("Repository URL should not be null or empty", repositoryURL);
             this.repositoryURL = repositoryURL;
             // A new engine reads as IDLE until a status is assigned.
             this.EngineStatus = BuildEngineStatusType.IDLE;

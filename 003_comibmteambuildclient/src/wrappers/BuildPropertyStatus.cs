@@ -1,5 +1,3 @@
-using com.ibm.team.build.client.api;
-
 namespace com.ibm.team.build.client.wrappers
 {
     /// <summary>
@@ -11,5 +9,11 @@ namespace com.ibm.team.build.client.wrappers
         ADD,
         DELETE,
         MODIFY,
+        // The names that the property dialogs of the build UI give the same states.
+        New = ADD,
+        ADDED = ADD,
+        Modified = MODIFY,
+        MODIFIED = MODIFY,
+        StatusEdited = MODIFY,
     }
 }

@@ -1,7 +1,6 @@
 using com.ibm.team.build.common.model;
 using com.ibm.team.build.client.wrappers.tests;
 using com.ibm.team.build.client.wrappers.compilation;
-using com.ibm.team.build.client.api;
 
 namespace com.ibm.team.build.client.wrappers
 {

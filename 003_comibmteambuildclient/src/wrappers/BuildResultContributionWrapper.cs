@@ -4,7 +4,6 @@ using com.ibm.team.foundation.core.wrappers;
 using com.ibm.team.build.common.model;
 using com.ibm.team.build.client.wrappers.tests;
 using com.ibm.team.build.client.wrappers.compilation;
-using com.ibm.team.build.client.wrappers.contents;
 
 
 namespace com.ibm.team.build.client.wrappers
@@ -38,8 +37,8 @@ namespace com.ibm.team.build.client.wrappers
             : base()
         {
             // Both URL and type id are checked here because GetURI calls Equals on the type id.
-            Wrapper.AssertNotNullOrEmpty(repositoryURL, "repository URL should not be empty or null");
-            Wrapper.AssertNotNullOrEmpty(contributionTypeId, "ContributionTypeId should not be empty or null");
+            Wrapper.AssertNotNullOrEmpty("repository URL should not be empty or null", repositoryURL);
+            Wrapper.AssertNotNullOrEmpty("ContributionTypeId should not be empty or null", contributionTypeId);
             this.repositoryURL = repositoryURL;
             this.ContributionTypeId = contributionTypeId;
             this.ItemId = itemId;

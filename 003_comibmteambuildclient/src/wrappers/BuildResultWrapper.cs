@@ -4,8 +4,6 @@ using com.ibm.team.foundation.core.wrappers;
 using com.ibm.team.build.common.model;
 using com.ibm.team.build.client.wrappers.tests;
 using com.ibm.team.build.client.wrappers.compilation;
-using com.ibm.team.build.client.wrappers.contents;
-using com.ibm.team.build.client.@internal;
 
 
 namespace com.ibm.team.build.client.wrappers
@@ -92,7 +90,7 @@ namespace com.ibm.team.build.client.wrappers
             public BuildResultWrapper(String repositoryURL)
                 : base()
             {
-                Wrapper.AssertNotNullOrEmpty(repositoryURL, "Repository URL should not be empty or null");
+                Wrapper.AssertNotNullOrEmpty("Repository URL should not be empty or null", repositoryURL);
                 this.repositoryURL = repositoryURL;
             }
 
