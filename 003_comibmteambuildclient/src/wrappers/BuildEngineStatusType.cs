@@ -8,8 +8,6 @@ namespace com.ibm.team.build.client.wrappers
         INACTIVE,
         WARNING,
         IDLE,
-        BUSY,
-        // The name that the build tree view gives WARNING.
-        WARN = WARNING
+        BUSY
     }
 }

@@ -121,10 +121,6 @@ namespace com.ibm.team.build.client.wrappers
             : this(name, value, description, STRING_KIND, default(bool?), default(bool?))
         {
         }
-        public BuildPropertyData(String name, string value, String internalValue, String description)
-            : this(name, value, internalValue, description, STRING_KIND, default(bool?), default(bool?))
-        {
-        }
         /// <summary>
         /// With no separate internal value, InternalValue starts equal to the shown Value.
         /// </summary>

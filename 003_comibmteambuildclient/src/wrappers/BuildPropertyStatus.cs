@@ -9,11 +9,5 @@ namespace com.ibm.team.build.client.wrappers
         ADD,
         DELETE,
         MODIFY,
-        // The names that the property dialogs of the build UI give the same states.
-        New = ADD,
-        ADDED = ADD,
-        Modified = MODIFY,
-        MODIFIED = MODIFY,
-        StatusEdited = MODIFY,
     }
 }
