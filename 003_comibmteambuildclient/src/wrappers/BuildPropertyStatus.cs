@@ -1,5 +1,3 @@
-using com.ibm.team.build.client.api;
-
 namespace com.ibm.team.build.client.wrappers
 {
     /// <summary>
