@@ -1,0 +1,123 @@
+namespace com.ibm.team.foundation.ui.resources {
+    /// <summary>
+    ///   A strongly-typed resource class, for looking up localized strings, etc.
+    /// </summary>
+    public class UiUtilsResources {
+
+        private static global::System.Resources.ResourceManager resourceMan;
+
+        private static global::System.Globalization.CultureInfo resourceCulture;
+
+        /// <summary>
+        ///   Returns the cached ResourceManager instance used by this class.
+        /// </summary>
+        public static global::System.Resources.ResourceManager ResourceManager {
+            get {
+                if (object.ReferenceEquals(resourceMan, null)) {
+                    resourceMan = new global::System.Resources.ResourceManager("com.ibm.team.foundation.ui.resources.UiUtilsResources", typeof(UiUtilsResources).Assembly);
+                }
+                return resourceMan;
+            }
+        }
+
+        /// <summary>
+        ///   Overrides the current thread's CurrentUICulture property for all
+        ///   resource lookups using this strongly typed resource class.
+        /// </summary>
+        public static global::System.Globalization.CultureInfo Culture {
+            get { return resourceCulture; }
+            set { resourceCulture = value; }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Cancel.
+        /// </summary>
+        public static string Cancel_Button {
+            get { return ResourceManager.GetString("Cancel_Button", resourceCulture); }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Cancelling....
+        /// </summary>
+        public static string Cancelling_Message {
+            get { return ResourceManager.GetString("Cancelling_Message", resourceCulture); }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Are you sure you want to discard all changes?.
+        /// </summary>
+        public static string Discard_Changes_Message {
+            get { return ResourceManager.GetString("Discard_Changes_Message", resourceCulture); }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Discard Changes.
+        /// </summary>
+        public static string Discard_Changes_Title {
+            get { return ResourceManager.GetString("Discard_Changes_Title", resourceCulture); }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to The editor could not be opened..
+        /// </summary>
+        public static string Error_Opening_Editor_Message {
+            get { return ResourceManager.GetString("Error_Opening_Editor_Message", resourceCulture); }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Open Editor.
+        /// </summary>
+        public static string Error_Opening_Editor_Title {
+            get { return ResourceManager.GetString("Error_Opening_Editor_Title", resourceCulture); }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to The help for this view is not installed..
+        /// </summary>
+        public static string Help_Not_Available {
+            get { return ResourceManager.GetString("Help_Not_Available", resourceCulture); }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Help.
+        /// </summary>
+        public static string Help_Title {
+            get { return ResourceManager.GetString("Help_Title", resourceCulture); }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Show help.
+        /// </summary>
+        public static string Help_ToolTip {
+            get { return ResourceManager.GetString("Help_ToolTip", resourceCulture); }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Loading editor....
+        /// </summary>
+        public static string Loading_Editor_Message {
+            get { return ResourceManager.GetString("Loading_Editor_Message", resourceCulture); }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Save failed.
+        /// </summary>
+        public static string Save_Failed_Title {
+            get { return ResourceManager.GetString("Save_Failed_Title", resourceCulture); }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Saving &apos;{0}&apos;....
+        /// </summary>
+        public static string Saving_Title {
+            get { return ResourceManager.GetString("Saving_Title", resourceCulture); }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to An unexpected problem occurred..
+        /// </summary>
+        public static string UNEXPECTED_PROBLEM_WIZARD {
+            get { return ResourceManager.GetString("UNEXPECTED_PROBLEM_WIZARD", resourceCulture); }
+        }
+    }
+}
