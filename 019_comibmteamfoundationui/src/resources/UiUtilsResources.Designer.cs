@@ -100,6 +100,13 @@ namespace com.ibm.team.foundation.ui.resources {
         }
 
         /// <summary>
+        ///   Looks up a localized string similar to Pending....
+        /// </summary>
+        public static string Pending_Children {
+            get { return ResourceManager.GetString("Pending_Children", resourceCulture); }
+        }
+
+        /// <summary>
         ///   Looks up a localized string similar to Save failed.
         /// </summary>
         public static string Save_Failed_Title {
