@@ -52,6 +52,23 @@ namespace com.ibm.team.foundation.ui
             return result;
         }
 
+        /// <summary>
+        /// The tree view items of the selected items whose containers exist.
+        /// </summary>
+        public List<TreeViewItem> GetSelectedTreeViewItems()
+        {
+            List<TreeViewItem> result = new List<TreeViewItem>();
+            foreach (object item in GetSelectedItems())
+            {
+                TreeViewItem node = ContainerFromItem(this, item);
+                if (node != null)
+                {
+                    result.Add(node);
+                }
+            }
+            return result;
+        }
+
         protected override void OnPreviewMouseLeftButtonDown(MouseButtonEventArgs e)
         {
             TreeViewItem node = FindParentTreeViewItem(e.OriginalSource as DependencyObject);

@@ -30,6 +30,13 @@ namespace com.ibm.team.foundation.ui.resources {
         }
 
         /// <summary>
+        ///   Looks up a localized string similar to &lt; _Back.
+        /// </summary>
+        public static string Back_Button {
+            get { return ResourceManager.GetString("Back_Button", resourceCulture); }
+        }
+
+        /// <summary>
         ///   Looks up a localized string similar to Cancel.
         /// </summary>
         public static string Cancel_Button {
@@ -72,6 +79,13 @@ namespace com.ibm.team.foundation.ui.resources {
         }
 
         /// <summary>
+        ///   Looks up a localized string similar to _Finish.
+        /// </summary>
+        public static string Finish_Button {
+            get { return ResourceManager.GetString("Finish_Button", resourceCulture); }
+        }
+
+        /// <summary>
         ///   Looks up a localized string similar to The help for this view is not installed..
         /// </summary>
         public static string Help_Not_Available {
@@ -97,6 +111,20 @@ namespace com.ibm.team.foundation.ui.resources {
         /// </summary>
         public static string Loading_Editor_Message {
             get { return ResourceManager.GetString("Loading_Editor_Message", resourceCulture); }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to _Next &gt;.
+        /// </summary>
+        public static string Next_Button {
+            get { return ResourceManager.GetString("Next_Button", resourceCulture); }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to OK.
+        /// </summary>
+        public static string OK_Button {
+            get { return ResourceManager.GetString("OK_Button", resourceCulture); }
         }
 
         /// <summary>
