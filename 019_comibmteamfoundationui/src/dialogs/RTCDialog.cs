@@ -33,6 +33,14 @@ namespace com.ibm.team.foundation.ui.dialogs
             WPFUtil.ParentToWin32Window(parent, this);
         }
 
+        /// <summary>
+        /// Shows the dialog modal to the IDE.
+        /// </summary>
+        public bool? ShowModalDialog()
+        {
+            return WPFUtil.ShowModalDialog(this);
+        }
+
         public virtual void PerformAction()
         {
             CloseWith(true);

@@ -51,6 +51,27 @@ namespace com.ibm.team.foundation.ui.resources {
         }
 
         /// <summary>
+        ///   Looks up a localized string similar to Today {0}.
+        /// </summary>
+        public static string Date_Today {
+            get { return ResourceManager.GetString("Date_Today", resourceCulture); }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Yesterday {0}.
+        /// </summary>
+        public static string Date_Yesterday {
+            get { return ResourceManager.GetString("Date_Yesterday", resourceCulture); }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Description:.
+        /// </summary>
+        public static string Description_Label {
+            get { return ResourceManager.GetString("Description_Label", resourceCulture); }
+        }
+
+        /// <summary>
         ///   Looks up a localized string similar to Are you sure you want to discard all changes?.
         /// </summary>
         public static string Discard_Changes_Message {
@@ -65,6 +86,13 @@ namespace com.ibm.team.foundation.ui.resources {
         }
 
         /// <summary>
+        ///   Looks up a localized string similar to An error occurred while running the operation..
+        /// </summary>
+        public static string Error_Executing_Operation_Message {
+            get { return ResourceManager.GetString("Error_Executing_Operation_Message", resourceCulture); }
+        }
+
+        /// <summary>
         ///   Looks up a localized string similar to The editor could not be opened..
         /// </summary>
         public static string Error_Opening_Editor_Message {
@@ -76,6 +104,13 @@ namespace com.ibm.team.foundation.ui.resources {
         /// </summary>
         public static string Error_Opening_Editor_Title {
             get { return ResourceManager.GetString("Error_Opening_Editor_Title", resourceCulture); }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Error.
+        /// </summary>
+        public static string Error_Title {
+            get { return ResourceManager.GetString("Error_Title", resourceCulture); }
         }
 
         /// <summary>
@@ -107,10 +142,24 @@ namespace com.ibm.team.foundation.ui.resources {
         }
 
         /// <summary>
+        ///   Looks up a localized string similar to Enter a whole number greater than 0..
+        /// </summary>
+        public static string Integer_Required_Message {
+            get { return ResourceManager.GetString("Integer_Required_Message", resourceCulture); }
+        }
+
+        /// <summary>
         ///   Looks up a localized string similar to Loading editor....
         /// </summary>
         public static string Loading_Editor_Message {
             get { return ResourceManager.GetString("Loading_Editor_Message", resourceCulture); }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Loading....
+        /// </summary>
+        public static string Loading_Message {
+            get { return ResourceManager.GetString("Loading_Message", resourceCulture); }
         }
 
         /// <summary>
@@ -121,10 +170,24 @@ namespace com.ibm.team.foundation.ui.resources {
         }
 
         /// <summary>
+        ///   Looks up a localized string similar to _No.
+        /// </summary>
+        public static string No_Button {
+            get { return ResourceManager.GetString("No_Button", resourceCulture); }
+        }
+
+        /// <summary>
         ///   Looks up a localized string similar to OK.
         /// </summary>
         public static string OK_Button {
             get { return ResourceManager.GetString("OK_Button", resourceCulture); }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Running the operation....
+        /// </summary>
+        public static string Operation_Progress_Message {
+            get { return ResourceManager.GetString("Operation_Progress_Message", resourceCulture); }
         }
 
         /// <summary>
@@ -135,10 +198,24 @@ namespace com.ibm.team.foundation.ui.resources {
         }
 
         /// <summary>
+        ///   Looks up a localized string similar to There was a problem building the project &apos;{0}&apos;..
+        /// </summary>
+        public static string Problem_Building_Projects {
+            get { return ResourceManager.GetString("Problem_Building_Projects", resourceCulture); }
+        }
+
+        /// <summary>
         ///   Looks up a localized string similar to Save failed.
         /// </summary>
         public static string Save_Failed_Title {
             get { return ResourceManager.GetString("Save_Failed_Title", resourceCulture); }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Saving....
+        /// </summary>
+        public static string Saving_Progress_Message {
+            get { return ResourceManager.GetString("Saving_Progress_Message", resourceCulture); }
         }
 
         /// <summary>
@@ -153,6 +230,13 @@ namespace com.ibm.team.foundation.ui.resources {
         /// </summary>
         public static string UNEXPECTED_PROBLEM_WIZARD {
             get { return ResourceManager.GetString("UNEXPECTED_PROBLEM_WIZARD", resourceCulture); }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to _Yes.
+        /// </summary>
+        public static string Yes_Button {
+            get { return ResourceManager.GetString("Yes_Button", resourceCulture); }
         }
     }
 }
