@@ -24,7 +24,14 @@ namespace com.ibm.team.foundation.ui.handlers
 
         public OperationContext OperationContext { get; set; }
 
-        protected abstract AbstractOperation CreateOperation(object sender, ExecutedRoutedEventArgs e);
+        /// <summary>
+        /// The operation to run, or null to run none; a handler that overrides PerformExecute
+        /// need not make one.
+        /// </summary>
+        protected virtual AbstractOperation CreateOperation(object sender, ExecutedRoutedEventArgs e)
+        {
+            return null;
+        }
 
         protected override void PerformExecute(object sender, ExecutedRoutedEventArgs e)
         {
