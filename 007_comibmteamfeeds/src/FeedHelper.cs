@@ -3,15 +3,11 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using com.ibm.team.feeds;
+using com.ibm.team.feeds.aggregator;
 using com.ibm.team.feeds.impl;
 using com.ibm.team.feeds.model;
 using com.ibm.team.repository.common;
-using com.ibm.team.repository.common.model;
-using com.ibm.team.repository.common.query;
-using com.ibm.team.repository.common.query.ast;
 using com.ibm.team.process.common;
-using com.ibm.team.repository.common.query.index;
-using com.ibm.team.foundation.ui.@base;
 using Microsoft.VisualStudio.Shell;
 using com.ibm.team.feeds.resources;
 using com.ibm.team.foundation.ui;
@@ -220,8 +216,12 @@ namespace com.ibm.team.feeds
         {
         }
 
+        /// <summary>
+        /// Called by the view that lists the feeds when it starts: the feed manager starts first.
+        /// </summary>
         public static void FireFeedsInitializedEvent()
         {
+            FeedManager.getDefault();
             FeedsEventMediator.DefaultInstance.OnFeedsInitialized(new EventArgs());
         }
 

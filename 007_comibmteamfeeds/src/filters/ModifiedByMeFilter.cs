@@ -4,12 +4,7 @@ using com.ibm.team.feeds.impl;
 using com.ibm.team.feeds.model;
 using com.ibm.team.feeds.utils;
 using com.ibm.team.repository.common;
-using com.ibm.team.repository.common.model;
-using com.ibm.team.repository.common.query;
-using com.ibm.team.repository.common.query.ast;
 using com.ibm.team.process.common;
-using com.ibm.team.repository.common.query.index;
-using com.ibm.team.foundation.common.text;
 namespace com.ibm.team.feeds.filters
 {
     /// <summary>

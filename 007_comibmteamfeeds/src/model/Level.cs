@@ -5,6 +5,6 @@ namespace com.ibm.team.feeds.model
 		/// <summary>
 		/// Scope levels a feed can belong to.
 		/// </summary>
-		REPOSITORY, PROJECT_AREA, TEAM_AREA, LOGIN, DEFAULT
+		REPOSITORY, PROJECT_AREA, TEAM_AREA, LOGIN, DEFAULT, ANY
 	}
 }

@@ -6,7 +6,8 @@ namespace com.ibm.team.feeds.notifications
 {
     /// <summary>
     /// Registers the two default alert triggers for incoming news. Both listen to the same event
-    /// type and notifier and differ only in id and name.
+    /// type and hand it to the alert notifier, which opens a pop-up per trigger, so the highlight
+    /// trigger starts disabled: with both on, each item would pop up twice.
     /// </summary>
     class TriggerContributions
     {
@@ -37,7 +38,7 @@ namespace com.ibm.team.feeds.notifications
             {
                 Name = FeedsResources.TriggerName_HighlightItem,
                 MinPriority = 4,
-                Enabled = true,
+                Enabled = false,
                 ShowInfo = true,
                 ShowWarning = true,
                 ShowError = true,

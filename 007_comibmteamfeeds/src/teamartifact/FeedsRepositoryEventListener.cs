@@ -46,7 +46,7 @@ namespace com.ibm.team.feeds.teamartifact
             ConnectionManager.DefaultInstance.AddRepository(e.repository);
             // OnLogin runs only when the repository really reports LOGGED_IN at the moment the
             // event arrives.
-            if (e.repository.State == TeamRepositoryState.LOGGED_IN)
+            if (e.repository.State == TeamRepositoryState.STATE_LOGGED_IN)
             {
                 FeedManager.getDefault().OnLogin(e.repository);
             }
@@ -59,7 +59,7 @@ namespace com.ibm.team.feeds.teamartifact
             // The repository is removed from the ConnectionManager first; OnLogout runs only if
             // the state is already LOGGED_OUT.
             ConnectionManager.DefaultInstance.RemoveRepository(e.repository);
-            if (e.repository.State == TeamRepositoryState.LOGGED_OUT)
+            if (e.repository.State == TeamRepositoryState.STATE_LOGGED_OUT)
             {
                 FeedManager.getDefault().OnLogout(e.repository);
             }

@@ -12,7 +12,6 @@ using com.ibm.team.feeds.resources;
 using com.ibm.team.feeds.utils;
 using com.ibm.team.feeds.text;
 
-using com.ibm.team.repository.common.model;
 
 namespace com.ibm.team.feeds.view.labelprovider
 {
