@@ -121,10 +121,16 @@ namespace com.ibm.team.feeds
         }
 
         /// <summary>
-        /// The channel's settings changed: it is shown anew and reloaded.
+        /// The channel's settings changed: it is shown anew and reloaded. When its URL changed
+        /// (the previous one is set), the news of the previous feed go first.
         /// </summary>
         public void editChannel(Channel channel)
         {
+            if (channel.getPreviousURL() != null && channel.getPreviousURL() != channel.getUrl())
+            {
+                channel.clearNewsItems();
+                channel.setPreviousURL(null);
+            }
             fireChannelEditedEvent(new ChannelEventArgs(channel, true));
             channel.FilterManager.ApplyFilter();
             loadNews(channel);
