@@ -7,8 +7,6 @@ using com.ibm.team.filesystem.common.wrappers;
 using com.ibm.team.foundation.core.operationrunner;
 using com.ibm.team.foundation.core.wrappers;
 using com.ibm.team.repository.common;
-using com.ibm.team.repository.common.services;
-using com.ibm.team.repository.transport.client;
 using com.ibm.team.scm.client;
 using com.ibm.team.scm.common.wrappers;
 using com.ibm.team.scm.rest.dto;
@@ -154,17 +152,16 @@ namespace com.ibm.team.scm.ui.filebrowser{
                         {
                             return _fileItemWrapper;
                         }
-                        // Sent as a FileItem. A versionable of some other type becomes null
-                        // through the "as" cast instead of throwing.
+                        // Made at the state of the file this node shows.
                         _fileItemWrapper = new FileItemWrapper(GetComponentWrapper(), ItemId,
-                                 Name, _versionableItem as com.ibm.team.filesystem.FileItem, null);
-                        _fileItemWrapper.ViewHint = (WrapperViewContext)WrapperViewContext.Wide;
+                                 Name, StateId, null);
+                        _fileItemWrapper.ViewHint = (WrapperViewContext)WrapperViewContext.REPOSITORY_FILE_BROWSER;
                         return _fileItemWrapper;
                     case RepositoryItemType.SYM_LINK:
                         return _symlinkWrapper = new SymbolicLinkItemWrapper(GetComponentWrapper(), ItemId,
                                 Name, _versionableItem as com.ibm.team.filesystem.SymbolicLink, null)
                         {
-                            ViewHint = (WrapperViewContext)WrapperViewContext.Wide
+                            ViewHint = (WrapperViewContext)WrapperViewContext.REPOSITORY_FILE_BROWSER
                         };
                     default:
                         return null;
@@ -186,7 +183,7 @@ namespace com.ibm.team.scm.ui.filebrowser{
         private FolderWrapper GetFolderWrapper()
         {
             FolderWrapper folderWrapper = new FolderWrapper(GetComponentWrapper(), ItemId, _versionableItem as Folder, null);
-            folderWrapper.ViewHint = (WrapperViewContext)WrapperViewContext.Wide;
+            folderWrapper.ViewHint = (WrapperViewContext)WrapperViewContext.REPOSITORY_FILE_BROWSER;
             return folderWrapper;
         }
 
@@ -326,14 +323,14 @@ namespace com.ibm.team.scm.ui.filebrowser{
 
         /// <summary>
         /// Builds component nodes, each rooted at "/". When the input carries sync data, that data
-        /// is used with no server call. When the context is Document, unloaded components are
-        /// skipped.
+        /// is used with no server call. When the context is an editor (a document window), unloaded
+        /// components are skipped.
         /// </summary>
         private List<TreeItemViewModel> LoadComponentAsChildItem(ITeamRepository repository, ScmClient scmclient, String workspaceId, IProgressMonitor monitor)
         {
             List<TreeItemViewModel> viewModelChildren = new List<TreeItemViewModel>();
             bool isContentLoaded = false;
-            if (input.ContextHint != null && input.ContextHint == (WrapperViewContext)WrapperViewContext.Document)
+            if (input.ContextHint != null && input.ContextHint == (WrapperViewContext)WrapperViewContext.EDITOR)
             {
                 isContentLoaded = true;
             }

@@ -3,7 +3,6 @@ using System.Windows.Controls;
 using com.ibm.team.foundation.core.operationrunner;
 using com.ibm.team.repository.common;
 using com.ibm.team.scm.common;
-using com.ibm.team.scm.common.exceptions;
 using com.ibm.team.scm.ui.filebrowser.handlers;
 using com.ibm.team.scm.ui.filebrowser.resources;
 using com.ibm.team.foundation.ui.operationrunner;

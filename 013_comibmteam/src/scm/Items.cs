@@ -56,7 +56,7 @@ namespace com.ibm.team.scm
     }
 
     [DataContract(Namespace = "com.ibm.team.scm")]
-    public class Folder : Item, IVersionableHandle
+    public class Folder : Versionable
     {
     }
 
