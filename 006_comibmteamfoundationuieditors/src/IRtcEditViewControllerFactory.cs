@@ -1,12 +1,6 @@
 using System.Windows;
 
-using com.ibm.team.repository.client;
-using com.ibm.team.repository.common;
 
-using com.ibm.team.foundation.exception;
-using com.ibm.team.foundation.query;
-using com.ibm.team.foundation.registry;
-using com.ibm.team.foundation.util;
 
 namespace com.ibm.team.foundation.ui.editors {
 	/// <summary> Creates the RtcEditViewController for an editor document.

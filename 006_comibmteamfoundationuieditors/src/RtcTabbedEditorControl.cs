@@ -6,11 +6,7 @@ using System.ComponentModel;
 using System.IO;
 
 using com.ibm.team.foundation.ui.resources;
-using com.ibm.team.repository.common;
-using com.ibm.team.foundation.exception;
-using com.ibm.team.foundation.util;
 using com.ibm.team.foundation.ui.registry;
-using com.ibm.team.foundation.core.types;
 using com.ibm.team.foundation.core;
 using com.ibm.team.foundation.core.wrappers;
 
@@ -197,6 +193,15 @@ namespace com.ibm.team.foundation.ui.editors {
 
             return _Info_Control;
 
+        }
+
+        /// <summary>
+        /// Shows one element in place of the tabs, filling the rest of the editor.
+        /// </summary>
+        internal void SetContent( FrameworkElement content ) {
+            _Tabbed_Doc.Visibility = Visibility.Collapsed;
+            Grid.SetRow( content, Grid.GetRow( _Tabbed_Doc ) );
+            LayoutRoot.Children.Add( content );
         }
 
         public void UpdateDefaultInfoPanel( string name ) {

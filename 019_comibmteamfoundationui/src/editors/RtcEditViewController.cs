@@ -25,7 +25,7 @@ namespace com.ibm.team.foundation.ui.editors
 	/// save operations, and the display of loaded data; this class owns the window frame, the
 	/// placeholder file and the registration with RtcEditorManager.
 	/// </summary>
-	public abstract class RtcEditViewController
+	public abstract partial class RtcEditViewController
 	{
         private string UniqueDocumentFileName;
         private string editManagerControllerId;
@@ -385,6 +385,7 @@ namespace com.ibm.team.foundation.ui.editors
 		{
             RTCTrace.Msg(System.Diagnostics.TraceLevel.Verbose, "RtcEditViewController: Entering Close");
             InternalClose();
+            RaiseEditorClosed();
             RTCTrace.Msg(System.Diagnostics.TraceLevel.Verbose, "RtcEditViewController: Exiting Close");
 		}
         protected void InternalClose()
@@ -589,6 +590,10 @@ namespace com.ibm.team.foundation.ui.editors
             RTCTrace.Msg(System.Diagnostics.TraceLevel.Verbose, "RtcEditViewController: Entering SaveCompleted");
             editor.Done();
             DoPostSave(arg, result, isCancelled, error);
+            if (error == null && !isCancelled && !editor.Dirty)
+            {
+                RaisePageUndirty(this, EventArgs.Empty);
+            }
             // Only the first successful save of a new record re-keys it. DoPostSave has already
             // cleared Dirty when there was no error, so an override that leaves the editor dirty
             // also skips the re-key. Once NewFlag is false, later saves never reach this branch.
