@@ -11,10 +11,10 @@ namespace com.ibm.team.scm.ui.filebrowser
 {
     /// <summary>
     /// The GUID identifies this tool window to the shell; changing it makes the window a different
-    /// one.
+    /// one. It is the IRepositoryFileBrowserView that the show-files handlers load their input into.
     /// </summary>
     [Guid("99d8fe52-bd3c-4555-893f-2ffb0810b210")]
-    public class RepositoryFileBrowserToolWindow : WpfToolWindowPane
+    public class RepositoryFileBrowserToolWindow : WpfToolWindowPane, IRepositoryFileBrowserView
     {
         /// <summary>
         /// Host for the repository browser view.

@@ -113,6 +113,21 @@ namespace Tests.scm
         }
 
         [Fact]
+        public void AComponentOnlyTheFlowTargetHasIsBrowsedInTheTarget()
+        {
+            string target = scm.AddWorkspace("Main", true);
+            string core = scm.AddComponent(target, "Core");
+            scm.AddItem(target, core, "/pom.xml", ScmService.FILE, "<project/>");
+            ComponentSyncDTO incoming = new ComponentSyncDTO { TargetAddedType = true, TargetWorkspaceItemId = target, TargetRepositoryUrl = server.Url };
+            ComponentWrapper component = new ComponentWrapper(new WorkspaceWrapper(server.Url, "_mine", "My Work", null, null, false), core, "Core", incoming);
+
+            RepositoryItemViewModel node = Browse(HandlerUtil.ShowFileInputFromComponent(component)).FileBrowser.Single();
+
+            Assert.Equal("pom.xml FILE /pom.xml", Describe(new[] { node }).Single());
+            Assert.Equal(target, node.Input.workspaceId);
+        }
+
+        [Fact]
         public void TheComponentsOfAPendingChangesWorkspaceComeFromItsSyncData()
         {
             WorkspaceSyncDTO sync = new WorkspaceSyncDTO
