@@ -2,6 +2,7 @@ using com.ibm.team.foundation.ui.annotation.handler;
 using com.ibm.team.foundation.ui.annotation.marker;
 using com.ibm.team.foundation.ui.annotation.utils;
 using com.ibm.team.RTC.NET.diagnostic;
+using com.ibm.team.scm.common;
 using Microsoft.VisualStudio;
 using Microsoft.VisualStudio.Shell;
 using Microsoft.VisualStudio.Shell.Interop;
@@ -25,6 +26,8 @@ namespace com.ibm.team.foundation.ui.annotation
     [ProvideLoadKey("Standard", "1.0.0.0", "RTCAnnotation", "IBM", 1)]
     //Provide the ID (GUID) of the last added service (See: Advanced Topics: 25)
     [ProvideService(typeof(IAnnotationServiceProvider))]
+    [ProvideService(typeof(TextMarkerService))]
+    [ProvideService(typeof(IColorProviderService))]
     //This http://msdn.microsoft.com/library/bb166441.aspx shows how you can host a custom VS package (PkgDef.....)
     [DefaultRegistryRoot(@"Software\Microsoft\VisualStudio\9.0Exp")]
 
@@ -68,9 +71,15 @@ namespace com.ibm.team.foundation.ui.annotation
             IVsShell shellService = GetService(typeof(SVsShell)) as IVsShell;
             if (shellService != null)
             {
-                // The marker and the annotation service are not registered here; that waits until
-                // the shell reports it is not in command-line mode (see OnShellPropertyChange).
+                // The marker and the services are registered once the shell has left its zombie
+                // state (see OnShellPropertyChange). A package loaded after that, when one of its
+                // services is first asked for, hears no change, so it registers them now.
                 ErrorHandler.ThrowOnFailure(shellService.AdviseShellPropertyChanges(this,out cookie));           
+                object zombie;
+                if (ErrorHandler.Succeeded(shellService.GetProperty((int)__VSSPROPID.VSSPROPID_Zombie, out zombie)) && !(bool)zombie)
+                {
+                    OnShellPropertyChange((int)__VSSPROPID.VSSPROPID_Zombie, false);
+                }
             }                    
         }
 
@@ -99,15 +108,17 @@ namespace com.ibm.team.foundation.ui.annotation
         // the first parameter contains the property id, the second the new value for the property. "Var" must be cast to Bool.
         public int OnShellPropertyChange(int propid, object var)
         {            
-            // Only the command-line-mode property is handled. When it becomes false, the marker
-            // type and the annotation service are added with promotion, and the subscription is
-            // dropped so that registration runs once.
-            if (propid == (int)__VSSPROPID.VSSPROPID_IsInCommandLineMode)
+            // Only the zombie property is handled. When it becomes false, the marker type, the
+            // marker and colour services and the annotation service are added with promotion, and
+            // the subscription is dropped so that registration runs once.
+            if (propid == (int)__VSSPROPID.VSSPROPID_Zombie)
             {
                 if (!(bool)var)
                 {
                     AnnotationTextMarker myMarker = new AnnotationTextMarker();                    
                     ((IServiceContainer)this).AddService(myMarker.GetType(), myMarker, true);
+                    ((IServiceContainer)this).AddService(typeof(TextMarkerService), new TextMarkerService(this), true);
+                    ((IServiceContainer)this).AddService(typeof(IColorProviderService), new MarkerColorService(), true);
                     ((IServiceContainer)this).AddService(typeof(IAnnotationServiceProvider), CreateService, true);
 
                     IVsShell shellService = GetService(typeof(SVsShell)) as IVsShell;

@@ -318,10 +318,10 @@ namespace com.ibm.team.foundation.annotation.handler
                 {
                     comment = ScmCommonConstants.Tooltip_NoComment;
                 }
-                StringBuilder tooltipText = new StringBuilder(ScmCommonConstants.Tooltip_Author + author);
-                tooltipText.Append("\n" + ScmCommonConstants.Tooltip_Date + date);
-                tooltipText.Append("\n" + ScmCommonConstants.Tooltip_Comment + comment);
-                tooltipText.Append("\n" + ScmCommonConstants.Tooltip_Reason + reason);
+                StringBuilder tooltipText = new StringBuilder(String.Format(ScmCommonConstants.Tooltip_Author, author));
+                tooltipText.Append("\n" + String.Format(ScmCommonConstants.Tooltip_Date, date));
+                tooltipText.Append("\n" + String.Format(ScmCommonConstants.Tooltip_Comment, comment));
+                tooltipText.Append("\n" + String.Format(ScmCommonConstants.Tooltip_Reason, reason));
                 return tooltipText.ToString();
             }
             private MarkerHelperObject CreateMarkerHelperObject(int index, Dictionary<string, System.Windows.Media.Color>

@@ -14,6 +14,7 @@ using Microsoft.VisualStudio.Shell.Interop;
 using com.ibm.team.foundation.core.utils;
 using Microsoft.VisualStudio.OLE.Interop;
 using com.ibm.team.RTC.NET.diagnostic;
+using com.ibm.team.scm.common;
 using System.Diagnostics;
 
 namespace com.ibm.team.foundation.ui.annotation.handler
@@ -27,7 +28,7 @@ namespace com.ibm.team.foundation.ui.annotation.handler
         /// Colours one text view from a flat blame list that holds eight strings per source line,
         /// so line j owns entries 8*j to 8*j+7.
         /// </summary>
-        private class AnnotationHelper
+        internal class AnnotationHelper
         {
             private readonly IVsTextView textView;
             private readonly IList<string> blames;
@@ -36,7 +37,7 @@ namespace com.ibm.team.foundation.ui.annotation.handler
 
             private IntPtr handle;
             private Dictionary<string, AnnotationTextMarker> hash;
-            private AnnotationTextMarker[] markers;
+            internal AnnotationTextMarker[] markers;
             private const int NUMBER_OF_PRINT_COLUMNS = 8;
             private bool isTextChangeListenerRegistered;
 
@@ -192,7 +193,7 @@ namespace com.ibm.team.foundation.ui.annotation.handler
 			 * 
 			 * @param blames the output list of the annotator
 			 */
-			private void PrepareMarkers(IList<string> blames, IMarkerClickCallbackHandler annotationClickCallbackHandler)
+			internal void PrepareMarkers(IList<string> blames, IMarkerClickCallbackHandler annotationClickCallbackHandler)
 			{
 				var lineDataCache = LineDataCache.Instance;
 				int nullLines = 0;
@@ -475,7 +476,7 @@ namespace com.ibm.team.foundation.ui.annotation.handler
 		/**
 		 * Event handler for text changes, when text is changes, it decides if it has to re-annotate part or full text
 		 */
-		private class TextChangeListener : IVsTextLinesEvents
+		internal class TextChangeListener : IVsTextLinesEvents
 		{
 		    private readonly AnnotationHelper annotator;
 
@@ -519,7 +520,7 @@ namespace com.ibm.team.foundation.ui.annotation.handler
 		/**
 		 * A range of lines, both ends included
 		 */
-		private class LineRange
+		internal class LineRange
 		{
 		    public int BeginLine { get; private set; }
 

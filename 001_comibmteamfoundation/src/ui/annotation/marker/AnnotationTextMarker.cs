@@ -6,6 +6,7 @@ using Microsoft.VisualStudio;
 using Microsoft.VisualStudio.TextManager.Interop;
 using Microsoft.VisualStudio.OLE.Interop;
 using com.ibm.team.RTC.NET.diagnostic;
+using com.ibm.team.scm.common;
 using com.ibm.team.foundation.ui.annotation.utils;
 using com.ibm.team.foundation.ui.annotation.resources;
 using Microsoft.VisualStudio.Shell;
@@ -68,7 +69,7 @@ namespace com.ibm.team.foundation.ui.annotation.marker
             {
                 // The flags are combined as int, and unchecked lets the result be cast to uint
                 // even when the sign bit is set.
-                pdwVisualFlags = (uint)((int)MARKERVISUAL.MV_CONTEXT_MENU | (int)MARKERVISUAL.MV_TIP_FOR_BODY);
+                pdwVisualFlags = (uint)((int)MARKERVISUAL.MV_CONTEXT_CONTRIBUTION_FOR_BODY | (int)MARKERVISUAL.MV_TIP_FOR_BODY);
             }
             return VSConstants.S_OK;                   
         }

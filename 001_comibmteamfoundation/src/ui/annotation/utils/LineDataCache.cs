@@ -20,7 +20,7 @@ namespace com.ibm.team.foundation.ui.annotation.utils
         /// Keyed by the text view's window handle, so each editor window keeps its own
         /// line-to-colour map. Entries stay until ClearCache is called for that handle.
         /// </summary>
-        private readonly Dictionary<IntPtr, Dictionary<int, Color>> windowFrameCache = new Dictionary<IntPtr, Dictionary<int, Color>>();
+        internal readonly Dictionary<IntPtr, Dictionary<int, Color>> windowFrameCache = new Dictionary<IntPtr, Dictionary<int, Color>>();
 
         public void AddColorForLine(IntPtr frame, int line, Color color)
         {
@@ -110,7 +110,7 @@ namespace com.ibm.team.foundation.ui.annotation.utils
             }
         }
 
-        private class Range
+        internal class Range
         {
             public int BeginLine
             {
@@ -179,7 +179,7 @@ namespace com.ibm.team.foundation.ui.annotation.utils
                 }
                
                 IVsEnumHiddenRegions IEnumRegions;
-                hiddenTextSession.EnumHiddenRegions(0, 0, tsArr, out IEnumRegions);
+                hiddenTextSession.EnumHiddenRegions(0, IntPtr.Zero, tsArr, out IEnumRegions);
                 
                 uint count;            
                 IEnumRegions.GetCount(out count);                       
@@ -224,7 +224,7 @@ namespace com.ibm.team.foundation.ui.annotation.utils
             return potentialLineNumber;
         }
 
-        private bool InnerCollapsedRegion(IEnumerable<Range> collapsed, Range r)
+        internal bool InnerCollapsedRegion(IEnumerable<Range> collapsed, Range r)
         {                        
             foreach (Range otherRange in collapsed)
             {
@@ -242,7 +242,7 @@ namespace com.ibm.team.foundation.ui.annotation.utils
         /// Each range hides End minus Begin lines, because its first line stays visible. For
         /// example, row 10 with one region from 3 to 7 gives plus 4, so the buffer line is 14.
         /// </summary>
-        private int CountCollapsedLinesBeforeThis(int linenumber, IEnumerable<Range> collapsedRanges)
+        internal int CountCollapsedLinesBeforeThis(int linenumber, IEnumerable<Range> collapsedRanges)
         {             
             int plus = 0;
             foreach (Range r in collapsedRanges)

@@ -1,5 +1,5 @@
 #define CODE_ANALYSIS
-namespace com.ibm.team.foundation.ui.annotation.marker
+namespace com.ibm.team.foundation.annotation.marker
 {
     using System;
     using System.Collections.Generic;
