@@ -26,6 +26,12 @@ namespace com.ibm.team.repository {
         /// </summary>
         [DataMember(Name = "infoURL")]
         public string InfoURL { get; set; }
+
+        /// <summary>
+        /// A page where the licence can be bought.
+        /// </summary>
+        [DataMember(Name = "buyURL")]
+        public string BuyURL { get; set; }
     }
 
     /// <summary>

@@ -30,11 +30,11 @@ namespace com.ibm.team.process.ui
         {
             // A logged-out repository is logged in first; the wizard opens only if that login
             // leaves it in the LOGGED_IN state.
-            if (repository.State != TeamRepositoryState.LOGGED_IN)
+            if (repository.State != TeamRepositoryState.STATE_LOGGED_IN)
             {
                 RepositoryConnectionUtils.Login(parentControl, repository);
             }
-            if (repository.State == TeamRepositoryState.LOGGED_IN)
+            if (repository.State == TeamRepositoryState.STATE_LOGGED_IN)
             {
                 ConnectToProjectAreaWizardController wzController = new ConnectToProjectAreaWizardController(parentControl, repository);
                 wzController.Show();

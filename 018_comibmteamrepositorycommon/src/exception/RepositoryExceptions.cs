@@ -8,7 +8,7 @@ namespace com.ibm.team.repository.common.exception {
     /// The server wants the user to log in (again): there is no session, or it has ended.
     /// </summary>
     [Serializable]
-    public class AuthenticationRequiredException : TeamRepositoryException {
+    public class AuthenticationRequiredException : RepositoryConnectionException {
         public AuthenticationRequiredException() : base(RepositoryCommonResources.AuthenticationRequired) { }
 
         public AuthenticationRequiredException(Exception cause) : base(RepositoryCommonResources.AuthenticationRequired, cause) { }

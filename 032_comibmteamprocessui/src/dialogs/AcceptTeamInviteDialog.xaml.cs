@@ -338,7 +338,7 @@ namespace com.ibm.team.process.ui.dialogs
             string repositoryHostname;
             int repositoryPort;
             RepositoryParseResult parseResult = RepositoryUtils.ParseRepositoryURI(_repositoryURI, out repositoryHostname, out repositoryPort);
-            if (parseResult != RepositoryParseResult.RP_OK)
+            if (parseResult != RepositoryParseResult.NO_ERROR)
             {
                 _Text_Block_Message.Visibility = Visibility.Hidden;
                 _Text_Block_Error.Visibility = Visibility.Visible;

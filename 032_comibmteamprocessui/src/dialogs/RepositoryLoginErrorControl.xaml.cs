@@ -8,7 +8,6 @@ namespace com.ibm.team.process.ui.dialogs
 
 	using com.ibm.team.repository.common;
 	using com.ibm.team.repository.client;
-	using com.ibm.team.RTC.RepositoryConnectionSettingsAPI;
 	using com.ibm.team.process.ui.authentication;
 	using com.ibm.team.process.ui.resources;
 	

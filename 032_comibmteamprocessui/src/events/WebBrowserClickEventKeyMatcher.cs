@@ -2,17 +2,11 @@ using System;
 using System.Windows.Controls;
 using System.Windows.Media.Animation;
 using System.Windows;
-using mshtml;
 using com.ibm.team.repository.client;
 using com.ibm.team.process.ui.web;
 using com.ibm.team.repository.common;
 using Microsoft.VisualStudio.Shell;
-using com.ibm.team.process.ui.usercontrols.bar;
-using com.ibm.team.process.ui.usercontrols.grid;
-using com.ibm.team.repository.common.json;
-using com.ibm.team.repository.common.content;
 using com.ibm.team.process.common;
-using com.ibm.team.foundation.common.text;
 
 namespace com.ibm.team.process.ui.events
 {

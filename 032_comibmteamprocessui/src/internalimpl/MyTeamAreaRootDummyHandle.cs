@@ -1,6 +1,4 @@
-using com.ibm.team.process.ui.provider;
 using com.ibm.team.foundation.ui;
-using com.ibm.team.foundation.common.text;
 using com.ibm.team.process.ui.utils;
 
 namespace com.ibm.team.process.ui.internalimpl

@@ -3,8 +3,6 @@ using com.ibm.team.foundation.ui;
 using System.Windows.Media.Animation;
 using System.Windows;
 using System.Windows.Threading;
-using com.ibm.team.foundation.ui.attribute;
-using com.ibm.team.process.ui.provider;
 
 namespace com.ibm.team.process.ui.internalimpl
 {
@@ -19,6 +17,7 @@ namespace com.ibm.team.process.ui.internalimpl
         /// </summary>
         private TATreeItemType type;
         private Uri overlay1;
+        private string tooltip;
 
         // repo state
         private bool repoLoggingIn = false;
@@ -66,6 +65,15 @@ namespace com.ibm.team.process.ui.internalimpl
         {
             get { return type; }
             set { this.type = value; }
+        }
+
+        /// <summary>
+        /// Text shown when the pointer rests on the item, such as the repository's state.
+        /// </summary>
+        public string Tooltip
+        {
+            get { return tooltip; }
+            set { this.tooltip = value; OnPropertyChanged("Tooltip"); }
         }
 
         /// <summary>

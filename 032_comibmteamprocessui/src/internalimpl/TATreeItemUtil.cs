@@ -6,24 +6,14 @@ using Microsoft.VisualStudio;
 
 using Win32 = com.ibm.team.process.ui;
 using com.ibm.team.repository.common;
-using com.ibm.team.repository.common.services;
 using com.ibm.team.process.common;
-using com.ibm.team.process.common.advice;
 using com.ibm.team.process.client;
 using com.ibm.team.process.ui.usercontrols;
 using com.ibm.team.repository.common.transport;
 using com.ibm.team.repository.client;
-using com.ibm.team.repository.transport.client;
-using com.ibm.team.repository.recommended.dto;
-using com.ibm.team.process.ui.usercontrols.treeitems.workitemquerytreeitem;
-using com.ibm.team.process.client.operations;
-using com.ibm.team.repository.service.rest.serialize;
-using com.ibm.team.jazz.json.serialize;
-using com.ibm.team.repository.client.web;
 using System.Windows.Forms;
 using com.ibm.team.process.ui.usercontrols.processareapicker;
 using com.ibm.team.foundation.ui;
-using com.ibm.team.foundation.ui.usercontrols.autoscrollcontainer.BrowserCtrl;
 
 
 namespace com.ibm.team.process.ui.internalimpl

@@ -414,7 +414,7 @@ namespace com.ibm.team.process.ui.richhover
                 if (managingTeamRepository != null)
                 {
                     // Ensure the team repository is connected.
-                    if (managingTeamRepository.State == TeamRepositoryState.LOGGED_IN)
+                    if (managingTeamRepository.State == TeamRepositoryState.STATE_LOGGED_IN)
                     {
                         result = managingTeamRepository;
                     }

@@ -7,12 +7,9 @@ namespace com.ibm.team.process.ui.usercontrols
 	using com.ibm.team.process.ui.itemssources;
 	using com.ibm.team.repository;
 	using com.ibm.team.foundation.ui;
-	using com.ibm.team.RTC.NET.native.process;
 	using com.ibm.team.repository.common;
 	using com.ibm.team.process.ui.resources;
 	using com.ibm.team.process.ui.dialogs;
-	using com.ibm.team.RTC.NET.libutil;
-	using com.ibm.team.process.ui.utility;
 	using System.Diagnostics;
 	using com.ibm.team.RTC.NET.diagnostic;
 

@@ -245,11 +245,11 @@ namespace com.ibm.team.process.ui.usercontrols
 					if ( rce != null )
 					{
 						ITeamRepository repository = ( (AuthenticationRequiredException)rce ).Repository;
-						repository.State = TeamRepositoryState.CONNECTING;
-						repository.ErrorState = TeamRepositoryErrorState.AUTHENTICATION_REQUIRED;
+						repository.State = TeamRepositoryState.STATE_LOGGING_IN;
+						repository.ErrorState = TeamRepositoryErrorState.ERROR_STATE_AUTH_REQUIRED;
 						RepositoryConnectionUtils.Login ( parent, repository );
 
-						if ( repository != null && repository.State == TeamRepositoryState.CONNECTED )
+						if ( repository != null && repository.State == TeamRepositoryState.STATE_LOGGED_IN )
 						{
 							ScheduleSearch ();
 						}

@@ -5,7 +5,6 @@ using System.Windows.Media.Media3D;
 
 using com.ibm.team.foundation.core.utils;
 using com.ibm.team.foundation.preference.data;
-using com.ibm.team.process.common.rest.session;
 using com.ibm.team.process.ui.web;
 using com.ibm.team.repository.common;
 using com.ibm.team.repository.service.rest.internalimpl;
@@ -22,7 +21,7 @@ namespace com.ibm.team.process.ui.utils
         /// </summary>
         public static CookieCollection GetRepositorySessionCookies(ITeamRepository repository)
         {
-            if (repository.State == TeamRepositoryState.LOGGED_IN)
+            if (repository.State == TeamRepositoryState.STATE_LOGGED_IN)
             {
                 RepositoryHttpSession session = RepositoryRestServiceProxy.DefaultInstance.GetCurrentSessionForRepository(repository);
                 if (session != null && session.CC != null)
@@ -55,7 +54,7 @@ namespace com.ibm.team.process.ui.utils
                 else
                 {
                     // If the web UI service is not available, nothing is opened.
-                    IWebUIProvider webuiProviderService = Package.GetGlobalService(typeof(SWebUIProvider)) as IWebUIProvider;
+                    IVisualStudioWebUIProvider webuiProviderService = Package.GetGlobalService(typeof(SWebUIProvider)) as IVisualStudioWebUIProvider;
                     if (webuiProviderService != null)
                     {
                         webuiProviderService.OpenWebURL(uri);
@@ -78,7 +77,7 @@ namespace com.ibm.team.process.ui.utils
                 }
                 else
                 {
-                    IWebUIProvider webuiProviderService = Package.GetGlobalService(typeof(SWebUIProvider)) as IWebUIProvider;
+                    IVisualStudioWebUIProvider webuiProviderService = Package.GetGlobalService(typeof(SWebUIProvider)) as IVisualStudioWebUIProvider;
                     if (webuiProviderService != null)
                     {
                         webuiProviderService.OpenWebURL(uri, title, key);

@@ -11,6 +11,7 @@ using com.ibm.team.foundation.common.util;
 using com.ibm.team.foundation.core.operationrunner;
 using com.ibm.team.foundation.dtos;
 using com.ibm.team.repository.common;
+using com.ibm.team.repository.common.exception;
 using com.ibm.team.repository.common.transport;
 using com.ibm.team.repository.common.util;
 using com.ibm.team.repository.transport;
@@ -83,6 +84,12 @@ namespace com.ibm.team.repository.service.rest.internalimpl
             }
             catch (Exception e)
             {
+                // The caller can log in again to the repository that refused the call.
+                RepositoryConnectionException refused = e as RepositoryConnectionException;
+                if (refused != null && refused.Repository == null)
+                {
+                    refused.Repository = repository;
+                }
                 return new ReturnMessage(e, mc);
             }
         }

@@ -213,7 +213,7 @@ namespace com.ibm.team.process.ui.web
             }
             catch (AuthenticationRequiredException)
             {
-                if (repository.State == TeamRepositoryState.LOGGED_IN && repository.ConnectionInfo.UserName != null && repository.ConnectionInfo.Password != null)
+                if (repository.State == TeamRepositoryState.STATE_LOGGED_IN && repository.ConnectionInfo.UserName != null && repository.ConnectionInfo.Password != null)
                 {
                     repository.ReAuthenticate();
                     

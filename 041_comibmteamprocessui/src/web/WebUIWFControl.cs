@@ -7,10 +7,10 @@ using System.Runtime.InteropServices;
 using System.Windows.Forms;
 using System.Web;
 using com.ibm.team.process.ui.events;
+using com.ibm.team.process.ui.utils;
 using com.ibm.team.repository.client;
 using com.ibm.team.process.ui.authentication;
 using com.ibm.team.process.ui.resources;
-using mshtml;
 using com.ibm.team.repository.common;
 using com.ibm.team.repository.common.exception;
 using com.ibm.team.RTC.NET.diagnostic;
@@ -119,20 +119,19 @@ namespace com.ibm.team.process.ui.web
             if (el != null)
             {
                 // Only anchor elements are handled; clicks on anything else proceed normally.
-                mshtml.HTMLAnchorElement element = el.DomElement as mshtml.HTMLAnchorElement;
+                // (The anchor and its href are read through HtmlElement: no mshtml interop.)
                 // Navigation is cancelled only when the href and document URL are non-empty and
                 // RaiseClickedEvent returns true. The repository URL passed may be null when the
                 // page is outside managed repositories.
-                if (element != null)
+                if (string.Equals(el.TagName, "A", StringComparison.OrdinalIgnoreCase))
                 {
                     // we really don't want to do the navigation to the URL, it will cause a POST to the
                     // server (application/json) and it will fail...
-                    if ((!string.IsNullOrEmpty(((DispHTMLAnchorElement)element).href)) &&
+                    if ((!string.IsNullOrEmpty(el.GetAttribute("href"))) &&
                         (!string.IsNullOrEmpty(documentURI)) &&
                         (WebBrowserEventMediator.DefaultInstance.RaiseClickedEvent(el,
                                                                                      GetRepoURL(documentURI),
-                                                                                     ((DispHTMLAnchorElement)
-                                                                                      element).href)))
+                                                                                     el.GetAttribute("href"))))
                         e.ReturnValue = false;
                 }
             }
@@ -250,7 +249,7 @@ namespace com.ibm.team.process.ui.web
             }
             catch (AuthenticationRequiredException)
             {
-                if (repository.State == TeamRepositoryState.LOGGED_IN &&
+                if (repository.State == TeamRepositoryState.STATE_LOGGED_IN &&
                     repository.ConnectionInfo.UserName != null &&
                     repository.ConnectionInfo.Password != null)
                 {
@@ -306,7 +305,7 @@ namespace com.ibm.team.process.ui.web
             catch (Exception e)
             {
                 RTCTrace.Msg(System.Diagnostics.TraceLevel.Error, "Exception during evaluating and setting session cookies");
-                RTCTrace.Exception(e);
+                RTCTrace.Msg(System.Diagnostics.TraceLevel.Error, e);
             }
         }
 

@@ -1,4 +1,5 @@
 using com.ibm.team.foundation.core.operationrunner;
+using com.ibm.team.process.client;
 using com.ibm.team.process.@internal.common.rest;
 using com.ibm.team.repository.common;
 using com.ibm.team.repository.service.rest.internalimpl;
@@ -6,12 +7,13 @@ using com.ibm.team.repository.service.rest.internalimpl;
 namespace com.ibm.team.process.client.internalimpl
 {
     /// <summary>
-    /// Stateless singleton over the process REST service; every call looks up the service again
-    /// for the given repository, so one instance serves every connection.
+    /// Singleton over the process REST service; every call looks up the service again for the
+    /// given repository, so one instance serves every connection. It also keeps the project areas
+    /// the user connected to (ProcessClient.Connections.cs).
     /// </summary>
-    public class ProcessClient
+    public partial class ProcessClient : IProcessClient
     {
-        private static readonly ProcessClient instance = new ProcessClient();
+        private static readonly ProcessClient instance = new ProcessClient(null);
 
         public static ProcessClient DefaultInstance
         {
@@ -21,10 +23,6 @@ namespace com.ibm.team.process.client.internalimpl
         public static ProcessClient GetInstance()
         {
             return instance;
-        }
-
-        private ProcessClient()
-        {
         }
 
         private static IProcessRestService GetProcessRestService(ITeamRepository repository)

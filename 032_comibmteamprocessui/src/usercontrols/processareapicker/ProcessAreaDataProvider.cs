@@ -7,15 +7,11 @@ using com.ibm.team.repository.common;
 using com.ibm.team.process.client;
 using com.ibm.team.process.common;
 using com.ibm.team.foundation.core.operationrunner;
-using com.ibm.team.repository.common.model;
 using com.ibm.team.process.ui.resources;
-using com.ibm.team.process.client.dto;
 using System.Windows;
 using System.Windows.Controls;
 using System.Diagnostics;
-using com.ibm.team.repository.common.model.selection;
 using com.ibm.team.repository.client;
-using com.ibm.team.repository.client.selectors;
 using com.ibm.team.foundation.ui.usercontrols;
 using com.ibm.team.foundation.ui.operationrunner;
 using com.ibm.team.RTC.NET.diagnostic;
@@ -78,7 +74,7 @@ namespace com.ibm.team.process.ui.usercontrols.processareapicker
                     SubProgressMonitor cc = new SubProgressMonitor(monitor, 100 / repositories.Count);
                     // Repositories that are not logged in contribute no items, and their share of
                     // the work is never reported.
-                    if (t.State == TeamRepositoryState.LOGGED_IN)
+                    if (t.State == TeamRepositoryState.STATE_LOGGED_IN)
                     {
                         SubProgressMonitor pr = new SubProgressMonitor(cc, 50);
                         List<ProjectAreaWorkingCopy> prjAreas = GetProjectAreas(t, pr);
@@ -121,7 +117,7 @@ namespace com.ibm.team.process.ui.usercontrols.processareapicker
         }
         private List<ProjectAreaWorkingCopy> GetProjectAreas(ITeamRepository selectedRepository, IProgressMonitor monitor)
         {
-            if (selectedRepository.State == TeamRepositoryState.LOGGED_IN)
+            if (selectedRepository.State == TeamRepositoryState.STATE_LOGGED_IN)
             {
                 return processClient.GetConnectedProjectAreas(selectedRepository);
             }

@@ -5,16 +5,11 @@ using com.ibm.team.foundation.ui;
 using com.ibm.team.process.client;
 using com.ibm.team.repository.client;
 using com.ibm.team.repository.common;
-using com.ibm.team.repository.common.content;
 using com.ibm.team.process.common;
 using com.ibm.team.process.ui.resources;
-using com.ibm.team.repository.common.json.util;
 using com.ibm.team.repository.service;
-using com.ibm.team.repository.common.service;
 using com.ibm.team.foundation.ui.operationrunner;
 using com.ibm.team.foundation.core.operationrunner;
-using com.ibm.team.process.client.provider;
-using com.ibm.team.repository.common.provider;
 using com.ibm.team.process.@internal.common.rest;
 
 namespace com.ibm.team.process.ui.usercontrols.processareapicker

@@ -1,6 +1,5 @@
 using System;
 using com.ibm.team.foundation.ui;
-using com.ibm.team.RTC.NET.util;
 using com.ibm.team.process.common;
 
 namespace com.ibm.team.process.ui.usercontrols.processareapicker

@@ -8,12 +8,10 @@ using com.ibm.team.process.client.internalimpl;
 using com.ibm.team.process.common;
 using com.ibm.team.repository;
 using com.ibm.team.repository.common;
-using com.ibm.team.process.ui.util;
 using System.Diagnostics;
 using com.ibm.team.foundation.core.operationrunner;
 using com.ibm.team.RTC.NET.diagnostic;
 using com.ibm.team.process.ui.resources;
-using com.ibm.team.process.common.rest;
 using com.ibm.team.process.@internal.common.rest;
 
 namespace com.ibm.team.process.ui.usercontrols.userteamareapicker
@@ -86,7 +84,7 @@ namespace com.ibm.team.process.ui.usercontrols.userteamareapicker
                     // skips the loop, so there is no division by zero.
                     IProgressMonitor subMonitor = new SubProgressMonitor(monitor, 100 / repositories.Count);
 
-                    if (repo.State == TeamRepositoryState.LOGGED_IN)
+                    if (repo.State == TeamRepositoryState.STATE_LOGGED_IN)
                     {
                         IProgressMonitor subMonitor2 = new SubProgressMonitor(subMonitor, 50);
                         List<ProjectAreaWorkingCopy> projareas = GetProjectAreas(repo, subMonitor2);
@@ -124,7 +122,7 @@ namespace com.ibm.team.process.ui.usercontrols.userteamareapicker
         ///</summary>
         private List<ProjectAreaWorkingCopy> GetProjectAreas(ITeamRepository selectedRepository, IProgressMonitor monitor)
         {
-            if (selectedRepository.State == TeamRepositoryState.LOGGED_IN)
+            if (selectedRepository.State == TeamRepositoryState.STATE_LOGGED_IN)
             { 
                 return processClient.GetConnectedProjectAreas(selectedRepository);
             }

@@ -87,13 +87,13 @@ namespace com.ibm.team.process.ui.wizards.connecttoprojectarea
                 data.IsCreateNewRepository = false;
                 if (data.SelectedRepository.Handle != null)
                 {
-                    if (data.SelectedRepository.Handle.State != TeamRepositoryState.LOGGED_IN)
+                    if (data.SelectedRepository.Handle.State != TeamRepositoryState.STATE_LOGGED_IN)
                     {
                         // Login may change the handle's state, so the state is checked again below
                         // instead of assuming success.
                         RepositoryConnectionUtils.Login(Parent, data.SelectedRepository.Handle);
                     }
-                    if (data.SelectedRepository.Handle.State == TeamRepositoryState.LOGGED_IN)
+                    if (data.SelectedRepository.Handle.State == TeamRepositoryState.STATE_LOGGED_IN)
                     {
                         NavigationService.Navigate(Controller.CreateNextPage(this));
                     }

@@ -7,7 +7,6 @@ namespace com.ibm.team.process.ui.wizards.connecttoprojectarea
 	
 	using Microsoft.VisualStudio.PlatformUI;
 	
-	using com.ibm.team.foundation.ui.controls;
 	using com.ibm.team.foundation.ui.wizards;
 	using com.ibm.team.foundation.ui.usercontrols;
 	using com.ibm.team.process.ui.authentication;
@@ -15,7 +14,6 @@ namespace com.ibm.team.process.ui.wizards.connecttoprojectarea
 	using com.ibm.team.repository.client.internalimpl;
 	using com.ibm.team.repository.common;
 	using System.Windows.Threading;
-	using com.ibm.team.RTC.NET.integration;
 	using com.ibm.team.RTC.NET.diagnostic;
 	using com.ibm.team.process.ui.resources;
 

@@ -4,7 +4,6 @@ namespace com.ibm.team.process.ui.wizards.connecttoprojectarea
 	using System.Windows.Controls;
 	
 	using com.ibm.team.foundation.core.operationrunner;
-	using com.ibm.team.foundation.ui.widgets;
 	using com.ibm.team.foundation.ui.wizards;
 	using com.ibm.team.process.client;
 	using com.ibm.team.repository.common;

@@ -5,7 +5,6 @@ using com.ibm.team.RTC.NET.diagnostic;
 using com.ibm.team.foundation.core.operationrunner;
 using com.ibm.team.process.client;
 using System.Web;
-using com.ibm.team.foundation.exceptions;
 using com.ibm.team.process.ui.resources;
 using com.ibm.team.process.common;
 
