@@ -55,14 +55,14 @@ namespace com.ibm.team.process.ui.richhover
 
         private const String TERMS_NS = "http://purl.org/dc/terms/";
         //XML XPath
-        private const String TITLE_URI = "/jp:CompactRendering/dc:title";
-        private const String ICON_URI = "/jp:CompactRendering/jp:icon/@rdf:resource";
-        private const String SMALL_PREVIEW_URI = "/jp:CompactRendering/jp:smallPreview/@rdf:resource";
-        private const String SMALL_WIDTH_URI = "/jp:CompactRendering/jp:smallPreview/@jp:preferred_width";
-        private const String SMALL_HEIGHT_URI = "/jp:CompactRendering/jp:smallPreview/@jp:preferred_height";
-        private const String LARGE_PREVIEW_URI = "/jp:CompactRendering/jp:largePreview/@rdf:resource";
-        private const String LARGE_WIDTH_URI = "/jp:CompactRendering/jp:largePreview/@jp:preferred_width";
-        private const String LARGE_HEIGHT_URI = "/jp:CompactRendering/jp:largePreview/@jp:preferred_height";
+        private const String TITLE_URI = "//jp:CompactRendering/dc:title";
+        private const String ICON_URI = "//jp:CompactRendering/jp:icon/@rdf:resource";
+        private const String SMALL_PREVIEW_URI = "//jp:CompactRendering/jp:smallPreview/@rdf:resource";
+        private const String SMALL_WIDTH_URI = "//jp:CompactRendering/jp:smallPreview/@jp:preferred_width";
+        private const String SMALL_HEIGHT_URI = "//jp:CompactRendering/jp:smallPreview/@jp:preferred_height";
+        private const String LARGE_PREVIEW_URI = "//jp:CompactRendering/jp:largePreview/@rdf:resource";
+        private const String LARGE_WIDTH_URI = "//jp:CompactRendering/jp:largePreview/@jp:preferred_width";
+        private const String LARGE_HEIGHT_URI = "//jp:CompactRendering/jp:largePreview/@jp:preferred_height";
 
         // OAUTH REQUIRED
         // {"oauthRequired":"true","token":"<token>"}}]

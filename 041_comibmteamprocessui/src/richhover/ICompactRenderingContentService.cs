@@ -1,9 +1,13 @@
+using com.ibm.team.repository.common.transport;
+using com.ibm.team.foundation.dtos;
+
 namespace com.ibm.team.process.ui.richhover
 {
 	/// <summary>
 	/// Encapsulation for both the aggregator and  plain google aggregator...
 	/// </summary>
-	public interface ICompactRenderingContentService
+	[RestServiceName("com.ibm.team.repository.service.compacts.ICompactRenderingContentService")]
+	public interface ICompactRenderingContentService : ITeamModelledRestService
 	{
 		/// <summary>
 		/// The second overload also passes a cookie and OAuth token values.
