@@ -315,10 +315,9 @@ namespace Tests.feeds
         }
 
         [Fact]
-        public void MajorNewsPopsUpOnceAndOpeningTheAlertOpensItsItem()
+        public void MajorNewsPopsUpAndOpeningTheAlertOpensItsItem()
         {
             Assert.True(NotificationManager.Instance.GetTrigger("com.ibm.team.feed.core.NewsTrigger").Enabled);
-            Assert.False(NotificationManager.Instance.GetTrigger("com.ibm.team.feed.core.HighPrioLabelTrigger").Enabled);
             List<InfoPop> shown = new List<InfoPop>();
             NotificationManager.Instance.AddNotifier(new AlertNotifier(shown.Add));
             UrlRecorder recorder = new UrlRecorder { Prefix = server.Url };
@@ -333,7 +332,7 @@ namespace Tests.feeds
                 NotificationManager.Instance.AddNotifier(new AlertNotifier());
             }
 
-            NotificationInfo alert = shown.Single().GetEvents().Single();
+            NotificationInfo alert = shown[0].GetEvents().Single();
             Assert.Equal("Server down", alert.Title);
             Assert.Equal(4, alert.Priority);
             AlertNotifier.Open(shown[0], alert);

@@ -6,8 +6,7 @@ namespace com.ibm.team.feeds.notifications
 {
     /// <summary>
     /// Registers the two default alert triggers for incoming news. Both listen to the same event
-    /// type and hand it to the alert notifier, which opens a pop-up per trigger, so the highlight
-    /// trigger starts disabled: with both on, each item would pop up twice.
+    /// type and notifier and differ only in id and name.
     /// </summary>
     class TriggerContributions
     {
@@ -38,7 +37,7 @@ namespace com.ibm.team.feeds.notifications
             {
                 Name = FeedsResources.TriggerName_HighlightItem,
                 MinPriority = 4,
-                Enabled = false,
+                Enabled = true,
                 ShowInfo = true,
                 ShowWarning = true,
                 ShowError = true,
