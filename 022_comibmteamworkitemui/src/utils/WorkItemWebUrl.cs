@@ -5,7 +5,6 @@ namespace com.ibm.team.workitem.ui.utils
 	using global::System.Collections.Generic;
 	using com.ibm.team.process.common;
 	using com.ibm.team.repository.common;
-	using com.ibm.team.workitem.common.model;
 	using com.ibm.team.workitem.web.location;
 
 	/// <summary>

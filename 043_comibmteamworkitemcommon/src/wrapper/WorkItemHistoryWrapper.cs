@@ -1,10 +1,7 @@
 using System;
 
-using com.ibm.team.workitem.common.web;
-using com.ibm.team.workitem.common.web.location;
-using com.ibm.team.workitem.common.processConfigurations;
-using com.ibm.team.workitem.common.vsoperaion;
-using com.ibm.team.workitem.common.vsoperaion.impl;
+using com.ibm.team.workitem.web.location;
+using com.ibm.team.workitem.ui.utils;
 
 using com.ibm.team.repository.common;
 
