@@ -52,11 +52,13 @@ using com.ibm.team.foundation.core.tracing;
             // The hour is 24-hour and the month comes first, for example 03/07/2014 14:05:09.
             string strDate = DateTime.Now.ToString("MM/dd/yyyy HH:mm:ss");
             string prefix = strDate + " " + assemblyName.Name;
+            Trace.WriteLineIf(swich.Level >= level || Logger.DefaultInstance.LastKnownTraceSwitch.Level >= level || level == TraceLevel.Error, s, prefix);
         }
 
 		 internal static void Msg(TraceLevel level, object o) {
             string strDate = DateTime.Now.ToString("MM/dd/yyyy HH:mm:ss");
             string prefix = strDate + " " + assemblyName.Name;
+            Trace.WriteLineIf(swich.Level >= level || Logger.DefaultInstance.LastKnownTraceSwitch.Level >= level || level == TraceLevel.Error, o, prefix);
         }
 
         #endregion

@@ -38,11 +38,12 @@ namespace com.ibm.team.process.ui.teamcentral.view
 		}
 
 		/// <summary>
-		/// Loaded can fire again each time the control re-enters the visual tree, and each time it
-		/// starts another load.
+		/// Loaded can fire again each time the control re-enters the visual tree; the sections are
+		/// loaded on the first only, so they are not added twice.
 		/// </summary>
 		private void TeamCentralUserControl_Loaded(object sender, RoutedEventArgs e)
 		{
+			this.Loaded -= TeamCentralUserControl_Loaded;
 			VsStatusbarProgressViewer viewer = new VsStatusbarProgressViewer(this, TeamCentralResources.TeamCentralUserControl_Loading);
 			OperationRunner<SectionCollection, List<ExpanderItem>> runner = new OperationRunner<SectionCollection, List<ExpanderItem>>(viewer);
 			// The loader gets the same collection that is bound as DataContext, so added sections
