@@ -179,7 +179,7 @@ namespace com.ibm.team.build.data
                             treeItem.Parent = parent;
                             treeItem.Handle = engine;
                             treeItem.Icon =
-                                    engine.EngineStatus == BuildEngineStatusType.WARN
+                                    engine.EngineStatus == BuildEngineStatusType.WARNING
                                             ? BuildImageCollection.GetImageUri(BuildImageCollection.BUILD_ENGINE_WARN_ICON)
                                             : BuildImageCollection.GetImageUri(BuildImageCollection.BUILD_ENGINE_ICON);
                             treeItems.Add(treeItem);

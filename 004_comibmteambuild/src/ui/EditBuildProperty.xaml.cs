@@ -5,17 +5,10 @@ using System.Windows.Input;
 using com.ibm.team.build.client.wrappers;
 using com.ibm.team.build.common;
 using com.ibm.team.build.common.model;
-using com.ibm.team.build.menucontributions.RequestBuildProvider;
-using com.ibm.team.foundation.client.util;
-using com.ibm.team.foundation.feeds.client;
-using com.ibm.team.foundation.feeds.client.@internal;
-using com.ibm.team.foundation.feeds.dto.@internal;
-using com.ibm.team.foundation.ui.activities;
+using static com.ibm.team.build.menucontributions.RequestBuildProvider;
 using com.ibm.team.foundation.ui.wpf;
 using com.ibm.team.repository.client;
 using com.ibm.team.repository.common;
-using com.ibm.team.repository.common.query;
-using com.ibm.team.repository.common.query.ast;
 using WPFUtil = com.ibm.team.foundation.ui.wpf.WPFUtil;
 
 namespace com.ibm.team.build.ui
@@ -94,7 +87,7 @@ namespace com.ibm.team.build.ui
 		private void EditHiddenProperty(object sender, RoutedEventArgs e)
 		{
 			var inputHiddenPropValueDialog = new InputHiddenPropValue();
-			inputHiddenPropValueDialog.ShowModalDialog();
+			WPFUtil.ShowModalDialog(inputHiddenPropValueDialog);
 			if ((inputHiddenPropValueDialog.DialogResult != null) && ((bool)inputHiddenPropValueDialog.DialogResult) )
 			{
 				this.hiddenPropertyValue = inputHiddenPropValueDialog.GetHiddenPropertyValue();
@@ -143,7 +136,7 @@ namespace com.ibm.team.build.ui
 								buildPropValue, internalPropertyValue,
                                  buildPropertyCtrl.propDescriptionText.Text, 
 								 bpData.Kind, null, null)
-				        { Status = BuildPropertyStatus.StatusEdited };
+				        { Status = BuildPropertyStatus.MODIFY };
 		}
 
 		#endregion

@@ -3,9 +3,7 @@ using System.Windows.Controls;
 using com.ibm.team.build.client.wrappers;
 using com.ibm.team.build.menucontributions;
 using com.ibm.team.repository.common;
-using com.ibm.team.build.@internal.common;
 using com.ibm.team.foundation.ui.wpf;
-using com.ibm.team.foundation.web;
 
 namespace com.ibm.team.build.ui
 {
@@ -87,7 +85,7 @@ namespace com.ibm.team.build.ui
                 internalPropertyValue = this.buildPropertyCtrl.propValueText.Text;
             }
             // The edited property is always marked as added, whatever it was before.
-            return new BuildPropertyData(this.buildPropertyCtrl.propNameText.Text, this.buildPropertyCtrl.propValueText.Text, internalPropertyValue, this.buildPropertyCtrl.propDescriptionText.Text, null, null, null) { Status = BuildPropertyStatus.ADDED };
+            return new BuildPropertyData(this.buildPropertyCtrl.propNameText.Text, this.buildPropertyCtrl.propValueText.Text, internalPropertyValue, this.buildPropertyCtrl.propDescriptionText.Text, null, null, null) { Status = BuildPropertyStatus.ADD };
 		}
 	}
 }

@@ -5,8 +5,6 @@ using com.ibm.team.build.client.wrappers;
 using com.ibm.team.build.common;
 using com.ibm.team.build.common.model;
 using com.ibm.team.repository.common;
-using com.ibm.team.repository.common.query;
-using com.ibm.team.repository.common.query.ast;
 
 namespace com.ibm.team.build.ui
 {

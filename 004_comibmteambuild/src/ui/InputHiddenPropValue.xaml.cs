@@ -2,8 +2,6 @@ using System;
 using System.Windows;
 using System.Windows.Controls;
 using com.ibm.team.build.common.model;
-using com.ibm.team.build.@internal.common.model;
-using com.ibm.team.build.@internal.ui.UiUtils;
 
 namespace com.ibm.team.build.ui {
     /// <summary>

@@ -7,8 +7,8 @@ using com.ibm.team.foundation.core.io;
 using com.ibm.team.foundation.ui;
 using com.ibm.team.foundation.ui.wpf;
 using com.ibm.team.RTC.NET.diagnostic;
-using FolderBrowserDialog = com.ibm.team.foundation.ui.dialogs.FolderBrowserDialog;
-using InputDialog = com.ibm.team.foundation.ui.dialogs.InputDialog;
+using FolderBrowserDialog = System.Windows.Forms.FolderBrowserDialog;
+using InputDialog = com.ibm.team.foundation.ui.wpf.InputDialog;
 using MessageBox = System.Windows.MessageBox;
 
 namespace com.ibm.team.build.util
@@ -114,7 +114,7 @@ namespace com.ibm.team.build.util
 		public static bool CanOverwriteFile(string filePath)
 		{
 			// Cancel is the default answer; any other button counts as permission to overwrite.
-			MessageBoxResult result = MessageDialog.Warn(
+			MessageBoxResult result = MessageDialog.OkCancel(
 				BuildUIResources.FileSaveWarningTitle,
 				BuildUIResources.FileSaveWarning,
 				MessageBoxResult.Cancel);

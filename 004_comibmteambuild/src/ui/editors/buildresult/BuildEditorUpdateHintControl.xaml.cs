@@ -1,7 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
 
-using FoundationUIResources = com.ibm.team.foundation.ui.Resources;
 using BuildsUIResources = com.ibm.team.build.resources.BuildUIResources;
 
 using com.ibm.team.RTC.NET.diagnostic;

@@ -22,5 +22,15 @@ namespace com.ibm.team.build.ui.editors.buildresult
         /// Callers off the UI thread use this dispatcher to reach the editor.
         /// </summary>
         Dispatcher GetDispatcher();
+
+        /// <summary>
+        /// Sets the header of the tab whose key is given, e.g. while the tab fetches its data.
+        /// </summary>
+        void SetTabItemHeader(string key, string header);
+
+        /// <summary>
+        /// A tab (the sender) tells that it has loaded its data; the editor then shows or hides it.
+        /// </summary>
+        void OnTabCompletedLoadingEvent(object sender, System.EventArgs e);
     }
 }

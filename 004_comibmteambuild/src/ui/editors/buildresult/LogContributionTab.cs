@@ -3,15 +3,11 @@ using System.Threading;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Threading;
-using com.ibm.team.build.logs;
 using com.ibm.team.build.resources;
-using com.ibm.team.build.ui.editors.api;
 using com.ibm.team.build.util;
 using com.ibm.team.foundation.core.operationrunner;
 using com.ibm.team.foundation.ui.operationrunner;
-using com.ibm.team.RTC.NET.api;
 using com.ibm.team.RTC.NET.diagnostic;
-using com.ibm.team.RTC.util;
 namespace com.ibm.team.build.ui.editors.buildresult
 {
 	/// <summary>

@@ -12,7 +12,6 @@ using com.ibm.team.foundation.core.operationrunner;
 using com.ibm.team.foundation.ui;
 using com.ibm.team.foundation.ui.operationrunner;
 using com.ibm.team.RTC.NET.diagnostic;
-using FoundationUIResources = com.ibm.team.foundation.ui.Resources;
 
 namespace com.ibm.team.build.ui.editors.buildresult
 {

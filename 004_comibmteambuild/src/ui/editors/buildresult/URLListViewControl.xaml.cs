@@ -13,7 +13,6 @@ using com.ibm.team.RTC.NET.diagnostic;
 using UIRegistry = com.ibm.team.foundation.ui.registry;
 using ProcessUIUtils = com.ibm.team.process.ui.utils;
 
-using FoundationUIResources = com.ibm.team.foundation.ui.Resources;
 
 namespace com.ibm.team.build.ui.editors.buildresult
 {

@@ -8,15 +8,12 @@ using com.ibm.team.build.data;
 using com.ibm.team.build.events;
 using com.ibm.team.build.resources;
 using com.ibm.team.build.common;
-using com.ibm.team.build.common.schema;
 using com.ibm.team.foundation.core.operationrunner;
 using com.ibm.team.foundation.ui;
 using com.ibm.team.foundation.ui.events;
 using com.ibm.team.foundation.ui.operationrunner;
 using com.ibm.team.process.ui;
-using com.ibm.team.process.ui.registry;
 using com.ibm.team.repository.common;
-using com.ibm.team.repository.client.login;
 using BuildsUIResources = com.ibm.team.build.resources.BuildUIResources;
 
 namespace com.ibm.team.build.ui.editors.buildresult

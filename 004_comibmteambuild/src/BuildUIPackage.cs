@@ -1,0 +1,68 @@
+using System;
+using System.ComponentModel.Design;
+using System.Runtime.InteropServices;
+using System.Windows.Forms;
+using com.ibm.team.build.client.wrappers;
+using com.ibm.team.build.menucontributions;
+using com.ibm.team.build.ui;
+using com.ibm.team.foundation.ui.registry;
+using Microsoft.VisualStudio;
+using Microsoft.VisualStudio.Shell;
+using Microsoft.VisualStudio.Shell.Interop;
+
+namespace com.ibm.team.build
+{
+    /// <summary>
+    /// The package of the build UI: it hosts the build results tool window (shown by the
+    /// cmdidRTCBuilds command and by the "Show Build Results" actions) and registers the build
+    /// definition menu contributions.
+    /// </summary>
+    [PackageRegistration(UseManagedResourcesOnly = true)]
+    [ProvideToolWindow(typeof(BuildToolWindow))]
+    [Guid(GuidList.guidBuildPackagePkgString)]
+    public sealed class BuildUIPackage : Package
+    {
+        private static BuildUIPackage instance;
+
+        protected override void Initialize()
+        {
+            base.Initialize();
+            instance = this;
+            OleMenuCommandService commands = GetService(typeof(IMenuCommandService)) as OleMenuCommandService;
+            if (commands != null)
+            {
+                commands.AddCommand(new MenuCommand(delegate { ShowBuildToolWindow(); }, new CommandID(GuidList.guidBuildPackageCmdSet, (int)PkgCmdIDList.cmdidRTCBuilds)));
+            }
+            MenuContributionRegistry.INSTANCE.AddContextMenuContribution(typeof(BuildDefinitionWrapper), new BuildDefinitionMenuContribution());
+        }
+
+        /// <summary>
+        /// The package, loaded by the shell if it is not yet.
+        /// </summary>
+        internal static BuildUIPackage GetInstance()
+        {
+            if (instance == null)
+            {
+                IVsShell shell = GetGlobalService(typeof(SVsShell)) as IVsShell;
+                Guid guid = GuidList.guidBuildPackagePkg;
+                IVsPackage loaded;
+                if (shell != null)
+                {
+                    shell.LoadPackage(ref guid, out loaded);
+                }
+            }
+            return instance;
+        }
+
+        internal BuildToolWindow ShowBuildToolWindow()
+        {
+            BuildToolWindow window = (BuildToolWindow)FindToolWindow(typeof(BuildToolWindow), 0, true);
+            ErrorHandler.ThrowOnFailure(((IVsWindowFrame)window.Frame).Show());
+            if (window.UserControl == null)
+            {
+                IWin32Window host = window.Window;
+            }
+            return window;
+        }
+    }
+}
