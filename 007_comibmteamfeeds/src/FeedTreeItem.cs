@@ -2,6 +2,7 @@ using System.Windows;
 using com.ibm.team.feeds.impl;
 using com.ibm.team.feeds.model;
 using com.ibm.team.foundation.ui;
+using com.ibm.team.process.ui.feeds;
 
 namespace com.ibm.team.feeds
 {
@@ -9,7 +10,7 @@ namespace com.ibm.team.feeds
     /// A feed in the team artifacts tree: its handle is the channel; it shows bold while the feed
     /// has unread news, italic while it loads, and the error icon while its last load failed.
     /// </summary>
-    public class FeedTreeItem : TreeItem
+    public class FeedTreeItem : TreeItem, IFeedTreeItem
     {
         private FontWeight fontWeight = FontWeights.Normal;
         private FontStyle fontStyle = FontStyles.Normal;

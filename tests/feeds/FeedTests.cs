@@ -240,6 +240,24 @@ namespace Tests.feeds
             Assert.DoesNotContain(channel, FeedModel.DefaultInstance.GetChannels().GetInternalContents());
             Assert.Empty(channel.getAllItems());
         }
+
+        /// <summary>
+        /// The new team event subscription (NewTeamSubscriptionHandler) adds a feed for the project
+        /// area and one for the team area that the picker gives; a feed already there is not added twice.
+        /// </summary>
+        [Fact]
+        public void TeamEventSubscriptionAddsAFeedPerChosenAreaOnce()
+        {
+            feeds.SetFeed(Atom("Project", Entry("p1", "Planned", 1, "_w1")), "provider=team", "project_area_id=_pa2");
+            ProjectAreaWorkingCopy projectArea = new ProjectAreaWorkingCopy(repo, new ProjectAreaDTO { ItemId = "_pa2", Name = "Two" }, ProjectAreaState.LIVE);
+            FeedFactory.DefaultInstance().AddProjectAreaFeed(projectArea);
+            FeedFactory.DefaultInstance().AddTeamAreaFeed(new TeamAreaWorkingCopy(projectArea, "_ta2", "Team Two"));
+            FeedFactory.DefaultInstance().AddProjectAreaFeed(projectArea);
+
+            Assert.Equal(new[] { Level.PROJECT_AREA, Level.TEAM_AREA }, ChannelsOfServer().Select(c => c.Info.Level).ToArray());
+            Assert.Equal("Planned", WaitLoaded(ChannelsOfServer()[0]).getAllItems().Single().getTitle());
+            Assert.Equal("_pa2", ChannelsOfServer()[1].Info.ProjectAreaId);
+        }
     }
 
     [Collection("repository")]

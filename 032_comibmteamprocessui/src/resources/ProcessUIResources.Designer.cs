@@ -275,6 +275,24 @@ namespace com.ibm.team.process.ui.resources {
         }
         
         /// <summary>
+        ///   Looks up a localized string similar to Select a project area or a team area..
+        /// </summary>
+        internal static string ProcessAreaPickerDialog_SUMMARY {
+            get {
+                return ResourceManager.GetString("ProcessAreaPickerDialog_SUMMARY", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Select a project area..
+        /// </summary>
+        internal static string ProcessAreaPickerDialog_SUMMARY_PROJECT_AREA {
+            get {
+                return ResourceManager.GetString("ProcessAreaPickerDialog_SUMMARY_PROJECT_AREA", resourceCulture);
+            }
+        }
+        
+        /// <summary>
         ///   Looks up a localized string similar to Project Area Selection.
         /// </summary>
         internal static string PROJECT_AREA_ITEM_SELECTION {
