@@ -17,6 +17,26 @@ namespace com.ibm.team.repository {
         /// A call through a service proxy hands its exception back serialized under Mono.
         /// </summary>
         protected TeamRepositoryException(SerializationInfo info, StreamingContext context) : base(info, context) { }
+
+        /// <summary>
+        /// The server-side exception that the HTTP status of the refusal stands for (403 a
+        /// permission denied, 404 an item not found, 409 stale data), or null.
+        /// </summary>
+        public String RemoteExceptionType {
+            get {
+                WebException web = InnerException as WebException;
+                HttpWebResponse response = web != null ? web.Response as HttpWebResponse : null;
+                if (response == null) {
+                    return null;
+                }
+                switch (response.StatusCode) {
+                    case HttpStatusCode.Forbidden: return "com.ibm.team.repository.common.PermissionDeniedException";
+                    case HttpStatusCode.NotFound: return "com.ibm.team.repository.common.ItemNotFoundException";
+                    case HttpStatusCode.Conflict: return "com.ibm.team.repository.common.StaleDataException";
+                    default: return null;
+                }
+            }
+        }
     }
 
     /// <summary>

@@ -125,11 +125,11 @@ namespace com.ibm.team.workitem.ui
 				if (error is AuthenticationRequiredException)
 				{
 					// force the login
-					repository.State = TeamRepositoryState.LOGIN;
-					repository.ErrorState = TeamRepositoryErrorState.LOGGED_OFF_NOT_USER;
+					repository.State = TeamRepositoryState.STATE_LOGGING_IN;
+					repository.ErrorState = TeamRepositoryErrorState.ERROR_STATE_AUTH_REQUIRED;
 					//run a login
 					RepositoryConnectionUtils.Login(this.parent, repository);
-					if (repository != null && repository.State == TeamRepositoryState.LOGGED_IN)
+					if (repository != null && repository.State == TeamRepositoryState.STATE_LOGGED_IN)
 					{
 						// The retry fills imageLocation itself, hence the early return. If login
 						// fails, the code falls through and sets imageLocation from result.

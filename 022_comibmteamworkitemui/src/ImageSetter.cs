@@ -96,10 +96,10 @@ namespace com.ibm.team.workitem.ui
             // prompts a login owned by the image control.
             if (error != null && error is AuthenticationRequiredException)
             {
-                repository.State = TeamRepositoryState.SERVER_DOWN;
-                repository.ErrorState = TeamRepositoryErrorState.AUTHENTICATION_REQUIRED;
+                repository.State = TeamRepositoryState.STATE_LOGGING_IN;
+                repository.ErrorState = TeamRepositoryErrorState.ERROR_STATE_AUTH_REQUIRED;
                 RepositoryConnectionUtils.Login(imageControl, repository);
-                if (repository != null && repository.State == TeamRepositoryState.ACTIVE)
+                if (repository != null && repository.State == TeamRepositoryState.STATE_LOGGED_IN)
                 {
                     // After a successful re-login the whole lookup restarts, which may hit the
                     // cache or fetch again.

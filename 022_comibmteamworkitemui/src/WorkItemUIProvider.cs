@@ -6,6 +6,7 @@ using com.ibm.team.workitem.common.query;
 using com.ibm.team.workitem.query.rest.dto;
 using com.ibm.team.workitem.ui.explorer;
 using System.Collections.Generic;
+using Expression = com.ibm.team.workitem.common.expression.Expression;
 
 namespace com.ibm.team.workitem.ui
 {

@@ -1,5 +1,6 @@
 using System;
 using System.Windows;
+using System.Windows.Controls;
 using com.ibm.team.foundation.core.operationrunner;
 using com.ibm.team.foundation.ui.operationrunner;
 using com.ibm.team.process.ui.authentication.resources;
@@ -50,6 +51,51 @@ namespace com.ibm.team.process.ui.authentication
                     handler.OnLoginError(repo);
                 }
             });
+        }
+
+        /// <summary>
+        /// The repository of the URI, logged in first when it is not; null when there is no such
+        /// connection or the login did not succeed.
+        /// </summary>
+        public static ITeamRepository ValidateRepositoryConnection(DependencyObject parent, string repositoryURI)
+        {
+            ITeamRepository repository = com.ibm.team.repository.client.TeamPlatform.GetTeamRepositoryClient().GetTeamRepository(repositoryURI);
+            if (repository != null && !IsRepoLoggedIn(repository))
+            {
+                Login(parent, repository);
+            }
+            return IsRepoLoggedIn(repository) ? repository : null;
+        }
+
+        /// <summary>
+        /// Asks for the URI, user and password of a new repository connection in a dialog over
+        /// the parent, creates the connection and logs in to it; null when the user cancels.
+        /// </summary>
+        public static ITeamRepository CreateNewRepositoryConnection(DependencyObject parent)
+        {
+            RepositoryConnectionPage page = new RepositoryConnectionPage();
+            Button ok = new Button { Content = AuthenticationUIResources.OK_Button, IsDefault = true, IsEnabled = false, MinWidth = 75, Margin = new Thickness(4) };
+            Button cancel = new Button { Content = AuthenticationUIResources.Cancel_Button, IsCancel = true, MinWidth = 75, Margin = new Thickness(4) };
+            StackPanel buttons = new StackPanel { Orientation = Orientation.Horizontal, HorizontalAlignment = HorizontalAlignment.Right };
+            buttons.Children.Add(ok);
+            buttons.Children.Add(cancel);
+            DockPanel content = new DockPanel { Margin = new Thickness(8) };
+            DockPanel.SetDock(buttons, Dock.Bottom);
+            content.Children.Add(buttons);
+            content.Children.Add(page);
+            Window dialog = new Window { Title = AuthenticationUIResources.Login_Title, Content = content, SizeToContent = SizeToContent.WidthAndHeight,
+                WindowStartupLocation = WindowStartupLocation.CenterOwner, ResizeMode = ResizeMode.NoResize, Owner = parent != null ? Window.GetWindow(parent) : null };
+            page.RepositoryConnectionPageSetEvent += delegate { ok.IsEnabled = true; };
+            page.RepositoryConnectionPageUnsetEvent += delegate { ok.IsEnabled = false; };
+            page.RepositoryConnectionPageErrorEvent += delegate { ok.IsEnabled = false; };
+            ok.Click += delegate { dialog.DialogResult = true; };
+            if (dialog.ShowDialog() != true)
+            {
+                return null;
+            }
+            ITeamRepository repository = com.ibm.team.repository.client.TeamPlatform.GetTeamRepositoryClient().CreateNewRepositoryConnection(page.NewConnectionInfo);
+            Login(parent, repository);
+            return repository;
         }
     }
 }

@@ -54,6 +54,11 @@ namespace com.ibm.team.foundation.core.client
         private static INotificationProvider notificationProvider;
 
         /// <summary>
+        /// Preference provider
+        /// </summary>
+        private static IPreferenceProvider preferenceProvider;
+
+        /// <summary>
         /// HelpSystemEnabled
         /// </summary>
         private static bool isHelpSystemEnabled;
@@ -145,6 +150,19 @@ namespace com.ibm.team.foundation.core.client
         } 
 
         /// <summary>
+        /// Gets or sets the IPreferenceProvider: the user's choices that the client parts read.
+        /// </summary>
+        public static IPreferenceProvider CurrentPreferenceProvider
+        {
+            get
+            {
+                if (preferenceProvider == null) { preferenceProvider = new DefaultPreferenceProvider(); }
+                return preferenceProvider;
+            }
+            set { preferenceProvider = value; }
+        }
+
+        /// <summary>
         /// Gets or sets true if the help system should be enabled.
         /// </summary>
         public static bool IsHelpSystemEnabled
@@ -152,6 +170,31 @@ namespace com.ibm.team.foundation.core.client
             get { return ClientEnvironment.isHelpSystemEnabled; }
             set { ClientEnvironment.isHelpSystemEnabled = value; }
         }
+    }
+
+    /// <summary>
+    /// The user's choices that the client parts read: whether web pages open in the external
+    /// browser, and whether commenting on a work item subscribes to it.
+    /// </summary>
+    public interface IPreferenceProvider
+    {
+        bool UseExternalBrowser { get; }
+
+        bool AutoSubscribeOnComment { get; set; }
+    }
+
+    /// <summary>
+    /// Used when the host sets no provider: the internal browser, and the subscription choice
+    /// held in memory.
+    /// </summary>
+    internal class DefaultPreferenceProvider : IPreferenceProvider
+    {
+        public bool UseExternalBrowser
+        {
+            get { return false; }
+        }
+
+        public bool AutoSubscribeOnComment { get; set; }
     }
 
     /// <summary>

@@ -21,6 +21,44 @@ namespace com.ibm.team.foundation.json
             get { return keys; }
         }
 
+        public int Count
+        {
+            get { return keys.Count; }
+        }
+
+        /// <summary>
+        /// The object as JSON text.
+        /// </summary>
+        public override string ToString()
+        {
+            return ToToken(this).ToString(Formatting.None);
+        }
+
+        private static JToken ToToken(object value)
+        {
+            JSONObject obj = value as JSONObject;
+            if (obj != null)
+            {
+                JObject json = new JObject();
+                foreach (string key in obj.keys)
+                {
+                    json[key] = ToToken(obj.members[key]);
+                }
+                return json;
+            }
+            JSONArray array = value as JSONArray;
+            if (array != null)
+            {
+                JArray json = new JArray();
+                foreach (object item in array)
+                {
+                    json.Add(ToToken(item));
+                }
+                return json;
+            }
+            return new JValue(value);
+        }
+
         public bool Contains(string key)
         {
             return members.ContainsKey(key);

@@ -168,7 +168,12 @@ namespace com.ibm.team.foundation.core.wrappers
         SANDBOX_EXPLORER,
         EDITOR,
         WINDOWS_EXPLORER,
-        FAVORITES
+        FAVORITES,
+        PLAN_MODE,
+        RESOURCE_PLANNING,
+        THUMBNAIL,
+        TREE_ITEM,
+        ViewOpenWorkItem
     }
  
 }

@@ -34,9 +34,34 @@ namespace com.ibm.team.foundation.ui.util
         /// </summary>
         public static string StringToHtmlObjectConverter(string text, string url)
         {
+            return HtmlFragment("<a href=\"" + WebUtility.HtmlEncode(url) + "\">" + WebUtility.HtmlEncode(text) + "</a>");
+        }
+
+        /// <summary>
+        /// Copies several links at once: the plain text form is the given text, the HTML and RTF
+        /// forms hold each link (its text and url, in order) on a line of its own.
+        /// </summary>
+        public static void CopyToClipboard(string text, System.Collections.Generic.IDictionary<string, Uri> links)
+        {
+            StringBuilder html = new StringBuilder();
+            StringBuilder rtf = new StringBuilder(@"{\rtf1\ansi\deff0");
+            foreach (System.Collections.Generic.KeyValuePair<string, Uri> link in links)
+            {
+                string url = link.Value != null ? link.Value.ToString() : String.Empty;
+                html.Append("<a href=\"").Append(WebUtility.HtmlEncode(url)).Append("\">").Append(WebUtility.HtmlEncode(link.Key)).Append("</a><br>");
+                rtf.Append(@"{\field{\*\fldinst{HYPERLINK """).Append(EscapeRtf(url)).Append(@"""}}{\fldrslt{\ul ").Append(EscapeRtf(link.Key)).Append(@"}}}\par ");
+            }
+            DataObject data = new DataObject();
+            data.SetData(DataFormats.UnicodeText, text ?? String.Empty);
+            data.SetData(DataFormats.Html, HtmlFragment(html.ToString()));
+            data.SetData(DataFormats.Rtf, rtf.Append('}').ToString());
+            Clipboard.SetDataObject(data, true);
+        }
+
+        private static string HtmlFragment(string fragment)
+        {
             const string header = "Version:0.9\r\nStartHTML:{0:0000000000}\r\nEndHTML:{1:0000000000}\r\nStartFragment:{2:0000000000}\r\nEndFragment:{3:0000000000}\r\n";
             string before = "<html><body><!--StartFragment-->";
-            string fragment = "<a href=\"" + WebUtility.HtmlEncode(url) + "\">" + WebUtility.HtmlEncode(text) + "</a>";
             string after = "<!--EndFragment--></body></html>";
             int headerLength = String.Format(CultureInfo.InvariantCulture, header, 0, 0, 0, 0).Length;
             int startHtml = headerLength;

@@ -16,8 +16,8 @@ namespace com.ibm.team.workitem.ui.bindings
     using com.ibm.team.repository.common;
     using com.ibm.team.repository.common.transport;
     using com.ibm.team.repository.common.util;
-    using com.ibm.team.workitem.common.web;
-    using com.ibm.team.workitem.common.web.location;
+    using com.ibm.team.workitem.ui.utils;
+    using com.ibm.team.workitem.web.location;
     using com.ibm.team.workitem.common.wrapper;
     using com.ibm.team.workitem.rest;
     using com.ibm.team.workitem.rest.dto;
@@ -29,6 +29,7 @@ namespace com.ibm.team.workitem.ui.bindings
     using com.ibm.team.workitem.ui.common;
     using com.ibm.team.repository.common.status;
     using System.Windows.Threading;
+    using WorkItemHistoryWrapper = com.ibm.team.workitem.ui.wrappers.WorkItemHistoryWrapper;
 
     /// <summary>
     /// Copies the ID and summary of the selected work items to the clipboard twice over: as plain
@@ -78,7 +79,7 @@ namespace com.ibm.team.workitem.ui.bindings
                     {
                         // The web link is built from the repository that owns each item's project
                         // area, so items from different repositories each get their own link.
-                        rl = com.ibm.team.workitem.common.web.WorkItemWebUrl.GetViewWorkItemWebUrl(wi.Id.ToString(), wi.ProjectArea.Parent);
+                        rl = com.ibm.team.workitem.ui.utils.WorkItemWebUrl.GetViewWorkItemWebUrl(wi.Id.ToString(), wi.ProjectArea.Parent);
                         id = wi.Id.ToString();
                         // Summaries may carry HTML. The markup is converted to text first, and
                         // then entities such as &amp; are decoded.
@@ -138,7 +139,7 @@ namespace com.ibm.team.workitem.ui.bindings
             textString = null;
             // The casts assume every WorkItemDisplayWrapper given here is a WorkItemWrapper. Any
             // other type throws, and the caller catches and logs it.
-            ResourceLocation rl = com.ibm.team.workitem.common.web.WorkItemWebUrl.GetViewWorkItemWebUrl(((WorkItemWrapper)wiWrapper).WorkItemID.ToString(), repo);
+            ResourceLocation rl = com.ibm.team.workitem.ui.utils.WorkItemWebUrl.GetViewWorkItemWebUrl(((WorkItemWrapper)wiWrapper).WorkItemID.ToString(), repo);
             string id = ((WorkItemWrapper)wiWrapper).WorkItemID.ToString();
             string summary = System.Web.HttpUtility.HtmlDecode(HtmlToStringConverter.Convert(wiWrapper.Summary));
             string idAndSummary = id + WorkItemUIResources.COLON + summary;
@@ -148,7 +149,7 @@ namespace com.ibm.team.workitem.ui.bindings
             {
                 idAndSummary = summary;
                 textString += (idAndSummary + "\r\n");
-                rl = com.ibm.team.workitem.common.web.WorkItemWebUrl.GetViewWorkItemWebUrlFromItemID(((WorkItemWrapper)wiWrapper).WorkItemItemID, repo);
+                rl = com.ibm.team.workitem.ui.utils.WorkItemWebUrl.GetViewWorkItemWebUrlFromItemID(((WorkItemWrapper)wiWrapper).WorkItemItemID, repo);
             }
             else
             {

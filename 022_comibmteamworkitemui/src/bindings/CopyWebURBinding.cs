@@ -11,8 +11,8 @@ namespace com.ibm.team.workitem.ui.bindings
     using System.Windows.Input;
     using com.ibm.team.foundation.ui.util;
     using com.ibm.team.RTC.NET.diagnostic;
-    using com.ibm.team.workitem.common.web;
-    using com.ibm.team.workitem.common.web.location;
+    using com.ibm.team.workitem.ui.utils;
+    using com.ibm.team.workitem.web.location;
     using com.ibm.team.workitem.rest.dto;
     using com.ibm.team.workitem.ui.commands;
     using com.ibm.team.workitem.ui.explorer;
@@ -24,6 +24,7 @@ namespace com.ibm.team.workitem.ui.bindings
     using com.ibm.team.repository.common;
     using com.ibm.team.workitem.common.wrapper;
     using System.Windows.Threading;
+    using WorkItemHistoryWrapper = com.ibm.team.workitem.ui.wrappers.WorkItemHistoryWrapper;
 
     /// <summary>
     /// Same flow as CopyIDSummaryBinding, but the plain-text part of the clipboard holds one web
@@ -65,7 +66,7 @@ namespace com.ibm.team.workitem.ui.bindings
                     string id, summary, idAndSummary;
                     foreach (WorkItemListViewItem wi in awis)
                     {
-                        rl = com.ibm.team.workitem.common.web.WorkItemWebUrl.GetViewWorkItemWebUrl(wi.Id.ToString(), wi.ProjectArea.Parent);
+                        rl = com.ibm.team.workitem.ui.utils.WorkItemWebUrl.GetViewWorkItemWebUrl(wi.Id.ToString(), wi.ProjectArea.Parent);
                         id = wi.Id.ToString();
                         summary = System.Web.HttpUtility.HtmlDecode(HtmlToStringConverter.Convert(wi.Summary));
                         idAndSummary = string.Format(WorkItemUIResources.WorkItemCopyIdSummaryText, summary, id);
@@ -116,13 +117,13 @@ namespace com.ibm.team.workitem.ui.bindings
             string summary = System.Web.HttpUtility.HtmlDecode(HtmlToStringConverter.Convert(wiWrapper.Summary));
             string id = ((WorkItemWrapper)wiWrapper).WorkItemID.ToString();
             string idAndSummary = string.Format(WorkItemUIResources.WorkItemCopyIdSummaryText, summary, id);
-            ResourceLocation rl = com.ibm.team.workitem.common.web.WorkItemWebUrl.GetViewWorkItemWebUrl(((WorkItemWrapper)wiWrapper).WorkItemID.ToString(), repo);
+            ResourceLocation rl = com.ibm.team.workitem.ui.utils.WorkItemWebUrl.GetViewWorkItemWebUrl(((WorkItemWrapper)wiWrapper).WorkItemID.ToString(), repo);
             // For the -99999 ID, the summary alone becomes the label, and the URL is built from
             // WorkItemItemID rather than the number.
             if (((WorkItemWrapper)wiWrapper).WorkItemID == -99999)
             {
                 idAndSummary = summary;
-                rl = com.ibm.team.workitem.common.web.WorkItemWebUrl.GetViewWorkItemWebUrlFromItemID(((WorkItemWrapper)wiWrapper).WorkItemItemID, repo);
+                rl = com.ibm.team.workitem.ui.utils.WorkItemWebUrl.GetViewWorkItemWebUrlFromItemID(((WorkItemWrapper)wiWrapper).WorkItemItemID, repo);
             }
             // Only this path checks the location for null. When it is null, the text stays null
             // and nothing is mapped.

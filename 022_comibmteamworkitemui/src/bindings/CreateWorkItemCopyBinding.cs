@@ -63,7 +63,7 @@ namespace com.ibm.team.workitem.ui.bindings
 				return;
 
 			ITeamRepository repo = com.ibm.team.repository.client.internalimpl.TeamRepositoryClient.DefaultInstance.GetTeamRepository(wrapper.RepositoryURL);
-			e.CanExecute = repo != null && repo.State == TeamRepositoryState.LoggedIn;
+			e.CanExecute = repo != null && repo.State == TeamRepositoryState.STATE_LOGGED_IN;
 		}
 
 		private void OnCreateWorkItemCopyExecute(object sender, ExecutedRoutedEventArgs e)
@@ -78,7 +78,7 @@ namespace com.ibm.team.workitem.ui.bindings
 					return;
 
 				ITeamRepository repo = com.ibm.team.repository.client.internalimpl.TeamRepositoryClient.DefaultInstance.GetTeamRepository(wrapper.RepositoryURL);
-				if (repo != null && repo.State == com.ibm.team.repository.common.TeamRepositoryState.LoggedIn)
+				if (repo != null && repo.State == com.ibm.team.repository.common.TeamRepositoryState.STATE_LOGGED_IN)
 				{
 					GetDetailsAndShowWizard(sender as DependencyObject, wrapper);
 				}
@@ -115,7 +115,7 @@ namespace com.ibm.team.workitem.ui.bindings
                 }
 
 				ITeamRepository repo = com.ibm.team.repository.client.internalimpl.TeamRepositoryClient.DefaultInstance.GetTeamRepository(wrapper.RepositoryURL);
-				if (repo == null || repo.State != TeamRepositoryState.LoggedIn)
+				if (repo == null || repo.State != TeamRepositoryState.STATE_LOGGED_IN)
                 {
 					monitor.Worked(100);
 					RTCTrace.Msg(TraceLevel.Verbose, "Exiting operation as repository is not in login state. from CreateWorkItemCopyBinding:GetDetailsAndShowWizardOperation");
@@ -207,18 +207,18 @@ namespace com.ibm.team.workitem.ui.bindings
 				// filled in only when its value differs from what a new item would get anyway.
 				SetDefaultValues(newWorkItemTemplate);
 
-				query.rest.dto.AttributeDTO[] allAttributes = com.ibm.team.workitem.client.internalimpl.WorkItemClient.DefaultInstance.GetAttributeTree(returnData.ProjectArea, null, new SubProgressMonitor(monitor, 10));
+				workitem.query.rest.dto.AttributeDTO[] allAttributes = com.ibm.team.workitem.client.internalimpl.WorkItemClient.DefaultInstance.GetAttributeTree(returnData.ProjectArea, null, new SubProgressMonitor(monitor, 10));
 				List<AttributeListItem> attributesList = new List<AttributeListItem>();
 
 				if (allAttributes != null)
 				{
-					List<query.rest.dto.AttributeDTO> list = allAttributes.ToList();
+					List<workitem.query.rest.dto.AttributeDTO> list = allAttributes.ToList();
 					// Only attributes known to the attribute tree are offered. Predefined ones
 					// need a supported id. Custom ones also need a supported type and an entry in
 					// the defaults map.
 					foreach (AttributeEntry attributeEntry in sourceAttributesAndValues)
 					{
-						query.rest.dto.AttributeDTO attributeDTO = list.Find(a => a.Id == attributeEntry.Key);
+						workitem.query.rest.dto.AttributeDTO attributeDTO = list.Find(a => a.Id == attributeEntry.Key);
 						if (SelectAttributesForWorkItemCopyUtil.IsSupportedPredefinedAttributeType(attributeEntry.Key) && attributeDTO != null)
 						{
 							// Empty or null-valued attributes are never listed. Listed ones are
@@ -288,11 +288,11 @@ namespace com.ibm.team.workitem.ui.bindings
 			{
 				targetId = (targetValue as rest.dto.WorkItemDTO).ItemId;
 			}
-			else if (targetValue is query.rest.dto.UIItemDTO)
+			else if (targetValue is workitem.query.rest.dto.UIItemDTO)
 			{
 				// UI items are compared by Label here, while IsAcceptableTargetValue compares them
 				// by Id.
-				targetId = (targetValue as query.rest.dto.UIItemDTO).Label;
+				targetId = (targetValue as workitem.query.rest.dto.UIItemDTO).Label;
 			}
 			else if (targetValue is string)
 			{
@@ -311,9 +311,9 @@ namespace com.ibm.team.workitem.ui.bindings
 			{
 				defaultId = (defaultValue as rest.dto.WorkItemDTO).ItemId;
 			}
-			else if (defaultValue is query.rest.dto.UIItemDTO)
+			else if (defaultValue is workitem.query.rest.dto.UIItemDTO)
 			{
-				defaultId = (defaultValue as query.rest.dto.UIItemDTO).Label;
+				defaultId = (defaultValue as workitem.query.rest.dto.UIItemDTO).Label;
 			}
 			return targetId != defaultId;
 		}
@@ -323,7 +323,7 @@ namespace com.ibm.team.workitem.ui.bindings
 		/// one item. With no null value defined, any non-null value qualifies. Otherwise the value
 		/// needs a non-empty key different from the null value's key.
 		/// </summary>
-		private bool IsAcceptableTargetValue(object inputTargetValue, query.rest.dto.AttributeDTO attribute)
+		private bool IsAcceptableTargetValue(object inputTargetValue, workitem.query.rest.dto.AttributeDTO attribute)
         {
 			if (inputTargetValue == null || attribute == null)
 				return false;
@@ -352,9 +352,9 @@ namespace com.ibm.team.workitem.ui.bindings
 			{
 				targetId = (inputTargetValue as rest.dto.WorkItemDTO).ItemId;
 			}
-			else if (inputTargetValue is query.rest.dto.UIItemDTO)
+			else if (inputTargetValue is workitem.query.rest.dto.UIItemDTO)
 			{
-				targetId = (inputTargetValue as query.rest.dto.UIItemDTO).Id;
+				targetId = (inputTargetValue as workitem.query.rest.dto.UIItemDTO).Id;
 			}
 			else if (inputTargetValue is string)
 			{
@@ -373,9 +373,9 @@ namespace com.ibm.team.workitem.ui.bindings
 			{
 				defaultId = (attribute.NullValue as rest.dto.WorkItemDTO).ItemId;
 			}
-			else if (attribute.NullValue is query.rest.dto.UIItemDTO)
+			else if (attribute.NullValue is workitem.query.rest.dto.UIItemDTO)
 			{
-				defaultId = (attribute.NullValue as query.rest.dto.UIItemDTO).Id;
+				defaultId = (attribute.NullValue as workitem.query.rest.dto.UIItemDTO).Id;
 			}
 			else if (attribute.NullValue is string)
 			{
@@ -499,7 +499,7 @@ namespace com.ibm.team.workitem.ui.bindings
 		/// Returns the projectArea attribute's value only when it is a UIItemDTO, and null
 		/// otherwise. Its Id is the project area UUID.
 		/// </summary>
-		private query.rest.dto.UIItemDTO GetProjectAreaId(rest.dto.WorkItemDTO workingCopy)
+		private workitem.query.rest.dto.UIItemDTO GetProjectAreaId(rest.dto.WorkItemDTO workingCopy)
 		{
 			if (workingCopy.Attributes != null && workingCopy.Attributes.Length > 0)
 			{
@@ -507,7 +507,7 @@ namespace com.ibm.team.workitem.ui.bindings
 				{
 					if (entry.Key.Equals("projectArea"))
 					{
-						return entry.Value as query.rest.dto.UIItemDTO;
+						return entry.Value as workitem.query.rest.dto.UIItemDTO;
 					}
 				}
 			}
@@ -527,7 +527,7 @@ namespace com.ibm.team.workitem.ui.bindings
 				{
 					if (entry.Key.Equals("workItemType"))
 					{
-						query.rest.dto.UIItemDTO type = entry.Value as query.rest.dto.UIItemDTO;
+						workitem.query.rest.dto.UIItemDTO type = entry.Value as workitem.query.rest.dto.UIItemDTO;
 						if (type == null)
 							return null;
 						System.Uri imageLocation = ImageLocationFetcher.GetImageLocation(type.IconUrl, projectArea.Parent, monitor);

@@ -69,7 +69,7 @@ namespace com.ibm.team.workitem.ui.bindings {
             ProjectAreaWorkingCopy projectArea = CommandHandlersUtil.GetProjectArea(sender);
             // Enabled only while the owning repository is logged in; this reads Parent without a
             // null check, unlike the Executed handler.
-            e.CanExecute = (projectArea != null && projectArea.Parent.State == TeamRepositoryState.LOGGED_IN);
+            e.CanExecute = (projectArea != null && projectArea.Parent.State == TeamRepositoryState.STATE_LOGGED_IN);
         }
         
         /// <summary>

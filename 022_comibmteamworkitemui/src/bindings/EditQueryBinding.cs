@@ -10,9 +10,9 @@ namespace com.ibm.team.workitem.ui.bindings
     using com.ibm.team.repository.client;
     using com.ibm.team.repository.client.internalimpl;
     using com.ibm.team.repository.common;
-    using com.ibm.team.workitem.common.web;
+    using com.ibm.team.workitem.ui.utils;
     using com.ibm.team.workitem.common.web.internalimpl;
-    using com.ibm.team.workitem.common.web.location;
+    using com.ibm.team.workitem.web.location;
     using com.ibm.team.workitem.common.wrapper;
     using com.ibm.team.workitem.ui.dialogs.@internal;
     using com.ibm.team.workitem.ui.web.internalimpl;

@@ -52,7 +52,7 @@ namespace com.ibm.team.workitem.ui.bindings {
 
         private void ExportWorkItemBinding_CanExecute(object sender, CanExecuteRoutedEventArgs e) {
             ProjectAreaWorkingCopy projectArea = CommandHandlersUtil.GetProjectArea(sender);
-            if (projectArea == null || projectArea.Parent.State != TeamRepositoryState.LOGGED_IN) {
+            if (projectArea == null || projectArea.Parent.State != TeamRepositoryState.STATE_LOGGED_IN) {
                 e.CanExecute = false;
                 return;
             }

@@ -6,8 +6,8 @@ using com.ibm.team.process.common;
 using com.ibm.team.foundation.core.operationrunner;
 using com.ibm.team.repository.common;
 using com.ibm.team.RTC.NET.diagnostic;
-using com.ibm.team.workitem.common.web;
-using com.ibm.team.workitem.common.web.location;
+using com.ibm.team.workitem.ui.utils;
+using com.ibm.team.workitem.web.location;
 using com.ibm.team.workitem.ui.web.internalimpl;
 using com.ibm.team.workitem.client.internalimpl;
 
@@ -36,7 +36,7 @@ namespace com.ibm.team.workitem.ui.bindings
             // Requires a selected project area and a logged-in server connection; otherwise the
             // command stays disabled.
             e.CanExecute = projectArea != null &&
-                           projectArea.Parent.State == TeamRepositoryState.LOGGED_IN;
+                           projectArea.Parent.State == TeamRepositoryState.STATE_LOGGED_IN;
         }
 
         public static void ShowNewQueryEditor(ProjectAreaWorkingCopy projectArea)

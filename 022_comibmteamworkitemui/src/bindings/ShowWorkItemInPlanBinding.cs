@@ -66,7 +66,7 @@ namespace com.ibm.team.workitem.ui.bindings
                 // Enabled only when the item's repository is known to the client and already
                 // STARTED; no connection attempt is made here.
                 ITeamRepository repositoryClient = TeamRepositoryClient.DefaultInstance.GetTeamRepository(wrapper.RepositoryURL);
-                e.CanExecute = repositoryClient != null && repositoryClient.State == TeamRepositoryState.STARTED;
+                e.CanExecute = repositoryClient != null && repositoryClient.State == TeamRepositoryState.STATE_LOGGED_IN;
             }
         }
 

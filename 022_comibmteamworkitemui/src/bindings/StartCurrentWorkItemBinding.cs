@@ -16,6 +16,7 @@ using com.ibm.team.workitem.common.wrapper;
 using com.ibm.team.foundation.ui;
 using com.ibm.team.foundation.preference.data;
 using com.ibm.team.vs.@internal.service.dto;
+using WorkItemHistoryWrapper = com.ibm.team.workitem.ui.wrappers.WorkItemHistoryWrapper;
 
 namespace com.ibm.team.workitem.ui.bindings
 {
@@ -260,7 +261,7 @@ namespace com.ibm.team.workitem.ui.bindings
  
 			// A wrapper is set only after the repository is validated and STARTED. A failed or
 			// declined connection leaves the current work unchanged.
-			if(wrapper != null && teamRpo != null && teamRpo.State == TeamRepositoryState.STARTED) 
+			if(wrapper != null && teamRpo != null && teamRpo.State == TeamRepositoryState.STATE_LOGGED_IN) 
 			{
 				CurrentWorkItemManager.DefaultInstance.SetCurrentWorkItemOperation(wrapper, teamRpo);
 			}

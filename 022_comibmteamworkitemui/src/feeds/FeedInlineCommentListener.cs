@@ -25,7 +25,7 @@ namespace com.ibm.team.workitem.ui.feeds
         /// </summary>
         private static FeedInlineCommentListener INSTANCE;
 
-        private VisualStudioFeedsEventsMediator mediator = VisualStudioFeedsEventsMediator.DefaultInstance;
+        private FeedsEventMediator mediator = FeedsEventMediator.DefaultInstance;
 
         private FeedInlineCommentListener()
         {

@@ -71,7 +71,7 @@ namespace com.ibm.team.workitem.ui.navigator
 					// Children are computed only while the owning repository is connected.
 					// Otherwise the empty list is returned and nothing is cached, so a later
 					// expansion after reconnecting builds the node.
-					if (project != null && project.Parent != null && project.Parent.State == TeamRepositoryState.CONNECTED)
+					if (project != null && project.Parent != null && project.Parent.State == TeamRepositoryState.STATE_LOGGED_IN)
 					{
 						// This locks on the project working copy so that two background expansions
 						// of the same project cannot both create a provider or both build the root
@@ -341,7 +341,7 @@ namespace com.ibm.team.workitem.ui.navigator
 												   Dispatcher dispatcher)
 		{
 			ProjectAreaWorkingCopy project = GetProjectArea(item);
-			if (project != null && project.Parent != null && project.Parent.State == TeamRepositoryState.CONNECTED)
+			if (project != null && project.Parent != null && project.Parent.State == TeamRepositoryState.STATE_LOGGED_IN)
 			{
 				// Existing children are cleared before the folder is repopulated, so a refresh
 				// never duplicates nodes. A fresh provider is used here instead of the cached one

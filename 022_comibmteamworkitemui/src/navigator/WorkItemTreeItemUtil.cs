@@ -173,7 +173,7 @@ namespace com.ibm.team.workitem.ui.navigator
 
 			// Refresh only runs while the repository is logged in; otherwise the node keeps its
 			// current children untouched.
-			if (projectArea != null && projectArea.Parent != null && projectArea.Parent.State == TeamRepositoryState.LOGGED_IN)
+			if (projectArea != null && projectArea.Parent != null && projectArea.Parent.State == TeamRepositoryState.STATE_LOGGED_IN)
 			{
 				// Children are cleared first so that the Add calls below rebuild the node rather
 				// than append duplicates.

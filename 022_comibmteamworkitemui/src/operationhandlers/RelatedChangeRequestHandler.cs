@@ -81,6 +81,7 @@ using com.ibm.team.process.common.rest.query;
 using System.Linq;
 using System.Security.Cryptography.X509Certificates;
 using com.ibm.team.workitem.common.rest.utils;
+using com.ibm.team.workitem.rest.dto;
 
 namespace com.ibm.team.workitem.ui.operationhandlers
 {

@@ -26,7 +26,7 @@ namespace com.ibm.team.workitem.ui.operationhandlers
                 // GetRepository is called twice here; the second call relies on the first having
                 // returned non-null.
                 if (repositoryURL != null && !("".Equals(repositoryURL)) && GetRepository(repositoryURL) != null &&
-                    GetRepository(repositoryURL).State == TeamRepositoryState.LoggedIn && uri != null && !("".Equals(uri)) && uri.StartsWith(WORKITEM_WEB_URI_KEY))
+                    GetRepository(repositoryURL).State == TeamRepositoryState.STATE_LOGGED_IN && uri != null && !("".Equals(uri)) && uri.StartsWith(WORKITEM_WEB_URI_KEY))
                 {
                     return GetId(uri) != null;
                 }

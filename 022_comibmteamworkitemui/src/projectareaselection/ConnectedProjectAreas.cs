@@ -153,7 +153,7 @@ namespace com.ibm.team.workitem.ui.projectareaselection
             ITeamRepository repo = projectArea.Parent;
             // A repository with any error state is rejected even when logged-out repositories are
             // allowed. Being logged out is tolerated only when includeLoggedOut is true.
-            if ((!includeLoggedOut && repo.State != TeamRepositoryState.LOGGED_IN) || repo.ErrorState != TeamRepositoryErrorState.NO_ERROR) return null;
+            if ((!includeLoggedOut && repo.State != TeamRepositoryState.STATE_LOGGED_IN) || repo.ErrorState != TeamRepositoryErrorState.ERROR_STATE_NONE) return null;
 
             return projectArea;
         }

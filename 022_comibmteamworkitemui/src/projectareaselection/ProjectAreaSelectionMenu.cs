@@ -88,7 +88,7 @@ namespace com.ibm.team.workitem.ui.projectareaselection
 
             // The cached repository is replaced only when missing or no longer ACTIVE, so a
             // repository picked from the menu stays current while it is active.
-            if (currentRepository == null || currentRepository.State != TeamRepositoryState.ACTIVE)
+            if (currentRepository == null || currentRepository.State != TeamRepositoryState.STATE_LOGGED_IN)
             {
                 currentRepository = GetDefaultTeamRepository();
             }
@@ -375,7 +375,7 @@ namespace com.ibm.team.workitem.ui.projectareaselection
             {
                 foreach (ITeamRepository repository in repositories)
                 {
-                    if (repository.State == TeamRepositoryState.ACTIVE)
+                    if (repository.State == TeamRepositoryState.STATE_LOGGED_IN)
                     {
                         return repository;
                     }

@@ -140,7 +140,7 @@ namespace com.ibm.team.workitem.ui.teamartifact
             {
                 TATreeItem treeItem = (TATreeItem)selectedTreeItem;
                 TATreeItemType type = treeItem.Type;
-                if (type == TATreeItemType.WorkItemHistoryRoot)
+                if (type == TATreeItemType.WORKITEM_HISTORY_ROOT)
                 {
                     VisualStudioWorkItemHistoryNodeUpdater.DefaultInstance.WIHistoryTreeContextMenu(e, treeView);                    
                 }
@@ -358,7 +358,7 @@ namespace com.ibm.team.workitem.ui.teamartifact
                     // adds a second node.
                     if (WorkItemHistoryRoot == null)
                     {
-                        WorkItemHistoryRoot = new TATreeItem(WorkItemUIResources.WORK_ITEM_HISTORY, TATreeItemType.WorkItemHistoryRoot, null);
+                        WorkItemHistoryRoot = new TATreeItem(WorkItemUIResources.WORK_ITEM_HISTORY, TATreeItemType.WORKITEM_HISTORY_ROOT, null);
                         // The placeholder child makes the node expandable before its real children
                         // are computed on expand.
                         WorkItemHistoryRoot.Add(new UnresolvedChildrenPlaceholderItem(WorkItemHistoryRoot));

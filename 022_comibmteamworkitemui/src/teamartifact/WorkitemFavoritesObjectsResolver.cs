@@ -144,7 +144,7 @@ namespace com.ibm.team.workitem.ui.teamartifact
                         ITeamRepository repo = TeamRepositoryClient.DefaultInstance.GetTeamRepository(workitemWrapper.RepositoryURL);			
 					    // Items whose repository is unknown or not online are left out and keep
 					    // their stored icon and label.
-					    if (repo != null && repo.State == TeamRepositoryState.ONLINE)
+					    if (repo != null && repo.State == TeamRepositoryState.STATE_LOGGED_IN)
                         {
 						    if(!repoToDataMap.ContainsKey(workitemWrapper.RepositoryURL)){
 							    repoToDataMap[workitemWrapper.RepositoryURL] = new List<UpdateData>();

@@ -81,7 +81,7 @@ namespace com.ibm.team.workitem.ui.teamartifact
                     if (wrapper != null)
                     {
                         ITeamRepository repo = TeamRepositoryClient.DefaultInstance.GetTeamRepository(wrapper.RepositoryURL);
-                        if (repo != null && repo.State == TeamRepositoryState.ONLINE)
+                        if (repo != null && repo.State == TeamRepositoryState.STATE_LOGGED_IN)
                         {
                             this.RefreshQueryOperation(treeItem);
                         }
@@ -111,7 +111,7 @@ namespace com.ibm.team.workitem.ui.teamartifact
                     ITeamRepository repo = TeamRepositoryClient.DefaultInstance.GetTeamRepository(wrapper.RepositoryURL);
                     // State is checked again because the repository can go offline between
                     // scheduling and running.
-                    if (repo != null && repo.State == TeamRepositoryState.ONLINE)
+                    if (repo != null && repo.State == TeamRepositoryState.STATE_LOGGED_IN)
                     {
                         ServiceInterfaceManager manager = RepositoryRestServiceProxy.DefaultInstance.GetServiceInterfaceManagerForRepository(repo);
                         IQueryRestService service =  manager.GetModeledRestServiceInterface<IQueryRestService>();

@@ -82,7 +82,7 @@ namespace com.ibm.team.workitem.ui.teamdashboard
                 this.Repository = TeamRepositoryClient.DefaultInstance.GetTeamRepository(this.RepositoryUri);
             }
 
-            if (this.Repository != null && this.Repository.State == TeamRepositoryState.Connected)
+            if (this.Repository != null && this.Repository.State == TeamRepositoryState.STATE_LOGGED_IN)
             {
                this.ProjectArea = ProcessClient.DefaultInstance.GetProjectAreaByUUID(Repository, this.ProjectAreaUUID, false, monitor);
                if (this.ProjectArea != null)

@@ -63,7 +63,7 @@ namespace com.ibm.team.workitem.ui.utils
 				
 				// A repository that is not connected yields null, and the completion callback then
 				// treats that as nothing to save.
-				if (repository.State == TeamRepositoryState.CONNECTED)
+				if (repository.State == TeamRepositoryState.STATE_LOGGED_IN)
 				{
 
 				    IAttachmentRestService contentService = WorkItemEditorProviderUtil.GetContentService(repository);
@@ -184,7 +184,7 @@ namespace com.ibm.team.workitem.ui.utils
                     return null;
                 }
 
-                if (repository.State == TeamRepositoryState.CONNECTED)
+                if (repository.State == TeamRepositoryState.STATE_LOGGED_IN)
                 {
                     var contentService = WorkItemEditorProviderUtil.GetContentService(repository);
                     monitor.Worked(3);

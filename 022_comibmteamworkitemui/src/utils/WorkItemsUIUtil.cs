@@ -22,6 +22,7 @@ using com.ibm.team.workitem.common.wrapper;
 using com.ibm.team.workitem.client.internalimpl;
 using System.Windows;
 using com.ibm.team.workitem.ui.resources;
+using Expression = com.ibm.team.workitem.common.expression.Expression;
 
 namespace com.ibm.team.workitem.ui.utils
 {

@@ -173,7 +173,7 @@ namespace com.ibm.team.workitem.ui.web
 
 			// Reconnects with stored credentials only when both user name and password are known;
 			// otherwise the user is prompted.
-			if (repository.State == TeamRepositoryState.ConnectedTransient && repository.ConnectionInfo.UserName != null && repository.ConnectionInfo.Password != null) {
+			if (repository.State == TeamRepositoryState.STATE_LOGGED_IN && repository.ConnectionInfo.UserName != null && repository.ConnectionInfo.Password != null) {
 				repository.ReAuthenticate();
 			} else {
 				RepositoryConnectionUtils.Login(this, repository);

@@ -150,7 +150,7 @@ namespace com.ibm.team.workitem.ui.workitemhistory
             // a null repository, leaves it unopened without any message.
             ITeamRepository teamRepository = RepositoryConnectionUtils.ValidateRepositoryConnection(sender, itemHistoryWrapper.RepositoryURL);
 
-            if (teamRepository != null && (teamRepository.State == TeamRepositoryState.LOGGED_IN))
+            if (teamRepository != null && (teamRepository.State == TeamRepositoryState.STATE_LOGGED_IN))
             {
                 // open the item 
                 WorkItemClientUIEnvironment.CurrentWorkItemEditorHelper.OpenWorkItemInDefaultEditor(sender, itemHistoryWrapper);

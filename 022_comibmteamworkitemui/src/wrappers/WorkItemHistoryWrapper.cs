@@ -10,8 +10,8 @@ using com.ibm.team.foundation.client;
 using com.ibm.team.workitem.query.rest.dto;
 using com.ibm.team.workitem.common.wrapper;
 using com.ibm.team.workitem.ui.explorer.attributes;
-using com.ibm.team.workitem.common.web;
-using com.ibm.team.workitem.common.web.location;
+using com.ibm.team.workitem.ui.utils;
+using com.ibm.team.workitem.web.location;
 using com.ibm.team.process.common;
 
 

@@ -37,7 +37,7 @@ namespace com.ibm.team.workitem.common.wrapper
         /// <summary>
         /// The work item's numeric id.
         /// </summary>
-        public int WorkItemId
+        public int WorkItemID
         {
             get { return workItemId; }
         }

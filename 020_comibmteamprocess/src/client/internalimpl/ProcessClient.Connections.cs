@@ -135,6 +135,14 @@ namespace com.ibm.team.process.client.internalimpl
             return result;
         }
 
+        /// <summary>
+        /// The connected project area of the repository with the item id, or null.
+        /// </summary>
+        public ProjectAreaWorkingCopy GetConnectedProjectArea(ITeamRepository repository, string projectAreaId)
+        {
+            return GetConnectedProjectAreas(repository).Find(p => p.DTO.ItemId == projectAreaId);
+        }
+
         public List<ProjectAreaWorkingCopy> GetConnectedProjectAreas()
         {
             List<ProjectAreaWorkingCopy> result = new List<ProjectAreaWorkingCopy>();

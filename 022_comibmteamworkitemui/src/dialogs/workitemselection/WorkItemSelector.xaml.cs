@@ -296,7 +296,7 @@ namespace com.ibm.team.workitem.ui.dialogs.workitemselection
 
             try
             {
-                if (repository == null || repository.State != TeamRepositoryState.Connected || projectArea == null)
+                if (repository == null || repository.State != TeamRepositoryState.STATE_LOGGED_IN || projectArea == null)
                 {
                     return new List<WorkItemSummary>();
                 }

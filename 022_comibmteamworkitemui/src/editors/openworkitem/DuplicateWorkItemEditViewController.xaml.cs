@@ -33,7 +33,6 @@ using TextBox = System.Windows.Controls.TextBox;
 using Com.IBM.Team.Repository.UiUtils;
 using com.ibm.team.workitem.rest.client.controls;
 using System.Threading;
-using ControlConfig = com.ibm.team.workitem.rest.ui.ControlConfig;
 namespace com.ibm.team.workitem.ui.editors.openworkitem
 {
     /// <summary>

@@ -35,7 +35,6 @@ using com.ibm.team.workitem.common;
 using com.ibm.team.workitem.common.@internal;
 using com.ibm.team.workitem.common.location.internalimpl;
 using com.ibm.team.workitem.common.query.criteria.internalimpl;
-using com.ibm.team.workitem.common.web;
 using com.ibm.team.workitem.common.wrapper;
 using com.ibm.team.workitem.common.web.internalimpl;
 using com.ibm.team.workitem.query.rest.dto;
@@ -67,6 +66,7 @@ using Microsoft.VisualStudio.Shell;
 using Microsoft.VisualStudio.Shell.Interop;
 
 using com.ibm.team.repository.common.dialogactivityaggregator;
+using WorkItemHistoryWrapper = com.ibm.team.workitem.ui.wrappers.WorkItemHistoryWrapper;
 namespace com.ibm.team.workitem.ui.editors.openworkitem
 {
     public class OpenWorkItemEditViewController : RtcEditViewController
@@ -1425,7 +1425,7 @@ namespace com.ibm.team.workitem.ui.editors.openworkitem
             {
                 monitor = ProgressMonitorUtil.BeginWork(monitor, WorkItemUIResources.RETRIEVING_WORK_ITEM, 100);
                 // hande dirty state. Call only to online repositories
-                if (argument.Repository != null && argument.Repository.State == TeamRepositoryState.Online)
+                if (argument.Repository != null && argument.Repository.State == TeamRepositoryState.STATE_LOGGED_IN)
                 {
                     // order Attributes
                     WorkItemEditorPresentation.DefaultInstance.FetchEditorPresentationDetailsFromServer(argument.ProjectArea,
@@ -1530,8 +1530,7 @@ namespace com.ibm.team.workitem.ui.editors.openworkitem
                         // The document is closed without saving or prompting, so unsaved local
                         // edits are dropped. This happens only after the user has chosen the web
                         // UI.
-                        uint saveType = (uint)(__VSRDTSAVEOPTIONS.RDTSAVEOPT_NoSave |
-                            __VSRDTSAVEOPTIONS.RDTSAVEOPT_SuppressSaveChangesPrompt);
+                        uint saveType = (uint)__FRAMECLOSE.FRAMECLOSE_NoSave;
 
                         int hr1 = docTable2.CloseDocuments(saveType, null, cookie);
 
@@ -1684,7 +1683,7 @@ namespace com.ibm.team.workitem.ui.editors.openworkitem
                 monitor = ProgressMonitorUtil.BeginWork(monitor, WorkItemUIResources.RETRIEVING_WORK_ITEM, 100);
 
                 // hande dirty state. Call only to online repositories
-                if (data.Repository != null && data.Repository.State == TeamRepositoryState.Online)
+                if (data.Repository != null && data.Repository.State == TeamRepositoryState.STATE_LOGGED_IN)
                 {
                     string stateId = objectMap["internalState"];
                     string resolutionId = null;

@@ -26,7 +26,7 @@ using System.Web;
 using com.ibm.team.tpt.rest.items;
 using System.Diagnostics;
 using com.ibm.team.RTC.NET.diagnostic;
-using UIItemDTO = com.ibm.team.tpt.rest.items.UIItemDTO;
+using UIItemDTO = com.ibm.team.apt.rest.items.UIItemDTO;
 using Property = com.ibm.team.workitem.rest.dto.Property;
 
 namespace com.ibm.team.workitem.ui.editors.presentation
@@ -1026,7 +1026,7 @@ namespace com.ibm.team.workitem.ui.editors.presentation
                     }
                 }
                 monitor.Worked(1);
-                if ((null != repo) && (repo.State == TeamRepositoryState.STARTED))
+                if ((null != repo) && (repo.State == TeamRepositoryState.STATE_LOGGED_IN))
                 {//MODEL CALL 1:
                     IWorkItemClient workItemClient = WorkItemClient.DefaultInstance;
                     editorPresentationDTO = workItemClient.GetEditorPresentation(wrapper.WorkItemItemID, repo,  new SubProgressMonitor(monitor, 2));
@@ -1270,7 +1270,7 @@ namespace com.ibm.team.workitem.ui.editors.presentation
                     }
                 }
                 monitor.Worked(1);
-                if ((null != repo) && (repo.State == TeamRepositoryState.STARTED))
+                if ((null != repo) && (repo.State == TeamRepositoryState.STATE_LOGGED_IN))
                 {//MODEL CALL 1:
 
                     IWorkItemClient workItemClient = WorkItemClient.DefaultInstance;
@@ -1504,7 +1504,7 @@ namespace com.ibm.team.workitem.ui.editors.presentation
                     }
                 }
                 monitor.Worked(1);
-                if ((null != repo) && (repo.State == TeamRepositoryState.STARTED))
+                if ((null != repo) && (repo.State == TeamRepositoryState.STATE_LOGGED_IN))
                 {//MODEL CALL 1:
                     IWorkItemClient workItemClient = WorkItemClient.DefaultInstance;
                   QuickInformationDTO[] QuickInfoPresentationDTO = workItemClient.GetQuickInformationPresentation(changeId,projectArea, new SubProgressMonitor(monitor, 2));
@@ -1573,7 +1573,7 @@ namespace com.ibm.team.workitem.ui.editors.presentation
                     }
                 }
                 monitor.Worked(1);
-                if ((null != repo) && (repo.State == TeamRepositoryState.STARTED))
+                if ((null != repo) && (repo.State == TeamRepositoryState.STATE_LOGGED_IN))
                 {//MODEL CALL 1:
                     IWorkItemClient workItemClient = WorkItemClient.DefaultInstance;
                     // The attribute tree is read for the project area with null as the second

@@ -100,7 +100,7 @@ namespace com.ibm.team.workitem.ui.editors.utils
                     // state other than AUTHENTICATED, sends the link to the web interface instead.
                     repository = RepositoryConnectionUtils.ValidateRepositoryConnection(control, repository.ConnectionInfo.RepositoryURI);
 
-                    if (repository != null && repository.State == TeamRepositoryState.AUTHENTICATED)
+                    if (repository != null && repository.State == TeamRepositoryState.STATE_LOGGED_IN)
                     {
                         HandleOpeningUriLink(control, repository, navUri);
                     }                
@@ -235,7 +235,7 @@ namespace com.ibm.team.workitem.ui.editors.utils
                 if (repository != null)
                 {
                      repository = RepositoryConnectionUtils.ValidateRepositoryConnection(dependencyObject, repository.ConnectionInfo.RepositoryURI);
-                     if (repository != null && repository.State == TeamRepositoryState.AUTHENTICATED)
+                     if (repository != null && repository.State == TeamRepositoryState.STATE_LOGGED_IN)
                      {
                          HandleOpeningUriLink(dependencyObject, repository, navUri);
                          return true;

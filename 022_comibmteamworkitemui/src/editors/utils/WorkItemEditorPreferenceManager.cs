@@ -4,7 +4,7 @@ using com.ibm.team.RTC.NET.diagnostic;
 using com.ibm.team.foundation.core.client;
 using com.ibm.team.foundation.core.events;
 using com.ibm.team.foundation.core.preferences;
-using com.ibm.team.foundation.core.preferences.args;
+using com.ibm.team.foundation.preference.args;
 
 namespace com.ibm.team.workitem.ui.editors.utils
 {

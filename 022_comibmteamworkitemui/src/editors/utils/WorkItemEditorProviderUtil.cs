@@ -25,8 +25,8 @@ using com.ibm.team.workitem.query.common.wrapper;
 using com.ibm.team.workitem.query.rest.dto;
 using com.ibm.team.workitem.rest.dto;
 
-using com.ibm.team.workitem.common.web;
-using com.ibm.team.workitem.common.web.location;
+using com.ibm.team.workitem.ui.utils;
+using com.ibm.team.workitem.web.location;
 using com.ibm.team.workitem.ui.explorer.utils;
 using com.ibm.team.workitem.ui.editors.presentation.print;
 using com.ibm.team.workitem.ui.explorer.attributes;
@@ -48,6 +48,7 @@ using com.ibm.team.process.common.advice.runtime;
 using com.ibm.team.process.common.advice.util;
 
 using com.ibm.team.workitem.ui.resources;
+using WorkItemHistoryWrapper = com.ibm.team.workitem.ui.wrappers.WorkItemHistoryWrapper;
 
 namespace com.ibm.team.workitem.ui.editors.utils
 {
@@ -262,7 +263,7 @@ namespace com.ibm.team.workitem.ui.editors.utils
 
                 // A missing or inactive repository skips all loading and returns null, which sends
                 // the item to the web view when its id is known.
-                if(!(argument.Repository == null || argument.Repository.State != TeamRepositoryState.ACTIVE))
+                if(!(argument.Repository == null || argument.Repository.State != TeamRepositoryState.STATE_LOGGED_IN))
                 {
                     monitor.Worked(25);
                     // The fetch asks for exactly the attributes the update below reads, keyed by
@@ -300,7 +301,7 @@ namespace com.ibm.team.workitem.ui.editors.utils
             {
                 monitor = ProgressMonitorUtil.BeginWork(monitor, WorkItemUIResources.RETRIEVING_WORK_ITEM, 100);
 
-                if(!(argument.Repository == null || argument.Repository.State != TeamRepositoryState.ACTIVE))
+                if(!(argument.Repository == null || argument.Repository.State != TeamRepositoryState.STATE_LOGGED_IN))
                 {
                     monitor.Worked(25);
                     // Stays empty when the holder was already complete, and an empty result goes

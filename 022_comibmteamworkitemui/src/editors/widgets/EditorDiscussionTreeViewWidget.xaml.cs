@@ -196,11 +196,11 @@ namespace com.ibm.team.workitem.ui.editors.widgets {
             explorer.attributes.WorkItemSummary wim = dialog.GetSingleWorkItem();
             if (wim != null) {
                 try {
-                    com.ibm.team.workitem.common.web.location.ResourceLocation rLocation = com.ibm.team.workitem.common.web.WorkItemWebUrl.GetViewWorkItemWebUrl(wim.Id.ToString(), projectArea.Parent);
+                    com.ibm.team.workitem.web.location.ResourceLocation rLocation = com.ibm.team.workitem.ui.utils.WorkItemWebUrl.GetViewWorkItemWebUrl(wim.Id.ToString(), projectArea.Parent);
                     String wiIdSummary = String.Format(WorkItemUIResources.WorkItemCopyIdSummaryText, wim.Summary, wim.Id);
                     // Create  a hyperlink to add to the Rich TextBox.
                     Hyperlink link = new Hyperlink(commentsTextBox.Selection.Start, commentsTextBox.Selection.Start);
-                    link.NavigateUri = ((com.ibm.team.workitem.common.web.location.Location)rLocation).WebURL;
+                    link.NavigateUri = ((com.ibm.team.workitem.web.location.Location)rLocation).WebURL;
                     link.TargetName = "_blank";
                     link.Inlines.Add(wiIdSummary);
                     // Moves the caret past the new link text, falling back to the current position
@@ -210,7 +210,7 @@ namespace com.ibm.team.workitem.ui.editors.widgets {
                         commentsTextBox.CaretPosition = commentsTextBox.CaretPosition.GetPositionAtOffset(wiIdSummary.Length) ?? commentsTextBox.CaretPosition;
                     }
                 } catch (Exception ex) {
-                    RTC.RTCTrace.Msg(System.Diagnostics.TraceLevel.Error, "Error in EditorRichTextWidget:GetWorkItemForHyperlink" + ex.Message);
+                    RTC.NET.diagnostic.RTCTrace.Msg(System.Diagnostics.TraceLevel.Error, "Error in EditorRichTextWidget:GetWorkItemForHyperlink" + ex.Message);
                 }
             }
         }
@@ -239,7 +239,7 @@ namespace com.ibm.team.workitem.ui.editors.widgets {
                         commentsTextBox.CaretPosition.InsertTextInRun(hyperlinkString);
                         commentsTextBox.CaretPosition = commentsTextBox.CaretPosition.GetNextContextPosition(LogicalDirection.Forward);
                     } catch (Exception ex) {
-                        RTC.RTCTrace.Msg(System.Diagnostics.TraceLevel.Error, "Error in EditorRichTextWidget:GetUserForHyperlink" + ex.Message);
+                        RTC.NET.diagnostic.RTCTrace.Msg(System.Diagnostics.TraceLevel.Error, "Error in EditorRichTextWidget:GetUserForHyperlink" + ex.Message);
                     }
                 }
             }
@@ -331,7 +331,7 @@ namespace com.ibm.team.workitem.ui.editors.widgets {
                     // external entities while it is parsed.
                     fDoc = System.Windows.Markup.XamlReader.Load(new XmlTextReader(new StringReader(xamlString)) { DtdProcessing = DtdProcessing.Prohibit, XmlResolver = null }) as FlowDocument;
                 } catch (Exception e) {
-                    RTC.RTCTrace.Msg(System.Diagnostics.TraceLevel.Error, "Error while creating document for " + comment.Creator.Name + " " + comment.CreationDate);
+                    RTC.NET.diagnostic.RTCTrace.Msg(System.Diagnostics.TraceLevel.Error, "Error while creating document for " + comment.Creator.Name + " " + comment.CreationDate);
 
                     // If the content cannot be parsed, it is shown as plain decoded text, so the
                     // comment is not lost.
@@ -343,7 +343,7 @@ namespace com.ibm.team.workitem.ui.editors.widgets {
                         fDoc.Blocks.Add(new Paragraph(new Run(commentContent)));
                     }
 
-                    RTC.RTCTrace.Msg(System.Diagnostics.TraceLevel.Error, e.Message);
+                    RTC.NET.diagnostic.RTCTrace.Msg(System.Diagnostics.TraceLevel.Error, e.Message);
                 }
                 if (fDoc == null) {
                     fDoc = new FlowDocument();
@@ -421,7 +421,7 @@ namespace com.ibm.team.workitem.ui.editors.widgets {
                 IsValueSet=true;
 
             } catch (Exception e) {
-                RTC.RTCTrace.Msg(System.Diagnostics.TraceLevel.Error, e.Message);
+                RTC.NET.diagnostic.RTCTrace.Msg(System.Diagnostics.TraceLevel.Error, e.Message);
             }
             SubscribeToEvents();
         }
@@ -438,7 +438,7 @@ namespace com.ibm.team.workitem.ui.editors.widgets {
                     EditorTab.UpdateSaveAttributeData("internalComments", notes);
                 }
             } catch (Exception ex) {
-                RTC.RTCTrace.Msg(System.Diagnostics.TraceLevel.Error, ex.Message);
+                RTC.NET.diagnostic.RTCTrace.Msg(System.Diagnostics.TraceLevel.Error, ex.Message);
             }
             SubscribeToEvents();
         }
@@ -471,7 +471,7 @@ namespace com.ibm.team.workitem.ui.editors.widgets {
                         }
                     }
                 } catch (Exception ex) {
-                    RTC.RTCTrace.Msg(System.Diagnostics.TraceLevel.Error, ex.Message);
+                    RTC.NET.diagnostic.RTCTrace.Msg(System.Diagnostics.TraceLevel.Error, ex.Message);
                 }
 
                 // Cleared even when saving threw, so a failed conversion is not tried again until

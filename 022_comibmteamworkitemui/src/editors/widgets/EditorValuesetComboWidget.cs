@@ -252,7 +252,7 @@ namespace com.ibm.team.workitem.ui.editors.widgets
 					// loaded.
 					if (result.Status != null && result.Status.Severity > 0 && !string.IsNullOrEmpty(result.Status.Message))
 					{
-						GenericOperation genericOperation = new GenericOperation(string.Empty, Severity.Ok, ((DetailsAttribute)this.ControlAttribute).Label);
+						GenericOperation genericOperation = new GenericOperation(string.Empty, Severity.OK, ((DetailsAttribute)this.ControlAttribute).Label);
 						SubOperationData subOperationData = new SubOperationData(string.Empty)
 						{
 							Problem = result.Status.Message,

@@ -19,7 +19,6 @@ using com.ibm.team.workitem.rest.dto;
 using com.ibm.team.workitem.ui.libraries;
 using com.ibm.team.workitem.ui.models.valueproviders;
 using com.ibm.team.foundation.ui.operationrunner;
-using EditorTextBoxes = com.ibm.team.workitem.ui.editors.fields.presentation.EditorTextBoxes;
 using System.Drawing;
 using System.ComponentModel;
 using System.Windows.Interop;

@@ -25,8 +25,8 @@ using com.ibm.team.repository.common;
 using com.ibm.team.RTC.NET.diagnostic;
 using com.ibm.team.vs.@internal.service.dto;
 using com.ibm.team.workitem.client.internalimpl;
-using com.ibm.team.workitem.common.web;
-using com.ibm.team.workitem.common.web.location;
+using com.ibm.team.workitem.ui.utils;
+using com.ibm.team.workitem.web.location;
 using com.ibm.team.workitem.query.rest.dto;
 using com.ibm.team.workitem.rest.dto;
 using com.ibm.team.workitem.ui.bindings;
@@ -41,7 +41,7 @@ using com.ibm.team.workitem.ui.utils.editableProperties;
 using com.ibm.team.workitem.ui.workitemhistory.currentwork;
 using com.ibm.team.workitem.ui.wrappers;
 using Attribute = com.ibm.team.workitem.ui.explorer.attributes.Attribute;
-using WorkerThreadObservableCollection = com.ibm.team.foundation.ui.WorkerThreadObservableCollection<com.ibm.team.workitem.ui.explorer.pages.WorkItemListViewItem>;
+using WorkerThreadObservableCollection = com.ibm.team.foundation.ui.WorkerThreadObservableCollection<com.ibm.team.workitem.ui.explorer.WorkItemListViewItem>;
 
 namespace com.ibm.team.workitem.ui.explorer.pages
 {

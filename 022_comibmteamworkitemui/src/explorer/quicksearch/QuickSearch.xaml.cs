@@ -18,7 +18,7 @@ namespace com.ibm.team.workitem.ui.explorer.quicksearch
     using com.ibm.team.workitem.client.internalimpl;
     using com.ibm.team.workitem.client.util;
     using com.ibm.team.workitem.common.expression;
-    using com.ibm.team.workitem.common.web;
+    using com.ibm.team.workitem.ui.utils;
     using com.ibm.team.workitem.common.web.internalimpl.util;
     using com.ibm.team.workitem.ui.wrappers;
     using com.ibm.team.workitem.ui.explorer.attributes;
@@ -34,6 +34,7 @@ namespace com.ibm.team.workitem.ui.explorer.quicksearch
     using com.ibm.team.workitem.ui.projectareaselection;
     using com.ibm.team.workitem.ui.resources;
     using com.ibm.team.repository.common;
+    using Expression = com.ibm.team.workitem.common.expression.Expression;
 
     public partial class QuickSearch
     {

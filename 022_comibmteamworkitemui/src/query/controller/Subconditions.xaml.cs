@@ -69,7 +69,7 @@ namespace com.ibm.team.workitem.ui.query.controller
             int count = VisualTreeHelper.GetChildrenCount(bottomgrid);
 
             // Title index 0 is the "Match all (AND)" item in the XAML; any other index gives OR.
-            Term term = new Term(Title.SelectedIndex == 0 ? Operator.AND : Operator.OR);
+            Term term = new Term(Title.SelectedIndex == 0 ? Operator.And : Operator.Or);
             List<AttributeExpression> listadd = new List<AttributeExpression>();
             for (int i = 0; i < count; i++)
             {

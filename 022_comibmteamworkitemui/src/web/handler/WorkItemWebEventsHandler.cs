@@ -130,7 +130,7 @@ namespace com.ibm.team.workitem.ui.web.handler
         private static ITeamRepository GetConnectedRepositoryForUri(String uri)
         {
             ITeamRepository repo;
-            if (TeamPlatform.GetTeamRepositoryClient().DoesArtifactBelongToaManagedRepository(uri, out repo) && (repo != null) && (repo.State == TeamRepositoryState.CONNECTED))
+            if (TeamPlatform.GetTeamRepositoryClient().DoesArtifactBelongToaManagedRepository(uri, out repo) && (repo != null) && (repo.State == TeamRepositoryState.STATE_LOGGED_IN))
             {
                 return repo;
             }
@@ -139,7 +139,7 @@ namespace com.ibm.team.workitem.ui.web.handler
 
         private static Boolean DoesMatch(ITeamRepository repo, String url)
         {
-            return ((repo != null) && url.StartsWith(GetRepoURL(repo, url)) && (repo.State == TeamRepositoryState.CONNECTED));
+            return ((repo != null) && url.StartsWith(GetRepoURL(repo, url)) && (repo.State == TeamRepositoryState.STATE_LOGGED_IN));
         }
 
         private static String GetRepoURL(ITeamRepository repo, String url)

@@ -24,7 +24,7 @@ using com.ibm.team.vs.@internal.service.dto;
 using com.ibm.team.vs.@internal.service.utils;
 using com.ibm.team.workitem.client;
 using com.ibm.team.workitem.client.internalimpl;
-using com.ibm.team.workitem.common.web.location;
+using com.ibm.team.workitem.web.location;
 using com.ibm.team.workitem.query.rest.dto;
 using com.ibm.team.workitem.rest.dto;
 using com.ibm.team.workitem.ui;
@@ -241,7 +241,7 @@ namespace com.ibm.team.workitem.ui.web.internalimpl
 
                 // The editor is used only for a logged-in connection. Otherwise the link goes to
                 // the web view.
-                if (repository != null && repository.State == TeamRepositoryState.LOGGED_IN)
+                if (repository != null && repository.State == TeamRepositoryState.STATE_LOGGED_IN)
                 {
                     HandleOpeningUriLink(dependencyObject, repository, uri);
                     return true;

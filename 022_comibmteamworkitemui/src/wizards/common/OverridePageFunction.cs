@@ -1,6 +1,7 @@
 using System.Linq;
 using System.Windows;
 using System.Windows.Navigation;
+using com.ibm.team.foundation.ui.wizards;
 
 namespace com.ibm.team.workitem.ui.wizards.common
 {

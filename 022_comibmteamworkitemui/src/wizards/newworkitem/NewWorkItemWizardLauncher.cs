@@ -4,6 +4,7 @@ using System.Windows.Navigation;
 using com.ibm.team.repository.common;
 using com.ibm.team.workitem.ui.wizards;
 using com.ibm.team.workitem.ui.wizards.common;
+using com.ibm.team.foundation.ui.wizards;
 
 namespace com.ibm.team.workitem.ui.wizards.newworkitem
 {
@@ -46,7 +47,7 @@ namespace com.ibm.team.workitem.ui.wizards.newworkitem
         {
             // The type page is skipped to only when a project area is already set and its
             // repository is running; otherwise the user chooses an area first.
-            if (context.ProjectArea != null && context.ProjectArea.Parent.State.Equals(TeamRepositoryState.RUNNING))
+            if (context.ProjectArea != null && context.ProjectArea.Parent.State.Equals(TeamRepositoryState.STATE_LOGGED_IN))
             {
                 this.CreateWorkItemTypePage();
             }

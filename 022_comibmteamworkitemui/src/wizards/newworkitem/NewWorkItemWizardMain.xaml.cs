@@ -8,6 +8,7 @@ using com.ibm.team.workitem.ui.explorer.attributes;
 using com.ibm.team.foundation.ui.wpf;
 using com.ibm.team.workitem.ui.wizards.common;
 using com.ibm.team.workitem.ui.projectareaselection;
+using com.ibm.team.foundation.ui.wizards;
 
 namespace com.ibm.team.workitem.ui.wizards.newworkitem {
     /// <summary>

@@ -5,6 +5,7 @@ using com.ibm.team.workitem.ui.wizards.common;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Windows.Navigation;
+using com.ibm.team.foundation.ui.wizards;
 
 namespace com.ibm.team.workitem.ui.wizards.newworkitem
 {

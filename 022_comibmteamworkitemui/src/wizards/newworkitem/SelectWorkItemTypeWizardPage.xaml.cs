@@ -13,6 +13,7 @@ using com.ibm.team.workitem.rest.dto;
 using com.ibm.team.workitem.ui.explorer.attributes;
 using com.ibm.team.workitem.ui.resources;
 using com.ibm.team.workitem.ui.wizards.common;
+using com.ibm.team.foundation.ui.wizards;
 
 namespace com.ibm.team.workitem.ui.wizards.newworkitem 
 {

@@ -72,7 +72,7 @@ namespace com.ibm.team.workitem.ui.wizards.teamdashboard
                     else
                     {
                         repository = input.Repository;
-                        if (repository.State != TeamRepositoryState.LoggedIn)
+                        if (repository.State != TeamRepositoryState.STATE_LOGGED_IN)
                         {
                             return true;
                         }

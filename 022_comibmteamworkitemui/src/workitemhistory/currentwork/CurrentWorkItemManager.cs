@@ -32,7 +32,7 @@ namespace com.ibm.team.workitem.ui.workitemhistory.currentwork
     using System.Windows.Controls;
     using com.ibm.team.foundation.core.utils;
     using com.ibm.team.foundation.core.events;
-    using com.ibm.team.foundation.core.preferences.args;
+    using com.ibm.team.foundation.preference.args;
     using com.ibm.team.foundation.core.wrappers;
     using com.ibm.team.foundation.preference.data;
     using com.ibm.team.RTC.NET.diagnostic;
@@ -376,7 +376,7 @@ namespace com.ibm.team.workitem.ui.workitemhistory.currentwork
         {
             // An entry is returned only for a logged-in repository. Otherwise the result is null
             // even when the map holds an item.
-            if (repository != null && repository.State == TeamRepositoryState.LOGGED_IN && currentWorkItemsMap.Count > 0 && currentWorkItemsMap.ContainsKey(repository.ConnectionInfo.RepositoryURI))
+            if (repository != null && repository.State == TeamRepositoryState.STATE_LOGGED_IN && currentWorkItemsMap.Count > 0 && currentWorkItemsMap.ContainsKey(repository.ConnectionInfo.RepositoryURI))
             {
                 return (WorkItemHistoryWrapper)currentWorkItemsMap[repository.ConnectionInfo.RepositoryURI];
             }
@@ -831,7 +831,7 @@ namespace com.ibm.team.workitem.ui.workitemhistory.currentwork
                     String repositoryURL = ((RTCDragObject)witem).RepositoryURL;
                     ITeamRepository repository = RepositoryConnectionUtils.ValidateRepositoryConnection(grid, repositoryURL);
                     // Drops for a repository that is not logged in are ignored.
-                    if (repository != null && repository.State == TeamRepositoryState.LOGGED_IN)
+                    if (repository != null && repository.State == TeamRepositoryState.STATE_LOGGED_IN)
                     {
                         try
                         {

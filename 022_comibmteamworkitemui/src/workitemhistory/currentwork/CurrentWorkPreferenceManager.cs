@@ -4,7 +4,7 @@ using System.Linq;
 
 using com.ibm.team.foundation.core.preferences;
 using com.ibm.team.workitem.ui.wrappers;
-using com.ibm.team.foundation.core.preferences.args;
+using com.ibm.team.foundation.preference.args;
 using com.ibm.team.foundation.preference.data;
 using com.ibm.team.foundation.core.events;
 

@@ -177,7 +177,7 @@ namespace com.ibm.team.workitem.ui.workitemhistory.data
                 // If Repository is not logged in avoid fetching Wrapper
                 if (repository != null)
                 {
-                    if (repository.State == TeamRepositoryState.LOGGED_IN)
+                    if (repository.State == TeamRepositoryState.STATE_LOGGED_IN)
                     {
                         WorkItemDTO workItemDTO = WorkItemClient.DefaultInstance.GetWorkItem(wiWrapper.ItemId, repository, true, false, false, false, new SubProgressMonitor(monitor, 50));
                         wiWrapper = WorkItemWrapperUtil.GetWorkItemWrapper(workItemDTO, wiWrapper, repository, new SubProgressMonitor(monitor, 50));

@@ -101,7 +101,7 @@ namespace com.ibm.team.workitem.ui.workitemhistory.data
             // for the wrapper's repository.
             ITeamRepository repository = com.ibm.team.process.ui.authentication.RepositoryConnectionUtils.ValidateRepositoryConnection(sender, wrapper.RepositoryURL);
 
-            if (repository != null && (repository.State == TeamRepositoryState.CONNECTED_AUTHENTICATED))
+            if (repository != null && (repository.State == TeamRepositoryState.STATE_LOGGED_IN))
             {
                 OpenWorkItemInEditorBinding.OpenWorkIteminEditor(sender, wrapper);
             }

@@ -2,6 +2,7 @@ using System;
 using com.ibm.team.workitem.ui.wrappers;
 using com.ibm.team.workitem.common.wrapper;
 using com.ibm.team.workitem.common.events;
+using WorkItemHistoryWrapper = com.ibm.team.workitem.ui.wrappers.WorkItemHistoryWrapper;
 
 namespace com.ibm.team.workitem.ui.workitemhistory.events
 {

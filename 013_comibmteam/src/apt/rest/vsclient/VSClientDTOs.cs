@@ -65,5 +65,10 @@ namespace com.ibm.team.apt.rest.vsclient
     [DataContract(Namespace = "com.ibm.team.apt.rest.vsclient")]
     public class ProjectConfigurationDTO : Value
     {
+        /// <summary>
+        /// How progress is measured in the project area's plans: "timeSpent" or by estimates.
+        /// </summary>
+        [DataMember(Name = "progressMode")]
+        public string ProgressMode { get; set; }
     }
 }

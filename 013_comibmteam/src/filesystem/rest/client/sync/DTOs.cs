@@ -71,6 +71,15 @@ namespace com.ibm.team.workitem.rest.dto {
         /// </summary>
         [System.Runtime.Serialization.DataMemberAttribute(Name="namespace", Order=5)]
         public string Namespace { get; set; }
+
+        [System.Runtime.Serialization.DataMemberAttribute(Name="label", Order=6)]
+        public string Label { get; set; }
+
+        /// <summary>
+        /// "CREATION" for a picker that creates the linked item, else one that selects it.
+        /// </summary>
+        [System.Runtime.Serialization.DataMemberAttribute(Name="pickerType", Order=7)]
+        public string PickerType { get; set; }
     }
 }
 
