@@ -16,7 +16,6 @@ namespace com.ibm.team.process.ui.teamartifacts {
     using com.ibm.team.repository.client;
     using com.ibm.team.repository.common;
     using com.ibm.team.repository.common.events;
-    using com.ibm.team.vs.@internal.service.dto;
     using System.Text;
 
     /**
@@ -118,7 +117,7 @@ namespace com.ibm.team.process.ui.teamartifacts {
             // exist.
             if (myTeamAreas == null)
             {
-                myTeamAreas = new TATreeItem(resources.TeamArtifactsResources.MY_TEAM_AREAS_TITLE, TATreeItemType.MY_TEAM_AREAS_ROOT_NODE, null, new MyTeamAreaRootDummyHandle());
+                myTeamAreas = new TATreeItem(resources.TeamArtifactsResources.MY_TEAM_AREAS_TITLE, TATreeItemType.MY_TEAM_AREA_ROOT, null, new MyTeamAreaRootDummyHandle());
                 myTeamAreas.Add( new UnresolvedChildrenPlaceholderItem(myTeamAreas) );
                 myTeamAreas.GroupOrder = 30;
                 TreeItem.InsertByGroup(items, myTeamAreas);                                
@@ -161,7 +160,7 @@ namespace com.ibm.team.process.ui.teamartifacts {
         /************************** Repository Connections *************************************/
         private void PopulateRepoConnectionTreeItems() {
             if (repoItem == null) {                
-                repoItem = new TATreeItem(resources.TeamArtifactsResources.REPOSITORY_CONNECTIONS_TITLE, TATreeItemType.REPOSITORY_CONNECTIONS_ROOT_NODE, null, repoConnHandle);
+                repoItem = new TATreeItem(resources.TeamArtifactsResources.REPOSITORY_CONNECTIONS_TITLE, TATreeItemType.REPOSITORY_CONNECTIONS_ROOT, null, repoConnHandle);
                 // Group orders 1, 2, 20 and 30 place repository connections, project areas, feeds
                 // and my team areas in that order when roots are inserted by group.
                 repoItem.GroupOrder = 1;
@@ -206,15 +205,15 @@ namespace com.ibm.team.process.ui.teamartifacts {
             String repoName = repository.ConnectionInfo.DisplayName;
             TATreeItem repoObject = null;
             // Any state other than logged in is shown with the plain repository icon; error
-            // details are shown only when an error is recorded while the state is NONE.
-            if (repository.State != TeamRepositoryState.LOGGED_IN) {                
-                repoObject = new TATreeItem(repoName, TATreeItemType.REPOSITORY_CONNECTION_OBJECT, ProcessImageCollection.GetImageUri("repository_rep.gif"), repoItem, repository, false);
-                if (repository.ErrorState != TeamRepositoryErrorState.NONE && repository.State == TeamRepositoryState.NONE) {                                  
+            // details are shown only when an error is recorded while the state is logged out.
+            if (repository.State != TeamRepositoryState.STATE_LOGGED_IN) {                
+                repoObject = new TATreeItem(repoName, TATreeItemType.REPOSITORY_CONNECTIONS_OBJECT, ProcessImageCollection.GetImageUri("repository_rep.gif"), repoItem, repository, false);
+                if (repository.ErrorState != TeamRepositoryErrorState.ERROR_STATE_NONE && repository.State == TeamRepositoryState.STATE_LOGGED_OUT) {                                  
                     repoObject.UpdateRepositoryState(false,false,true,true,false, repository.ErrorMessage);                   
                 }
             }
             else {                
-                repoObject = new TATreeItem(repoName, TATreeItemType.REPOSITORY_CONNECTION_OBJECT, ProcessImageCollection.GetImageUri("repository_logged_in.gif"), repoItem, repository,true);                                                                   
+                repoObject = new TATreeItem(repoName, TATreeItemType.REPOSITORY_CONNECTIONS_OBJECT, ProcessImageCollection.GetImageUri("repository_logged_in.gif"), repoItem, repository,true);                                                                   
             }
             // Inserted by name so connections stay alphabetically ordered however they arrive.
             TreeItem.InsertByName(repoItem, repoObject);                        
@@ -246,8 +245,8 @@ namespace com.ibm.team.process.ui.teamartifacts {
          */
         private void RepositoryLoggingIn(object sender, RepositoryOperationEventArgs e) {
             if (e.repository != null) {
-                if ((e.repository.State == TeamRepositoryState.LOGGING_IN) ||
-                    (e.repository.State == TeamRepositoryState.RECONNECTING)) {
+                if ((e.repository.State == TeamRepositoryState.STATE_LOGGING_IN) ||
+                    (e.repository.State == TeamRepositoryState.STATE_LOGIN_PHASE_1)) {
                     TreeItem treeItem = repoItem.FindSubItem(e.repository);
                     if (treeItem != null) {                        
                         TATreeItem taTreeItem = treeItem as TATreeItem;
@@ -264,7 +263,7 @@ namespace com.ibm.team.process.ui.teamartifacts {
          * 
          */
         private void RepositoryLoggedIn(object sender, RepositoryOperationEventArgs e) {            
-            if (e.repository != null && e.repository.State == TeamRepositoryState.LOGGED_IN) {                   
+            if (e.repository != null && e.repository.State == TeamRepositoryState.STATE_LOGGED_IN) {                   
                 TreeItem treeItem = repoItem.FindSubItem(e.repository);
                 if (treeItem != null) {
                     lock (treeItem) {
@@ -281,7 +280,7 @@ namespace com.ibm.team.process.ui.teamartifacts {
          * 
          */
         private void RepositoryLoginCancel(object sender, RepositoryOperationEventArgs e) {
-            if (e.repository != null && e.repository.State == TeamRepositoryState.LOGIN_CANCELED) {               
+            if (e.repository != null && e.repository.State == TeamRepositoryState.STATE_LOGGED_OUT) {               
                 TreeItem treeItem = repoItem.FindSubItem(e.repository);
                 if (treeItem != null) {
                     lock (treeItem) {
@@ -298,13 +297,13 @@ namespace com.ibm.team.process.ui.teamartifacts {
          * 
          */
         private void RepositoryLoggedOut(object sender, RepositoryOperationEventArgs e) {
-            if (e.repository != null && e.repository.State == TeamRepositoryState.LOGIN_CANCELED) {                
+            if (e.repository != null && e.repository.State == TeamRepositoryState.STATE_LOGGED_OUT) {                
                 TreeItem treeItem = repoItem.FindSubItem(e.repository);
                 if (treeItem != null) {
                     lock (treeItem) {
                         TATreeItem taTreeItem = treeItem as TATreeItem;
                         if (taTreeItem != null) {
-                            if (e.repository.ErrorState != TeamRepositoryErrorState.NONE) {
+                            if (e.repository.ErrorState != TeamRepositoryErrorState.ERROR_STATE_NONE) {
                                 taTreeItem.UpdateRepositoryState(false, false, true, true, false, e.repository.ErrorMessage);                                
                             }
                             else {
@@ -497,7 +496,7 @@ namespace com.ibm.team.process.ui.teamartifacts {
             lock (items) {
                 for (int i = 0; i < items.Count; i++) {
                     TATreeItem paItem = (TATreeItem) items[i];
-                    if (paItem.Type == TATreeItemType.PROJECT_AREA_OBJECT && (new ProjectAreaComparer()).Equals((ProjectAreaWorkingCopy)paItem.Handle, projectArea)) {
+                    if (paItem.Type == TATreeItemType.PROJECT_AREA && (new ProjectAreaComparer()).Equals((ProjectAreaWorkingCopy)paItem.Handle, projectArea)) {
                         return paItem;
                     }                    
                 }
@@ -572,11 +571,11 @@ namespace com.ibm.team.process.ui.teamartifacts {
                 if (pa.State == ProjectAreaState.PARTIALLY_CREATED) {
                     imageUri = ProcessImageCollection.GetImageUri("uninitialized_pa_obj.gif");                    
                 } else {
-                    if (((ProcessAreaDTO)pa.DTO).Archived) {                        
+                    if (pa.DTO.Archived) {                        
                         imageUri = ProcessImageCollection.GetImageUri("projectarea_archived_obj.gif");
                     }
                 }
-                TATreeItem projectAreaItem = new TATreeItem(pa.DisplayName, TATreeItemType.PROJECT_AREA_OBJECT, imageUri, null, pa);
+                TATreeItem projectAreaItem = new TATreeItem(pa.DisplayName, TATreeItemType.PROJECT_AREA, imageUri, null, pa);
                 // The placeholder child makes the node expandable before its real children are
                 // resolved.
                 projectAreaItem.Add( new UnresolvedChildrenPlaceholderItem(projectAreaItem) );
@@ -594,7 +593,7 @@ namespace com.ibm.team.process.ui.teamartifacts {
         private void PopulateFeedTreeItems() {
             if (FeedItem == null)
             {
-                FeedItem = new TATreeItem(resources.TeamArtifactsResources.FEEDS_TITLE, TATreeItemType.FEEDS_ROOT_NODE, null);
+                FeedItem = new TATreeItem(resources.TeamArtifactsResources.FEEDS_TITLE, TATreeItemType.FEEDS_ROOT, null);
                 FeedItem.GroupOrder = 20;
                 TreeItem.InsertByGroup(items, FeedItem);                
             }

@@ -8,7 +8,7 @@ namespace com.ibm.team.feeds.commands
     /// Each factory creates a fresh handler bound to the given tree view and wraps its execute and
     /// can-execute methods in a CommandBinding for the matching feeds command.
     /// </summary>
-    class FeedsCommandHandler
+    public class FeedsCommandHandler
     {
 
         public static CommandBinding CreateNewTeamSubscriptionCommandBinding(TreeView selectedTreeView)

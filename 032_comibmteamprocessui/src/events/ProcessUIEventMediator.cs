@@ -9,7 +9,7 @@ namespace com.ibm.team.process.ui.events
     /// Process-wide hub through which the parts contribute to the process views (team central)
     /// without referencing each other.
     /// </summary>
-    public class ProcessUIEventMediator
+    public partial class ProcessUIEventMediator
     {
         private static ProcessUIEventMediator instance = null;
         private static object lockInstance = new object();

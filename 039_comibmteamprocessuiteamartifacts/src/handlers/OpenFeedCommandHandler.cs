@@ -4,13 +4,11 @@ namespace com.ibm.team.process.ui.teamartifacts.handlers
     using System.Windows.Input;
     using com.ibm.team.foundation.core.operations;
     using com.ibm.team.foundation.core.operationrunner;
-    using com.ibm.team.foundation.core.queries;
     using com.ibm.team.foundation.ui.handlers;
     using com.ibm.team.process.common;
     using com.ibm.team.foundation.ui.resources;
     using com.ibm.team.repository.common;
     using com.ibm.team.repository.client;
-    using com.ibm.team.repository.common.model;
     using com.ibm.team.process.ui.events;
     using com.ibm.team.feeds;
     using com.ibm.team.feeds.resources;
@@ -33,7 +31,7 @@ namespace com.ibm.team.process.ui.teamartifacts.handlers
             this.parentControl = parentControl;
             // Double-clicks on any tree item come through this shared mediator, so the handler
             // filters for feed items itself.
-            ProcessUIEventMediator.DefaultInstance.TreeViewItemDoubleClicked += new MouseButtonEventHandler(FeedDoubleClicked);
+            ProcessUIEventMediator.DefaultInstance.TeamArtifactsNodeDoubleClicked += new MouseButtonEventHandler(FeedDoubleClicked);
         }
 
         #region implemented members of OperationCommandHandler
@@ -75,7 +73,7 @@ namespace com.ibm.team.process.ui.teamartifacts.handlers
                 TeamArtifactPackage package = parentControl.ParentToolWindowPane.Package as TeamArtifactPackage;
                 if (package != null)
                 {
-                    FeedsToolWindowProvider provider = FeedsToolWindowProvider.DefaultInstance;
+                    FeedsToolWindowCache provider = FeedsToolWindowCache.DefaultInstance;
 
                     FeedsToolWindow window = null;
                     if (provider.ExistsToolWindow(channel.getUrl()))
