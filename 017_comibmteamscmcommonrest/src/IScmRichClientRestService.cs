@@ -4,6 +4,7 @@ using com.ibm.team.foundation.dtos;
 using com.ibm.team.repository.common.transport;
 using com.ibm.team.scm;
 using com.ibm.team.scm.rest.dto;
+using com.ibm.team.scm.rich.rest.dto;
 
 namespace com.ibm.team.scm.common.rest
 {
@@ -25,5 +26,25 @@ namespace com.ibm.team.scm.common.rest
         /// nothing is at the path.
         /// </summary>
         VersionableDTO[] getVersionables(ParmsGetVersionables parms, IProgressMonitor monitor);
+
+        /// <summary>
+        /// The contributors with the ids, each with its name.
+        /// </summary>
+        ScmContributorList getContributors(ParmsGetContributors parms, IProgressMonitor monitor);
+
+        /// <summary>
+        /// The project and team areas with the ids, each with its name.
+        /// </summary>
+        ScmProcessAreaResult getProcessAreas2(ParmsGetProcessAreas parms, IProgressMonitor monitor);
+
+        /// <summary>
+        /// The components with their owners, as ParmsGetComponents selects them.
+        /// </summary>
+        ScmComponent[] getComponents(ParmsGetComponents parms, IProgressMonitor monitor);
+
+        /// <summary>
+        /// Who may read each versionable.
+        /// </summary>
+        ScmVersionablePermissionsResult getVersionablePermissions(ParmsGetVersionablePermissions parms, IProgressMonitor monitor);
     }
 }

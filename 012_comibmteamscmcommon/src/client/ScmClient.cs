@@ -12,7 +12,7 @@ namespace com.ibm.team.scm.client
     /// Stateless singleton that reads workspaces, streams and their contents from the SCM service
     /// of a repository; every call looks the service up again for the given repository.
     /// </summary>
-    public class ScmClient
+    public partial class ScmClient
     {
         /// <summary>
         /// How ParmsGetVersionables names a workspace or stream as the context of a path.

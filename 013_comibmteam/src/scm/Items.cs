@@ -23,6 +23,7 @@ namespace com.ibm.team.scm
         /// The contributor who owns a workspace, or the project or team area that owns a stream.
         /// </summary>
         [DataMember(Name = "owner")]
+        [Newtonsoft.Json.JsonConverter(typeof(com.ibm.team.filesystem.rest.client.core.ItemHandleConverter))]
         public IAuditableHandle Owner { get; set; }
 
         /// <summary>

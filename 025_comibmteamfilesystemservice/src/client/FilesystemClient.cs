@@ -11,7 +11,7 @@ namespace com.ibm.team.filesystem.client
     /// Stateless singleton that reads files of workspaces and streams from the file system service
     /// of a repository; every call looks the service up again for the given repository.
     /// </summary>
-    public class FilesystemClient
+    public partial class FilesystemClient
     {
         /// <summary>
         /// The folder, under the user's temporary folder, that remote files are copied to.

@@ -4,6 +4,7 @@ using com.ibm.team.scm.ui.resources;
 using com.ibm.team.process.common;
 using com.ibm.team.repository.common;
 using com.ibm.team.foundation.ui.labels;
+using com.ibm.team.filesystem.ui.searchdata;
 
 
 namespace com.ibm.team.scm.ui.itemssources

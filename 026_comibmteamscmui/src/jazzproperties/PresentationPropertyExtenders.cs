@@ -7,6 +7,7 @@ using System.ComponentModel;
 using com.ibm.team.filesystem.client;
 using com.ibm.team.scm.ui.itemssources;
 using com.ibm.team.scm.ui.resources;
+using com.ibm.team.scm.ui.extender;
 
 namespace com.ibm.team.scm.ui.jazzproperties
 {

@@ -8,7 +8,7 @@ namespace com.ibm.team.filesystem.service.@internal.rest
     /// The file system service of the repository server that the client reads file content from.
     /// </summary>
     [RestServiceName("com.ibm.team.filesystem.service.internal.rest.IFilesystemRestService")]
-    public interface IFilesystemRestService : ITeamModelledRestService
+    public partial interface IFilesystemRestService : ITeamModelledRestService
     {
         /// <summary>
         /// The content of the file at the state, as it is stored.

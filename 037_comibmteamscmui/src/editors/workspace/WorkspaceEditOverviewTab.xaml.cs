@@ -51,6 +51,7 @@ using com.ibm.team.scm.ui.dialogs.snaphotpicker;
 using com.ibm.team.scm.ui.dialogs.comparewith;
 using com.ibm.team.process.client;
 using com.ibm.team.process.client.internalimpl;
+using ListBox_ComponentDetailItem = com.ibm.team.scm.ui.itemssources.ListBox_ComponentDetailItem;
 
 namespace com.ibm.team.scm.ui.editors.workspace
 {
