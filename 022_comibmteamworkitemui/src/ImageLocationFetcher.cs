@@ -9,8 +9,6 @@ using com.ibm.team.process.ui.authentication;
 using com.ibm.team.repository.common;
 using com.ibm.team.repository.common.exception;
 using com.ibm.team.workitem.ui.resources;
-using com.ibm.team.repository.transport.client;
-using com.ibm.team.repository.common.http;
 using com.ibm.team.workitem.client.internalimpl;
 using com.ibm.team.workitem.client.util;
 

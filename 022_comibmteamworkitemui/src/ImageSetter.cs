@@ -11,7 +11,6 @@ using com.ibm.team.workitem.client.internalimpl;
 using com.ibm.team.workitem.client.util;
 using com.ibm.team.process.ui.authentication;
 using com.ibm.team.workitem.ui.resources;
-using com.ibm.team.workitem.ui.explorer.selectedResults;
 
 
 namespace com.ibm.team.workitem.ui

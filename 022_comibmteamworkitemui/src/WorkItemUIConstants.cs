@@ -15,6 +15,13 @@ namespace com.ibm.team.workitem.ui
         public const string LightweightWorkItemCreator_WorkItemType_Any = "Any";
 
         /// <summary>
+        /// The entry of a combo box whose attribute allows any value: choosing it asks the user
+        /// for a value of their own. Its id is never saved.
+        /// </summary>
+        public static readonly com.ibm.team.workitem.query.rest.dto.UIItemDTO ALLOWANYVALUE_OPTION =
+            new com.ibm.team.workitem.query.rest.dto.UIItemDTO { Id = "com.ibm.team.workitem.allowAnyValue", Label = resources.WorkItemUIResources.AllowAnyValue_Option };
+
+        /// <summary>
         /// JSON field names and command values for link update requests; the server expects these
         /// exact strings.
         /// </summary>

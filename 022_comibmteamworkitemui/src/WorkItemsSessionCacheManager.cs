@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using com.ibm.team.process.@internal.common.impl;
 using com.ibm.team.process.common;
 using com.ibm.team.process.common.events;
 

@@ -40,6 +40,8 @@ namespace com.ibm.team.workitem.query.rest.dto
     public class AttributeDTO : UIItemDTO
     {
         [DataMember(Name = "attributeTypeId")] public string AttributeTypeId { get; set; }
+        /// <summary>The ids of the attributes whose values depend on this one.</summary>
+        [DataMember(Name = "dependentAttributes")] public string[] DependentAttributes { get; set; }
         [DataMember(Name = "bulkEditable")] public bool IsBulkEditable { get; set; }
         [DataMember(Name = "enumeration")] public bool IsEnumeration { get; set; }
         [DataMember(Name = "multiValued")] public bool IsMultiValued { get; set; }

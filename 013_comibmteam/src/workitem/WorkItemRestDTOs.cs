@@ -53,6 +53,8 @@ namespace com.ibm.team.workitem.rest.dto
     public class ContributorDTO : Value
     {
         [DataMember(Name = "itemId")] public string ItemId { get; set; }
+        /// <summary>The contributor's item id (as for the other values).</summary>
+        [IgnoreDataMember] [JsonIgnore] public string Id { get { return ItemId; } }
         [DataMember(Name = "userId")] public string UserId { get; set; }
         [DataMember(Name = "name")] public string Name { get; set; }
         [DataMember(Name = "emailAddress")] public string EmailAddress { get; set; }
@@ -71,8 +73,10 @@ namespace com.ibm.team.workitem.rest.dto
     {
         [DataMember(Name = "offset")] public int Offset { get; set; }
         [DataMember(Name = "length")] public int Length { get; set; }
-        [DataMember(Name = "uri")] public string Uri { get; set; }
-        [DataMember(Name = "weburi")] public string Weburi { get; set; }
+        /// <summary>The link's target URIs (the first is the one shown).</summary>
+        [DataMember(Name = "uri")] public string[] Uri { get; set; }
+        /// <summary>The web addresses of the targets, in the order of Uri.</summary>
+        [DataMember(Name = "weburi")] public string[] Weburi { get; set; }
     }
 
     /// <summary>A comment of the discussion.</summary>
@@ -115,6 +119,8 @@ namespace com.ibm.team.workitem.rest.dto
     public class AttachmentDTO : Value
     {
         [DataMember(Name = "itemId")] public string ItemId { get; set; }
+        /// <summary>The attachment's number.</summary>
+        [DataMember(Name = "id")] public int Id { get; set; }
         [DataMember(Name = "name")] public string Name { get; set; }
         [DataMember(Name = "contentType")] public string ContentType { get; set; }
     }
@@ -133,6 +139,8 @@ namespace com.ibm.team.workitem.rest.dto
     {
         [DataMember(Name = "severity")] public int Severity { get; set; }
         [DataMember(Name = "message")] public string Message { get; set; }
+        /// <summary>The detail lines of the status.</summary>
+        [DataMember(Name = "details")] public string[] Details { get; set; }
     }
 
     /// <summary>The values a value set provider computed, with its status.</summary>
@@ -255,9 +263,34 @@ namespace com.ibm.team.workitem.rest.dto
     public class WorkItemSummaryDTO : Value
     {
         [DataMember(Name = "id")] public int Id { get; set; }
-        [DataMember(Name = "itemId")] public string ItemId { get; set; }
+        /// <summary>The work item's item id (UUID).</summary>
+        [DataMember(Name = "itemId")] public string WorkItemItemId { get; set; }
         [DataMember(Name = "summary")] public string Summary { get; set; }
+        [DataMember(Name = "ownerItemId")] public string OwnerItemId { get; set; }
+        /// <summary>The work item type's id.</summary>
+        [DataMember(Name = "type")] public string Type2 { get; set; }
+        [DataMember(Name = "typeName")] public string TypeName { get; set; }
         [DataMember(Name = "typeIconURL")] public string TypeIconURL { get; set; }
+        /// <summary>The state's id.</summary>
+        [DataMember(Name = "state")] public string State { get; set; }
+        [DataMember(Name = "stateName")] public string StateName { get; set; }
+        [DataMember(Name = "stateIconURL")] public string StateIconURL { get; set; }
+        /// <summary>The resolution's id (null while unresolved).</summary>
+        [DataMember(Name = "resolution")] public string Resolution { get; set; }
+        [DataMember(Name = "resolutionName")] public string ResolutionName { get; set; }
+        [DataMember(Name = "resolutionIconURL")] public string ResolutionIconURL { get; set; }
+    }
+
+    /// <summary>
+    /// One page of work item summaries found by a search: the summaries, where the page starts and
+    /// how many work items were found in all.
+    /// </summary>
+    [DataContract]
+    public class WorkItemSummaryPage
+    {
+        [DataMember(Name = "start")] public int Start { get; set; }
+        [DataMember(Name = "total")] public int Total { get; set; }
+        [DataMember(Name = "summaries")] public WorkItemSummaryDTO[] WorkItemSummaryDTOs { get; set; }
     }
 
     /// <summary>

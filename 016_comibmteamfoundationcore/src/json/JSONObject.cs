@@ -34,6 +34,14 @@ namespace com.ibm.team.foundation.json
             return ToToken(this).ToString(Formatting.None);
         }
 
+        /// <summary>
+        /// The object as JSON text, indented on several lines when asked.
+        /// </summary>
+        public string ToString(bool indent)
+        {
+            return ToToken(this).ToString(indent ? Formatting.Indented : Formatting.None);
+        }
+
         private static JToken ToToken(object value)
         {
             JSONObject obj = value as JSONObject;
@@ -71,6 +79,15 @@ namespace com.ibm.team.foundation.json
         {
             object value;
             return members.TryGetValue(key, out value) ? value : null;
+        }
+
+        /// <summary>
+        /// The member's value (null when there is none); setting it is Put.
+        /// </summary>
+        public object this[string key]
+        {
+            get { return Get(key); }
+            set { Put(key, value); }
         }
 
         public void Put(string key, object value)

@@ -61,6 +61,16 @@ namespace com.ibm.team.foundation.ui.registry
             }
         }
 
+        /// <summary>
+        /// Makes the MenuContributionExtensions of the assemblies loaded so far now (and of those
+        /// loaded later as they load), so that the ones that subscribe to events in their
+        /// constructor do so before the first context menu is shown.
+        /// </summary>
+        public void LoadContributions()
+        {
+            LoadExtensions();
+        }
+
         private void LoadExtensions()
         {
             lock (sync)

@@ -5,7 +5,6 @@ using com.ibm.team.foundation.ui;
 using com.ibm.team.process.common;
 using com.ibm.team.workitem.ui.projectareaselection;
 using com.ibm.team.workitem.query.rest.dto;
-using com.ibm.team.workitem.ui.dialogs.runquery;
 using com.ibm.team.workitem.ui.explorer;
 using com.ibm.team.workitem.ui.explorer.internalimpl;
 using com.ibm.team.workitem.ui.explorer.pages;

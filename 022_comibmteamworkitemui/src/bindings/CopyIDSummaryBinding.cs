@@ -26,8 +26,6 @@ namespace com.ibm.team.workitem.ui.bindings
     using com.ibm.team.workitem.ui.resources;
     using com.ibm.team.workitem.ui.workitemhistory.data;
     using com.ibm.team.workitem.ui.wrappers;
-    using com.ibm.team.workitem.ui.common;
-    using com.ibm.team.repository.common.status;
     using System.Windows.Threading;
     using WorkItemHistoryWrapper = com.ibm.team.workitem.ui.wrappers.WorkItemHistoryWrapper;
 

@@ -4,7 +4,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 
-using com.ibm.team.workitem.ui.editors.workitem;
 using com.ibm.team.workitem.ui.editors.openworkitem;
 using com.ibm.team.workitem.ui.explorer.attributes;
 using com.ibm.team.workitem.ui.dialogs.workitemselection;
@@ -41,7 +40,7 @@ namespace com.ibm.team.workitem.ui.bindings
 
                 if (openEditorData != null)
                 {
-                    int itemId = openEditorData.ItemId;
+                    string itemId = openEditorData.ItemId;
 
                     List<WorkItemSummary> newLinkedWorkItems = null;
                     // The menu item is passed as the dialog's first argument together with the

@@ -7,7 +7,6 @@ using com.ibm.team.foundation.ui;
 using com.ibm.team.foundation.ui.operationrunner;
 using com.ibm.team.process.common;
 using com.ibm.team.repository.common;
-using com.ibm.team.repository.common.model;
 using com.ibm.team.RTC.NET.diagnostic;
 using com.ibm.team.workitem.client;
 using com.ibm.team.workitem.ui.commands;
@@ -15,8 +14,6 @@ using com.ibm.team.workitem.ui.navigator;
 using com.ibm.team.workitem.ui.resources;
 using System.Windows.Threading;
 using com.ibm.team.workitem.client.internalimpl;
-using com.ibm.team.foundation.widgets;
-using com.ibm.team.workitem.ui.util;
 
 namespace com.ibm.team.workitem.ui.bindings {
     /// <summary>

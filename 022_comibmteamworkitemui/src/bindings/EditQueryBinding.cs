@@ -11,18 +11,13 @@ namespace com.ibm.team.workitem.ui.bindings
     using com.ibm.team.repository.client.internalimpl;
     using com.ibm.team.repository.common;
     using com.ibm.team.workitem.ui.utils;
-    using com.ibm.team.workitem.common.web.internalimpl;
     using com.ibm.team.workitem.web.location;
     using com.ibm.team.workitem.common.wrapper;
-    using com.ibm.team.workitem.ui.dialogs.@internal;
     using com.ibm.team.workitem.ui.web.internalimpl;
     using com.ibm.team.workitem.query.rest.dto;
-    using com.ibm.team.RTC.NET.dialog;
     using com.ibm.team.process.common;
     using com.ibm.team.workitem.ui.commands;
     using com.ibm.team.workitem.ui.explorer;
-    using com.ibm.team.workitem.ui.rtcexplorer;
-    using com.ibm.team.workitem.ui.scratchpad;
     using com.ibm.team.workitem.ui.navigator;
     using com.ibm.team.foundation.core.wrappers;
 

@@ -11,7 +11,6 @@ using com.ibm.team.repository.service.rest;
 using com.ibm.team.repository.service.rest.internalimpl;
 using com.ibm.team.RTC.NET.diagnostic;
 using com.ibm.team.workitem.ui.commands;
-using com.ibm.team.workitem.ui.util;
 using com.ibm.team.workitem.query.rest.dto;
 using com.ibm.team.workitem.ui.resources;
 using System.Windows.Threading;

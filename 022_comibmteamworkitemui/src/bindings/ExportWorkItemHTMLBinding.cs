@@ -11,8 +11,6 @@ using com.ibm.team.repository.common;
 using com.ibm.team.repository.service.rest;
 using com.ibm.team.repository.service.rest.internalimpl;
 using com.ibm.team.RTC.NET.diagnostic;
-using com.ibm.team.workitem.ui.dialogs.browserdialog;
-using com.ibm.team.workitem.ui.util;
 using com.ibm.team.workitem.ui.commands;
 using com.ibm.team.workitem.ui.resources;
 using com.ibm.team.workitem.query.rest.dto;

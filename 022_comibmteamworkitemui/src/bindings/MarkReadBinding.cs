@@ -16,8 +16,6 @@ namespace com.ibm.team.workitem.ui.bindings
     using com.ibm.team.workitem.ui.utils;
     using System.Collections;
     using System.Windows;
-    using com.ibm.team.foundation.ui.workbench.itemlist;
-    using com.ibm.team.foundation.ui.workbench.util;
     using System.Security.AccessControl;
     using com.ibm.team.workitem.ui.wrappers;
 

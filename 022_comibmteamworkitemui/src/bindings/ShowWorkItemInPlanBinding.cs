@@ -18,7 +18,6 @@ using System.Web;
 using System.Windows.Controls;
 using com.ibm.team.workitem.ui.web.internalimpl;
 using com.ibm.team.workitem.query.rest.dto;
-using com.ibm.team.vs.@internal.service.dto;
 using com.ibm.team.RTC.NET.diagnostic;
 
 namespace com.ibm.team.workitem.ui.bindings

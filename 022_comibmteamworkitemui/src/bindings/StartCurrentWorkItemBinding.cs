@@ -15,7 +15,7 @@ using com.ibm.team.workitem.ui.wrappers;
 using com.ibm.team.workitem.common.wrapper;
 using com.ibm.team.foundation.ui;
 using com.ibm.team.foundation.preference.data;
-using com.ibm.team.vs.@internal.service.dto;
+using com.ibm.team.process.@internal.common.rest;
 using WorkItemHistoryWrapper = com.ibm.team.workitem.ui.wrappers.WorkItemHistoryWrapper;
 
 namespace com.ibm.team.workitem.ui.bindings

@@ -68,6 +68,9 @@ namespace com.ibm.team.workitem.rest
 
         WorkItemTemplateDTO[] getWorkItemTemplates(string projectAreaItemId, IProgressMonitor monitor);
 
+        /// <summary>Summaries of work items: those whose numbers are given, or those the text finds.</summary>
+        WorkItemSummaryPage postWorkItemSummaries(ParmsGetWorkItemSummaries parms, IProgressMonitor monitor);
+
         OperationReportDTO postInstantiateTemplate(string projectAreaItemId, string templateId, string[] variables, string[] values, IProgressMonitor monitor);
     }
 
@@ -125,6 +128,22 @@ namespace com.ibm.team.workitem.rest
     }
 
     /// <summary>
+    /// A search for work item summaries: by work item numbers (ids), or by text in the project
+    /// area (the summary or the number; currentUserOnly: owned by the logged-in user;
+    /// includeResolved: resolved work items too); the page.
+    /// </summary>
+    public class ParmsGetWorkItemSummaries : IParameterWrapper
+    {
+        public int startIndex;
+        public int maxResults;
+        public int[] ids;
+        public string text;
+        public string projectAreaItemId;
+        public bool currentUserOnly;
+        public bool includeResolved;
+    }
+
+    /// <summary>
     /// A result set: by stored query, or by conditions (JSON in the shape of a TermDTO) with
     /// parameter values; the columns, sorting and page.
     /// </summary>
@@ -178,6 +197,9 @@ namespace com.ibm.team.workitem.common.rest.internalrest
     public interface IAttachmentRestService : ITeamModelledRestService
     {
         byte[] getFile(Attachmentparams parms, IProgressMonitor monitor);
+
+        /// <summary>The content at a URL of the repository (an attachment's or an export's address).</summary>
+        byte[] getFile(string url, IProgressMonitor monitor);
     }
 
     public class Attachmentparams : IParameterWrapper

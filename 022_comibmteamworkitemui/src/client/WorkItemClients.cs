@@ -68,6 +68,8 @@ namespace com.ibm.team.workitem.client
         ResultSetDTO PostGetResultSetByQueryItemId(int start, int maxResults, string queryItemId, string[] columns, ITeamRepository repository, IProgressMonitor monitor);
         WorkItemTemplateDTO[] GetWorkItemTemplates(ProjectAreaWorkingCopy projectArea, IProgressMonitor monitor);
         OperationReportDTO PostInstantiateWorkItemTemplate(ProjectAreaWorkingCopy projectArea, string templateId, string[] variables, string[] values, IProgressMonitor monitor);
+        WorkItemSummaryPage GetResults(int start, int maxResults, string text, ProjectAreaWorkingCopy projectArea, bool currentUserOnly, bool includeResolved, IProgressMonitor monitor);
+        WorkItemSummaryPage GetResults(int start, int maxResults, int?[] workItemIds, ITeamRepository repository, IProgressMonitor monitor);
     }
 
     /// <summary>Editable queries, the attributes they use and how each is edited.</summary>
@@ -464,6 +466,35 @@ namespace com.ibm.team.workitem.client.internalimpl
         public WorkItemTemplateDTO[] GetWorkItemTemplates(ProjectAreaWorkingCopy projectArea, IProgressMonitor monitor)
         {
             return RestServices.Run(monitor, () => Service(projectArea.Parent).getWorkItemTemplates(projectArea.DTO.ItemId, monitor));
+        }
+
+        /// <summary>
+        /// The work items the text finds in the project area (in the summary, or the number);
+        /// currentUserOnly: only those the logged-in user owns; includeResolved: resolved ones too.
+        /// </summary>
+        public WorkItemSummaryPage GetResults(int start, int maxResults, string text, ProjectAreaWorkingCopy projectArea, bool currentUserOnly, bool includeResolved, IProgressMonitor monitor)
+        {
+            ParmsGetWorkItemSummaries parms = new ParmsGetWorkItemSummaries
+            {
+                startIndex = start, maxResults = maxResults, text = text, projectAreaItemId = projectArea.DTO.ItemId,
+                currentUserOnly = currentUserOnly, includeResolved = includeResolved
+            };
+            return RestServices.Run(monitor, () => Service(projectArea.Parent).postWorkItemSummaries(parms, monitor));
+        }
+
+        /// <summary>The summaries of the work items with these numbers (nulls are skipped).</summary>
+        public WorkItemSummaryPage GetResults(int start, int maxResults, int?[] workItemIds, ITeamRepository repository, IProgressMonitor monitor)
+        {
+            List<int> ids = new List<int>();
+            foreach (int? id in workItemIds ?? new int?[0])
+            {
+                if (id.HasValue)
+                {
+                    ids.Add(id.Value);
+                }
+            }
+            ParmsGetWorkItemSummaries parms = new ParmsGetWorkItemSummaries { startIndex = start, maxResults = Math.Max(maxResults, ids.Count), ids = ids.ToArray() };
+            return RestServices.Run(monitor, () => Service(repository).postWorkItemSummaries(parms, monitor));
         }
 
         /// <summary>Creates the work items of the template; the report's query finds them.</summary>

@@ -93,6 +93,10 @@ namespace com.ibm.team.workitem.ui.commands {
 
         private static readonly RoutedUICommand showWorkItemInPlan = new RoutedUICommand(WorkItemUIResources.Plan_ShowWorkItem_Menu, "ShowWorkItemInPlan", typeof(WorkItemCommands));
 
+        /// <summary>The links tab's commands that add a link of a type to another application's resource or to a URL.</summary>
+        private static readonly RoutedUICommand addRelatedArtifacts = new RoutedUICommand(WorkItemUIResources.AddRelatedArtifacts_Command, "AddRelatedArtifacts", typeof(WorkItemCommands));
+        private static readonly RoutedUICommand addRelatedLink = new RoutedUICommand(WorkItemUIResources.AddRelatedLink_Command, "AddRelatedLink", typeof(WorkItemCommands));
+
         private static readonly RoutedUICommand createWorkItemCopy = new RoutedUICommand(WorkItemUIResources.DuplicateWorkItem_ContextMenu, "CreateWorkItemCopy", typeof(WorkItemCommands));
 
         #region Properties
@@ -328,6 +332,18 @@ namespace com.ibm.team.workitem.ui.commands {
         public static RoutedUICommand ShowWorkItemInPlan {
             get {
                 return showWorkItemInPlan;
+            }
+        }
+
+        public static RoutedUICommand AddRelatedArtifacts {
+            get {
+                return addRelatedArtifacts;
+            }
+        }
+
+        public static RoutedUICommand AddRelatedLink {
+            get {
+                return addRelatedLink;
             }
         }
 

@@ -6,12 +6,9 @@ namespace com.ibm.team.workitem.ui.explorer
     using System.Windows.Data;
     using System.Windows.Media;
     using com.ibm.team.repository.client;
-    using com.ibm.team.foundation.ui.themes;
     using com.ibm.team.repository.common;
     using com.ibm.team.workitem.common;
     using com.ibm.team.workitem.common.query;
-    using com.ibm.team.workitem.ui.explorer.items;
-    using com.ibm.team.workitem.ui.model;
     using com.ibm.team.workitem.ui.utils;
     using com.ibm.team.workitem.ui.utils.converters;
     using TextBox = System.Windows.Controls.TextBox;
@@ -20,7 +17,6 @@ namespace com.ibm.team.workitem.ui.explorer
     using com.ibm.team.workitem.ui.wrappers;
     using com.ibm.team.workitem.common.model;
     using System.Linq;
-    using com.ibm.team.foundation.client;
     using com.ibm.team.repository;
     using Grid = System.Windows.Controls.Grid;
 

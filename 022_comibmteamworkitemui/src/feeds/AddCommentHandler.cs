@@ -1,12 +1,9 @@
 using com.ibm.team.feeds;
 using com.ibm.team.feeds.events;
 using com.ibm.team.feeds.model;
-using com.ibm.team.foundation.common.thread;
-using com.ibm.team.foundation.@client;
 using com.ibm.team.foundation.core.operationrunner;
 using com.ibm.team.repository.client;
 using com.ibm.team.repository.common;
-using com.ibm.team.repository.common.json;
 using com.ibm.team.workitem.client;
 using com.ibm.team.workitem.client.internalimpl;
 using com.ibm.team.workitem.rest.dto;

@@ -1,12 +1,9 @@
 using com.ibm.team.feeds;
 using com.ibm.team.feeds.events;
 using com.ibm.team.feeds.model;
-using com.ibm.team.foundation.common.thread;
-using com.ibm.team.foundation.@client;
 using com.ibm.team.foundation.core.operationrunner;
 using com.ibm.team.repository.client;
 using com.ibm.team.repository.common;
-using com.ibm.team.repository.common.json;
 using com.ibm.team.workitem.client;
 using com.ibm.team.workitem.client.internalimpl;
 using com.ibm.team.workitem.rest.dto;
@@ -108,5 +105,26 @@ namespace com.ibm.team.workitem.ui.feeds
             }
          return null;
         }
-    }
+    
+        /// <summary>
+        /// Reports a comment that could not be saved (a failed call, or a report that is not OK);
+        /// a saved comment needs nothing more: the feed shows it when it is next read.
+        /// </summary>
+        private void UpdateWorkitemComplete(InlineCommentEventArgs args, OperationReportDTO report, bool isCancelled, Exception error)
+        {
+            if (isCancelled)
+            {
+                return;
+            }
+            if (error != null)
+            {
+                com.ibm.team.foundation.ui.ExceptionHandler.Handle(args.Parent, WorkItemUIResources.ERROR_TITLE, WorkItemUIResources.ERROR_SAVING_WORK_ITEM, error);
+            }
+            else if (report == null || report.Severity != com.ibm.team.workitem.ui.dialogs.lightweightworkitemeditor.LightweightWorkItemEditorConstants.OK)
+            {
+                string message = report != null && !String.IsNullOrEmpty(report.Message) ? report.Message : WorkItemUIResources.ERROR_SAVING_WORK_ITEM;
+                com.ibm.team.foundation.ui.ExceptionHandler.Handle(args.Parent, WorkItemUIResources.ERROR_TITLE, message, null);
+            }
+        }
+}
 }

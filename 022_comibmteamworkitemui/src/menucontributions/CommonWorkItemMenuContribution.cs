@@ -5,7 +5,6 @@ using com.ibm.team.workitem.ui.wrappers;
 using com.ibm.team.workitem.ui.commands;
 using com.ibm.team.workitem.ui.resources;
 using com.ibm.team.workitem.ui.bindings;
-using com.ibm.team.foundation.ui.menus;
 using com.ibm.team.foundation.ui.registry;
 using System.Windows.Controls;
 using com.ibm.team.foundation.core.wrappers;

@@ -98,7 +98,7 @@ namespace com.ibm.team.workitem.ui.menucontributions
                     // The address is built from the wrapper's repository URL and the link
                     // location, not from a Location object.
                     Uri webUrl = GetViewWorkItemWebUrl(changeSetWrapper.RepositoryURL, location);
-                    WebUIProvider.Instance.OpenWebURL(webUrl);
+                    VisualStudioWorkItemWebUIProvider.Instance.OpenWebURL(webUrl);
                 }
             }
             catch (Exception ex)

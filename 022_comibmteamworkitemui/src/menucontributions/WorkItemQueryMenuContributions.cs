@@ -1,8 +1,6 @@
 using System.Collections.Generic;
 using com.ibm.team.workitem.common.wrapper;
 using com.ibm.team.foundation.ui.registry;
-using com.ibm.team.repository.ui.menus;
-using com.ibm.team.foundation.ui.menus;
 using com.ibm.team.workitem.ui.bindings;
 using com.ibm.team.workitem.ui.resources;
 using System.Windows.Controls;

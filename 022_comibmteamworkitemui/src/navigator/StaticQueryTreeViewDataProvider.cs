@@ -4,13 +4,11 @@ namespace com.ibm.team.workitem.ui.navigator
     using System.Collections.Generic;
     using System.Diagnostics;
 
-    using com.ibm.team.foundation.client.ui;
     using com.ibm.team.foundation.core.operationrunner;
     using com.ibm.team.foundation.ui;
     using com.ibm.team.process.common;
     using com.ibm.team.repository.client;
     using com.ibm.team.RTC.NET.diagnostic;
-    using com.ibm.team.workitem.client.rest;
     using com.ibm.team.workitem.client.internalimpl;
     using com.ibm.team.workitem.query.rest.dto;
     using com.ibm.team.workitem.ui.resources;
@@ -222,7 +220,7 @@ namespace com.ibm.team.workitem.ui.navigator
                             // The label count is the full Queries length, taken before
                             // parameterised queries are removed, so it can exceed the children
                             // shown.
-                            WorkItemTreeViewItem teamAreaItem = new WorkItemTreeViewItem(String.Format(WorkItemUIResources.WI_HISTORY_DAY_DISPLAY_FORMAT, scopedQuery.ScopeName, scopedQuery.Queries.Length), WorkItemTreeItemType.TEAM_QUERIES_FOLDER, parent, null);
+                            WorkItemTreeViewItem teamAreaItem = new WorkItemTreeViewItem(String.Format(WorkItemUIResources.WI_HISTORY_DAY_DISPLAY_FORMAT, scopedQuery.ScopeName, scopedQuery.Queries.Length), WorkItemTreeItemType.TEAM_QUERIES_FOLDER, parent);
                             foreach (var item in scopedQuery.Queries)
                             {
                                 if (item.HasParameters.HasValue && item.HasParameters.Value)

@@ -11,23 +11,17 @@ namespace com.ibm.team.workitem.ui.navigator
 	using com.ibm.team.foundation.core.operationrunner;
 	using com.ibm.team.process.common;
 	using com.ibm.team.process.ui.internalimpl;
-	using com.ibm.team.repository.common.query.ast;
 	using com.ibm.team.repository.common;
 	using com.ibm.team.repository.client;
 	using com.ibm.team.workitem.query.rest.dto;
 	using com.ibm.team.workitem.common.model;
-	using com.ibm.team.workitem.common.query.rest;
 	using com.ibm.team.workitem.client;
 	using com.ibm.team.workitem.client.internalimpl;
-	using com.ibm.team.workitem.client.cache;
 	using com.ibm.team.workitem.common.query;
 	using com.ibm.team.workitem.ui;
 	using com.ibm.team.workitem.ui.resources;
 	using com.ibm.team.workitem.ui.commands;
 	using com.ibm.team.workitem.ui.bindings;
-	using com.ibm.team.workitem.ui.viewLets.workItemNavigatorViewLet;
-	using com.ibm.team.workitem.ui.queries.predefined;
-	using com.ibm.team.workitem.ui.navigator.queryitems;
 
 	/// <summary>
 	/// Helpers for the work-item query tree: icon lookup, opening a query, refreshing a node and

@@ -5,18 +5,15 @@ using com.ibm.team.foundation.core.operationrunner;
 using com.ibm.team.foundation.ui;
 using com.ibm.team.process.common;
 using com.ibm.team.process.ui.internalimpl;
-using com.ibm.team.process.ui.util;
 using com.ibm.team.RTC.NET.diagnostic;
 using com.ibm.team.repository;
 using com.ibm.team.repository.client;
-using com.ibm.team.vs.@internal.service.dto;
 using com.ibm.team.workitem.client.internalimpl;
 using com.ibm.team.workitem.query.rest.dto;
 using com.ibm.team.workitem.ui.resources;
-using com.ibm.team.workitem.ui.navigator.userquery;
-using com.ibm.team.workitem.ui.navigator.cache;
 using System.Windows;
 using com.ibm.team.workitem.ui.navigator;
+using com.ibm.team.process.@internal.common.rest;
 
 namespace com.ibm.team.workitem.ui.navigator
 {
@@ -397,7 +394,7 @@ namespace com.ibm.team.workitem.ui.navigator
                         if ((scopedQueriesDTO.Queries != null) && scopedQueriesDTO.Queries.Length > 0 && !loggedInContributorId.Equals(scopedQueriesDTO.ScopeItemId))
                         {
                             WorkItemTreeViewItem parentTreeItem = new WorkItemTreeViewItem(string.Format(WorkItemUIResources.WI_HISTORY_DAY_DISPLAY_FORMAT, scopedQueriesDTO.ScopeName, scopedQueriesDTO.Queries.Length)
-                , WorkItemTreeItemType.TEAM_QUERIES_FOLDER, parent, null);
+                , WorkItemTreeItemType.TEAM_QUERIES_FOLDER, parent);
                             foreach (QueryDTO query in scopedQueriesDTO.Queries)
                             {
                                 parentTreeItem.Add(GetQueryTreeItem(parentTreeItem, query));

@@ -6,8 +6,6 @@ namespace com.ibm.team.workitem.ui.navigator
 	using com.ibm.team.process.common;
 	using com.ibm.team.workitem.query.rest.dto;
 	using com.ibm.team.workitem.ui.resources;
-	using com.ibm.team.workitem.ui.subscriptions;
-	using com.ibm.team.workitem.ui.queries.predefined;
 
 	/// <summary>
 	/// Tree node carrying its item type; the icon is picked from the type when the node is built.

@@ -4,8 +4,6 @@ using com.ibm.team.feeds.model;
 using com.ibm.team.feeds.text;
 using com.ibm.team.foundation.notificationframework;
 using com.ibm.team.workitem.ui.resources;
-using com.ibm.team.ui.viewhost;
-using com.ibm.team.feeds.extension;
 using com.ibm.team.feeds.notifications;
 using com.ibm.team.feeds;
 

@@ -84,7 +84,7 @@ namespace com.ibm.team.workitem.ui.operationhandlers
                         {
                             result.Add(wi);
                         }
-                        VisualStudioWorkItemEventMediator.DefaultInstance.RaiseOnEditorLinksTabLinkAddedEvent(p_parentId, editorLinksDataFields, result);
+                        WorkItemEventMediator.DefaultInstance.RaiseOnEditorLinksTabLinkAddedEvent(p_parentId, editorLinksDataFields, result);
                     }
                 }
                 else if (editorLinksDataFields.ItemType == null)
@@ -102,7 +102,7 @@ namespace com.ibm.team.workitem.ui.operationhandlers
                         // ItemType is always null in this branch, so "type" is always stored with
                         // a null value. Listeners must accept that.
                         urlInfo.Add("type", this.editorLinksDataFields.ItemType);
-                        VisualStudioWorkItemEventMediator.DefaultInstance.RaiseOnEditorLinksTabLinkAddedEvent(p_parentId,editorLinksDataFields, urlInfo);
+                        WorkItemEventMediator.DefaultInstance.RaiseOnEditorLinksTabLinkAddedEvent(p_parentId,editorLinksDataFields, urlInfo);
                     }
                 }
             }

@@ -17,15 +17,10 @@ using com.ibm.team.foundation.ui.operationrunner;
 using com.ibm.team.foundation.ui.util;
 using com.ibm.team.foundation.ui.wpf;
 using com.ibm.team.process.common;
-using com.ibm.team.process.stagetransition.common;
 using com.ibm.team.process.ui.authentication;
 using com.ibm.team.process.ui.web;
 using com.ibm.team.repository.common.exception;
-using com.ibm.team.repository.common.services;
-using com.ibm.team.repository.common.utils;
-using com.ibm.team.repository.rcp.xmpp;
 using com.ibm.team.repository.transport;
-using com.ibm.team.process.common.ui.ops;
 using com.ibm.team.repository;
 using com.ibm.team.repository.client.internalimpl;
 using com.ibm.team.repository.common;
@@ -33,42 +28,22 @@ using com.ibm.team.RTC.NET.diagnostic;
 using com.ibm.team.workitem.client.internalimpl;
 using com.ibm.team.workitem.common.rest.internalrest;
 using com.ibm.team.workitem.ui.editors.data;
-using com.ibm.team.workitem.ui.editors.extensions;
 using com.ibm.team.workitem.ui.editors.presentation;
-using com.ibm.team.workitem.ui.visualstudio.operations;
 using System.Diagnostics;
 using com.ibm.team.workitem.ui.resources;
 using com.ibm.team.workitem.ui.commands;
-using com.ibm.team.workitem.ui.provider;
 using com.ibm.team.workitem.ui.editors.utils;
-using com.ibm.tmt.vs.CommonFields.data;
-using com.ibm.team.workitem.ui.editors.tabs;
 using com.ibm.team.workitem.ui.editors;
 using System.Windows.Threading;
 using System.Threading;
-using com.ibm.team.workitem.ui.workitemhistory.editors;
 using com.ibm.team.workitem.common.model;
-using com.ibm.team.workitem.common.model.ui;
 using com.ibm.team.process.@internal.common;
-using com.ibm.team.calm.foundation.common.dto;
 using com.ibm.team.calm.foundation.rest.dto;
 using com.ibm.team.workitem.ui.utils;
-using com.ibm.team.workitem.ui.editors.types;
 using com.ibm.team.workitem.ui.workitemhistory.events;
-using com.ibm.team.workitem.ui.provision;
 using com.ibm.team.process.ui.utils;
-using com.ibm.team.process.common.advice.runtime;
-using com.ibm.team.workitem.ui.editors.rightcpatab;
-using com.ibm.team.workitem.ui.editors.tooltips;
-using com.ibm.team.workitem.ui.editors.actions;
-using com.ibm.team.workitem.common.model.query;
-using com.ibm.team.process.common.workitem;
-using com.ibm.team.workitem.ui.@internal;
 using com.ibm.team.workitem.client;
 using System.Threading;
-using com.ibm.team.repository.common.query;
-using com.ibm.team.foundation.common.workaround;
-using com.ibm.team.vs.@internal.service.dto;
 using com.ibm.team.foundation.ui.dialogs;
 using System.Net;
 using System.Runtime.InteropServices;
@@ -76,11 +51,8 @@ using System.Text;
 using System.Web;
 using System.Net.Security;
 using System.Security.Cryptography.X509Certificates;
-using com.ibm.team.workitem.common.rest.utils;
-using com.ibm.team.process.common.rest.query;
 using System.Linq;
 using System.Security.Cryptography.X509Certificates;
-using com.ibm.team.workitem.common.rest.utils;
 using com.ibm.team.workitem.rest.dto;
 
 namespace com.ibm.team.workitem.ui.operationhandlers
@@ -628,7 +600,7 @@ namespace com.ibm.team.workitem.ui.operationhandlers
                 {
                     linkParams.Add(new OSLCLinkReturnParams(result.URL, result.Label));
                 }
-                VisualStudioWorkItemEventMediator.DefaultInstance.RaiseOnEditorLinksTabCALMLinkAddedEvent(parentId, argument.Dto.ItemLinkType, linkParams, editorLinksDataFields.IsSource);
+                WorkItemEventMediator.DefaultInstance.RaiseOnEditorLinksTabCALMLinkAddedEvent(parentId, argument.Dto.ItemLinkType, linkParams, editorLinksDataFields.IsSource);
             }
         }
 

@@ -9,7 +9,6 @@ using com.ibm.team.process.common;
 using com.ibm.team.workitem.ui.wrappers;
 using com.ibm.team.workitem.ui.utils;
 using com.ibm.team.workitem.ui.utils.comparer;
-using com.ibm.team.workitem.ui.explorer.selectedResults;
 using com.ibm.team.workitem.ui.explorer;
 
 namespace com.ibm.team.workitem.ui.projectareaselection
@@ -43,7 +42,7 @@ namespace com.ibm.team.workitem.ui.projectareaselection
             this.projectAreas = ConnectedProjectAreas.DefaultInstance;
             // Subscribes to the shared default instance for the lifetime of this object;
             // subclasses react by overriding projectAreas_DefaultProjectAreaChanged.
-            this.projectAreas.DefaultProjectAreaChanged += new DefaultProjectAreaChangedEventHandler(projectAreas_DefaultProjectAreaChanged);
+            this.projectAreas.DefaultProjectAreaChanged += new ConnectedProjectAreas.DefaultProjectAreaChangedEventHandler(projectAreas_DefaultProjectAreaChanged);
         }
 
         /// <summary>

@@ -3482,6 +3482,114 @@ namespace com.ibm.team.workitem.ui.resources {
                 return ResourceManager.GetString("WorkItemTypesItemViewUIAdvisor_WORKITEMS", resourceCulture);
             }
         }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Adding the work item to the history.
+        /// </summary>
+        internal static string ADDING_WORK_ITEM_HISTORY {
+            get {
+                return ResourceManager.GetString("ADDING_WORK_ITEM_HISTORY", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Untitled Query.
+        /// </summary>
+        internal static string QueryEditorTitle_Untitled {
+            get {
+                return ResourceManager.GetString("QueryEditorTitle_Untitled", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to All Work Items.
+        /// </summary>
+        internal static string SearchResultLabel_AllWorkItem {
+            get {
+                return ResourceManager.GetString("SearchResultLabel_AllWorkItem", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to URL:.
+        /// </summary>
+        internal static string AddLinkDialog_URL {
+            get {
+                return ResourceManager.GetString("AddLinkDialog_URL", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Comment:.
+        /// </summary>
+        internal static string AddLinkDialog_Comment {
+            get {
+                return ResourceManager.GetString("AddLinkDialog_Comment", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Other....
+        /// </summary>
+        internal static string AllowAnyValue_Option {
+            get {
+                return ResourceManager.GetString("AllowAnyValue_Option", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Add Related Artifacts.
+        /// </summary>
+        internal static string AddRelatedArtifacts_Command {
+            get {
+                return ResourceManager.GetString("AddRelatedArtifacts_Command", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Add Related Link.
+        /// </summary>
+        internal static string AddRelatedLink_Command {
+            get {
+                return ResourceManager.GetString("AddRelatedLink_Command", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Save As....
+        /// </summary>
+        internal static string BrowserDialog_SaveAs {
+            get {
+                return ResourceManager.GetString("BrowserDialog_SaveAs", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to HTML files (*.html)|*.html|All files (*.*)|*.*.
+        /// </summary>
+        internal static string BrowserDialog_HtmlFilter {
+            get {
+                return ResourceManager.GetString("BrowserDialog_HtmlFilter", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Summary:.
+        /// </summary>
+        internal static string LightweightWorkItemCreator_SUMMARY_LABEL {
+            get {
+                return ResourceManager.GetString("LightweightWorkItemCreator_SUMMARY_LABEL", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Description:.
+        /// </summary>
+        internal static string LightweightWorkItemCreator_DESCRIPTION_LABEL {
+            get {
+                return ResourceManager.GetString("LightweightWorkItemCreator_DESCRIPTION_LABEL", resourceCulture);
+            }
+        }
     }
 }
 

@@ -25,6 +25,7 @@ using com.ibm.team.workitem.ui.workitemhistory;
 using com.ibm.team.workitem.ui.workitemhistory.currentwork;
 using com.ibm.team.workitem.ui.workitemhistory.data;
 using com.ibm.team.workitem.ui.wrappers;
+using com.ibm.team.workitem.ui.explorer;
 
 namespace com.ibm.team.workitem.ui.teamartifact
 {

@@ -16,6 +16,7 @@ using com.ibm.team.repository.service.rest;
 using com.ibm.team.workitem.rest;
 using com.ibm.team.workitem.query.rest.dto;
 using com.ibm.team.repository.service.rest.internalimpl;
+using com.ibm.team.workitem.ui.resources;
 
 namespace com.ibm.team.workitem.ui.teamartifact
 {
@@ -102,7 +103,7 @@ namespace com.ibm.team.workitem.ui.teamartifact
         {
             // The wrapper is rebuilt from the tree item's handle on the worker so the operation
             // needs only the tree item as input.
-            monitor = ProgressMonitorUtil.BeginWork(monitor, WorkItemUIResourceUtil.RETRIEVING_WORK_ITEM, 100);
+            monitor = ProgressMonitorUtil.BeginWork(monitor, WorkItemUIResources.RETRIEVING_WORK_ITEM, 100);
             try
             {
                 WorkItemQueryWrapper wrapper = GetWrapperObject(argument.Handle as WrapperData) as com.ibm.team.workitem.common.wrapper.WorkItemQueryWrapper;

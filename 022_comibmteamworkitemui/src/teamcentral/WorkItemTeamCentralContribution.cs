@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Windows.Controls;
-using com.ibm.team.foundation.jazz.teamcentral;
 using com.ibm.team.foundation.ui;
 using com.ibm.team.foundation.ui.usercontrols.expander;
 using com.ibm.team.process.ui.events;

@@ -6,8 +6,6 @@ namespace com.ibm.team.workitem.ui.teamdashboard
     using System.Linq;
     using System.Windows.Threading;
 
-    using com.ibm.icu.text;
-    using com.ibm.team.foundation.@internal.operations.core;
     using com.ibm.team.foundation.core.operationrunner;
     using com.ibm.team.foundation.ui;
     using com.ibm.team.process.client.internalimpl;
@@ -15,16 +13,12 @@ namespace com.ibm.team.workitem.ui.teamdashboard
     using com.ibm.team.repository.common;
     using com.ibm.team.RTC.NET.diagnostic;
     using com.ibm.team.vs.client;
-    using com.ibm.team.vs.client.util;
     using com.ibm.team.workitem.client.internalimpl;
     using com.ibm.team.workitem.common;
     using com.ibm.team.workitem.common.expression;
-    using com.ibm.team.workitem.common.internalimpl;
     using com.ibm.team.workitem.common.workflow;
     using com.ibm.team.workitem.query.rest.dto;
     using com.ibm.team.workitem.ui.explorer.internalimpl;
-    using com.ibm.team.workitem.ui.explorer.listeners;
-    using com.ibm.team.workitem.ui.explorer.popups;
     using com.ibm.team.workitem.ui.utils;
 
     /// <summary>

@@ -4,7 +4,6 @@ using System.Linq;
 using com.ibm.team.foundation.core.operationrunner;
 using com.ibm.team.foundation.ui;
 using com.ibm.team.process.common;
-using com.ibm.team.process.ui.teamdashboard;
 using com.ibm.team.repository.common;
 using com.ibm.team.repository.client;
 using com.ibm.team.repository.client.internalimpl;

@@ -84,7 +84,7 @@ namespace com.ibm.team.workitem.ui.teamdashboard
 
             if (this.Repository != null && this.Repository.State == TeamRepositoryState.STATE_LOGGED_IN)
             {
-               this.ProjectArea = ProcessClient.DefaultInstance.GetProjectAreaByUUID(Repository, this.ProjectAreaUUID, false, monitor);
+               this.ProjectArea = ProcessClient.DefaultInstance.GetProjectAreaByUUID(Repository, this.ProjectAreaUUID, monitor);
                if (this.ProjectArea != null)
                {
                    this.IsResolved = true;

@@ -2,17 +2,13 @@ using System;
 using System.Collections.Generic;
 using System.Windows.Controls;
 using System.Windows.Input;
-using com.ibm.team.foundation.common.text;
 using com.ibm.team.foundation.core.operationrunner;
 using com.ibm.team.foundation.core.preferences;
-using com.ibm.team.foundation.repository.client;
 using com.ibm.team.foundation.ui;
 using com.ibm.team.foundation.ui.handlers;
 using com.ibm.team.foundation.ui.usercontrols;
 using com.ibm.team.foundation.ui.usercontrols.expander;
 using com.ibm.team.process.ui.events;
-using com.ibm.team.process.ui.teamdashboard;
-using com.ibm.team.process.ui.teamdashboard.events;
 using com.ibm.team.workitem.ui.resources;
 using com.ibm.team.workitem.ui.teamdashboard.handlers;
 using com.ibm.team.workitem.ui.teamdashboard.view;
@@ -36,10 +32,11 @@ namespace com.ibm.team.workitem.ui.teamdashboard
         public QuerySectionManager()
         {
             //On Dashboard load , perform loading of saved related query sections.
-            ProcessUIEventMediator.DefaultInstance.TeamDashboardLoaded += new ExpanderChildrenComputer.GetContributedSections(LoadPersistedQuerySections);
+            // Team central is the dashboard the process views show; its sections are ExpanderItems.
+            ProcessUIEventMediator.DefaultInstance.TeamCentralLoaded += monitor => LoadPersistedQuerySections(monitor).ConvertAll<ExpanderItem>(section => section);
             
             //On Request to create new query section
-            TeamDashboardEventMediator.Instance.AddNewQuerySection += new ExpanderChildrenComputer.GetContributedSections(OnCreateNewQuerySection);
+            TeamDashboardEventMediator.Instance.AddNewQuerySection += OnCreateNewQuerySection;
         }
 
         /// <summary>
@@ -100,7 +97,7 @@ namespace com.ibm.team.workitem.ui.teamdashboard
             DynamicContentExpanderItem expanderItem = new DynamicContentExpanderItem(sectionName, menuItems, multiQuerySectionView, isExpanded, priority);
             multiQuerySectionView.ParentExpanderItem = expanderItem;
 
-            ICommand cmd = new RoutedUICommand();
+            RoutedUICommand cmd = new RoutedUICommand();
             ConfigureQuerySectionCommandHandler configQuerySectionHandler = new ConfigureQuerySectionCommandHandler(expanderItem, multiQuerySectionView, cmd);
                         
             // The order of the added items sets the menu layout: show-as choices, group-by
@@ -276,7 +273,7 @@ namespace com.ibm.team.workitem.ui.teamdashboard
         /// </summary>
         private MenuItem CreateRefreshSectionMenuItem(IExpanderEmbeddedControl control)
         {
-            ICommand cmd = new RoutedUICommand();
+            RoutedUICommand cmd = new RoutedUICommand();
             MenuItem item = new MenuItem()
             {
                 Header = WorkItemUIResources.TeamDashboard_RefreshMenu,
@@ -304,7 +301,7 @@ namespace com.ibm.team.workitem.ui.teamdashboard
         /// </summary>
         private MenuItem CreateDeleteSectionMenuItem(AbstractExpanderItem expanderItem)
         {
-            ICommand cmd = new RoutedUICommand();
+            RoutedUICommand cmd = new RoutedUICommand();
             MenuItem item = new MenuItem()
             {
                 Header = WorkItemUIResources.TeamDashboard_DeleteMenu,

@@ -4,7 +4,6 @@ using com.ibm.team.foundation.ui.handlers;
 using com.ibm.team.foundation.ui.usercontrols.expander;
 using com.ibm.team.process.common;
 using com.ibm.team.process.ui.events;
-using com.ibm.team.process.ui.teamdashboard;
 using com.ibm.team.workitem.client.util;
 using com.ibm.team.workitem.common.expression;
 using com.ibm.team.workitem.ui.resources;
@@ -67,7 +66,8 @@ namespace com.ibm.team.workitem.ui.teamdashboard
         /// </summary>
         public WorkItemTeamDashboardContribution()
         {
-            ProcessUIEventMediator.DefaultInstance.TeamDashboardLoaded += OnTeamDashboardLoaded;
+            // Team central is the dashboard the process views show; its sections are ExpanderItems.
+            ProcessUIEventMediator.DefaultInstance.TeamCentralLoaded += monitor => OnTeamDashboardLoaded(monitor).ConvertAll<ExpanderItem>(section => section);
             //Make sure the Query section manager singleton has been initialized and hence is subscribed to the ProcessUIEventMediator
             //to receive various event types
             QuerySectionManager manager = new QuerySectionManager();

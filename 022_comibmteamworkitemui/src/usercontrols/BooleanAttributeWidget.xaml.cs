@@ -1,5 +1,4 @@
 using com.ibm.team.workitem.ui.explorer.attributes;
-using com.ibm.team.workitem.ui.explorer.item;
 using System.Windows.Controls;
 using System.Windows;
 

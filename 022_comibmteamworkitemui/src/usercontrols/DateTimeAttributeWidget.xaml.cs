@@ -1,6 +1,5 @@
 using System;
 using System.Windows.Forms;
-using com.ibm.team.workitem.ui.explorer.utils;
 
 namespace com.ibm.team.workitem.ui.usercontrols {
     /// <summary>

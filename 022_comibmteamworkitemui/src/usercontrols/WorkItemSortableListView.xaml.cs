@@ -3,7 +3,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Data;
 
-using com.ibm.team.workitem.ui.attributes;
 using com.ibm.team.workitem.ui.explorer.attributes;
 using com.ibm.team.foundation.ui;
 using System.ComponentModel;

@@ -5,11 +5,9 @@ using System.Windows.Media;
 using System.Collections.Generic;
 
 using com.ibm.team.workitem.query.rest.dto;
-using com.ibm.team.workitem.ui.dto;
 using com.ibm.team.workitem.ui.explorer;
 using com.ibm.team.workitem.ui.explorer.attributes;
 using com.ibm.team.workitem.ui.resources;
-using com.ibm.team.workitem.ui.enumerations;
 using com.ibm.team.workitem.rest.dto;
 
 namespace com.ibm.team.workitem.ui.utils
@@ -32,19 +30,19 @@ namespace com.ibm.team.workitem.ui.utils
             if (attributeValue != null)
             {
                 ListDTO listInfo = attributeValue.ListInfo;
-                if (listInfo != null && listInfo.Item != null)
+                if (listInfo != null && listInfo.Items != null)
                 {
                     Paragraph paragraph = new Paragraph();
                     paragraph.LineHeight = 11;
                     // Items that are not UIItemDTO, or have empty labels, still count toward the
                     // 10 inline slots.
-                    int len = Math.Min(listInfo.Item.Length, AttributeFormatterUtil.MaxEntries);
+                    int len = Math.Min(listInfo.Items.Length, AttributeFormatterUtil.MaxEntries);
 
                     for (int i = 0; i < len; i++)
                     {
-                        if (listInfo.Item[i] is UIItemDTO)
+                        if (listInfo.Items[i] is UIItemDTO)
                         {
-                            UIItemDTO itemInfo = listInfo.Item[i] as UIItemDTO;
+                            UIItemDTO itemInfo = listInfo.Items[i] as UIItemDTO;
                             if (!string.IsNullOrEmpty(itemInfo.Label))
                             {
                                 paragraph.Inlines.Add(new Bold(new Run(itemInfo.Label)));
@@ -55,14 +53,14 @@ namespace com.ibm.team.workitem.ui.utils
 
                     // The More link collects only UIItemDTO items past the limit. It is added
                     // whenever there are extra items, even if none of them qualify.
-                    if (listInfo.Item.Length > len)
+                    if (listInfo.Items.Length > len)
                     {
                         List<string> data = new List<string>();
-                        for (int i = len; i < listInfo.Item.Length; i++)
+                        for (int i = len; i < listInfo.Items.Length; i++)
                         {
-                            if (listInfo.Item[i] is UIItemDTO)
+                            if (listInfo.Items[i] is UIItemDTO)
                             {
-                                data.Add(((UIItemDTO)listInfo.Item[i]).Label);
+                                data.Add(((UIItemDTO)listInfo.Items[i]).Label);
                             }
                         }
                         LinkAttributeData attributeData = new LinkAttributeData(parent,
@@ -87,16 +85,16 @@ namespace com.ibm.team.workitem.ui.utils
             {
                 ListDTO listInfo = attributeValue.ListInfo;
                 string repositoryId = attributeValue.RepositoryId;
-                if (listInfo != null && listInfo.Item != null)
+                if (listInfo != null && listInfo.Items != null)
                 {
                     Paragraph paragraph = new Paragraph();
-                    int len = Math.Min(listInfo.Item.Length, AttributeFormatterUtil.MaxEntries);
+                    int len = Math.Min(listInfo.Items.Length, AttributeFormatterUtil.MaxEntries);
 
                     for (int i = 0; i < len; i++)
                     {
-                        if (listInfo.Item[i] is LinkDTO)
+                        if (listInfo.Items[i] is LinkDTO)
                         {
-                            LinkDTO itemInfo = listInfo.Item[i] as LinkDTO;
+                            LinkDTO itemInfo = listInfo.Items[i] as LinkDTO;
                             if (!string.IsNullOrEmpty(itemInfo.Comment) && !string.IsNullOrEmpty(itemInfo.Url))
                             {
                                 LinkAttributeData attributeData = new LinkAttributeData(parent,
@@ -107,14 +105,14 @@ namespace com.ibm.team.workitem.ui.utils
                         }
                     }
 
-                    if (listInfo.Item.Length > len)
+                    if (listInfo.Items.Length > len)
                     {
                         List<string> data = new List<string>();
-                        for (int i = len; i < listInfo.Item.Length; i++)
+                        for (int i = len; i < listInfo.Items.Length; i++)
                         {
-                            if (listInfo.Item[i] is LinkDTO)
+                            if (listInfo.Items[i] is LinkDTO)
                             {
-                                data.Add(((LinkDTO)listInfo.Item[i]).Comment);
+                                data.Add(((LinkDTO)listInfo.Items[i]).Comment);
                             }
                         }
                         LinkAttributeData attributeData = new LinkAttributeData(parent,
@@ -134,9 +132,9 @@ namespace com.ibm.team.workitem.ui.utils
         public static string GetLastCommentInfo(AttributeValue attributeValue)
         {
             var lastComment = string.Empty;
-            if (attributeValue != null && attributeValue.ListInfo != null && attributeValue.ListInfo.Item != null && attributeValue.ListInfo.Item.Length > 0)
+            if (attributeValue != null && attributeValue.ListInfo != null && attributeValue.ListInfo.Items != null && attributeValue.ListInfo.Items.Length > 0)
             {                
-                var firstComment = attributeValue.ListInfo.Item[0] as UIItemDTO;
+                var firstComment = attributeValue.ListInfo.Items[0] as UIItemDTO;
                 if (firstComment != null && firstComment.Label != null)
                     lastComment = firstComment.Label;
             }
@@ -148,9 +146,9 @@ namespace com.ibm.team.workitem.ui.utils
         /// </summary>
         public static string GetContributorLabel(ListDTO listDto)
         {
-            if (listDto != null && listDto.Item != null && listDto.Item.Length > 0)
+            if (listDto != null && listDto.Items != null && listDto.Items.Length > 0)
             {
-                LinkDTO linkDto = listDto.Item[0] as LinkDTO;
+                LinkDTO linkDto = listDto.Items[0] as LinkDTO;
                 if (linkDto != null && linkDto.Comment != null)
                     return linkDto.Comment;
             }

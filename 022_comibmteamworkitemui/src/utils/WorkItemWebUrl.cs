@@ -96,5 +96,14 @@ namespace com.ibm.team.workitem.ui.utils
 		{
 			return new ResourceLocation(repository, ITEM_NAME_NS, WORK_ITEM_TYPE_NAME, workItemID, null);
 		}
+
+		/// <summary>
+		/// The work item is looked up by its item id (UUID), for a work item whose number is not
+		/// known.
+		/// </summary>
+		public static ResourceLocation GetViewWorkItemWebUrlFromItemID(string workItemItemID, ITeamRepository repository)
+		{
+			return new ResourceLocation(repository, ITEM_OID_NS, WORK_ITEM_TYPE_NAME, workItemItemID, null);
+		}
 	}
 }

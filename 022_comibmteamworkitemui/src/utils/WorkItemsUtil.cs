@@ -1,14 +1,8 @@
 using System;
-using com.ibm.team.RTC.NET.Common;
 using com.ibm.team.RTC.NET.diagnostic;
 using com.ibm.team.foundation.core.operationrunner;
-using com.ibm.team.foundation.ui.extension;
 using com.ibm.team.repository.common;
-using com.ibm.team.repository.common.model;
 using com.ibm.team.process.common;
-using com.ibm.team.process.common.advice;
-using com.ibm.team.repository.common.query.ast;
-using com.ibm.team.repository.common.service;
 using com.ibm.team.workitem.client;
 using com.ibm.team.workitem.client.internalimpl;
 using com.ibm.team.workitem.common.model;

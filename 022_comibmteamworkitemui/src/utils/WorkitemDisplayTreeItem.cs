@@ -8,7 +8,6 @@ using com.ibm.team.workitem.ui.workitemhistory.currentwork;
 using com.ibm.team.workitem.ui.explorer;
 using com.ibm.team.foundation.core.wrappers;
 using System.ComponentModel;
-using com.ibm.team.workitem.ui.extensions;
 using com.ibm.team.RTC.NET.diagnostic;
 using System.Diagnostics;
 

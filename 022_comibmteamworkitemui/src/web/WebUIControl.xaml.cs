@@ -16,6 +16,7 @@ using com.ibm.team.process.ui.authentication;
 using com.ibm.team.foundation.ui;
 using WinForms = System.Windows.Forms;
 using com.ibm.team.workitem.client.util;
+using com.ibm.team.process.ui.utils;
 
 namespace com.ibm.team.workitem.ui.web
 {

@@ -17,14 +17,10 @@ using System.Collections;
 using com.ibm.team.workitem.ui.workitemhistory;
 using System.ComponentModel;
 using com.ibm.team.workitem.ui.wrappers;
-using com.ibm.team.repository.common.model;
 using com.ibm.team.workitem.common.model;
 using System.Windows.Documents;
-using com.ibm.team.workitem.ui.management;
-using com.ibm.team.repository.common.query;
 using Microsoft.VisualStudio.PlatformUI;
 using com.ibm.team.RTC.NET.diagnostic;
-using com.ibm.team.workitem.ui.bookmarks;
 using System.Diagnostics;
 
 namespace com.ibm.team.workitem.ui.workitemhistory

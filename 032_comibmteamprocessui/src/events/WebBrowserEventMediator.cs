@@ -22,7 +22,7 @@ namespace com.ibm.team.process.ui.events
     /// <summary>
     /// Register delegates to handle clicks on a .net WebBrowser. 
     /// </summary>
-    public class WebBrowserEventMediator
+    public partial class WebBrowserEventMediator
     {
         /// <summary>
         /// lock object for the singleton instance.

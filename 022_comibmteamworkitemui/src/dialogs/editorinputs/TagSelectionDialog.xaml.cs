@@ -6,12 +6,9 @@ using System.Windows.Controls;
 using com.ibm.team.foundation.common.util;
 using com.ibm.team.foundation.ui.dialogs;
 using com.ibm.team.foundation.ui.filters;
-using com.ibm.team.foundation.ui.widgets;
 using com.ibm.team.foundation.ui.util;
 using com.ibm.team.foundation.ui.wpf;
 
-using com.ibm.team.repository.common.model;
-using com.ibm.team.processdefinition.common;
 using com.ibm.team.workitem.common.model;
 
 using com.ibm.team.workitem.ui.resources;

@@ -12,6 +12,7 @@ using com.ibm.team.workitem.ui.resources;
 using com.ibm.team.foundation.core.operationrunner;
 
 using com.ibm.team.RTC.NET.diagnostic;
+using PresentationDTO = com.ibm.team.workitem.query.rest.dto.PresentationDTO;
 
 namespace com.ibm.team.workitem.ui.dialogs.lightweightworkitemeditor {
     /// <summary>

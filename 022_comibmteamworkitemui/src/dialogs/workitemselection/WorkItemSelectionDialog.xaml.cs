@@ -10,8 +10,6 @@ using com.ibm.team.foundation.ui.dialogs;
 using com.ibm.team.foundation.ui.wpf;
 using com.ibm.team.process.common;
 using com.ibm.team.repository.common;
-using com.ibm.team.repository.common.query;
-using com.ibm.team.workitem.common.@internal.rest.util;
 using com.ibm.team.workitem.ui.dialogs.lightweightworkitemcreator;
 using com.ibm.team.workitem.ui.explorer.attributes;
 using com.ibm.team.workitem.ui.resources;

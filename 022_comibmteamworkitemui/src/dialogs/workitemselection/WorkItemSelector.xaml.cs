@@ -9,7 +9,6 @@ using com.ibm.team.workitem.ui.resources;
 using com.ibm.team.foundation.core.operationrunner;
 using com.ibm.team.workitem.client;
 using System.Windows.Input;
-using com.ibm.team.workitem.ui.config;
 using com.ibm.team.workitem.common.workflow;
 using com.ibm.team.workitem.ui.wrappers;
 using com.ibm.team.workitem.ui.utils;

@@ -49,7 +49,7 @@ namespace com.ibm.team.workitem.ui.dialogs.workitemtemplate
                 return;
             }
 
-            List<ProjectAreaWorkingCopy> connectedProjectAreas = ProcessClient.DefaultInstance.GetConnectedProjectAreas(selectedProjectArea.Parent, true);
+            List<ProjectAreaWorkingCopy> connectedProjectAreas = ProcessClient.DefaultInstance.GetConnectedProjectAreas(selectedProjectArea.Parent);
             if (connectedProjectAreas != null && connectedProjectAreas.Count > 0)
             {
                 ProjectAreaSelectionCombo.ItemsSource = connectedProjectAreas;

@@ -24,6 +24,7 @@ namespace com.ibm.team.workitem.ui.editors.presentation
             Label = label;
             IsLabelNeeded = true;
             IsAttributeNeeded = true;
+            DisplayVisibility = true;
         }
 
         public string Id { get; private set; }
@@ -43,6 +44,12 @@ namespace com.ibm.team.workitem.ui.editors.presentation
         public bool HideIfCreation { get; set; }
         public bool HideIfEmpty { get; set; }
         public bool AllowAnyValue { get; set; }
+
+        /// <summary>Whether the presentation shows the attribute at all (false: always hidden).</summary>
+        public bool DisplayVisibility { get; set; }
+
+        /// <summary>The ids of the states in which the attribute is hidden (comma separated; null: none).</summary>
+        public string HideIfInState { get; set; }
 
         public void AddasDependentAttribute(string attributeId)
         {

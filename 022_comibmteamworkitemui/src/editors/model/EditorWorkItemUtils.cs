@@ -135,6 +135,12 @@ namespace com.ibm.team.workitem.ui.editors.utils
         }
 
         /// <summary>A display wrapper of the work item, with its id and summary.</summary>
+        /// <summary>The wrapper of a work item found by a search, for the links tree.</summary>
+        public static WorkItemDisplayWrapper GetWrapperObjectForEditorLinksTreeItem(com.ibm.team.workitem.ui.explorer.attributes.WorkItemSummary workItem, ITeamRepository repository, IProgressMonitor monitor)
+        {
+            return new WorkItemDisplayWrapper(repository.ConnectionInfo.RepositoryURI, workItem.ItemId, workItem.Summary, workItem.Id);
+        }
+
         public static WorkItemDisplayWrapper GetWrapperObjectForEditorLinksTreeItem(WorkItemDTO workItem, ITeamRepository repository, IProgressMonitor monitor)
         {
             string summary = null;
@@ -154,10 +160,12 @@ namespace com.ibm.team.workitem.ui.editors.utils
         }
 
         /// <summary>Puts the item at the index; an item of the same id elsewhere in the list moves there.</summary>
-        public static void InsertUIItemToList(List<UIItemDTO> list, int index, UIItemDTO item)
+        /// <summary>Puts the item at the index (removing an item of the same id first); returns the item.</summary>
+        public static UIItemDTO InsertUIItemToList(List<UIItemDTO> list, int index, UIItemDTO item)
         {
             list.RemoveAll(existing => existing.Id == item.Id);
             list.Insert(Math.Min(index, list.Count), item);
+            return item;
         }
 
         /// <summary>Takes the attribute values of the loaded work item into the editor data.</summary>

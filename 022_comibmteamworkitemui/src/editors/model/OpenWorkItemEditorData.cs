@@ -60,15 +60,11 @@ namespace com.ibm.team.workitem.ui.editors.openworkitem
         /// <summary>The type chosen in the editor; a type change while it differs from the type.</summary>
         public UIItemDTO TypeChangedType { get; set; }
 
-        public bool IsTypeChange
-        {
-            get { return TypeChangedType != null && TypeChangedType.Id != TypeId; }
-        }
+        /// <summary>Whether the next save changes the work item's type (to TypeChangedTypeId).</summary>
+        public bool IsTypeChange { get; set; }
 
-        public string TypeChangedTypeId
-        {
-            get { return TypeChangedType != null ? TypeChangedType.Id : null; }
-        }
+        /// <summary>The id of the type chosen in the editor for a type change.</summary>
+        public string TypeChangedTypeId { get; set; }
 
         /// <summary>An extra save parameter (such as a state transition flag) for the next save.</summary>
         public string AdditionalSaveParams { get; set; }

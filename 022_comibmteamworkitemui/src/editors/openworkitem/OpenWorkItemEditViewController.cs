@@ -20,38 +20,24 @@ using com.ibm.team.foundation.core.operationrunner;
 using com.ibm.team.foundation.core.wrappers;
 using com.ibm.team.foundation.ui.editors;
 using com.ibm.team.foundation.ui.operationrunner;
-using com.ibm.team.foundation.ui.bindings;
 using com.ibm.team.foundation.ui;
 
 using com.ibm.team.plans.client;
-using com.ibm.team.process.client.workingcopies;
 using com.ibm.team.repository.common;
-using com.ibm.team.repository.common.admin;
-using com.ibm.team.repository.common.@internal;
 using com.ibm.team.repository.common.exception;
-using com.ibm.team.vs.@internal.service;
 using com.ibm.team.workitem.client.internalimpl;
 using com.ibm.team.workitem.common;
-using com.ibm.team.workitem.common.@internal;
-using com.ibm.team.workitem.common.location.internalimpl;
-using com.ibm.team.workitem.common.query.criteria.internalimpl;
 using com.ibm.team.workitem.common.wrapper;
-using com.ibm.team.workitem.common.web.internalimpl;
 using com.ibm.team.workitem.query.rest.dto;
 using com.ibm.team.workitem.rest.dto;
 using com.ibm.team.workitem.ui;
 using com.ibm.team.workitem.ui.bindings;
 using com.ibm.team.workitem.ui.dialogs.lightweightworkitemeditor;
 using com.ibm.team.workitem.ui.dialogs.workitemselection;
-using com.ibm.team.workitem.ui.editors.attachments.utils;
-using com.ibm.team.workitem.ui.editors.events;
-using com.ibm.team.workitem.ui.editors.events.internalimpl;
-using com.ibm.team.workitem.ui.editors.internalimpl;
 using com.ibm.team.workitem.ui.editors.overview;
 using com.ibm.team.workitem.ui.editors.presentation;
 using com.ibm.team.workitem.ui.editors.tabcontrols;
 using com.ibm.team.workitem.ui.editors.utils;
-using com.ibm.team.workitem.ui.events;
 using com.ibm.team.workitem.ui.explorer.attributes;
 using com.ibm.team.workitem.ui.resources;
 using com.ibm.team.workitem.ui.utils;
@@ -59,13 +45,12 @@ using com.ibm.team.workitem.ui.web.internalimpl;
 using com.ibm.team.workitem.ui.wrappers;
 using com.ibm.team.workitem.ui.workitemhistory.data;
 using com.ibm.team.workitem.ui.workitemhistory.events;
-using com.ibm.team.workitem.ui.workitemhistory.viewer;
 
 using Microsoft.VisualStudio;
 using Microsoft.VisualStudio.Shell;
 using Microsoft.VisualStudio.Shell.Interop;
 
-using com.ibm.team.repository.common.dialogactivityaggregator;
+using com.ibm.team.workitem.common.model;
 using WorkItemHistoryWrapper = com.ibm.team.workitem.ui.wrappers.WorkItemHistoryWrapper;
 namespace com.ibm.team.workitem.ui.editors.openworkitem
 {
@@ -617,17 +602,17 @@ namespace com.ibm.team.workitem.ui.editors.openworkitem
                     // let the data widget push their information
 
                     // get the links data from the Data
-                    string[] linkTreeData = data.GetlinkDatainSaveFormat();
-                    if (linkTreeData != null && linkTreeData.Length > 0)
+                    string[] newLinkTreeData = data.GetlinkDatainSaveFormat();
+                    if (newLinkTreeData != null && newLinkTreeData.Length > 0)
                     {
-                        workItemLinksSaveList.AddRange(linkTreeData);
+                        workItemLinksSaveList.AddRange(newLinkTreeData);
                     }
 
                     // convert them to serializable
                     String[] workItemAttributesSaveNew = workItemAttributesSaveNewList.ToArray();
                     String[] workItemAttributesSaveNewValues = workItemAttributesSaveNewValuesList.ToArray();
-                    String[] workItemLinksSave = workItemLinksSaveList.ToArray();
-                    String[] workItemApprovalsSave = workItemApprovalsSaveList.ToArray();
+                    String[] newWorkItemLinksSave = workItemLinksSaveList.ToArray();
+                    String[] newWorkItemApprovalsSave = workItemApprovalsSaveList.ToArray();
 
                     ProgressMonitorUtil.CheckCancel(monitor);
 
@@ -656,7 +641,7 @@ namespace com.ibm.team.workitem.ui.editors.openworkitem
                         workItemType, data.ItemId,
                         workItemAttributesSaveNew, workItemAttributesSaveNewValues,
                         parameters,
-                        workItemApprovals: workItemApprovalsSave, workItemLinks: workItemLinksSave, internalState: null, monitor: new SubProgressMonitor(monitor, 200));
+                        workItemApprovals: newWorkItemApprovalsSave, workItemLinks: newWorkItemLinksSave, internalState: null, monitor: new SubProgressMonitor(monitor, 200));
 
                     ProgressMonitorUtil.CheckCancel(monitor);
 
@@ -851,7 +836,7 @@ namespace com.ibm.team.workitem.ui.editors.openworkitem
                     else
                     {
                         // report an error
-                        GenericOperation operation = new GenericOperation(string.Empty, Severity.INFO, saveReport.OperationName);
+                        GenericOperation operation = new GenericOperation(string.Empty, com.ibm.team.foundation.core.data.Severity.ERROR, saveReport.OperationName);
 
                         SubOperationData subData = new SubOperationData(string.Empty);
                         subData.Problem = saveReport.Message;
@@ -1787,7 +1772,7 @@ namespace com.ibm.team.workitem.ui.editors.openworkitem
         {
             if (hintControl != null)
             {
-                hintControl.ShowHint(TipMessage, TipMessage, HandleTypeChange);
+                hintControl.ShowHint(TipMessage, TipMessage, new Action<object>(HandleTypeChange));
             }
         }
 

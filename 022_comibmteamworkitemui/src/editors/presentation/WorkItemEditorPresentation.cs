@@ -5,13 +5,9 @@ using com.ibm.team.process.common.events;
 using com.ibm.team.process.common;
 using com.ibm.team.foundation.core;
 using com.ibm.team.foundation.core.operationrunner;
-using com.ibm.team.foundation.dto;
-using com.ibm.team.foundation.rest.dto;
 using com.ibm.team.foundation.ui.operationrunner;
-using com.ibm.team.link.rest.dto;
 using com.ibm.team.repository.client.internalimpl;
 using com.ibm.team.repository.common;
-using com.ibm.team.vs.@internal.service.dto;
 using com.ibm.team.workitem.client.internalimpl;
 using com.ibm.team.workitem.client;
 using com.ibm.team.workitem.query.rest.dto;
@@ -23,7 +19,6 @@ using com.ibm.team.calm.foundation.rest.dto;
 using com.ibm.team.foundation.json;
 using System.IO;
 using System.Web;
-using com.ibm.team.tpt.rest.items;
 using System.Diagnostics;
 using com.ibm.team.RTC.NET.diagnostic;
 using UIItemDTO = com.ibm.team.apt.rest.items.UIItemDTO;
@@ -763,6 +758,12 @@ namespace com.ibm.team.workitem.ui.editors.presentation
                             detailsattribute.AllowAnyValue = property.Value.Equals(bool.TrueString,
                                                                     StringComparison.InvariantCultureIgnoreCase);
                             break;
+                        case "hideIfInState":
+                            detailsattribute.HideIfInState = property.Value;
+                            break;
+                        case "visible":
+                            detailsattribute.DisplayVisibility = !property.Value.Equals(bool.FalseString, StringComparison.InvariantCultureIgnoreCase);
+                            break;
                         case "labelVisible":
                             detailsattribute.IsLabelNeeded = property.Value.Equals(bool.TrueString,
                                                                    StringComparison.InvariantCultureIgnoreCase);
@@ -952,6 +953,12 @@ namespace com.ibm.team.workitem.ui.editors.presentation
                         case "allowAnyValue":
                             attribute.AllowAnyValue = property.Value.Equals(bool.TrueString,
                                                                             StringComparison.InvariantCultureIgnoreCase);
+                            break;
+                        case "hideIfInState":
+                            attribute.HideIfInState = property.Value;
+                            break;
+                        case "visible":
+                            attribute.DisplayVisibility = !property.Value.Equals(bool.FalseString, StringComparison.InvariantCultureIgnoreCase);
                             break;
                         case "labelVisible":
                             attribute.IsLabelNeeded = property.Value.Equals(bool.TrueString,

@@ -6,7 +6,6 @@ using System.Linq;
 using System.ComponentModel;
 using System.Diagnostics;
 
-using com.ibm.team.repository.common.model;
 using com.ibm.team.workitem.query.rest.dto;
 using com.ibm.team.workitem.ui.editors.openworkitem;
 using com.ibm.team.workitem.ui.workitemhistory.events;

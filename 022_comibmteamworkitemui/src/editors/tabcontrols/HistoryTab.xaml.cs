@@ -1,4 +1,5 @@
 namespace com.ibm.team.workitem.ui.editors.tabcontrols {
+    using com.ibm.team.workitem.ui.editors.widgets;
     
     
     public partial class HistoryTab : System.Windows.Controls.UserControl, IWorkItemEditorTab {

@@ -6,7 +6,6 @@ using System.Windows.Controls;
 using com.ibm.team.workitem.ui.editors.openworkitem;
 using com.ibm.team.workitem.ui.editors.presentation;
 using com.ibm.team.workitem.ui.editors.widgets;
-using com.ibm.team.workitem.ui.namingprovider;
 using com.ibm.team.workitem.ui.operationhandlers;
 
 namespace com.ibm.team.workitem.ui.editors.utils

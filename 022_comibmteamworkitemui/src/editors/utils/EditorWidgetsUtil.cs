@@ -8,37 +8,19 @@ using System.Windows.Threading;
 using System.Diagnostics;
 
 using com.ibm.team.repository.common;
-using com.ibm.team.repository.common.services;
 
 using com.ibm.team.repository.client;
-using com.ibm.team.repository.client.ui;
-using com.ibm.team.repository.client.ui.query;
 
-using com.ibm.team.repository.common.model;
-using com.ibm.team.repository.common.model.query;
-using com.ibm.team.repository.common.model.query.core;
-using com.ibm.team.repository.common.query.ast;
 
-using com.ibm.team.repository.common.query.comparator;
-using com.ibm.team.repository.client.ui.query.impl;
-using com.ibm.team.workitem.ui.session;
 using com.ibm.team.workitem.common;
 using com.ibm.team.workitem.common.query;
 using com.ibm.team.workitem.common.model;
-using com.ibm.team.workitem.common.model.core;
-using com.ibm.team.workitem.common.internalpreferences;
-using com.ibm.team.workitem.ui.preferences;
-using com.ibm.team.process.ui.query;
-using com.ibm.team.workitem.ui.internalfavorites;
 using com.ibm.team.workitem.client;
-using com.ibm.team.process.common.advice;
 using com.ibm.team.workitem.ui.editors.presentation;
 using com.ibm.team.process.ui.authentication;
 using com.ibm.team.process.ui.utils;
 using com.ibm.team.RTC.NET.diagnostic;
 using com.ibm.team.workitem.ui.web.internalimpl;
-using com.ibm.team.workitem.common.@internal;
-using com.ibm.team.workitem.common.@internal.model;
 
 namespace com.ibm.team.workitem.ui.editors.utils
 {
@@ -106,7 +88,7 @@ namespace com.ibm.team.workitem.ui.editors.utils
                     }                
                     else
                     {
-                        WebUIProvider.Instance.OpenWebURL(navUri);
+                        VisualStudioWorkItemWebUIProvider.Instance.OpenWebURL(navUri);
                     }
                 }                
             }   
@@ -188,7 +170,7 @@ namespace com.ibm.team.workitem.ui.editors.utils
                     }
                     // This is reached when the service or resource code does not match, or the
                     // numeric id fails to parse.
-                    WebUIProvider.Instance.OpenWebURL(navUri);
+                    VisualStudioWorkItemWebUIProvider.Instance.OpenWebURL(navUri);
                 }
             }
             catch (Exception exception)
@@ -242,7 +224,7 @@ namespace com.ibm.team.workitem.ui.editors.utils
                      }
                 }
 
-                WebUIProvider.Instance.OpenWebURL(navUri);
+                VisualStudioWorkItemWebUIProvider.Instance.OpenWebURL(navUri);
                 return true;
             }
             catch (Exception ex)

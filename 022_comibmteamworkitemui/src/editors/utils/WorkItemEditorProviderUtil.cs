@@ -2,7 +2,6 @@ using System;
 using System.Windows;
 using System.Windows.Threading;
 using com.ibm.team.RTC.NET.diagnostic;
-using com.ibm.team.vs.@internal.client.basic2012.editors;
 using com.ibm.team.foundation.core.operationrunner;
 
 using com.ibm.team.foundation.core.wrappers;
@@ -11,41 +10,31 @@ using com.ibm.team.foundation.ui.editors;
 using com.ibm.team.foundation.ui.operationrunner;
 
 using com.ibm.team.process.common;
-using com.ibm.team.process.operation;
 
 using com.ibm.team.repository.common;
 using com.ibm.team.repository.client;
 using com.ibm.team.repository;
 
 using com.ibm.team.workitem.client.internalimpl;
-using com.ibm.team.workitem.common.util;
 using com.ibm.team.workitem.ui;
 
-using com.ibm.team.workitem.query.common.wrapper;
 using com.ibm.team.workitem.query.rest.dto;
 using com.ibm.team.workitem.rest.dto;
 
 using com.ibm.team.workitem.ui.utils;
 using com.ibm.team.workitem.web.location;
-using com.ibm.team.workitem.ui.explorer.utils;
-using com.ibm.team.workitem.ui.editors.presentation.print;
 using com.ibm.team.workitem.ui.explorer.attributes;
-using com.ibm.team.workitem.ui.editors.presentation.attribute.wrapper;
 
 using com.ibm.team.workitem.common.wrapper;
 
 using com.ibm.team.workitem.ui.wrappers;
-using com.ibm.team.workitem.ui.events;
+using com.ibm.team.workitem.ui.workitemhistory.events;
 using com.ibm.team.workitem.ui.web.internalimpl;
 using System.Diagnostics;
 
-using com.ibm.team.workitem.ui.editors.presentation.attribute;
 using com.ibm.team.workitem.ui.editors.presentation;
 using com.ibm.team.workitem.ui.editors.openworkitem;
 
-using com.ibm.team.process.common.advice;
-using com.ibm.team.process.common.advice.runtime;
-using com.ibm.team.process.common.advice.util;
 
 using com.ibm.team.workitem.ui.resources;
 using WorkItemHistoryWrapper = com.ibm.team.workitem.ui.wrappers.WorkItemHistoryWrapper;
@@ -58,6 +47,14 @@ namespace com.ibm.team.workitem.ui.editors.utils
     /// </summary>
     internal class WorkItemEditorProviderUtil
     {
+        /// <summary>The attachment content service of the repository.</summary>
+        internal static com.ibm.team.workitem.common.rest.internalrest.IAttachmentRestService GetContentService(ITeamRepository repository)
+        {
+            return com.ibm.team.repository.service.rest.internalimpl.RepositoryRestServiceProxy.DefaultInstance
+                .GetServiceInterfaceManagerForRepository(repository)
+                .GetModeledRestServiceInterface<com.ibm.team.workitem.common.rest.internalrest.IAttachmentRestService>();
+        }
+
         internal static void OpenWorkIteminEditor(DependencyObject depObj, WorkItemHistoryWrapper wiWrapper)
         {
             IProgressViewer viewer = new ProgressMonitorDialog(depObj, WorkItemUIResources.Opening_Work_Item);

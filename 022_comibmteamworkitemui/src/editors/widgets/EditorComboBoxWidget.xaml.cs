@@ -13,7 +13,6 @@ namespace com.ibm.team.workitem.ui.editors.widgets {
     using com.ibm.team.workitem.query.rest.dto;
     using com.ibm.team.workitem.ui.dialogs.editorinputs;
     using com.ibm.team.workitem.ui.editors.presentation;
-    using com.ibm.team.workitem.ui.editors.pwidget;
     using com.ibm.team.workitem.ui.explorer.attributes;
     using com.ibm.team.workitem.ui.resources;
     using com.ibm.team.workitem.ui.workitemhistory.events;

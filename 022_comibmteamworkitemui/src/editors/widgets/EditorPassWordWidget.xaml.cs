@@ -3,11 +3,9 @@ using System.Windows;
 using System.Windows.Controls;
 using com.ibm.team.workitem.ui.editors.tabcontrols;
 using com.ibm.team.workitem.ui.editors.presentation;
-using com.ibm.team.foundation.ui.commands;
 using com.ibm.team.workitem.ui.dialogs;
 using com.ibm.team.workitem.common.query;
 using com.ibm.team.repository.common;
-using com.ibm.team.workitem.ui.model;
 using com.ibm.team.workitem.common;
 
 namespace com.ibm.team.workitem.ui.editors.widgets

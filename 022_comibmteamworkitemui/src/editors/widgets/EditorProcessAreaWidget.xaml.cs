@@ -3,7 +3,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using com.ibm.team.foundation.ui.wpf;
-using com.ibm.team.monitoring.common;
 using com.ibm.team.process.common;
 using com.ibm.team.process.ui.dialogs.processareapicker;
 using com.ibm.team.RTC.NET.diagnostic;
@@ -13,7 +12,7 @@ using com.ibm.team.workitem.ui.editors.presentation;
 using com.ibm.team.workitem.ui.editors.tabcontrols;
 using com.ibm.team.workitem.ui.resources;
 using com.ibm.team.workitem.query.rest.dto;
-using com.ibm.team.vs.@internal.service.dto;
+using com.ibm.team.process.@internal.common.rest;
 
 namespace com.ibm.team.workitem.ui.editors.widgets
 {
@@ -193,7 +192,7 @@ namespace com.ibm.team.workitem.ui.editors.widgets
                         {
                             Id = ((RepoItemDTO)selectedProjectArea.DTO).ItemId,
                             Label = selectedProjectArea.DisplayName,
-                            IsArchived = ((ProcessAreaDTO)selectedProjectArea.DTO).Archived
+                            IsArchived = ((com.ibm.team.process.@internal.common.rest.ProjectAreaDTO)selectedProjectArea.DTO).Archived
                         };
                         WidgetTextBlock.Text = selectedProject.Label;
                         currentValue = selectedProject;

@@ -10,7 +10,6 @@ using System.Windows.Input;
 using System.Windows.Media;
 
 using com.ibm.team.foundation.core.operationrunner;
-using com.ibm.team.foundation.rcp.ui.properties;
 using com.ibm.team.foundation.ui.operationrunner;
 using com.ibm.team.process.ui.richhover;
 using com.ibm.team.RTC.NET.diagnostic;

@@ -5,7 +5,6 @@ using System.Windows;
 using System.Windows.Controls;
 using com.ibm.team.workitem.ui.editors.presentation;
 using com.ibm.team.workitem.ui.editors.tabcontrols;
-using com.ibm.team.workitem.valueset.rest.dto;
 using System.Collections.ObjectModel;
 using com.ibm.team.process.common;
 using com.ibm.team.workitem.ui.resources;
@@ -252,7 +251,7 @@ namespace com.ibm.team.workitem.ui.editors.widgets
 					// loaded.
 					if (result.Status != null && result.Status.Severity > 0 && !string.IsNullOrEmpty(result.Status.Message))
 					{
-						GenericOperation genericOperation = new GenericOperation(string.Empty, Severity.OK, ((DetailsAttribute)this.ControlAttribute).Label);
+						GenericOperation genericOperation = new GenericOperation(string.Empty, com.ibm.team.foundation.core.data.Severity.WARNING, ((DetailsAttribute)this.ControlAttribute).Label);
 						SubOperationData subOperationData = new SubOperationData(string.Empty)
 						{
 							Problem = result.Status.Message,

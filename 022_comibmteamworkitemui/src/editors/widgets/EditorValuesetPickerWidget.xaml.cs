@@ -1,5 +1,4 @@
 using com.ibm.team.foundation.ui.wpf;
-using com.ibm.team.workitem.ui.dialogs.valuesetPicker;
 using com.ibm.team.workitem.ui.editors.openworkitem;
 using com.ibm.team.workitem.ui.editors.presentation;
 using com.ibm.team.workitem.ui.editors.tabcontrols;

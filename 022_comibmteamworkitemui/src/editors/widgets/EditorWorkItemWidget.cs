@@ -12,7 +12,6 @@ using com.ibm.team.RTC.NET.diagnostic;
 using com.ibm.team.repository.common;
 using com.ibm.team.workitem.ui.resources;
 using com.ibm.team.process.common;
-using com.ibm.team.workitem.ui.editors.presentation.model;
 using System.Windows.Controls.Primitives;
 using com.ibm.team.workitem.ui.wrappers;
 using com.ibm.team.workitem.common.wrapper;

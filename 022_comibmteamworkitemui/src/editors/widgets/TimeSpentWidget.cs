@@ -6,7 +6,6 @@ using com.ibm.team.workitem.query.rest.dto;
 using com.ibm.team.workitem.ui.editors.presentation;
 using com.ibm.team.workitem.ui.editors.tabcontrols;
 using com.ibm.team.workitem.rest.dto;
-using com.ibm.team.workitem.valueset.rest.dto;
 using com.ibm.team.workitem.ui.workitemhistory.events;
 using com.ibm.team.workitem.ui.explorer.attributes;
 using com.ibm.team.workitem.ui.editors.widgets;
@@ -20,7 +19,6 @@ using com.ibm.team.workitem.ui.editors.openworkitem;
 using com.ibm.team.foundation.ui;
 using System.Globalization;
 using System.Windows.Threading;
-using com.ibm.team.foundation.core.utils.containers;
 using com.ibm.team.workitem.ui.resources;
 
 namespace com.ibm.team.workitem.ui.editors.widgets

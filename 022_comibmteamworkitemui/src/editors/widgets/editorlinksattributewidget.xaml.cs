@@ -17,7 +17,6 @@ using com.ibm.team.workitem.ui.editors.data;
 using com.ibm.team.workitem.ui.resources;
 using com.ibm.team.workitem.ui.editors.tabcontrols;
 using com.ibm.team.workitem.ui.editors.openworkitem;
-using com.ibm.team.workitem.ui.clientmodel;
 using com.ibm.team.workitem.ui.editors.utils;
 using com.ibm.team.workitem.ui.bindings;
 using System.Windows.Threading;
@@ -25,7 +24,6 @@ using com.ibm.team.workitem.ui.workitemhistory.events;
 using com.ibm.team.workitem.ui.explorer.attributes;
 using com.ibm.team.workitem.ui.wrappers;
 using com.ibm.team.foundation.core.wrappers;
-using com.ibm.team.workitem.ui.editors.main;
 using com.ibm.team.foundation.json;
 using com.ibm.team.workitem.client.internalimpl;
 using com.ibm.team.workitem.common.rest.internalrest;
@@ -71,8 +69,8 @@ namespace com.ibm.team.workitem.ui.editors.widgets
             InitializeComponent();
 
             LinksTreeViewDataContext = new ObservableCollection<EditorLinksGroupItem>();
-            VisualStudioWorkItemEventMediator.DefaultInstance.OnEditorLinksTabLinkAdded += new EventHandler(LinksTab_OnNewLinkItemAdded);
-            VisualStudioWorkItemEventMediator.DefaultInstance.OnEditorLinksTabCALMLinkAdded += new EventHandler(LinksTabOnEditorLinksTabOslcLinkAddAdded);
+            WorkItemEventMediator.DefaultInstance.OnEditorLinksTabLinkAdded += new EventHandler(LinksTab_OnNewLinkItemAdded);
+            WorkItemEventMediator.DefaultInstance.OnEditorLinksTabCALMLinkAdded += new EventHandler(LinksTabOnEditorLinksTabOslcLinkAddAdded);
             LinksTreeView.DataContext = LinksTreeViewDataContext;
 
             CommandBindings.Add(new CreateRemoveWorkItemLinkBinding()); 

@@ -58,5 +58,10 @@ namespace com.ibm.team.workitem.ui.explorer.attributes {
             get;
             set;
         }
+
+        /// <summary>Whether the attribute is a link type (its id is "link:" and the link type).</summary>
+        public bool IsLink {
+            get { return id != null && id.StartsWith("link:", StringComparison.Ordinal); }
+        }
     }
 }

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using com.ibm.team.process.common;
 using com.ibm.team.workitem.common;
-using com.ibm.team.workitem.ui.explorer.utils;
 using com.ibm.team.workitem.ui.resources;
 
 namespace com.ibm.team.workitem.ui.explorer.attributes

@@ -67,6 +67,15 @@ namespace com.ibm.team.workitem.ui.explorer.attributes
             return false;
         }
         /// <summary>
+        /// Whether the states, resolutions and workflow actions of the project area have been
+        /// fetched (for the state and resolution context menus).
+        /// </summary>
+        public bool HasStateValuesretrievedforProjectArea(ProjectAreaWorkingCopy projectArea)
+        {
+            return PresentationPropertiesMap.HasStateResolutionAndActionValues(projectArea);
+        }
+
+        /// <summary>
         /// fetches a tree of attributes from theserver
         /// </summary>
         /// <param name="projectArea"></param>

@@ -19,6 +19,27 @@ namespace com.ibm.team.workitem.ui.explorer.attributes
             this.iconUrl = iconUrl;
         }
 
+        /// <summary>
+        /// A list value (approvals, links) of a work item: the list, the repository and the work
+        /// item it belongs to.
+        /// </summary>
+        public AttributeValue(Attribute attribute, com.ibm.team.workitem.rest.dto.ListDTO listInfo, String repositoryId, String workitemId)
+            : this(attribute, null, null)
+        {
+            ListInfo = listInfo;
+            RepositoryId = repositoryId;
+            WorkitemId = workitemId;
+        }
+
+        /// <summary>The values of a list attribute (null for a single value).</summary>
+        public com.ibm.team.workitem.rest.dto.ListDTO ListInfo { get; private set; }
+
+        /// <summary>The URL of the work item's repository.</summary>
+        public String RepositoryId { get; private set; }
+
+        /// <summary>The item id of the work item the value belongs to.</summary>
+        public String WorkitemId { get; private set; }
+
         public Attribute Attribute
         {
             get

@@ -6,7 +6,6 @@ using com.ibm.team.process.common;
 using com.ibm.team.repository.common;
 using System;
 using com.ibm.team.workitem.common.expression;
-using JSON;
 using com.ibm.team.workitem.client.internalimpl;
 using com.ibm.team.foundation.json;
 using com.ibm.team.workitem.query.rest.dto;

@@ -9,7 +9,7 @@ namespace com.ibm.team.workitem.ui.explorer.internalimpl
     /// <summary>
     /// Simple container for information needed to display the query results.
     /// </summary>
-    public class WorkItemViewerInput
+    public class WorkItemViewerInput : IWorkItemQuery
     {
         /// <summary>
         /// Set once from the constructor argument and never null, so every member can dereference

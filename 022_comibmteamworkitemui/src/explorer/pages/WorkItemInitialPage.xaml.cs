@@ -9,11 +9,9 @@ using com.ibm.team.process.common;
 using com.ibm.team.process.common.events;
 using com.ibm.team.process.ui;
 using com.ibm.team.process.ui.wizards;
-using com.ibm.team.vs.@internal.service.dto;
 using com.ibm.team.workitem.client;
 using com.ibm.team.workitem.client.internalimpl;
 using com.ibm.team.workitem.common.query;
-using com.ibm.team.workitem.common.utils;
 using com.ibm.team.workitem.query.rest.dto;
 using com.ibm.team.workitem.ui.projectareaselection;
 using com.ibm.team.workitem.ui.resources;
@@ -334,5 +332,23 @@ namespace com.ibm.team.workitem.ui.explorer.pages
                 ProgressMonitorUtil.Done(monitor);
             }
         }
-    }
+    
+        /// <summary>
+        /// Shows the fetched predefined query in this explorer; a failed fetch is reported, a
+        /// cancelled one does nothing.
+        /// </summary>
+        private void RunQuery(QueryDescriptorHandle arg, QueryDTO result, bool isCancelled, Exception error)
+        {
+            if (isCancelled)
+            {
+                return;
+            }
+            if (error != null || result == null)
+            {
+                com.ibm.team.foundation.ui.ExceptionHandler.Handle(this, WorkItemUIResources.ERROR_TITLE, WorkItemUIResources.ERROR_FETCHING_QUERIES, error);
+                return;
+            }
+            control.ShowQuery(result, arg.ProjectArea);
+        }
+}
 }

@@ -17,7 +17,7 @@ namespace com.ibm.team.workitem.ui.feeds.filters
 
         /// <summary>
         /// 3 keeps items the user subscribes to, 2 items the user created, and any other value
-        /// items whose relation Mappings.isOwner accepts.
+        /// items the user owns (relation "owner").
         /// </summary>
         public TeamFilter(int type)
         {
@@ -43,7 +43,7 @@ namespace com.ibm.team.workitem.ui.feeds.filters
                     }
                     else
                     {
-                        return Mappings.isOwner(relation);
+                        return FeedsConstants.SUBJREL_OWNER.Equals(relation);
                     }
                 }
             }

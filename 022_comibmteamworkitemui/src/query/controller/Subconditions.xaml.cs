@@ -6,33 +6,20 @@ using System.Collections.Generic;
 using com.ibm.team.workitem.query.rest.dto;
 using com.ibm.team.workitem.rest.dto;
 using System.Collections;
-using com.ibm.team.repository.client.login.hostinternal.login;
 using com.ibm.team.repository.common;
 using com.ibm.team.repository.client;
 using com.ibm.team.repository.service.rest;
 using com.ibm.team.repository.service.rest.internalimpl;
-using com.ibm.team.repository.common.client;
-using com.ibm.team.repository.common.@internal;
 using com.ibm.team.repository.service.@internal;
-using com.ibm.team.repository.client.@internal;
-using com.ibm.team.repository.rest.client;
 using com.ibm.team.workitem.rest;
 using com.ibm.team.workitem.client;
-using com.ibm.team.workitem.client.@internal;
 using com.ibm.team.workitem.client.internalimpl;
-using com.ibm.team.repository.service.rest.@client;
-using com.ibm.team.repository.rest.common.@internal;
-using com.ibm.team.workitem.client.@query.@internal;
 using com.ibm.team.repository.service;
-using com.ibm.team.repository.common.utils;
 using com.ibm.team.workitem.common.expression;
 using com.ibm.team.workitem.client.util;
-using com.ibm.team.vs.@internal.service.dto;
 using com.ibm.team.workitem.ui.explorer.internalimpl;
 using com.ibm.team.workitem.ui.query.widgets;
 using com.ibm.team.workitem.common;
-using com.ibm.team.workitem.client.model;
-using com.ibm.team.workitem.ui.util;
 
 
 

@@ -5,10 +5,8 @@ namespace com.ibm.team.workitem.ui.query.tabs
     using System.Windows;
     using System.Windows.Controls;
 
-    using com.ibm.team.workitem.query.common;
     using com.ibm.team.workitem.query.rest.dto;
     using com.ibm.team.workitem.ui.query.controller;
-    using com.ibm.team.workitem.query.common.expression;
 
     /// <summary>
     /// Interaction logic for columndisplay.xaml

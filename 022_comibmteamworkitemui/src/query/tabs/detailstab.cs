@@ -4,18 +4,13 @@ namespace com.ibm.team.workitem.ui.query.tabs
     using com.ibm.team.foundation.ui.wpf;
     using com.ibm.team.process.common;
     using com.ibm.team.process.ui.dialogs;
-    using com.ibm.team.process.ui.dialogs.query;
-    using com.ibm.team.process.ui.options;
     using com.ibm.team.repository.service;
     using com.ibm.team.RTC.NET.diagnostic;
     using com.ibm.team.workitem.client;
     using com.ibm.team.workitem.client.internalimpl;
     using com.ibm.team.workitem.query.rest.dto;
     using com.ibm.team.workitem.rest.dto;
-    using com.ibm.team.workitem.service;
-    using com.ibm.team.workitem.ui.query.clientwrappers;
     using com.ibm.team.workitem.ui.query.controller;
-    using com.ibm.team.workitem.ui.query.dialogs;
     using com.ibm.team.workitem.ui.query.widgets;
     using com.ibm.team.workitem.ui.resources;
     using com.ibm.team.workitem.ui.utils;

@@ -19,7 +19,7 @@ using com.ibm.team.workitem.ui.utils;
 using com.ibm.team.workitem.web.location;
 using com.ibm.team.workitem.client.internalimpl;
 using com.ibm.team.workitem.query.rest.dto;
-using com.ibm.team.workitem.ui.events;
+using com.ibm.team.workitem.ui.workitemhistory.events;
 using com.ibm.team.workitem.ui.resources;
 using com.ibm.team.workitem.client.util;
 using com.ibm.team.workitem.common.expression;
@@ -227,7 +227,7 @@ namespace com.ibm.team.workitem.ui.query.webui
                                     QueryExpressionData data = new QueryExpressionData(actionKey);
                                     data.Parse();
                                     Statement statement = QueryUtils.CreateStatement(data.Expression, data.ResultColumns, data.SortColumns, data.SortDirection);
-                                    workItemUIProvider.ShowExpression(input.Repository, parent, statement, data.Name);
+                                    workItemUIProvider.ShowExpression(input.Repository, statement, data.Name);
                                 }
                                 else
                                 {
@@ -239,7 +239,7 @@ namespace com.ibm.team.workitem.ui.query.webui
                                     {
                                         // With no saved query, running by id shows all work items
                                         // through an empty statement.
-                                        workItemUIProvider.ShowExpression(input.Repository, parent, QueryUtils.CreateEmptyStatement(), WorkItemUIResources.SearchResultLabel_AllWorkItem);
+                                        workItemUIProvider.ShowExpression(input.Repository, QueryUtils.CreateEmptyStatement(), WorkItemUIResources.SearchResultLabel_AllWorkItem);
                                     }
                                 }
                             }

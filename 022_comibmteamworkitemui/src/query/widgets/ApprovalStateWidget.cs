@@ -1,9 +1,7 @@
 namespace com.ibm.team.workitem.ui.query.widgets
 {
-    using com.ibm.team.foundation.common.rest.client.internalimpl;
     using com.ibm.team.foundation.core.operationrunner;
     using com.ibm.team.foundation.ui.wpf;
-    using com.ibm.team.repository.common.poundo.internalimpl;
     using com.ibm.team.workitem.client;
     using com.ibm.team.workitem.client.internalimpl;
     using com.ibm.team.workitem.query.rest.dto;
@@ -17,6 +15,7 @@ namespace com.ibm.team.workitem.ui.query.widgets
     using System.Windows.Controls;
     using System.Windows.Documents;
     using System.Windows.Media.Animation;
+    using com.ibm.team.workitem.ui.editors.presentation;
 
     /// <summary>
     /// Interaction logic for ApprovalStateWidget.xaml

@@ -6,8 +6,6 @@ using com.ibm.team.workitem.ui.resources;
 using com.ibm.team.workitem.ui.teamdashboard.view;
 using com.ibm.team.workitem.ui.wizards.teamdashboard;
 using Microsoft.VisualStudio.Shell;
-using com.ibm.team.process.ui.teamdashboard;
-using com.ibm.team.process.ui.teamdashboard.view;
 
 namespace com.ibm.team.workitem.ui.teamdashboard.handlers
 {

@@ -1,7 +1,5 @@
 using System.Windows.Input;
 using com.ibm.team.foundation.ui.usercontrols.expander;
-using com.ibm.team.process.ui.teamdashboard;
-using com.ibm.team.process.ui.teamdashboard.view;
 using Microsoft.VisualStudio.Shell;
 
 namespace com.ibm.team.workitem.ui.teamdashboard.handlers

@@ -9,7 +9,6 @@ using com.ibm.team.foundation.ui.usercontrols.expander;
 using com.ibm.team.workitem.ui.resources;
 using com.ibm.team.workitem.ui.teamdashboard.view;
 using com.ibm.team.workitem.rest;
-using com.ibm.team.workitem.rest.client;
 using com.ibm.team.workitem.rest.dto;
 using com.ibm.team.repository.client.internalimpl;
 using com.ibm.team.repository.service.rest.internalimpl;

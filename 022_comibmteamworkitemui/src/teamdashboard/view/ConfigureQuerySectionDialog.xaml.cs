@@ -6,7 +6,6 @@ namespace com.ibm.team.workitem.ui.teamdashboard.view
     using com.ibm.team.foundation.core.operationrunner;
     using com.ibm.team.foundation.ui;
     using com.ibm.team.foundation.ui.dialogs;
-    using com.ibm.team.foundation.ui.usercontrols.configuration;
     using com.ibm.team.foundation.ui.usercontrols.expander;
     using com.ibm.team.process.client.internalimpl;
     using com.ibm.team.process.common;
@@ -118,7 +117,7 @@ namespace com.ibm.team.workitem.ui.teamdashboard.view
                 // fix stored project areas as the project area ids maybe invalid in case of move/rename.
                 var selectedPrjInputs = this.model.GetProjectAreaConfigInfo();
 
-                var projectAreas = ProcessClient.DefaultInstance.GetConnectedProjectAreas(true);
+                var projectAreas = ProcessClient.DefaultInstance.GetConnectedProjectAreas();
 
                 var updatedInputs = new List<ProjectAreaSectionInput>();
 
@@ -147,7 +146,9 @@ namespace com.ibm.team.workitem.ui.teamdashboard.view
 
                         // Any check change enables the action button so the selection can be
                         // saved.
-                        theItem.CheckStateChanged += this.OnCheckStateChanged;
+                        // The event is static (one for all items): subscribed once.
+                        CheckboxTreeItem.CheckStateChanged -= this.OnCheckStateChanged;
+                        CheckboxTreeItem.CheckStateChanged += this.OnCheckStateChanged;
 
                         children.Add(theItem);
                     }

@@ -5,7 +5,6 @@ namespace com.ibm.team.workitem.ui.teamdashboard.view
     using System.Windows.Threading;
     using com.ibm.team.foundation.core.operationrunner;
     using com.ibm.team.foundation.ui;
-    using com.ibm.team.foundation.ui.usercontrols.configuration;
     using com.ibm.team.foundation.ui.usercontrols.expander;
     using com.ibm.team.process.client.internalimpl;
     using com.ibm.team.process.common;

@@ -1,11 +1,8 @@
 using System;
 using System.Collections.Generic;
 using com.ibm.team.foundation.core.operationrunner;
-using com.ibm.team.foundation.ui.TeamDashboard.usercontrols.expander;
 using com.ibm.team.foundation.ui.usercontrols.expander;
 using com.ibm.team.process.common;
-using com.ibm.team.process.ui.teamdashboard;
-using com.ibm.team.process.ui.teamdashboard.events;
 using com.ibm.team.repository.common;
 using com.ibm.team.RTC.NET.diagnostic;
 using com.ibm.team.workitem.query.rest.dto;
@@ -15,14 +12,12 @@ using System.Windows.Input;
 
 namespace com.ibm.team.workitem.ui.teamdashboard.view
 {
-    using com.ibm.team.foundation.ui.factory;
     using com.ibm.team.workitem.ui.editors.utils;
     using System.Windows;
     using System.Windows.Controls;
     using System.Windows.Media;
     using resources;
     using System.Collections.ObjectModel;
-    using WorkItemSearchUtility;
     using System.Diagnostics;
     using com.ibm.team.foundation.ui;
     using com.ibm.team.foundation.ui.operationrunner;

@@ -13,11 +13,10 @@ using com.ibm.team.process.ui.wizards;
 using com.ibm.team.process.client.internalimpl;
 using com.ibm.team.repository.common;
 using com.ibm.team.repository.client.internalimpl;
-using com.ibm.team.repository.common.model;
 using com.ibm.team.process.common;
 using com.ibm.team.process.ui.authentication;
-using com.ibm.team.process.ui.teamdashboard;
 using com.ibm.team.workitem.ui.resources;
+using com.ibm.team.process.ui;
 
 namespace com.ibm.team.workitem.ui.teamdashboard.view
 {

@@ -123,7 +123,9 @@ namespace com.ibm.team.workitem.ui.teamdashboard.view
                     // Items start unchecked; the working copy is kept as the handle so checked
                     // items map back to it.
                     CheckboxTreeItem item = new CheckboxTreeItem(workingCopy.DTO.Name, uri, parent, workingCopy, false, null);
-                    item.CheckStateChanged += OnCheckStateChanged;
+                    // The event is static (one for all items): subscribed once.
+                    CheckboxTreeItem.CheckStateChanged -= OnCheckStateChanged;
+                    CheckboxTreeItem.CheckStateChanged += OnCheckStateChanged;
                     childrenList.Add(item);
                 }
                 monitor.Worked(70);

@@ -10,7 +10,6 @@ namespace com.ibm.team.workitem.ui.teamdashboard.view
     using com.ibm.team.repository.client;
     using com.ibm.team.repository.common;
     using com.ibm.team.repository.client.internalimpl;
-    using com.ibm.team.workitem.common.authoring;
     using com.ibm.team.workitem.common.expression;
     using com.ibm.team.workitem.common.model;
     using com.ibm.team.workitem.client;
@@ -18,7 +17,6 @@ namespace com.ibm.team.workitem.ui.teamdashboard.view
     using System.Timers;
     using com.ibm.team.RTC.NET.diagnostic;
     using System.Diagnostics;
-    using com.ibm.team.workitem.ui.providers;
     using com.ibm.team.workitem.common;
     using com.ibm.team.foundation.core.operationrunner;
 

@@ -1,9 +1,7 @@
 using com.ibm.team.foundation.ui;
 using com.ibm.team.foundation.ui.handlers;
-using com.ibm.team.process.app.ui.util;
 using com.ibm.team.process.ui.authentication;
 using com.ibm.team.repository.common;
-using com.ibm.team.vs.@internal.common.util;
 using com.ibm.team.workitem.ui.resources;
 using System;
 using System.Linq;
@@ -42,7 +40,7 @@ namespace com.ibm.team.workitem.ui.teamdashboard.view
             // Logs in directly only when every unresolved query points to one repository object;
             // otherwise the command handler takes over.
             if (FoundExactlyOneRepositoryToLogin(dataModel, out repository) && repository != null)
-                CommonLoginUtils.Login(this, repository);
+                RepositoryConnectionUtils.Login(this, repository);
             else
                 handler.ExecuteCommandExplicitly(this);
         }

@@ -1,4 +1,3 @@
-using com.ibm.team.foundation.client.services.proxies;
 using com.ibm.team.foundation.ui;
 using com.ibm.team.repository.client;
 using com.ibm.team.repository.common;
@@ -16,25 +15,13 @@ using System.Windows.Media;
 using System.Linq;
 using System.Collections.Generic;
 
-using com.ibm.team.foundation.client;
 using com.ibm.team.foundation.core.wrappers;
 using com.ibm.team.foundation.ui.registry;
-using com.ibm.team.process.@internal.client;
 using com.ibm.team.process.ui.authentication;
 using com.ibm.team.repository.client.internalimpl;
-using com.ibm.team.repository.client.services;
-using com.ibm.team.vs.@internal.client.services;
-using com.ibm.team.vs.@internal.common.util;
-using com.ibm.team.workitem.@internal.client;
-using com.ibm.team.workitem.@internal.client.internalimpl;
 using com.ibm.team.workitem.common;
 using com.ibm.team.workitem.common.expression;
-using com.ibm.team.workitem.common.model.query;
 using com.ibm.team.workitem.common.wrapper;
-using com.ibm.team.workitem.query.@internal.common.definitions;
-using com.ibm.team.workitem.query.common;
-using com.ibm.team.workitem.ui.teamdashboard.models;
-using com.ibm.team.core.common;
 namespace com.ibm.team.workitem.ui.teamdashboard.view
 {
     /// <summary>

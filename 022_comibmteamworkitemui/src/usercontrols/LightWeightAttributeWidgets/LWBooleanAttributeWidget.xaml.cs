@@ -1,7 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
 using com.ibm.team.workitem.ui.resources;
-using com.ibm.team.workitem.ui.explorer.tables;
 using com.ibm.team.workitem.ui.explorer.attributes;
 
 namespace com.ibm.team.workitem.ui.usercontrols.LightWeightAttributeWidgets

@@ -1,16 +1,12 @@
 using System;
 using System.Windows.Data;
 using com.ibm.team.workitem.ui.explorer.attributes;
-using com.ibm.team.workitem.ui.explorer.attributes.types;
 using com.ibm.team.workitem.ui.resources;
 using System.Windows.Media.Imaging;
-using com.ibm.team.repository.transport.client;
-using com.ibm.team.workitem.common.@internal.model.impl;
 using com.ibm.team.workitem.common.model;
 using Attribute = com.ibm.team.workitem.ui.explorer.attributes.Attribute;
 using com.ibm.team.process.@internal.common.rest;
 using com.ibm.team.process.common;
-using com.ibm.team.repository.common.query;
 
 namespace com.ibm.team.workitem.ui.utils.converters
 {

@@ -1,5 +1,4 @@
 using System;
-using com.ibm.team.process.common.scheduling;
 using com.ibm.team.workitem.ui.resources;
 using System.Windows.Controls;
 

@@ -5,13 +5,10 @@ using System.Text;
 using Microsoft.VisualStudio;
 using Microsoft.VisualStudio.Shell;
 using Microsoft.VisualStudio.Shell.Interop;
-using com.ibm.team.foundation.common.authentication;
 using com.ibm.team.foundation.core.client;
-using com.ibm.team.foundation.core.localization;
 using com.ibm.team.foundation.core.operationrunner;
 using com.ibm.team.foundation.core.utils;
 using com.ibm.team.process.client;
-using com.ibm.team.process.client.eventarg;
 using com.ibm.team.process.client.internalimpl;
 using com.ibm.team.process.common;
 using com.ibm.team.process.ui.authentication;
@@ -19,9 +16,6 @@ using com.ibm.team.process.ui.web;
 using com.ibm.team.RTC.NET.diagnostic;
 using com.ibm.team.repository.client;
 using com.ibm.team.repository.common;
-using com.ibm.team.repository.ui.sharing.editors.web;
-using com.ibm.team.vs.@internal.service.dto;
-using com.ibm.team.vs.@internal.service.utils;
 using com.ibm.team.workitem.client;
 using com.ibm.team.workitem.client.internalimpl;
 using com.ibm.team.workitem.web.location;
@@ -364,7 +358,7 @@ namespace com.ibm.team.workitem.ui.web.internalimpl
                         WebUIToolWindow webUIToolWindow = (WebUIToolWindow)toolWindow;
                         // The page is updated before the window is shown, so even when the show
                         // fails, the window already displays the new item.
-                        webUIToolWindow.UpdateElementHost(GetModifiedUri(displayedUrl, location));
+                        webUIToolWindow.UpdateElementHost(new Uri(GetModifiedUri(displayedUrl, location)));
 
                         bool status = ShowToolWindow(webUIToolWindow);
                         if (status)

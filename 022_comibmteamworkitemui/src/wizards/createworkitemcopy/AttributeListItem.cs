@@ -2,7 +2,6 @@ using com.ibm.team.RTC.NET.diagnostic;
 using System.Windows;
 using System.Windows.Controls;
 using Microsoft.VisualStudio.Shell;
-using com.ibm.team.workitem.ui.dtools.T4VS.WorkItems;
 
 namespace com.ibm.team.workitem.ui.wizards.createworkitemcopy
 {

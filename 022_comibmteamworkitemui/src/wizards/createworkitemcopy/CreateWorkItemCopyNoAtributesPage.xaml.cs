@@ -2,9 +2,7 @@ using System.Windows;
 using System.Windows.Controls;
 using com.ibm.team.foundation.ui.usercontrols;
 using com.ibm.team.foundation.ui.wizards;
-using com.ibm.team.RTC.NET.T4VS.Util;
 using Microsoft.VisualStudio.Shell;
-using com.ibm.team.workitem.ui.dtools.T4VS.WorkItems;
 
 namespace com.ibm.team.workitem.ui.wizards.createworkitemcopy
 {

@@ -3,11 +3,8 @@ using System.Windows;
 using System.Windows.Controls;
 using com.ibm.team.workitem.ui.explorer.attributes;
 using com.ibm.team.foundation.ui.wizards;
-using com.ibm.team.RTC.NET.T4VS.Util;
 using com.ibm.team.process.common;
-using com.ibm.team.workitem.ui.wizards.RTCUIHelper;
 using Microsoft.VisualStudio.Shell;
-using com.ibm.team.workitem.ui.dtools.T4VS.WorkItems;
 
 namespace com.ibm.team.workitem.ui.wizards.createworkitemcopy
 {

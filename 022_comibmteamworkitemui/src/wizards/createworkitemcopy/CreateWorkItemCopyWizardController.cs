@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Controls;
 using com.ibm.team.foundation.ui.wizards;
-using com.ibm.team.RTC.NET.T4VS.Util;
 using com.ibm.team.foundation.core.operationrunner;
 using com.ibm.team.workitem.ui.resources;
 using com.ibm.team.repository.common;
@@ -11,11 +10,9 @@ using com.ibm.team.process.common;
 using com.ibm.team.foundation.ui.usercontrols;
 using com.ibm.team.workitem.ui.explorer.attributes;
 using com.ibm.team.workitem.ui.utils;
-using com.ibm.team.workitem.ui.wizards.RTCUIHelper;
 using com.ibm.team.workitem.common.model;
 using com.ibm.team.RTC.NET.diagnostic;
 using Microsoft.VisualStudio.Shell;
-using com.ibm.team.workitem.ui.dtools.T4VS.WorkItems;
 using com.ibm.team.workitem.ui.editors.presentation;
 
 namespace com.ibm.team.workitem.ui.wizards.createworkitemcopy

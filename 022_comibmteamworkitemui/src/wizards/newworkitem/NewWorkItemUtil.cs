@@ -88,7 +88,7 @@ namespace com.ibm.team.workitem.ui.wizards.newworkitem
                     // The server time stamp goes into the create URL. Failures are only logged, so
                     // the user sees nothing.
                     Location location = WorkItemWebUrl.GetCreateWorkItemWebUrl(projectAreaWorkingCopy, typeId, timeStamp);
-                    WebUIProvider.Instance.OpenWebURL(location);
+                    VisualStudioWorkItemWebUIProvider.Instance.OpenWebURL(location);
                 }
                 catch (Exception exception)
                 {

@@ -14,6 +14,7 @@ using com.ibm.team.workitem.ui.explorer.attributes;
 using com.ibm.team.workitem.ui.resources;
 using com.ibm.team.workitem.ui.wizards.common;
 using com.ibm.team.foundation.ui.wizards;
+using System.Windows.Navigation;
 
 namespace com.ibm.team.workitem.ui.wizards.newworkitem 
 {

@@ -10,9 +10,7 @@ using com.ibm.team.foundation.ui;
 using com.ibm.team.foundation.ui.wizards;
 using com.ibm.team.repository.client;
 using com.ibm.team.repository.common;
-using com.ibm.team.repository.client.util;
 using com.ibm.team.repository.common.util;
-using com.ibm.team.repository.common.model;
 using com.ibm.team.repository.client.internalimpl;
 using com.ibm.team.process.ui.authentication;
 using com.ibm.team.process.common;
@@ -23,6 +21,7 @@ using com.ibm.team.process.client.internalimpl;
 using com.ibm.team.process.ui.wizards;
 using com.ibm.team.workitem.query.rest.dto;
 using com.ibm.team.workitem.ui.teamdashboard;
+using com.ibm.team.process.ui;
 
 namespace com.ibm.team.workitem.ui.wizards.teamdashboard
 {
@@ -233,7 +232,7 @@ namespace com.ibm.team.workitem.ui.wizards.teamdashboard
                     }
                     else
                     {
-                        CommonLoginUtils.Login(this, repository);
+                        RepositoryConnectionUtils.Login(this, repository);
                     }
                 }
             }
@@ -376,7 +375,7 @@ namespace com.ibm.team.workitem.ui.wizards.teamdashboard
 
         private bool AreAnyLoggedInProjectAreas()
         {
-            List<IProjectArea> projectAreas = ProcessClient.DefaultInstance.GetLoggedInProjectAreas(true);
+            List<ProjectAreaWorkingCopy> projectAreas = ProcessClient.DefaultInstance.GetLoggedInProjectAreas(true);
             return projectAreas.Count > 0;
         }
         #endregion

@@ -15,6 +15,7 @@ using com.ibm.team.workitem.ui.dialogs.workitemtemplate;
 using com.ibm.team.workitem.ui.editors.utils;
 using com.ibm.team.workitem.ui.resources;
 using com.ibm.team.workitem.ui.utils;
+using com.ibm.team.workitem.rest.dto;
 
 namespace com.ibm.team.workitem.ui.wizards.workitemtemplate
 {

@@ -8,7 +8,6 @@ namespace com.ibm.team.workitem.ui.workitemhistory.currentwork
     using com.ibm.team.workitem.ui.wrappers;
     using com.ibm.team.workitem.ui.utils;
     using System.Collections.Generic;
-    using com.ibm.team.workitem.ui.events;
     using com.ibm.team.workitem.rest.dto;
     using com.ibm.team.process.ui.authentication;
     using com.ibm.team.workitem.client.internalimpl;
@@ -16,13 +15,12 @@ namespace com.ibm.team.workitem.ui.workitemhistory.currentwork
     using com.ibm.team.workitem.ui.resources;
     using com.ibm.team.foundation.ui.util;
     using System.Web;
-    using com.ibm.team.workitem.ui.workitemhistory.constants;
     using com.ibm.team.foundation.ui.operationrunner;
     using com.ibm.team.foundation.core.operationrunner;
     using System.Windows;
     using com.ibm.team.workitem.ui.workitemhistory.events;
+    using WorkItemEventMediator = com.ibm.team.workitem.ui.workitemhistory.events.WorkItemEventMediator;
     using System.Windows.Threading;
-    using com.ibm.team.foundation.core.diagnostics;
     using com.ibm.team.workitem.query.rest.dto;
     using com.ibm.team.workitem.common.workflow;
     using com.ibm.team.workitem.ui.explorer.attributes;

@@ -23,6 +23,18 @@ namespace com.ibm.team.workitem.ui.workitemhistory.data
         private WIHistoryPersistenceManager persistenceManager = new WIHistoryPersistenceManager();
 
         #region "Constructor"
+        /// <summary>The work item selected in the history tree (null when none is).</summary>
+        public WorkItemHistoryWrapper CurrentWorkItem { get; set; }
+
+        /// <summary>
+        /// The nodes of the history tree (work items of today, then the day folders) under the
+        /// history root, built from the history entries.
+        /// </summary>
+        public List<com.ibm.team.foundation.ui.TreeItem> RefreshHistoryTree(com.ibm.team.foundation.ui.TreeItem rootItem)
+        {
+            return WIHistoryTreeUtil.RefreshHistoryTree(rootItem);
+        }
+
         private WIHistoryManager()
         {
             historyItems = new List<WorkItemHistoryWrapper>();

@@ -678,7 +678,7 @@ namespace com.ibm.team.workitem.ui.workitemhistory.data
                         if (!String.IsNullOrEmpty(projectAreaItemId))
                         {
 
-                            com.ibm.team.process.common.ProjectAreaWorkingCopy projectAreaWorkingCopy = processClient.GetProjectAreaByUUID(repository, projectAreaItemId, false,
+                            com.ibm.team.process.common.ProjectAreaWorkingCopy projectAreaWorkingCopy = processClient.GetProjectAreaByUUID(repository, projectAreaItemId,
                                                                                                                             new SubProgressMonitor(monitor, 3)); 
 
                             // This return ends the whole update, not just this entry. DTOs after

@@ -4,7 +4,7 @@ using com.ibm.team.workitem.ui.wrappers;
 
 namespace com.ibm.team.workitem.ui.workitemhistory.events
 {
-    public class WorkItemEventMediator
+    public partial class WorkItemEventMediator
     {
         public event EventHandler OnAddtoWorkItemHistory;
 

@@ -11,7 +11,6 @@ using com.ibm.team.repository.dtos;
 using com.ibm.team.workitem.query.rest.dto;
 using com.ibm.team.workitem.rest.dto;
 using com.ibm.team.workitem.client.internalimpl;
-using com.ibm.team.repository.patches;
 
 namespace com.ibm.team.workitem.ui.dialogs.lightweightworkitemeditor.slots {
     /// <summary>
@@ -221,6 +220,21 @@ namespace com.ibm.team.workitem.ui.dialogs.lightweightworkitemeditor.slots {
             {
                 ProgressMonitorUtil.Done(monitor);
             }
+        }
+
+        /// <summary>
+        /// Refills the resolution choices from the values GetResolutionValues stored; a failed
+        /// lookup is reported and leaves the choices as they were.
+        /// </summary>
+        private void SetResolutionValues(LightweightWorkItemEditorContext editorContext, object result, bool isCancelled, Exception error) {
+            if (isCancelled) {
+                return;
+            }
+            if (error != null) {
+                com.ibm.team.foundation.ui.ExceptionHandler.Handle(this, WorkItemUIResources.ERROR_TITLE, WorkItemUIResources.LightweightWorkItemEditor_ERROR_COMPUTING_RESOLUTION, error);
+                return;
+            }
+            FillResolutionCombo();
         }
 
         /// <summary>

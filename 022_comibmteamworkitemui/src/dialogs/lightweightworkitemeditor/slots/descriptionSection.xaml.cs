@@ -7,7 +7,6 @@ using System.Windows.Controls;
 using com.ibm.team.repository.service;
 using com.ibm.team.workitem.common;
 using com.ibm.team.workitem.common.model;
-using com.ibm.team.foundation.common.text;
 using com.ibm.team.foundation.ui.util;
 
 namespace com.ibm.team.workitem.ui.dialogs.lightweightworkitemeditor.slots

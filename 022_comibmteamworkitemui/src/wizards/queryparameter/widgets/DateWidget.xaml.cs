@@ -8,8 +8,8 @@ using System.Windows.Controls;
 
 namespace com.ibm.team.workitem.ui.wizards.queryparameter.widgets
 {
-    using com.ibm.team.workitem.ui.dialogs.datetimepicker;
     using com.ibm.team.workitem.ui.resources;
+    using com.ibm.team.workitem.ui.dialogs.approvalinputdialog;
 
     /// <summary>
     /// Interaction logic for DateWidget.xaml

@@ -1,5 +1,4 @@
 using com.ibm.team.process.common;
-using com.ibm.team.vs.@internal.service.dto;
 using System;
 using System.Collections.Generic;
 using System.Windows.Controls;
