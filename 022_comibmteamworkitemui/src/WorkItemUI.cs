@@ -41,6 +41,12 @@ using com.ibm.team.workitem.ui.wrappers;
 using Microsoft.VisualStudio;
 using Microsoft.VisualStudio.Shell;
 using Microsoft.VisualStudio.Shell.Interop;
+using com.ibm.team.foundation.core;
+using com.ibm.team.foundation.preference.data;
+using com.ibm.team.foundation.preference.pages;
+using com.ibm.team.foundation.ui.editors;
+using com.ibm.team.scm.common.wrappers;
+using com.ibm.team.vs.client;
 
 namespace com.ibm.team.workitem.ui
 {
@@ -57,6 +63,10 @@ namespace com.ibm.team.workitem.ui
 	[ProvideAutoLoad("{F1536EF8-92EC-443C-9ED7-FDADF150DA82}")]
 	[ProvideAutoLoad("{ADFC4E64-0397-11D1-9F4E-00A0C911004F}")]
 	[ProvideServiceAttribute(typeof(SWorkItemUIProvider))]
+	[ProvideService(typeof(SUIHierarchyProvider))]
+	[ProvideService(typeof(SToolWindowProvider))]
+	[ProvideEditorFactory(typeof(RtcEditorFactory), 110)]
+	[ProvideOptionPage(typeof(WebBrowserOptionPage), "Team Repository", "Web Browser", 0, 0, true)]
 	[Guid("63043b71-700b-41eb-86cb-0a43de6aa566")]
 	[ProvideAutoLoad("{F1536EF8-92EC-443C-9ED7-FDADF150DA82}")]
 	public sealed class WorkItemUI : Package, IFeedsListener, IOpenUrlListener
@@ -263,6 +273,21 @@ namespace com.ibm.team.workitem.ui
 			// base.Initialize must run before GetService is used below.
 			base.Initialize();
 
+			// The IDE's language and the user's preferences (the web browser option page is
+			// created now, so that its stored choice is what the web views read).
+			if (!(ClientEnvironment.CurrentLanguageProvider is VisualStudioLanguageProvider))
+			{
+				ClientEnvironment.CurrentLanguageProvider = new VisualStudioLanguageProvider();
+			}
+			GetDialogPage(typeof(WebBrowserOptionPage));
+			ClientEnvironment.CurrentPreferenceProvider = new VisualStudioPreferenceProvider();
+
+			// The record editors (work items, queries) open through this editor factory, in this
+			// UI hierarchy, for the work item tool window.
+			RegisterEditorFactory(new RtcEditorFactory());
+			((IServiceContainer)this).AddService(typeof(SUIHierarchyProvider), new RtcEditorHierarchy(), true);
+			((IServiceContainer)this).AddService(typeof(SToolWindowProvider), new WorkItemToolWindowProvider(this), true);
+
 			// VSIP and Build Package mode
 			if (InCommandLineMode()) { return; }
 
@@ -328,6 +353,9 @@ namespace com.ibm.team.workitem.ui
 
             // Register WorkItemQueryMenuContributions for work item query menu items
 			menuRegistry.AddContextMenuContribution(typeof(WorkItemQueryWrapper), new WorkItemQueryMenuContributions());
+
+			// A change set's menu offers to open the work items it is linked to.
+			menuRegistry.AddContextMenuContribution(typeof(ChangeSetWrapper), new OpenWorkItemOnChangeSetContribution());
 
 			// Register work item related Favorites resolvers
 			FavoritesObjectResolverRegistry.DefaultInstance.Register("workitem", new WorkitemFavoritesObjectsResolver()); //$NON-NLS-1$
@@ -553,4 +581,36 @@ namespace com.ibm.team.workitem.ui
         }
         #endregion
     }
+
+	/// <summary>
+	/// The tool window the record editors are opened for: the work item tool window.
+	/// </summary>
+	internal class WorkItemToolWindowProvider : IToolWindowProvider
+	{
+		private readonly WorkItemUI package;
+
+		internal WorkItemToolWindowProvider(WorkItemUI package)
+		{
+			this.package = package;
+		}
+
+		public ToolWindowPane GetToolWindow()
+		{
+			return package.GetWorkItemToolWindow();
+		}
+	}
+
+	/// <summary>
+	/// The user's choices as Visual Studio keeps them: the web browser option page, and whether
+	/// commenting on a work item subscribes to it (set by the work item editor's preferences).
+	/// </summary>
+	internal class VisualStudioPreferenceProvider : IPreferenceProvider
+	{
+		public bool UseExternalBrowser
+		{
+			get { return Preferences.Instance.UseExternalBrowser; }
+		}
+
+		public bool AutoSubscribeOnComment { get; set; }
+	}
 }
