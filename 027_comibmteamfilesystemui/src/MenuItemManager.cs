@@ -5,7 +5,6 @@ using com.ibm.team.filesystem.ui.handlers;
 using com.ibm.team.filesystem.ui.resources;
 using System.Windows.Controls;
 using System.Windows.Automation;
-using com.ibm.team.foundation.client.util;
 
 
 namespace com.ibm.team.filesystem.ui

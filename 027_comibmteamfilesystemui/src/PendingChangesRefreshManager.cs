@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using com.ibm.team.filesystem.client;
-using com.ibm.team.filesystem.client.SyncCache;
 using com.ibm.team.filesystem.rest.client.sync;
 using com.ibm.team.filesystem.ui.resources;
 using com.ibm.team.foundation.core.operationrunner;
@@ -28,8 +27,8 @@ namespace com.ibm.team.filesystem.ui
 			this.runInStatusBar = runInStatusBar;
 		}
 
-	    public SyncViewEventArgs SyncViewEvent { get; set; }
-	    public ScheduledUpdatesEventArgs ScheduledUpdatesEvent { get; set; }
+	    public SyncCache.SyncViewEventArgs SyncViewEvent { get; set; }
+	    public SyncCache.ScheduledUpdatesEventArgs ScheduledUpdatesEvent { get; set; }
 	}
 
     public partial class PendingChangesRefreshManager

@@ -1,4 +1,3 @@
-using com.ibm.team.filesystem.client.filters;
 using com.ibm.team.filesystem.rest.client.sync;
 
 namespace com.ibm.team.filesystem.ui

@@ -9,31 +9,24 @@ using System.Text.RegularExpressions;
 using System.Web;
 
 using com.ibm.team.repository;
-using com.ibm.team.repository.client.util;
 using com.ibm.team.repository.client.internalimpl;
 using com.ibm.team.repository.client;
-using com.ibm.team.repository.common.@internal;
 using com.ibm.team.repository.common;
 
 using com.ibm.team.RTC.NET.diagnostic;
 
-using com.ibm.team.filesystem.client.@internal;
 using com.ibm.team.filesystem.client;
 using com.ibm.team.filesystem.client.rest.parameters;
 using com.ibm.team.filesystem.client.operations;
 using com.ibm.team.filesystem.client.dilemma;
 using com.ibm.team.filesystem.rest.client.sync;
 using com.ibm.team.filesystem.ui.resources;
-using com.ibm.team.filesystem.ui.UIModel;
 using com.ibm.team.filesystem.ui.handlers;
 using com.ibm.team.foundation.core.io;
 using com.ibm.team.foundation.core;
 using com.ibm.team.foundation.core.utils;
 using com.ibm.team.foundation.core.operationrunner;
-using com.ibm.team.foundation.core.transport.exceptions;
 using com.ibm.team.foundation.ui.labels;
-using com.ibm.team.files.common;
-using com.ibm.team.filesystem.ui.FileContent;
 using com.ibm.team.filesystem.client.registry;
 
 namespace com.ibm.team.filesystem.ui

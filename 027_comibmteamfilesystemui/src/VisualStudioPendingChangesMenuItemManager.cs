@@ -4,7 +4,6 @@ using System.Linq;
 using com.ibm.team.filesystem.client.operations;
 using com.ibm.team.filesystem.rest.client.sync;
 using com.ibm.team.filesystem.ui.handlers;
-using com.ibm.team.filesystem.ui.handlers.port;
 using com.ibm.team.filesystem.ui.util;
 using com.ibm.team.filesystem.ui.resources;
 using com.ibm.team.foundation.ui.handlers;

@@ -19,7 +19,6 @@ using com.ibm.team.repository.common;
 using com.ibm.team.RTC.NET.diagnostic;
 
 using com.ibm.team.scm.common;
-using com.ibm.team.scm.common.dto;
 using com.ibm.team.filesystem.rest.client.changeset;
 using com.ibm.team.process.client.internalimpl;
 using com.ibm.team.process.@internal.common.rest;

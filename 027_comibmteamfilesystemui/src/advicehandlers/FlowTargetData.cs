@@ -16,9 +16,7 @@ using com.ibm.team.process.client.internalimpl;
 using com.ibm.team.process.common;
 using com.ibm.team.repository.client.internalimpl;
 using com.ibm.team.repository.common;
-using com.ibm.team.repository.common.enums;
 using com.ibm.team.scm.common;
-using com.ibm.team.scm.common.dto;
 
 namespace com.ibm.team.filesystem.ui.advicehandlers
 {

@@ -12,14 +12,12 @@ using com.ibm.team.foundation.core.codeanalysis;
 using com.ibm.team.foundation.core.data;
 using com.ibm.team.foundation.ui;
 using com.ibm.team.filesystem.ui.resources;
-using com.ibm.team.foundation.ui.codeanalysis;
 using com.ibm.team.foundation.core;
 using com.ibm.team.RTC.NET.diagnostic;
 using System.Threading;
 using System.Windows.Media.Effects;
 using System.Windows;
 using System.Windows.Controls;
-using com.ibm.team.foundation.ui.codeanalysis.view;
 
 
 namespace com.ibm.team.filesystem.ui.codeanalysis

@@ -4,7 +4,6 @@ using System.Xml;
 using com.ibm.team.filesystem.ui.advicehandlers;
 using com.ibm.team.foundation.core.codeanalysis;
 using com.ibm.team.foundation.core.data;
-using com.ibm.team.process.common.codeanalysis;
 using com.ibm.team.repository.client.internalimpl;
 using com.ibm.team.repository.common;
 using com.ibm.team.scm.common;

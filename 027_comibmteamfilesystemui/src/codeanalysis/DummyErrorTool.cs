@@ -4,7 +4,6 @@ using com.ibm.team.foundation.core.codeanalysis;
 using com.ibm.team.foundation.core.data;
 using com.ibm.team.foundation.core.operationrunner;
 using com.ibm.team.foundation.core;
-using com.ibm.team.foundation.ui.codeanalysis;
 using com.ibm.team.filesystem.ui.resources;
 using com.ibm.team.RTC.NET.diagnostic;
 using System.Diagnostics;

@@ -6,7 +6,6 @@ using com.ibm.team.filesystem.ui.resources;
 using com.ibm.team.foundation.ui;
 using com.ibm.team.scm.common.preferences;
 using com.ibm.team.foundation.ui.dialogs.preferences;
-using com.ibm.team.repository.common.preferences;
 using com.ibm.team.foundation.ui.wpf;
 using com.ibm.team.filesystem.rest.client.sync;
 using com.ibm.team.foundation.core.operationrunner;
@@ -15,7 +14,6 @@ using com.ibm.team.filesystem.client.rest.parameters;
 using com.ibm.team.RTC.NET.diagnostic;
 using System.Diagnostics;
 using com.ibm.team.filesystem.rest.client.changeset;
-using com.ibm.team.filesystem.client.@internal;
 
 namespace com.ibm.team.filesystem.ui.core
 {

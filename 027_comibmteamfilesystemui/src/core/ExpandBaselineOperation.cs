@@ -1,5 +1,4 @@
 using com.ibm.team.filesystem.client;
-using com.ibm.team.filesystem.client.rest.exception;
 using com.ibm.team.filesystem.client.rest.parameters;
 using com.ibm.team.filesystem.rest.client.sync;
 using com.ibm.team.filesystem.service.rest;

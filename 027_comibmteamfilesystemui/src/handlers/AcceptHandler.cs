@@ -8,11 +8,8 @@ using com.ibm.team.filesystem.ui.util;
 using com.ibm.team.foundation.core.operationrunner;
 using com.ibm.team.foundation.core.operations;
 using com.ibm.team.foundation.ui;
-using com.ibm.team.foundation.ui.chiclets;
-using com.ibm.team.foundation.ui.controls;
 using com.ibm.team.foundation.ui.handlers;
 using com.ibm.team.foundation.ui.registry;
-using com.ibm.team.rtc.common.Utils;
 using ICommand = System.Windows.Input.ICommand;
 using IProgressMonitor = com.ibm.team.foundation.core.operationrunner.IProgressMonitor;
 namespace com.ibm.team.filesystem.ui.handlers {

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using com.ibm.team.filesystem.client;
-using com.ibm.team.filesystem.rest.client.changelogsync;
 using com.ibm.team.filesystem.rest.client.core;
 using com.ibm.team.filesystem.ui.resources;
 using com.ibm.team.filesystem.ui.util;

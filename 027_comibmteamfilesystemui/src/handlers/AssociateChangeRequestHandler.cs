@@ -35,7 +35,6 @@ using com.ibm.team.repository.client;
 using com.ibm.team.repository.client.internalimpl;
 using com.ibm.team.repository.common;
 using com.ibm.team.repository.service.rest;
-using com.ibm.team.repository.service.rest.impl;
 using com.ibm.team.repository.service.rest.internalimpl;
 using com.ibm.team.scm.common.events;
 using com.ibm.team.scm.common.wrappers;

@@ -1,17 +1,13 @@
 using System;
 using System.Collections.Generic;
 using com.ibm.team.foundation.ui;
-using com.ibm.team.foundation.ui.modelmap;
 using com.ibm.team.foundation.ui.registry;
 using System.Windows;
 using System.Windows.Input;
 using com.ibm.team.foundation.ui.handlers;
 using com.ibm.team.repository.common;
 using com.ibm.team.foundation.core.operations;
-using com.ibm.team.foundation.core.registry;
 using com.ibm.team.process.ui.authentication;
-using com.ibm.team.repository.common.query;
-using com.ibm.team.scm.common.dto;
 using com.ibm.team.repository.client;
 using com.ibm.team.scm.common;
 using com.ibm.team.RTC.NET.diagnostic;

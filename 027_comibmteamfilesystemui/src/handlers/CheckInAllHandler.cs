@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using com.ibm.team.foundation.client.util;
 using com.ibm.team.foundation.core.operations;
 using com.ibm.team.foundation.ui.registry;
 using com.ibm.team.foundation.ui.util;

@@ -14,7 +14,6 @@ using Microsoft.VisualStudio.Shell.Interop;
 using com.ibm.team.RTC.NET.diagnostic;
 using com.ibm.team.scm.ui.wizards;
 using com.ibm.team.repository.client;
-using com.ibm.team.scm.common.dtos;
 
 namespace com.ibm.team.filesystem.ui.handlers
 {

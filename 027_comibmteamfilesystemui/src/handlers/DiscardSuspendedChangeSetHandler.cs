@@ -5,7 +5,6 @@ using com.ibm.team.filesystem.client.operations;
 using com.ibm.team.filesystem.ui.resources;
 using com.ibm.team.foundation.core.operations;
 using com.ibm.team.foundation.ui;
-using com.ibm.team.foundation.ui.controls;
 using com.ibm.team.foundation.ui.handlers;
 using com.ibm.team.foundation.ui.registry;
 using ICommand = System.Windows.Input.ICommand;

@@ -6,7 +6,6 @@ using System.Windows.Input;
 using com.ibm.team.filesystem.client;
 using com.ibm.team.filesystem.client.operations;
 using com.ibm.team.filesystem.ui.resources;
-using com.ibm.team.foundation.client;
 using com.ibm.team.foundation.ui;
 using com.ibm.team.foundation.ui.dialogs;
 using com.ibm.team.foundation.ui.handlers;

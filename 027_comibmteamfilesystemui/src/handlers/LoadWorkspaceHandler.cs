@@ -1,7 +1,6 @@
 using System;
 using System.Windows.Input;
 using com.ibm.team.filesystem.client;
-using com.ibm.team.filesystem.client.operations.links;
 using com.ibm.team.filesystem.ui.resources;
 using com.ibm.team.foundation.ui;
 using com.ibm.team.foundation.ui.handlers;

@@ -4,10 +4,8 @@ using System.Windows;
 using System.Windows.Input;
 
 using com.ibm.team.filesystem.ui.resources;
-using com.ibm.team.filesystem.ui.views;
 using com.ibm.team.foundation.ui.handlers;
 using com.ibm.team.foundation.ui.registry;
-using com.ibm.team.scm.client.operations;
 
 namespace com.ibm.team.filesystem.ui.handlers
 {

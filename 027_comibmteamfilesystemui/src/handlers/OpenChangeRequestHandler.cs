@@ -10,8 +10,6 @@ using com.ibm.team.foundation.core.wrappers;
 using com.ibm.team.foundation.ui;
 using com.ibm.team.foundation.ui.handlers;
 using com.ibm.team.foundation.ui.operationrunner;
-using com.ibm.team.foundation.ui.utils;
-using com.ibm.team.process.common.links;
 using com.ibm.team.process.ui.utils;
 using com.ibm.team.repository.common.transport;
 using com.ibm.team.repository.service.rest;

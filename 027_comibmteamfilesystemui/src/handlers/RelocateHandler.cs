@@ -9,7 +9,6 @@ using com.ibm.team.foundation.ui.handlers;
 using com.ibm.team.foundation.ui.registry;
 using com.ibm.team.scm.common.wrappers;
 using System.Windows;
-using com.ibm.team.foundation.core.commands;
 using com.ibm.team.foundation.core.operations;
 using com.ibm.team.filesystem.rest.client.sync;
 using com.ibm.team.foundation.ui.labels;

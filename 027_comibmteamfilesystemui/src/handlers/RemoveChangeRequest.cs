@@ -11,25 +11,17 @@ using com.ibm.team.filesystem.ui.resources;
 using com.ibm.team.foundation.core.operations;
 using com.ibm.team.filesystem.client.operations;
 using com.ibm.team.repository.client;
-using com.ibm.team.repository.common.json;
 using com.ibm.team.filesystem.rest.client.sync;
-using com.ibm.team.filesystem.ui.operations;
-using com.ibm.team.children.common.rest.dto;
 using com.ibm.team.foundation.ui.operationrunner;
 using com.ibm.team.foundation.core.operationrunner;
 using com.ibm.team.filesystem.client;
 using com.ibm.team.RTC.NET.diagnostic;
 using System.Diagnostics;
-using com.ibm.team.filesystem.common.change;
 using com.ibm.team.foundation.ui;
-using com.ibm.team.children.common.dto;
 using com.ibm.team.process.ui.web;
-using com.ibm.team.foundation.common.dto.content;
 using com.ibm.team.repository.service.rest.internalimpl;
 using com.ibm.team.repository.common;
 using com.ibm.team.repository.service.rest;
-using com.ibm.team.repository.client.util;
-using com.ibm.team.repository.common.rest.dto;
 using System.Xml;
 
 namespace com.ibm.team.filesystem.ui.handlers

@@ -8,7 +8,6 @@ namespace com.ibm.team.filesystem.ui.handlers
 
     using com.ibm.team.filesystem.client;
     using com.ibm.team.filesystem.client.operations;
-    using com.ibm.team.filesystem.client.rest.exceptions;
     using com.ibm.team.filesystem.rest.client.core;
     using com.ibm.team.filesystem.ui;
     using com.ibm.team.filesystem.ui.resources;

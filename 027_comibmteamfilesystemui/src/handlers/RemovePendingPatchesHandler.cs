@@ -3,13 +3,10 @@ using System.Windows;
 using System.Windows.Input;
 
 using com.ibm.team.filesystem.ui.core;
-using com.ibm.team.filesystem.ui.model;
 using com.ibm.team.filesystem.ui.resources;
-using com.ibm.team.filesystem.ui.views;
 using com.ibm.team.foundation.ui;
 using com.ibm.team.foundation.ui.handlers;
 using com.ibm.team.foundation.ui.registry;
-using com.ibm.team.scm.client.operations;
 using com.ibm.team.scm.common.wrappers;
 using com.ibm.team.scm.common.preferences;
 using com.ibm.team.scm.common.events;

@@ -8,7 +8,6 @@ using com.ibm.team.foundation.ui.handlers;
 using com.ibm.team.foundation.ui.operationrunner;
 using System;
 using System.Windows;
-using UiUtils;
 
 namespace com.ibm.team.filesystem.ui.handlers
 {

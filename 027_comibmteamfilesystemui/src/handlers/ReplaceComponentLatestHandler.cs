@@ -13,7 +13,6 @@ using System.Linq;
 using System.Runtime.ExceptionServices;
 using System.Windows;
 using System.Windows.Input;
-using UiUtils;
 
 namespace com.ibm.team.filesystem.ui.handlers
 {

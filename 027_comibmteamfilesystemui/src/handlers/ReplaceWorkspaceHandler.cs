@@ -12,9 +12,7 @@ using com.ibm.team.foundation.core.operations;
 using com.ibm.team.foundation.ui;
 using com.ibm.team.foundation.ui.handlers;
 using com.ibm.team.foundation.ui.registry;
-using com.ibm.team.repository.common.services;
 using com.ibm.team.scm.client;
-using com.ibm.team.scm.common.services;
 
 namespace com.ibm.team.filesystem.ui.handlers
 {

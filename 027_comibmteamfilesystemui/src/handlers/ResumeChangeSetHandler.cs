@@ -10,7 +10,6 @@ using com.ibm.team.foundation.core.operations;
 using com.ibm.team.foundation.ui;
 using com.ibm.team.foundation.ui.handlers;
 using com.ibm.team.foundation.ui.registry;
-using com.ibm.team.SCMSatellite.ui;
 
 namespace com.ibm.team.filesystem.ui.handlers
 {

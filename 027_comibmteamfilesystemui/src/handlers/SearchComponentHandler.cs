@@ -11,7 +11,6 @@ using com.ibm.team.foundation.search;
 using com.ibm.team.foundation.search.handlers;
 using com.ibm.team.foundation.search.ui;
 using com.ibm.team.repository.common;
-using com.ibm.team.repository.common.model;
 using com.ibm.team.repository.client;
 using com.ibm.team.process.@internal.common.rest;
 using com.ibm.team.process.common;

@@ -11,12 +11,9 @@ using System.Collections.Generic;
 using com.ibm.team.scm.common.wrappers;
 using com.ibm.team.scm.common;
 using com.ibm.team.filesystem.rest.client.sync;
-using com.ibm.team.filesystem.rest.core;
-using com.ibm.team.repository.client.@internal;
 using System.Windows.Automation.Peers;
 using com.ibm.team.filesystem.ui.uiutil;
 using com.ibm.team.foundation.ui.labels;
-using com.ibm.team.process.common.advice;
 using com.ibm.team.filesystem.common.@internal.rest;
 using com.ibm.team.filesystem.client.registry;
 using com.ibm.team.filesystem.ui.menucontributions;
@@ -24,7 +21,6 @@ using com.ibm.team.filesystem.client.rest.parameters;
 using com.ibm.team.foundation.ui.wpf;
 using com.ibm.team.scm.service;
 using com.ibm.team.filesystem.client;
-using DropDownComboBox = com.ibm.team.foundation.ui.controls.DropDownComboBox;
 using com.ibm.team.scm.service.rest;
 
 namespace com.ibm.team.filesystem.ui.handlers

@@ -12,15 +12,10 @@ using com.ibm.team.filesystem.ui.resources;
 using com.ibm.team.foundation.ui;
 using com.ibm.team.foundation.common.util;
 using com.ibm.team.scm.common;
-using com.ibm.team.scm.common.dto;
 using com.ibm.team.scm.client;
 using com.ibm.team.foundation.core.operations;
 using com.ibm.team.filesystem.client.operations;
 using com.ibm.team.filesystem.rest.client.sync;
-using com.ibm.team.repository.client.operations;
-using com.ibm.team.process.client.operations;
-using com.ibm.team.repository.common.model;
-using com.ibm.team.repository.client.model;
 
 namespace com.ibm.team.filesystem.ui.handlers
 {

@@ -14,7 +14,6 @@ using com.ibm.team.foundation.core.operations;
 using com.ibm.team.foundation.ui;
 using com.ibm.team.foundation.ui.handlers;
 using com.ibm.team.foundation.ui.operationrunner;
-using UiUtils;
 using System.Windows.Forms;
 
 namespace com.ibm.team.filesystem.ui.handlers {

@@ -8,9 +8,7 @@ namespace com.ibm.team.filesystem.ui.menucontributions
     using com.ibm.team.repository.common;
     using com.ibm.team.foundation.common.util;
     using com.ibm.team.foundation.core.wrappers;
-    using com.ibm.team.repository.common.services;
     using com.ibm.team.scm.client;
-    using com.ibm.team.scm.common.dto;
     using com.ibm.team.filesystem.ui.handlers;
     using com.ibm.team.scm.common.wrappers;
     using com.ibm.team.filesystem.ui.resources;

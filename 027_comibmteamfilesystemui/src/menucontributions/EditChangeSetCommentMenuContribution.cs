@@ -8,7 +8,6 @@ using com.ibm.team.scm.common.wrappers;
 using com.ibm.team.foundation.core.wrappers;
 using com.ibm.team.filesystem.ui.handlers;
 using com.ibm.team.filesystem.ui.resources;
-using com.ibm.team.foundation.client.util;
 
 
 namespace com.ibm.team.filesystem.ui.menucontributions

@@ -5,7 +5,6 @@ using com.ibm.team.foundation.ui.registry;
 using com.ibm.team.filesystem.client.operations;
 using System.Windows.Controls;
 using com.ibm.team.scm.common.wrappers;
-using com.ibm.team.filesystem.ui.model;
 using com.ibm.team.filesystem.ui.handlers;
 using com.ibm.team.filesystem.ui.resources;
 using com.ibm.team.foundation.ui.handlers;

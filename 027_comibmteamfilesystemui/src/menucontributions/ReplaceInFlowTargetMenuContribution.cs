@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using com.ibm.team.filesystem.client;
-using com.ibm.team.filesystem.client.@internal;
-using com.ibm.team.filesystem.client.@internal.syncreport;
 using com.ibm.team.filesystem.rest.client.sync;
 using com.ibm.team.filesystem.ui.handlers;
 using com.ibm.team.filesystem.ui.menucontributions;
@@ -12,6 +10,7 @@ using com.ibm.team.foundation.ui.handlers;
 using com.ibm.team.foundation.ui.labels;
 using com.ibm.team.foundation.ui.registry;
 using com.ibm.team.scm.common.wrappers;
+using com.ibm.team.foundation.core.wrappers;
 
 namespace com.ibm.team.filesystem.ui.menucontributions
 {
@@ -32,7 +31,7 @@ namespace com.ibm.team.filesystem.ui.menucontributions
                 {
                     // If any selected element is not a history-view sync node, no item is added
                     // for that kind.
-                    if (wrapper.ViewHint == WrapperConstants.HISTORY_VIEW_HINT
+                    if (wrapper.ViewHint == WrapperViewContext.HISTORY
                             && wrapper.DescribingDTO != null && (wrapper.DescribingDTO is WorkspaceSyncDTO))
                     {
                         // The first target name is used for the label. If a later element names a
@@ -86,7 +85,7 @@ namespace com.ibm.team.filesystem.ui.menucontributions
                 string targetWorkspaceName = null;
                 foreach (ComponentWrapper wrapper in selection.SelectedElements)
                 {
-                    if (wrapper.ViewHint == WrapperConstants.HISTORY_VIEW_HINT
+                    if (wrapper.ViewHint == WrapperViewContext.HISTORY
                             && wrapper.DescribingDTO != null && (wrapper.DescribingDTO is ComponentSyncDTO))
                     {
                         if (targetWorkspaceName == null)

@@ -9,7 +9,6 @@ namespace com.ibm.team.filesystem.ui.menucontributions
 	using com.ibm.team.filesystem.ui.searchdata;
 	using com.ibm.team.process.common.wrapper;
 	using com.ibm.team.scm.ui;
-	using com.ibm.team.team.client;
 	
 	using System
 ;

@@ -1,7 +1,6 @@
 using System;
 using System.ComponentModel;
 using com.ibm.team.foundation.search.data;
-using com.ibm.team.foundation.ui.presentation;
 using com.ibm.team.repository.dtos;
 
 namespace com.ibm.team.filesystem.ui.searchdata

@@ -1,6 +1,5 @@
 using System.Linq;
 using System.ComponentModel;
-using com.ibm.team.filesystem.ui.Properties;
 using System.Xml.Serialization;
 
 namespace com.ibm.team.filesystem.ui.searchdata

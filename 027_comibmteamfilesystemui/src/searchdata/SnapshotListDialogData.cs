@@ -2,7 +2,6 @@ using System;
 using com.ibm.team.repository.common;
 using com.ibm.team.filesystem.ui.resources;
 using com.ibm.team.foundation.ui.labels;
-using com.ibm.team.repository.client.@internal;
 using com.ibm.team.filesystem.rest.client.sync;
 using com.ibm.team.filesystem.rest.client.core;
 

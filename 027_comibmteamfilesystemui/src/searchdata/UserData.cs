@@ -2,7 +2,6 @@ using System;
 using com.ibm.team.filesystem.ui.resources;
 using com.ibm.team.filesystem.ui;
 using com.ibm.team.foundation.ui.labels;
-using com.ibm.team.process.common.rest;
 using com.ibm.team.process.@internal.common.rest;
 using com.ibm.team.repository.dtos;
 using com.ibm.team.filesystem.common.@internal.rest;

@@ -9,7 +9,6 @@ using System.Windows.Media;
 using com.ibm.team.filesystem.rest.client.sync;
 using com.ibm.team.filesystem.ui.resources;
 using com.ibm.team.filesystem.ui.searchdata;
-using com.ibm.team.foundation.common.util.static_;
 using com.ibm.team.foundation.core.operationrunner;
 using com.ibm.team.foundation.core.wrappers;
 using com.ibm.team.foundation.search;
@@ -24,8 +23,6 @@ using com.ibm.team.scm.common.events;
 using com.ibm.team.scm.common.wrappers;
 using com.ibm.team.scm;
 using com.ibm.team.repository.dtos;
-using com.ibm.team.scm.common.dtos;
-using com.ibm.team.filesystem.ui.dialogs;
 
 
 namespace com.ibm.team.filesystem.ui.searchui

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Windows;
-using com.ibm.team.filesystem.ui.dialogs.qpsupport;
 using com.ibm.team.filesystem.ui.resources;
 using com.ibm.team.filesystem.ui.searchdata;
 using com.ibm.team.foundation.ui.wpf;
@@ -13,7 +12,6 @@ using com.ibm.team.repository.client;
 using com.ibm.team.scm;
 using com.ibm.team.scm.common;
 using com.ibm.team.scm.client;
-using com.ibm.team.scm.Server.dto;
 using com.ibm.team.scm.service.rest;
 using com.ibm.team.scm.ui.dialogs;
 using com.ibm.team.scm.ui.usercontrols.workspacestreampicker;
@@ -22,7 +20,6 @@ using System.Collections.ObjectModel;
 using System.Windows.Controls;
 using com.ibm.team.scm.ui;
 using com.ibm.team.scm.service;
-using com.ibm.team.scm.client.@internal;
 
 namespace com.ibm.team.filesystem.ui.searchui {
     /// <summary>

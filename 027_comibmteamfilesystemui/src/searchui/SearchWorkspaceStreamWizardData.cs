@@ -1,4 +1,3 @@
-using com.ibm.team.filesystem.ui.operations;
 using com.ibm.team.filesystem.ui.resources;
 using com.ibm.team.foundation.core.operationrunner;
 using com.ibm.team.scm.common;

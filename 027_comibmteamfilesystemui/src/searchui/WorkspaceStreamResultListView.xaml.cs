@@ -14,9 +14,6 @@ using com.ibm.team.foundation.core.operationrunner;
 using com.ibm.team.foundation.search.ui;
 using com.ibm.team.scm.rest.dto;
 using com.ibm.team.foundation.ui.registry;
-using com.ibm.team.converters.json.bind;
-using com.ibm.team.foundation.core.net;
-using com.ibm.team.filesystem.client.rest.impl;
 using com.ibm.team.foundation.core.wrappers;
 using com.ibm.team.scm.common.wrappers;
 

@@ -1,12 +1,8 @@
-using SCMSatResources;
-using ScmService.Interfaces.Model;
-using ScmUILibrary;
 using System.Windows;
 using System.Windows.Controls;
 using com.ibm.team.process.ui;
 using Microsoft.VisualStudio.Shell.Interop;
 using Microsoft.VisualStudio.Shell;
-using com.ibm.team.scm.client.wc;
 using com.ibm.team.scm.service.cli;
 
 namespace com.ibm.team.filesystem.ui.uiutil
