@@ -666,7 +666,7 @@ namespace com.ibm.team.filesystem.ui
 
             if (baselineDTO != null && componentWrapper != null)
             {
-                return new BaselineWrapper(componentWrapper, 
+                return new BaselineWrapper(componentWrapper, null,
                         baselineDTO.BaselineItemId, baselineDTO.BaselineName, null, baselineDTO);
             }
             return null;

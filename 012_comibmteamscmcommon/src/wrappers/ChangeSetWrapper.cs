@@ -10,7 +10,7 @@ namespace com.ibm.team.scm.common.wrappers
     /// <summary>
     /// This wrapper represents a changeset that resides on a stream.
     /// </summary>
-    public class ChangeSetWrapper : Wrapper
+    public partial class ChangeSetWrapper : Wrapper
     {
 
         

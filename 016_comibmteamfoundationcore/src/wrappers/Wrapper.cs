@@ -144,7 +144,23 @@ namespace com.ibm.team.foundation.core.wrappers
         /// <summary>
         /// UNDEFINED is last here, unlike WrapperViewContext where it is the default value 0.
         /// </summary>
-        UNDEFINED
+        UNDEFINED,
+        // The contexts the pending changes and search views give their wrappers.
+        ChangeSet,
+        Conflict,
+        Incoming,
+        Outgoing,
+        Suspended,
+        Unresolved,
+        WorkItem,
+        IncomingChangeSet,
+        OutgoingChangeSet,
+        SuspendedChangeSet,
+        INCOMING,
+        BASELINE_CHANGESET,
+        COLLAPSED,
+        FFWD,
+        STATE3
     };
     
 
@@ -165,6 +181,14 @@ namespace com.ibm.team.foundation.core.wrappers
         WORKITEM,
         REPOSITORY_FILE_BROWSER,
         TEAM_ADVISOR,
+        // The views of the pending changes and search parts.
+        AdvancedCheckout,
+        OUTGOING_CHANGES,
+        COMPONENT_TREE,
+        SEARCH_RESULT_CONTEXT,
+        SNAPSHOT,
+        WSXML_FLOW,
+        ALL,
         SANDBOX_EXPLORER,
         EDITOR,
         WINDOWS_EXPLORER,

@@ -11,7 +11,7 @@ namespace com.ibm.team.scm.service.rest
     /// The SCM service of the repository server for workspaces and locks.
     /// </summary>
     [RestServiceName("com.ibm.team.scm.common.internal.rest2.IScmRestService")]
-    public interface IScmRestService : ITeamModelledRestService
+    public partial interface IScmRestService : ITeamModelledRestService
     {
         /// <summary>
         /// The workspace or stream with its flow targets.
@@ -50,7 +50,7 @@ namespace com.ibm.team.scm.service.rest
     /// <summary>
     /// The arrays of versionable ids, types and type namespaces are read together.
     /// </summary>
-    public class ParmsLockSearchCriteria : IParameterWrapper
+    public partial class ParmsLockSearchCriteria : IParameterWrapper
     {
         public string[] streamItemIds;
         public string[] componentItemIds;

@@ -22,7 +22,7 @@ namespace com.ibm.team.filesystem.rest.client.changeset {
     /// The answer of a deliver.
     /// </summary>
     [System.Runtime.Serialization.DataContractAttribute(Namespace="com.ibm.team.filesystem.rest.client.changeset")]
-    public class DeliverResultDTO : com.ibm.team.repository.dtos.Value {
+    public partial class DeliverResultDTO : com.ibm.team.repository.dtos.Value {
     }
 }
 
@@ -31,6 +31,6 @@ namespace com.ibm.team.filesystem.rest.client.changeset {
     /// The answer of a suspend of change sets (and of a submit for review, which can suspend them).
     /// </summary>
     [System.Runtime.Serialization.DataContractAttribute(Namespace="com.ibm.team.filesystem.rest.client.changeset")]
-    public class SuspendResultDTO : com.ibm.team.repository.dtos.Value {
+    public partial class SuspendResultDTO : com.ibm.team.repository.dtos.Value {
     }
 }

@@ -8,7 +8,7 @@ namespace com.ibm.team.scm.rest.dto
     /// A workspace or stream with the workspaces and streams it flows with.
     /// </summary>
     [DataContract(Namespace = "com.ibm.team.scm.rest.dto")]
-    public class WorkspaceDTO : Value
+    public partial class WorkspaceDTO : Value
     {
         [DataMember(Name = "workspace", Order = 1)]
         public Workspace Workspace { get; set; }

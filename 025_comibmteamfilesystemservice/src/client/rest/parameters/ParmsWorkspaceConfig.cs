@@ -153,7 +153,7 @@ namespace com.ibm.team.filesystem.client.rest.parameters
         public string deliveryRequiresHistoryReordering;
     }
 
-    public class ParmsWorkspaceUpdateDilemmaHandler : IValidatingParameterWrapper
+    public partial class ParmsWorkspaceUpdateDilemmaHandler : IValidatingParameterWrapper
     {
         public string disappearingChangeSetsInstruction;
         public string noBackupBaselineInstruction;

@@ -91,7 +91,7 @@ namespace com.ibm.team.filesystem.rest.client.changeset
     /// The result of accepting changes into a workspace and its sandbox.
     /// </summary>
     [DataContract(Namespace = "com.ibm.team.filesystem.rest.client.changeset")]
-    public class WorkspaceUpdateResultDTO : Value
+    public partial class WorkspaceUpdateResultDTO : Value
     {
         [DataMember(Name = "cancelled", Order = 1)]
         public bool Cancelled { get; set; }

@@ -329,7 +329,7 @@ namespace com.ibm.team.filesystem.rest.client.sync
     /// A change in the sandbox that is not checked in yet.
     /// </summary>
     [DataContract(Namespace = "com.ibm.team.filesystem.rest.client.sync")]
-    public class LocalChangeSyncDTO : Value
+    public partial class LocalChangeSyncDTO : Value
     {
         [DataMember(Name = "id", Order = 1)]
         public int Id { get; set; }
@@ -441,7 +441,7 @@ namespace com.ibm.team.filesystem.rest.client.sync
     /// A link from a change set to an item of another application.
     /// </summary>
     [DataContract(Namespace = "com.ibm.team.filesystem.rest.client.sync")]
-    public class OslcLinkDTO : Value
+    public partial class OslcLinkDTO : Value
     {
         [DataMember(Name = "targetUri", Order = 1)]
         public string TargetUri { get; set; }

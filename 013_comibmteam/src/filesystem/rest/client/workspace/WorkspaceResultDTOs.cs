@@ -9,7 +9,7 @@ namespace com.ibm.team.filesystem.rest.client.workspace
     /// The baselines that were made, or what stopped them.
     /// </summary>
     [DataContract(Namespace = "com.ibm.team.filesystem.rest.client.workspace")]
-    public class CreateBaselineResultDTO : Value
+    public partial class CreateBaselineResultDTO : Value
     {
         [DataMember(Name = "baselines", Order = 1)]
         public BaselineDTO[] Baselines { get; set; }
