@@ -5,7 +5,7 @@ namespace com.ibm.team.filesystem.ui
     /// </summary>
     public enum ComputeChanges
     {
-        REMOTE, LOCAL_REMOTE, LOCAL, AUTOMATIC
+        REMOTE, LOCAL_REMOTE, LOCAL, AUTOMATIC, DEFAULT
     };
 
     /// <summary>

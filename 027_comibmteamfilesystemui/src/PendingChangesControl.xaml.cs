@@ -257,7 +257,7 @@ namespace com.ibm.team.filesystem.ui
             SyncCache.LOG ("PendingChangesControl.OnScheduledUpdatesEventHandlerMain - refreshing pending changes view", SyncCache.TRACING.INFO);
 
             // Must be set before UpdateCaption, which passes this flag to the caption subscribers.
-            scheduledUpdates = e.SyncView;
+            scheduledUpdates = e.SyncView != null;
             UpdateCaption ();
 
             // Without locked resources only the caption changes; a tree refresh happens only when

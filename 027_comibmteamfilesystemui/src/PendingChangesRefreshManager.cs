@@ -201,7 +201,7 @@ namespace com.ibm.team.filesystem.ui
 
                     ITeamRepository loginRepo = RepositoryConnectionUtils.ValidateRepositoryConnection(control, repoUrl, viewer);
 
-				    if (!newLogin && loginRepo != null && loginRepo.State == TeamRepositoryState.LOGGED_IN)
+				    if (!newLogin && loginRepo != null && loginRepo.State == TeamRepositoryState.STATE_LOGGED_IN)
 				    {
 				        newLogin = true;
 				    }

@@ -282,7 +282,7 @@ namespace com.ibm.team.filesystem.ui
 
                         // Any repository still needing login makes the result true. A null
                         // repository never does.
-                        if (!needLogin && repository != null && repository.State == TeamRepositoryState.LoginRequired)
+                        if (!needLogin && repository != null && repository.State == TeamRepositoryState.STATE_LOGGED_OUT)
                         {
                             needLogin = true;
                         }

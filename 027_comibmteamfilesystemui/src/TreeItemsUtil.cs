@@ -291,7 +291,7 @@ namespace com.ibm.team.filesystem.ui
                 workspace.Decorator1 = workspace.Decorator1 + " [" + targetConnName + "]";
             }
 
-            if (targetRepo != null && targetRepo.State != TeamRepositoryState.ESTABLISHED)
+            if (targetRepo != null && targetRepo.State != TeamRepositoryState.STATE_LOGGED_IN)
             {
                 isOffline_targetworkspace = true;
                 workspace.Decorator1 = string.Format(FilesystemUIResources.OfflineDecorator, workspace.Decorator1);
@@ -352,7 +352,7 @@ namespace com.ibm.team.filesystem.ui
                     ITeamRepository targetRepo = TeamRepositoryClient.DefaultInstance.GetTeamRepository(componentDTO.TargetRepositoryUrl);
                     string targetConnName = targetRepo != null ? targetRepo.ConnectionInfo.Name : targetUri.Host;
                     string targetName = (componentDTO.TargetWorkspaceName as string ?? string.Empty) + " [" + targetConnName + "]";
-                    if (targetRepo != null && targetRepo.State != TeamRepositoryState.ESTABLISHED)
+                    if (targetRepo != null && targetRepo.State != TeamRepositoryState.STATE_LOGGED_IN)
                     {
                         child.LeftFlow = "images\\outchgdis_obj.gif";
                         child.RightFlow = "images\\inchgdis_obj.gif";

@@ -42,6 +42,8 @@ namespace com.ibm.team.filesystem.client
         {
             public SyncViewEventArgs(SyncViewDTO syncView) { SyncView = syncView; }
             public SyncViewDTO SyncView { get; private set; }
+            /// <summary>The same view, under the name the pending changes and sandbox views read.</summary>
+            public SyncViewDTO SyncViewDTO { get { return SyncView; } }
         }
 
         public class SyncStatusEventArgs : EventArgs

@@ -17,6 +17,7 @@ namespace com.ibm.team.filesystem.ui.handlers
     using com.ibm.team.foundation.core.events;
     using com.ibm.team.foundation.core.operations;
     using com.ibm.team.foundation.ui;
+    using TreeItem = com.ibm.team.filesystem.ui.TreeItem;
     using com.ibm.team.foundation.ui.handlers;
 
     /// <summary>

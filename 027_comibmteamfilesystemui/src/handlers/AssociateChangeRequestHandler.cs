@@ -205,7 +205,7 @@ namespace com.ibm.team.filesystem.ui.handlers
 				{
 					IProgressViewer progressViewer = new VsStatusbarProgressViewer(argument.ParentControl, string.Format(FilesystemUIResources.LoggingIntoRepository, backingServiceURI));
 					ITeamRepository repo = RepositoryConnectionUtils.ValidateRepositoryConnection(argument.ParentControl, backingServiceURI, progressViewer);
-					if (repo != null && com.ibm.team.repository.common.TeamRepositoryState.LOGGED_IN == repo.State)
+					if (repo != null && com.ibm.team.repository.common.TeamRepositoryState.STATE_LOGGED_IN == repo.State)
 					{
 						byte[] content = GetContentFromURI(argument.ParentControl, repo, argument.Dto.ProjectLinkTargetServiceUrl);
                         return ParseXML(content, argument.isCreateCR, argument.ParentControl);

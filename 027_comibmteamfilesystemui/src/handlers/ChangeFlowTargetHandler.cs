@@ -100,7 +100,7 @@ namespace com.ibm.team.filesystem.ui.handlers
                 // in. The action stops unless the result is logged in to the same repository URL
                 // as the workspace.
                 ITeamRepository repo = RepositoryConnectionUtils.ValidateRepositoryConnection(ParentControl, workspace.RepositoryUrl);
-                if (repo == null || repo.State != TeamRepositoryState.LOGGED_IN || repo.ConnectionInfo.RepositoryURI != workspace.RepositoryUrl) return null;
+                if (repo == null || repo.State != TeamRepositoryState.STATE_LOGGED_IN || repo.ConnectionInfo.RepositoryURI != workspace.RepositoryUrl) return null;
             }
 
             //Source repository (today)

@@ -2,13 +2,13 @@ using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
-using resources=com.ibm.team.filesystem.ui.resources.FilesystemUIResources;
 using sync=com.ibm.team.filesystem.rest.client.sync;
 using com.ibm.team.foundation.ui.registry;
 using com.ibm.team.foundation.ui.labels;
 
 namespace com.ibm.team.filesystem.ui.handlers
 {
+    using resources=com.ibm.team.filesystem.ui.resources.FilesystemUIResources;
     public class CheckInHandler : CheckInAbstractHandler, IMenuItemProvider
     {
         public override string ActionTitle { get { return resources.CheckInChanges; } }

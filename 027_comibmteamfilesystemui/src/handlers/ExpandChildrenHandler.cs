@@ -166,7 +166,7 @@ namespace com.ibm.team.filesystem.ui.handlers
                 {
                     ITeamRepository teamRepository =
                         TeamPlatform.GetTeamRepositoryClient().GetTeamRepository(componentData.TargetRepositoryUrl);
-                    if (teamRepository != null && teamRepository.State == TeamRepositoryState.ONLINE)
+                    if (teamRepository != null && teamRepository.State == TeamRepositoryState.STATE_LOGGED_IN)
                     {
                         isTargetOffline = false;
                     }

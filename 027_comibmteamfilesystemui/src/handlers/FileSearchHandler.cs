@@ -2,6 +2,7 @@ namespace com.ibm.team.filesystem.ui.handlers
 {
 	using System.Windows.Input;
     using com.ibm.team.foundation.ui;
+    using TreeItem = com.ibm.team.filesystem.ui.TreeItem;
     using com.ibm.team.foundation.ui.handlers;
 	using com.ibm.team.filesystem.ui.resources;
 	using System.Windows;

@@ -3,6 +3,7 @@ namespace com.ibm.team.filesystem.ui.handlers
     using System;
     using com.ibm.team.filesystem.ui.resources;
     using com.ibm.team.foundation.ui;
+    using TreeItem = com.ibm.team.filesystem.ui.TreeItem;
     using com.ibm.team.foundation.ui.handlers;
     using System.Windows.Input;
     using System.Windows.Threading;

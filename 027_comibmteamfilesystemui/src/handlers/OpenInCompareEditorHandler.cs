@@ -4,6 +4,7 @@ namespace com.ibm.team.filesystem.ui.handlers
     using System.Windows.Input;
     using System.Windows;
     using com.ibm.team.foundation.ui;
+    using TreeItem = com.ibm.team.filesystem.ui.TreeItem;
     using com.ibm.team.foundation.ui.handlers;
     using com.ibm.team.foundation.ui.operationrunner;
     using com.ibm.team.foundation.core.operationrunner;

@@ -74,7 +74,7 @@ namespace com.ibm.team.filesystem.ui.searchdata
             try
             {
                 // When disconnected the earlier results are kept and nothing is fetched.
-                if (repository.State == TeamRepositoryState.CONNECTED)
+                if (repository.State == TeamRepositoryState.STATE_LOGGED_IN)
                 {
                     List<ScmComponent> components = GetComponents(repository, ownedUser, ownerType,
                       new SubProgressMonitor(monitor, 25));

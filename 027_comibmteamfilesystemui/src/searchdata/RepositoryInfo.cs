@@ -104,7 +104,7 @@ namespace com.ibm.team.filesystem.ui.searchdata
         {
             // Offline counts as logged in, so searches are allowed without a live connection. A
             // non-placeholder entry with a null repository would throw here.
-            return !IsNewRepository() && (this.repository.State == TeamRepositoryState.LOGGED_IN || this.repository.State == TeamRepositoryState.OFFLINE);
+            return !IsNewRepository() && (this.repository.State == TeamRepositoryState.STATE_LOGGED_IN || this.repository.State == TeamRepositoryState.STATE_LOGGED_OUT);
         }
 
         public string DisplayName

@@ -78,7 +78,7 @@ namespace com.ibm.team.filesystem.ui.searchdata
                 IScmRestService scmService = serviceManager.GetModeledRestServiceInterface<IScmRestService>();
 
                 // When not logged in, no query is made and earlier results stay in the collection.
-                if (repository.State == TeamRepositoryState.LOGGED_IN)
+                if (repository.State == TeamRepositoryState.STATE_LOGGED_IN)
                 {
                     var parms = new com.ibm.team.scm.service.rest.ParmsGetWorkspacesByName
                     {
