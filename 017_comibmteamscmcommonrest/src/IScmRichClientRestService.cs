@@ -13,7 +13,7 @@ namespace com.ibm.team.scm.common.rest
     /// and their contents from.
     /// </summary>
     [RestServiceName("com.ibm.team.scm.common.internal.rest.IScmRichClientRestService")]
-    public interface IScmRichClientRestService : ITeamModelledRestService
+    public partial interface IScmRichClientRestService : ITeamModelledRestService
     {
         /// <summary>
         /// The workspace or stream with the components it holds now.

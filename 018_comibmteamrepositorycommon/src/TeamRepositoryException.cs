@@ -9,6 +9,21 @@ namespace com.ibm.team.repository {
     /// </summary>
     [Serializable]
     public class TeamRepositoryException : Exception {
+        /// <summary>
+        /// What the server sent with its refusal under "errorData" (a JSONObject when it is an
+        /// object); null when its answer, the message, holds none or is no JSON.
+        /// </summary>
+        public Object ErrorData {
+            get {
+                try {
+                    com.ibm.team.foundation.json.JSONObject answer = com.ibm.team.foundation.json.JSONObject.ParseAny(new System.IO.StringReader(Message ?? String.Empty)) as com.ibm.team.foundation.json.JSONObject;
+                    return answer != null ? answer.Get("errorData") : null;
+                } catch (Newtonsoft.Json.JsonException) {
+                    return null;
+                }
+            }
+        }
+
         public TeamRepositoryException(String message) : base(message) { }
 
         public TeamRepositoryException(String message, Exception cause) : base(message, cause) { }

@@ -1,6 +1,5 @@
 using System.Windows;
 using com.ibm.team.scm.ui.historyview.view;
-using com.ibm.team.RTC.NET.ws.rad.ui.viewmgr;
 
 namespace com.ibm.team.scm.ui.historyview
 {

@@ -142,6 +142,10 @@ namespace com.ibm.team.foundation.core.wrappers
         CHANGESET_SUSPENDED,
         CHANGESET_CONTENT,
         /// <summary>
+        /// A change set in a list kept in the order it was read (the history view).
+        /// </summary>
+        ORDER_BY_NONE,
+        /// <summary>
         /// UNDEFINED is last here, unlike WrapperViewContext where it is the default value 0.
         /// </summary>
         UNDEFINED
@@ -160,6 +164,10 @@ namespace com.ibm.team.foundation.core.wrappers
         PENDING_CHANGES,
         CHANGESET_EXPLORER,
         HISTORY,
+        /// <summary>
+        /// A change set shown with its author.
+        /// </summary>
+        CHANGE_SET_WITH_AUTHOR,
         CHANGE_SUMMARY,
         TEAM_ARTIFACT,
         WORKITEM,

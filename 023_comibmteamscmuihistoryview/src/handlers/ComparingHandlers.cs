@@ -17,7 +17,6 @@ using com.ibm.team.scm.ui.historyview.commands;
 using com.ibm.team.scm.ui.historyview.view;
 using com.ibm.team.scm.ui.historyview.view.inputs;
 using ChangeSetWrapper = com.ibm.team.scm.common.wrappers.ChangeSetWrapper;
-using VersionableWrapper = com.ibm.team.scm.common.wrappers.VersionableWrapper;
 
 namespace com.ibm.team.scm.ui.historyview.handlers
 {

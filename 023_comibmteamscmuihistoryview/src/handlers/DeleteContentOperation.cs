@@ -32,7 +32,7 @@ namespace com.ibm.team.scm.ui.historyview.handlers {
 				// Total of 2 units, but the client lookup takes 1 and the request 2, so reported
 				// work reaches 3.
 				ProgressMonitorUtil.BeginWork(monitor, ScmUIHistoryViewResources.DeleteContentProgressMessage, 2);
-				IFilesystemRestClient service = FSServiceInterfaceManager.DefaultInstance.GetFilesystemRestClient(new SubProgressMonitor(monitor,1));
+				IFilesystemDaemonRestService service = FSServiceInterfaceManager.DefaultInstance.GetFilesystemRestClient(new SubProgressMonitor(monitor,1));
 				ParmsDeleteContent parms = new ParmsDeleteContent();
 				parms.itemId = fileItem.FileItemId;
 				parms.repositoryUrl = fileItem.RepositoryURL;

@@ -6,7 +6,6 @@ using com.ibm.team.foundation.ui.handlers;
 using com.ibm.team.scm.ui.historyview.commands;
 using com.ibm.team.scm.ui.historyview.view;
 using com.ibm.team.scm.ui.historyview.view.inputs;
-using VersionableWrapper = com.ibm.team.scm.common.wrappers.VersionableWrapper;
 
 namespace com.ibm.team.scm.ui.historyview.handlers
 {

@@ -76,7 +76,7 @@ namespace com.ibm.team.scm.ui.historyview.handlers {
 							}
 							//the current workspace doesn't appear to contain current flow targets
 							return null;	
-						}, null,
+						}), null,
 						(nullObj, result, isCancelled, error) => {
 							if(isCancelled){
 								return;
@@ -98,7 +98,7 @@ namespace com.ibm.team.scm.ui.historyview.handlers {
 							ComponentWrapper componentWrapper = new ComponentWrapper(intermediate, fwrapper.ComponentId, fwrapper.ComponentWrapper.ComponentName, null);
 							ChangeSetsFromFile iinput = new ChangeSetsFromFile(new FileItemWrapper(componentWrapper, fwrapper.FileItemId, fwrapper.Name, fwrapper.FileItemStateId, null));
 							historyView.ShowHistory(iinput);
-						}));	
+						});	
 				}
 		    }
 	    }

@@ -13,7 +13,6 @@ using com.ibm.team.scm.common.wrappers;
 using com.ibm.team.scm.rich.rest.dto;
 using com.ibm.team.scm.ui.historyview.view.inputs;
 
-using ScmUIHistoryView;
 
 namespace com.ibm.team.scm.ui.historyview.view
 {

@@ -175,6 +175,10 @@ namespace com.ibm.team.scm.ui.historyview.view
 		/// Informs that the label content has changed.
 		/// </summary>
 		public event EventHandler<LabelContentArgs> LabelContentSet;
+		/// <summary>
+		/// Asks the host to open a file in its editor.
+		/// </summary>
+		public event EventHandler<DocumentArgs> DocumentOpened;
 		public event EventHandler ActivePageChanged;
 
 		public void SetLabelContent(string message)

@@ -10,6 +10,7 @@ using com.ibm.team.filesystem.common.wrappers;
 using com.ibm.team.filesystem.rich.rest.dto;
 using com.ibm.team.foundation.core.operationrunner;
 using com.ibm.team.foundation.core.wrappers;
+using com.ibm.team.foundation.ui;
 using com.ibm.team.foundation.ui.client;
 using com.ibm.team.foundation.ui.handlers;
 using com.ibm.team.foundation.ui.operationrunner;
@@ -174,6 +175,38 @@ namespace com.ibm.team.scm.ui.historyview.view
             // the results are picked up in WorkerCompleted.
             arg.ComputeHistoryEntries(monitor);
             return null;
+        }
+
+        /// <summary>
+        /// Shows the computed entries on the list page, titled with the input's description and
+        /// the number of entries. A load that a newer one replaced shows nothing; a cancelled or
+        /// failed load goes back to the initial page.
+        /// </summary>
+        private void WorkerCompleted(IHistoryInput input, object result, bool isCanceled, Exception error)
+        {
+            if (input != this.historyView.GetCurrentInput())
+            {
+                return;
+            }
+            this.historyView.Cursor = null;
+            if (isCanceled || error != null)
+            {
+                this.historyView.SetActiveViewPage(HistoryViewPageRegistry.INITIAL_PAGE);
+                if (error != null)
+                {
+                    ExceptionHandler.Handle(this.historyView, ScmUIHistoryViewResources.HistoryViewListViewPage_error_title,
+                        String.Format(ScmUIHistoryViewResources.HistoryViewListViewPage_error_description, error.Message), error);
+                }
+                return;
+            }
+            this.historyListView.DataContext = input.HistoryEntries;
+            this.historyView.SetActiveViewPage(HistoryViewPageRegistry.LIST_VIEW_PAGE);
+            this.historyView.SetLabelContent(input.HistoryEntries.Count, input.Description);
+            this.historyView.GetToolBarPage().ToolbarProperties.NotifyInputChanged();
+            if (IsChangeSetHistoryShown)
+            {
+                UpdateChangeSetView();
+            }
         }
 
 
@@ -354,6 +387,38 @@ namespace com.ibm.team.scm.ui.historyview.view
                 },
             changeSetId,
             ComputeChangeSetHistoryCompleted);
+        }
+
+        /// <summary>
+        /// Lists the states of the file inside the change set; a state whose content was deleted
+        /// shows who deleted it and when.
+        /// </summary>
+        private void ComputeChangeSetHistoryCompleted(string changeSetId, ChangeSetHistoryResult result, bool isCanceled, Exception error)
+        {
+            if (isCanceled)
+            {
+                return;
+            }
+            if (error != null)
+            {
+                ExceptionHandler.Handle(this.historyView, ScmUIHistoryViewResources.CheckinHistory_error_title, ScmUIHistoryViewResources.CheckinHistory_error_description, error);
+                return;
+            }
+            ObservableCollection<IntermediateChangeSetStateViewItem> items = new ObservableCollection<IntermediateChangeSetStateViewItem>();
+            ScmIntermediateChangeNode[] nodes = result.IntermediateHistory != null ? result.IntermediateHistory.Nodes : null;
+            for (int i = 0; nodes != null && i < nodes.Length; i++)
+            {
+                IntermediateChangeSetStateViewItem item = new IntermediateChangeSetStateViewItem(nodes[i], i);
+                ContentStatusDTO status = result.ContentStatus == null ? null : Array.Find(result.ContentStatus, s => s != null && s.FileItemStateId == nodes[i].StateId);
+                if (status != null && status.Deleted)
+                {
+                    item.IsContentDeleted = true;
+                    item.DeletedByContributorName = status.DeletedByContributorName;
+                    item.DeletedOnDateTimeStamp = status.DeletedOn;
+                }
+                items.Add(item);
+            }
+            this.changeSetHistoryView.DataContext = items;
         }
 
         private void OnChangeSetHistoryContextMenu(object sender, ContextMenuEventArgs e)

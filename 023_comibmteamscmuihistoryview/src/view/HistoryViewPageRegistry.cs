@@ -1,5 +1,4 @@
 using com.ibm.team.scm.common;
-using com.ibm.team.scm.ui.registry.page;
 
 namespace com.ibm.team.scm.ui.historyview.view
 {

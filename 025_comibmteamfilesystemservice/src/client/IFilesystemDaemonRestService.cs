@@ -15,7 +15,7 @@ namespace com.ibm.team.filesystem.client
     /// its files, and the operations that change the sandbox together with its workspaces.
     /// </summary>
     [RestServiceName("com.ibm.team.filesystem.client.internal.rest.IFilesystemRestClient")]
-    public interface IFilesystemDaemonRestService : ITeamModelledRestService
+    public partial interface IFilesystemDaemonRestService : ITeamModelledRestService
     {
         SyncViewDTO getSyncView(String sandboxPath, IProgressMonitor monitor);
 

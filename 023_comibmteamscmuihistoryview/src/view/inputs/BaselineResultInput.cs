@@ -7,7 +7,6 @@ using com.ibm.team.filesystem.common.wrappers;
 using com.ibm.team.filesystem.rest.client.core;
 using com.ibm.team.filesystem.rest.client.sync;
 using com.ibm.team.filesystem.service.rest;
-using com.ibm.team.foundation.client;
 using com.ibm.team.foundation.core.operationrunner;
 using com.ibm.team.foundation.dtos;
 using com.ibm.team.foundation.ui.labels;
@@ -83,7 +82,7 @@ namespace com.ibm.team.scm.ui.historyview.view.inputs
                     copyFileArea = PathUtil.GetTemporaryDirectory();
                 }
 
-                IFilesystemRestClient fscons = FSServiceInterfaceManager.DefaultInstance.GetFilesystemRestClient(copyFileArea, new SubProgressMonitor(monitor, 1));
+                IFilesystemDaemonRestService fscons = FSServiceInterfaceManager.DefaultInstance.GetFilesystemRestClient(copyFileArea, new SubProgressMonitor(monitor, 1));
                 ParmsGetBaselines pb = new ParmsGetBaselines();
                 pb.repositoryUrl = this.componentWrapper.RepositoryURL;
                 pb.componentItemId = this.componentWrapper.ComponentId;

@@ -18,7 +18,7 @@ namespace com.ibm.team.filesystem.client.operations
     /// <summary>
     /// Opens compare and merge editors of sandbox files, by the daemon of their sandbox.
     /// </summary>
-    public static class OpenCompareEditor
+    public static partial class OpenCompareEditor
     {
         /// <summary>
         /// Compares the local file (its path below the sandbox) with the state of its item.

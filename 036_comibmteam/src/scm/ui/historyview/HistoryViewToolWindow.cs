@@ -40,6 +40,7 @@ namespace com.ibm.team.scm.ui.historyview
             {
                 host = new ElementHost();
                 HistoryView control = new HistoryView();
+                control.DocumentOpened += new EventHandler<DocumentArgs>(control_DocumentOpened);
                 control.LabelContentSet += new EventHandler<LabelContentArgs>(control_LabelContentSet);
                 host.Child = control;
                 host.Dock = DockStyle.Fill;
@@ -54,6 +55,11 @@ namespace com.ibm.team.scm.ui.historyview
         void control_LabelContentSet(object sender, LabelContentArgs e)
         {
             Caption = e.Message;
+        }
+
+        private void control_DocumentOpened(object sender, DocumentArgs e)
+        {
+            VsShellUtilities.OpenDocument((IServiceProvider)this.Package, e.FileName);
         }
 
         /// <summary>

@@ -1,6 +1,7 @@
 using System;
 using System.Runtime.InteropServices;
 using com.ibm.team.filesystem.client;
+using com.ibm.team.scm.common;
 using Microsoft.VisualStudio;
 using Microsoft.VisualStudio.Shell;
 using Microsoft.VisualStudio.Shell.Interop;

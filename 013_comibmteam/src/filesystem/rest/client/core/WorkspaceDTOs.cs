@@ -120,6 +120,9 @@ namespace com.ibm.team.filesystem.rest.client.core
     {
         [DataMember(Name = "baselinesInRepository", Order = 1)]
         public BaselineDTO[] BaselinesInRepository { get; set; }
+
+        [DataMember(Name = "baselineHistoryEntriesInWorkspace", Order = 2)]
+        public BaselineHistoryEntryDTO[] BaselineHistoryEntriesInWorkspace { get; set; }
     }
 
     [DataContract(Namespace = "com.ibm.team.filesystem.rest.client.core")]

@@ -4,6 +4,7 @@ using com.ibm.team.filesystem.client;
 using com.ibm.team.foundation.core.exception;
 using com.ibm.team.foundation.core.status;
 using com.ibm.team.foundation.ui;
+using com.ibm.team.scm.common;
 using com.ibm.team.scm.ui.historyview.resources;
 using com.ibm.team.scm.ui.historyview.view;
 using com.ibm.team.scm.ui.historyview.view.inputs;
@@ -86,7 +87,7 @@ namespace com.ibm.team.scm.ui.historyview.handlers
             {
                 // Raised as an information-level CoreException, so the handler in CmdExecute shows
                 // its localized text directly.
-                throw new CoreException(new Status(Severity.INFORMATION, ScmUIHistoryView_VSResources.SEFileHistoryBinding_error_no_solution), null);
+                throw new CoreException(new Status(Severity.INFO, ScmUIHistoryView_VSResources.SEFileHistoryBinding_error_no_solution), null);
             }
             HistoryView historyView = vsPackage.GetHistoryView();
             // If the tool window has not built its control yet, nothing is shown and no error is

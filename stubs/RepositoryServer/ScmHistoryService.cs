@@ -1,0 +1,151 @@
+// Part of the stand-in for the team repository server: the SCM history paths that the history
+// view's clients call (change sets with their authors and reasons, the change sets that changed an
+// item in a workspace, the states of an item inside a change set, whether the content of a state
+// is still stored, a workspace by id), answered from the change sets that a test stores here.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Net;
+using Newtonsoft.Json.Linq;
+
+namespace stubs.RepositoryServer
+{
+    public class ScmHistoryService
+    {
+        public const string SCM_REST2_PATH = "service/com.ibm.team.scm.common.internal.rest2.IScmRestService/";
+
+        private class ChangeSet { public string Author, Comment; public DateTime Date; public string[][] Reasons; }
+        private class State { public string ChangeSet, StateId; public int Type; public DateTime Date; }
+
+        private readonly Dictionary<string, string> workspaces = new Dictionary<string, string>();
+        private readonly Dictionary<string, string> contributors = new Dictionary<string, string>();
+        private readonly Dictionary<string, ChangeSet> changeSets = new Dictionary<string, ChangeSet>();
+        /// <summary>The states of each item, oldest first, by "workspace|component|item".</summary>
+        private readonly Dictionary<string, List<State>> history = new Dictionary<string, List<State>>();
+        /// <summary>Who deleted the content of a state and when, by "item|state".</summary>
+        private readonly Dictionary<string, Tuple<string, long>> deleted = new Dictionary<string, Tuple<string, long>>();
+
+        public ScmHistoryService(RepositoryServer server)
+        {
+            server.Handle("GET", SCM_REST2_PATH + "workspace", r => Locked(() =>
+                new JObject { { "workspace", new JObject { { "itemId", r["workspaceItemId"] }, { "name", Find(workspaces, r["workspaceItemId"]) } } } }));
+            server.Handle("GET", ScmService.SCM_PATH + "contributors", r => Locked(() => new JObject { { "contributors", new JArray(
+                Values(r, "contributorItemIds").Select(id => new JObject { { "itemId", id }, { "name", Find(contributors, id) } })) } }));
+            server.Handle("GET", ScmService.SCM_PATH + "changeSets", r => Locked(() => new JObject { { "changeSets", new JArray(
+                Values(r, "changeSetItemIds").Select(id => ToJson(id, Find(changeSets, id)))) } }));
+            server.Handle("GET", ScmService.SCM_PATH + "itemHistory", r => Locked(() => new JObject
+            {
+                { "context", new JObject { { "itemId", r["workspaceItemId"] }, { "itemType", "Workspace" } } },
+                { "historyEntries", new JArray(Find(history, r["workspaceItemId"] + "|" + r["componentItemId"] + "|" + r["versionableItemId"])
+                    .GroupBy(s => s.ChangeSet).Select(g => g.Last()).Reverse()
+                    .Select(s => new JObject { { "changeSetItemId", s.ChangeSet }, { "stateId", s.StateId } })) }
+            }));
+            server.Handle("GET", ScmService.SCM_PATH + "intermediateHistory", r => Locked(() => new JObject { { "nodes", new JArray(
+                history.Where(h => h.Key.EndsWith("|" + r["versionableItemId"])).SelectMany(h => h.Value).Where(s => s.ChangeSet == r["changeSetItemId"])
+                    .Select(s => new JObject { { "changeSetId", s.ChangeSet }, { "stateId", s.StateId }, { "type", s.Type }, { "date", s.Date.ToString("o") } })) } }));
+            server.Handle("GET", ScmService.FILESYSTEM_PATH + "contentStatus", r => Locked(() =>
+            {
+                string[] items = Values(r, "fileItemId"), states = Values(r, "fileItemStateId");
+                return new JArray(items.Select((item, i) =>
+                {
+                    Tuple<string, long> deletion;
+                    deleted.TryGetValue(item + "|" + states[i], out deletion);
+                    return new JObject { { "fileItemId", item }, { "fileItemStateId", states[i] }, { "deleted", deletion != null },
+                        { "deletedByContributorName", deletion != null ? deletion.Item1 : null }, { "deletedOn", deletion != null ? deletion.Item2 : 0 } };
+                }));
+            }));
+        }
+
+        public string AddWorkspace(string name)
+        {
+            return Locked(() => Add(workspaces, name));
+        }
+
+        public string AddContributor(string name)
+        {
+            return Locked(() => Add(contributors, name));
+        }
+
+        /// <summary>
+        /// A change set; each reason is a work item's label and location.
+        /// </summary>
+        public string AddChangeSet(string authorId, string comment, DateTime date, params string[][] reasons)
+        {
+            return Locked(() => Add(changeSets, new ChangeSet { Author = authorId, Comment = comment, Date = date, Reasons = reasons }));
+        }
+
+        /// <summary>
+        /// A new state of the item, made by the change set in the workspace's component with a
+        /// change of the type (the history view's NodeType: 1 a modification, 2 a merge, ...).
+        /// Returns the state id.
+        /// </summary>
+        public string AddState(string workspaceId, string componentId, string itemId, string changeSetId, int type = 1)
+        {
+            return Locked(() =>
+            {
+                string key = workspaceId + "|" + componentId + "|" + itemId;
+                List<State> states;
+                if (!history.TryGetValue(key, out states))
+                {
+                    history[key] = states = new List<State>();
+                }
+                State state = new State { ChangeSet = changeSetId, StateId = NewId(), Type = type, Date = changeSets[changeSetId].Date };
+                states.Add(state);
+                return state.StateId;
+            });
+        }
+
+        /// <summary>
+        /// Deletes the content of the item's state, as the contributor did at the time
+        /// (milliseconds since 1970).
+        /// </summary>
+        public void DeleteContent(string itemId, string stateId, string contributorName, long deletedOn)
+        {
+            Locked(() => deleted[itemId + "|" + stateId] = Tuple.Create(contributorName, deletedOn));
+        }
+
+        private JObject ToJson(string id, ChangeSet changeSet)
+        {
+            return new JObject
+            {
+                { "itemId", id }, { "authorId", changeSet.Author }, { "comment", changeSet.Comment }, { "dateModified", changeSet.Date },
+                { "reasons", new JArray(changeSet.Reasons.Select(reason => new JObject { { "label", reason[0] }, { "location", reason[1] } })) }
+            };
+        }
+
+        private T Locked<T>(Func<T> action)
+        {
+            lock (changeSets)
+            {
+                return action();
+            }
+        }
+
+        private static string[] Values(StandInRequest r, string name)
+        {
+            return r.Query.GetValues(name) ?? new string[0];
+        }
+
+        private static string Add<T>(Dictionary<string, T> items, T item)
+        {
+            string id = NewId();
+            items[id] = item;
+            return id;
+        }
+
+        private static T Find<T>(Dictionary<string, T> items, string id)
+        {
+            T item;
+            if (id == null || !items.TryGetValue(id, out item))
+            {
+                throw new StandInException(HttpStatusCode.NotFound, "no item " + id);
+            }
+            return item;
+        }
+
+        private static string NewId()
+        {
+            return "_" + Guid.NewGuid().ToString("N");
+        }
+    }
+}
