@@ -35,7 +35,6 @@ using com.ibm.team.repository.client;
 using com.ibm.team.repository.client.internalimpl;
 using com.ibm.team.repository.common;
 using com.ibm.team.repository.service.rest;
-using com.ibm.team.repository.service.rest.impl;
 using com.ibm.team.repository.service.rest.internalimpl;
 using com.ibm.team.scm.common.events;
 using com.ibm.team.scm.common.wrappers;
@@ -206,7 +205,7 @@ namespace com.ibm.team.filesystem.ui.handlers
 				{
 					IProgressViewer progressViewer = new VsStatusbarProgressViewer(argument.ParentControl, string.Format(FilesystemUIResources.LoggingIntoRepository, backingServiceURI));
 					ITeamRepository repo = RepositoryConnectionUtils.ValidateRepositoryConnection(argument.ParentControl, backingServiceURI, progressViewer);
-					if (repo != null && com.ibm.team.repository.common.TeamRepositoryState.LOGGED_IN == repo.State)
+					if (repo != null && com.ibm.team.repository.common.TeamRepositoryState.STATE_LOGGED_IN == repo.State)
 					{
 						byte[] content = GetContentFromURI(argument.ParentControl, repo, argument.Dto.ProjectLinkTargetServiceUrl);
                         return ParseXML(content, argument.isCreateCR, argument.ParentControl);
