@@ -9,31 +9,24 @@ using System.Text.RegularExpressions;
 using System.Web;
 
 using com.ibm.team.repository;
-using com.ibm.team.repository.client.util;
 using com.ibm.team.repository.client.internalimpl;
 using com.ibm.team.repository.client;
-using com.ibm.team.repository.common.@internal;
 using com.ibm.team.repository.common;
 
 using com.ibm.team.RTC.NET.diagnostic;
 
-using com.ibm.team.filesystem.client.@internal;
 using com.ibm.team.filesystem.client;
 using com.ibm.team.filesystem.client.rest.parameters;
 using com.ibm.team.filesystem.client.operations;
 using com.ibm.team.filesystem.client.dilemma;
 using com.ibm.team.filesystem.rest.client.sync;
 using com.ibm.team.filesystem.ui.resources;
-using com.ibm.team.filesystem.ui.UIModel;
 using com.ibm.team.filesystem.ui.handlers;
 using com.ibm.team.foundation.core.io;
 using com.ibm.team.foundation.core;
 using com.ibm.team.foundation.core.utils;
 using com.ibm.team.foundation.core.operationrunner;
-using com.ibm.team.foundation.core.transport.exceptions;
 using com.ibm.team.foundation.ui.labels;
-using com.ibm.team.files.common;
-using com.ibm.team.filesystem.ui.FileContent;
 using com.ibm.team.filesystem.client.registry;
 
 namespace com.ibm.team.filesystem.ui
@@ -298,7 +291,7 @@ namespace com.ibm.team.filesystem.ui
                 workspace.Decorator1 = workspace.Decorator1 + " [" + targetConnName + "]";
             }
 
-            if (targetRepo != null && targetRepo.State != TeamRepositoryState.ESTABLISHED)
+            if (targetRepo != null && targetRepo.State != TeamRepositoryState.STATE_LOGGED_IN)
             {
                 isOffline_targetworkspace = true;
                 workspace.Decorator1 = string.Format(FilesystemUIResources.OfflineDecorator, workspace.Decorator1);
@@ -359,7 +352,7 @@ namespace com.ibm.team.filesystem.ui
                     ITeamRepository targetRepo = TeamRepositoryClient.DefaultInstance.GetTeamRepository(componentDTO.TargetRepositoryUrl);
                     string targetConnName = targetRepo != null ? targetRepo.ConnectionInfo.Name : targetUri.Host;
                     string targetName = (componentDTO.TargetWorkspaceName as string ?? string.Empty) + " [" + targetConnName + "]";
-                    if (targetRepo != null && targetRepo.State != TeamRepositoryState.ESTABLISHED)
+                    if (targetRepo != null && targetRepo.State != TeamRepositoryState.STATE_LOGGED_IN)
                     {
                         child.LeftFlow = "images\\outchgdis_obj.gif";
                         child.RightFlow = "images\\inchgdis_obj.gif";

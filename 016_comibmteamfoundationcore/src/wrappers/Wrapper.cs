@@ -142,9 +142,29 @@ namespace com.ibm.team.foundation.core.wrappers
         CHANGESET_SUSPENDED,
         CHANGESET_CONTENT,
         /// <summary>
+        /// A change set in a list kept in the order it was read (the history view).
+        /// </summary>
+        ORDER_BY_NONE,
+        /// <summary>
         /// UNDEFINED is last here, unlike WrapperViewContext where it is the default value 0.
         /// </summary>
-        UNDEFINED
+        UNDEFINED,
+        // The contexts the pending changes and search views give their wrappers.
+        ChangeSet,
+        Conflict,
+        Incoming,
+        Outgoing,
+        Suspended,
+        Unresolved,
+        WorkItem,
+        IncomingChangeSet,
+        OutgoingChangeSet,
+        SuspendedChangeSet,
+        INCOMING,
+        BASELINE_CHANGESET,
+        COLLAPSED,
+        FFWD,
+        STATE3
     };
     
 
@@ -160,11 +180,23 @@ namespace com.ibm.team.foundation.core.wrappers
         PENDING_CHANGES,
         CHANGESET_EXPLORER,
         HISTORY,
+        /// <summary>
+        /// A change set shown with its author.
+        /// </summary>
+        CHANGE_SET_WITH_AUTHOR,
         CHANGE_SUMMARY,
         TEAM_ARTIFACT,
         WORKITEM,
         REPOSITORY_FILE_BROWSER,
         TEAM_ADVISOR,
+        // The views of the pending changes and search parts.
+        AdvancedCheckout,
+        OUTGOING_CHANGES,
+        COMPONENT_TREE,
+        SEARCH_RESULT_CONTEXT,
+        SNAPSHOT,
+        WSXML_FLOW,
+        ALL,
         SANDBOX_EXPLORER,
         EDITOR,
         WINDOWS_EXPLORER,
