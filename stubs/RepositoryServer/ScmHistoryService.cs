@@ -1,7 +1,7 @@
 // Part of the stand-in for the team repository server: the SCM history paths that the history
 // view's clients call (change sets with their authors and reasons, the change sets that changed an
 // item in a workspace, the states of an item inside a change set, whether the content of a state
-// is still stored, a workspace by id), answered from the change sets that a test stores here.
+// is still stored, a workspace by id, the change sets of a component in a workspace), answered from the change sets that a test stores here.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -18,6 +18,7 @@ namespace stubs.RepositoryServer
         private class State { public string ChangeSet, StateId; public int Type; public DateTime Date; }
 
         private readonly Dictionary<string, string> workspaces = new Dictionary<string, string>();
+        private readonly Dictionary<string, string> components = new Dictionary<string, string>();
         private readonly Dictionary<string, string> contributors = new Dictionary<string, string>();
         private readonly Dictionary<string, ChangeSet> changeSets = new Dictionary<string, ChangeSet>();
         /// <summary>The states of each item, oldest first, by "workspace|component|item".</summary>
@@ -29,6 +30,19 @@ namespace stubs.RepositoryServer
         {
             server.Handle("GET", SCM_REST2_PATH + "workspace", r => Locked(() =>
                 new JObject { { "workspace", new JObject { { "itemId", r["workspaceItemId"] }, { "name", Find(workspaces, r["workspaceItemId"]) } } } }));
+            server.Handle("GET", SCM_REST2_PATH + "componentHistory", r => Locked(() => new JObject
+            {
+                { "workspace", new JObject { { "itemId", r["workspaceItemId"] }, { "name", Find(workspaces, r["workspaceItemId"]) } } },
+                { "component", new JObject { { "itemId", r["componentItemId"] }, { "name", Find(components, r["componentItemId"]) } } },
+                { "changeSets", new JArray(history.Where(h => h.Key.StartsWith(r["workspaceItemId"] + "|" + r["componentItemId"] + "|"))
+                    .SelectMany(h => h.Value).Select(s => s.ChangeSet).Distinct().OrderByDescending(id => changeSets[id].Date).Select(id =>
+                    {
+                        JObject dto = ToJson(id, changeSets[id]);
+                        dto["lastChangeDate"] = (long)(changeSets[id].Date.ToUniversalTime() - new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc)).TotalMilliseconds;
+                        dto["author"] = new JObject { { "itemId", changeSets[id].Author }, { "name", contributors[changeSets[id].Author] } };
+                        return dto;
+                    })) }
+            }));
             server.Handle("GET", ScmService.SCM_PATH + "contributors", r => Locked(() => new JObject { { "contributors", new JArray(
                 Values(r, "contributorItemIds").Select(id => new JObject { { "itemId", id }, { "name", Find(contributors, id) } })) } }));
             server.Handle("GET", ScmService.SCM_PATH + "changeSets", r => Locked(() => new JObject { { "changeSets", new JArray(
@@ -59,6 +73,11 @@ namespace stubs.RepositoryServer
         public string AddWorkspace(string name)
         {
             return Locked(() => Add(workspaces, name));
+        }
+
+        public string AddComponent(string name)
+        {
+            return Locked(() => Add(components, name));
         }
 
         public string AddContributor(string name)

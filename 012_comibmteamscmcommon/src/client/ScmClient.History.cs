@@ -2,6 +2,7 @@ using System;
 using com.ibm.team.foundation.core.operationrunner;
 using com.ibm.team.repository.common;
 using com.ibm.team.scm.common.rest;
+using com.ibm.team.scm.rest.dto;
 using com.ibm.team.scm.rich.rest.dto;
 
 namespace com.ibm.team.scm.client
@@ -51,6 +52,15 @@ namespace com.ibm.team.scm.client
                 changeSetItemId = changeSetItemId
             };
             return GetScmRichClientRestService(repository).getIntermediateHistory(parms, monitor);
+        }
+
+        /// <summary>
+        /// The change sets of the component in the workspace, newest first, with the component
+        /// and the workspace.
+        /// </summary>
+        public HistoryDTO GetComponentHistory(ITeamRepository repository, String workspaceItemId, String componentItemId, IProgressMonitor monitor)
+        {
+            return GetScmRestService(repository).getComponentHistory(workspaceItemId, componentItemId, monitor);
         }
     }
 }

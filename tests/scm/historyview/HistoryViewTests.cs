@@ -24,7 +24,7 @@ namespace Tests.scm.historyview
         private readonly ScmHistoryService history;
         private readonly ITeamRepositoryClient client = TeamPlatform.GetTeamRepositoryClient();
         private readonly ITeamRepository repository;
-        private readonly string dana, lee, workspace;
+        private readonly string dana, lee, workspace, core;
 
         public HistoryViewTests()
         {
@@ -39,6 +39,7 @@ namespace Tests.scm.historyview
             dana = history.AddContributor("Dana");
             lee = history.AddContributor("Lee");
             workspace = history.AddWorkspace("Dana's Work");
+            core = history.AddComponent("Core");
         }
 
         public void Dispose()
@@ -56,11 +57,11 @@ namespace Tests.scm.historyview
         {
             string import = history.AddChangeSet(dana, "Initial import", new DateTime(2020, 1, 6, 9, 0, 0));
             string fix = history.AddChangeSet(lee, "guard against null", new DateTime(2020, 2, 3, 9, 0, 0), new[] { "42: Crash on save", "resource/itemName/WorkItem/42" });
-            history.AddState(workspace, "core", "file", import);
-            history.AddState(workspace, "core", "file", fix);
+            history.AddState(workspace, core, "file", import);
+            history.AddState(workspace, core, "file", fix);
             ScmClient scm = ScmClient.DefaultInstance;
 
-            ScmItemHistory itemHistory = scm.GetItemHistory(repository, workspace, "core", "file", null);
+            ScmItemHistory itemHistory = scm.GetItemHistory(repository, workspace, core, "file", null);
             ScmChangeSetList changeSets = scm.GetChangeSets(repository, itemHistory.HistoryEntries.Select(e => e.ChangeSetItemId).ToArray(), null);
             ScmContributorList authors = scm.GetUserDetails(repository, changeSets.ChangeSets.Select(c => c.AuthorId).Distinct().ToList(), null);
 
@@ -82,9 +83,9 @@ namespace Tests.scm.historyview
         {
             string merge = history.AddChangeSet(dana, "merge", new DateTime(2020, 3, 2, 9, 0, 0));
             string other = history.AddChangeSet(dana, "other", new DateTime(2020, 3, 3, 9, 0, 0));
-            string modified = history.AddState(workspace, "core", "file", merge, 1);
-            string merged = history.AddState(workspace, "core", "file", merge, 2);
-            history.AddState(workspace, "core", "file", other, 1);
+            string modified = history.AddState(workspace, core, "file", merge, 1);
+            string merged = history.AddState(workspace, core, "file", merge, 2);
+            history.AddState(workspace, core, "file", other, 1);
             history.DeleteContent("file", modified, "Lee", 86400000);
 
             ScmIntermediateHistory states = ScmClient.DefaultInstance.GetIntermediateHistory(repository, "file", merge, null);
@@ -96,6 +97,31 @@ namespace Tests.scm.historyview
             Assert.Equal(new[] { true, false }, contents.Select(c => c.Deleted));
             Assert.Equal("Lee", contents[0].DeletedByContributorName);
             Assert.Equal(86400000, contents[0].DeletedOn);
+        }
+
+        /// <summary>
+        /// The calls of ChangeSetsFromComponent and its change set rows: the change sets of every
+        /// item of the component, newest first, then their details.
+        /// </summary>
+        [Fact]
+        public void ComponentHistoryReadsTheChangeSetsOfAllItemsOfTheComponentNewestFirst()
+        {
+            string first = history.AddChangeSet(dana, "add files", new DateTime(2020, 1, 6, 9, 0, 0));
+            string second = history.AddChangeSet(lee, "edit docs", new DateTime(2020, 1, 7, 9, 0, 0), new[] { "7: Document it", "resource/itemName/WorkItem/7" });
+            history.AddState(workspace, core, "a", first);
+            history.AddState(workspace, core, "b", first);
+            history.AddState(workspace, core, "b", second);
+            history.AddState(workspace, history.AddComponent("Other"), "c", history.AddChangeSet(dana, "elsewhere", new DateTime(2020, 1, 8, 9, 0, 0)));
+
+            com.ibm.team.scm.rest.dto.HistoryDTO dto = ScmClient.DefaultInstance.GetComponentHistory(repository, workspace, core, null);
+            ScmChangeSetList details = ScmClient.DefaultInstance.GetChangeSets(repository, dto.ChangeSets.Select(c => c.ItemId).ToArray(), null);
+
+            Assert.Equal("Core", dto.Component.Name);
+            Assert.Equal("Dana's Work", dto.Workspace.Name);
+            Assert.Equal(new[] { second, first }, dto.ChangeSets.Select(c => c.ItemId));
+            Assert.Equal("Lee", dto.ChangeSets[0].Author.Name);
+            Assert.Equal(new DateTime(2020, 1, 7, 9, 0, 0), dto.ChangeSets[0].DateModified);
+            Assert.Equal(new[] { lee, dana }, details.ChangeSets.Select(c => c.AuthorId));
         }
     }
 }

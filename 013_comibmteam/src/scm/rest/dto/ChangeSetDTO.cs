@@ -20,5 +20,12 @@ namespace com.ibm.team.scm.rest.dto
         [DataMember(Name = "comment")] public string Comment { get; set; }
         [DataMember(Name = "lastChangeDate")] public long LastChangeDate { get; set; }
         [DataMember(Name = "reasons")] public ReasonDTO[] Reasons { get; set; }
+        [DataMember(Name = "author")] public com.ibm.team.scm.rich.rest.dto.ScmContributor Author { get; set; }
+
+        /// <summary>The last change, in local time.</summary>
+        public System.DateTime DateModified
+        {
+            get { return new System.DateTime(1970, 1, 1, 0, 0, 0, System.DateTimeKind.Utc).AddMilliseconds(LastChangeDate).ToLocalTime(); }
+        }
     }
 }
