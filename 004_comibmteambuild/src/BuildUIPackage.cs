@@ -1,5 +1,7 @@
 using System;
 using System.ComponentModel.Design;
+using System.IO;
+using System.Reflection;
 using System.Runtime.InteropServices;
 using System.Windows.Forms;
 using com.ibm.team.build.client.wrappers;
@@ -34,6 +36,28 @@ namespace com.ibm.team.build
                 commands.AddCommand(new MenuCommand(delegate { ShowBuildToolWindow(); }, new CommandID(GuidList.guidBuildPackageCmdSet, (int)PkgCmdIDList.cmdidRTCBuilds)));
             }
             MenuContributionRegistry.INSTANCE.AddContextMenuContribution(typeof(BuildDefinitionWrapper), new BuildDefinitionMenuContribution());
+            LoadMenuContributionExtensions();
+        }
+
+        /// <summary>
+        /// The parts that add to the build UI's elements (042: the work items of a build result)
+        /// reference this one, so they are named here and loaded from beside it; the registry then
+        /// makes their MenuContributionExtensions. A part that is not installed is skipped.
+        /// </summary>
+        private static readonly string[] ExtensionAssemblies = { "com.ibm.team.workitem.build" };
+
+        private static void LoadMenuContributionExtensions()
+        {
+            string folder = Path.GetDirectoryName(typeof(BuildUIPackage).Assembly.Location);
+            foreach (string name in ExtensionAssemblies)
+            {
+                string file = Path.Combine(folder, name + ".dll");
+                if (File.Exists(file))
+                {
+                    Assembly.LoadFrom(file);
+                }
+            }
+            MenuContributionRegistry.INSTANCE.LoadContributions();
         }
 
         /// <summary>

@@ -1,5 +1,4 @@
 using System;
-using org.eclipse.core.runtime;
 using com.ibm.team.build.events;
 using EventArgs = System.EventArgs;
 using com.ibm.team.workitem.build.commands;
@@ -29,7 +28,7 @@ namespace com.ibm.team.workitem.build.handlers
 
             BuildResultEditorClickEventArgs brClickEventArgs = e as BuildResultEditorClickEventArgs;
             // The wrapper identifies which build result the command acts on.
-            WorkItemBuildCommandHandler.Run_ShowReportedWorkItems(brClickEventArgs.wrapper);
+            WorkItemBuildCommandHandler.Run_ShowReportedWorkItems(brClickEventArgs.Wrapper);
         }
 
         private void WorkItemsIncludedClicked(Object sender, EventArgs e)
@@ -38,7 +37,7 @@ namespace com.ibm.team.workitem.build.handlers
                 return;
 
             BuildResultEditorClickEventArgs brClickEventArgs = e as BuildResultEditorClickEventArgs;
-            WorkItemBuildCommandHandler.Run_ShowIncludedWorkItems(brClickEventArgs.wrapper);
+            WorkItemBuildCommandHandler.Run_ShowIncludedWorkItems(brClickEventArgs.Wrapper);
         }
 
         private void AssociateWorkItemClicked(Object sender, EventArgs e)
@@ -47,7 +46,7 @@ namespace com.ibm.team.workitem.build.handlers
                 return;
 
             BuildResultEditorClickEventArgs brClickEventArgs = e as BuildResultEditorClickEventArgs;
-            WorkItemBuildCommandHandler.Run_AssociateWorkItem(brClickEventArgs.wrapper);
+            WorkItemBuildCommandHandler.Run_AssociateWorkItem(brClickEventArgs.Wrapper);
         }
     }
 }
