@@ -47,6 +47,7 @@ namespace stubs.RepositoryServer
             Handle("GET", "resource/virtual/build/definition/*/requestcheck", Check);
             Handle("GET", "resource/virtual/build/definition", r => Definition(r["defintionUUID"]));
             Handle("PUT", "resource/virtual/build/result/*", Tag);
+            Handle("PUT", "resource/virtual/build/result/*/buildstate", r => { Result(r.Segments[4], false)["buildResult"]["buildState"] = r.Json["buildState"]; return null; });
             Handle("DELETE", "resource/virtual/build/result/*", r => { records.Remove(Result(r.Segments[4], true)); return null; });
             Handle("GET", "resource/virtual/build/resultpresentation", Presentation);
             Handle("GET", "resource/virtual/build/junit/*/components", TestComponents);
@@ -82,15 +83,6 @@ namespace stubs.RepositoryServer
             {
                 lock (sync)
                 {
-                    // The state a client set through RepositoryServer's buildstate path.
-                    lock (server.BuildResultStates)
-                    {
-                        foreach (JObject record in records)
-                        {
-                            string state;
-                            if (server.BuildResultStates.TryGetValue(Id(record, "buildResult"), out state)) record["buildResult"]["buildState"] = state;
-                        }
-                    }
                     return handler(r);
                 }
             });

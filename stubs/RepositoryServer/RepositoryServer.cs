@@ -74,9 +74,6 @@ namespace stubs.RepositoryServer
         /// <summary>Every request received, in order.</summary>
         public readonly List<StandInRequest> Requests = new List<StandInRequest>();
 
-        /// <summary>The state of each build result, by its id, as clients set it.</summary>
-        public readonly Dictionary<string, string> BuildResultStates = new Dictionary<string, string>();
-
         public RepositoryServer()
         {
             TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
@@ -89,11 +86,6 @@ namespace stubs.RepositoryServer
 
             Handle("GET", REPOSITORY_SERVICE + "serverInformation", r => new JObject { { "repositoryId", RepositoryId }, { "publicUri", Url } });
             Handle("GET", REPOSITORY_SERVICE + "currentContributor", r => users[r.UserId].Contributor);
-            Handle("PUT", "resource/virtual/build/result/*/buildstate", r =>
-            {
-                lock (BuildResultStates) { BuildResultStates[r.Segments[4]] = (string)r.Json["buildState"]; }
-                return null;
-            });
 
             listener.Start();
             Thread thread = new Thread(Serve) { IsBackground = true };
@@ -114,6 +106,38 @@ namespace stubs.RepositoryServer
                     Password = password,
                     Contributor = new JObject { { "itemId", "_" + Guid.NewGuid().ToString("N") }, { "userId", userId }, { "name", name } }
                 };
+            }
+        }
+
+        /// <summary>
+        /// The one contributor record of the user, which the login and every service answer
+        /// with; a user id that was not added gets a record named after it, and cannot log in.
+        /// </summary>
+        public JObject Contributor(string userId)
+        {
+            lock (users)
+            {
+                if (!users.ContainsKey(userId))
+                {
+                    AddUser(userId, null, userId);
+                }
+                return users[userId].Contributor;
+            }
+        }
+
+        /// <summary>The contributor record with the item id, or null.</summary>
+        public JObject ContributorById(string itemId)
+        {
+            lock (users)
+            {
+                foreach (User user in users.Values)
+                {
+                    if ((string)user.Contributor["itemId"] == itemId)
+                    {
+                        return user.Contributor;
+                    }
+                }
+                return null;
             }
         }
 
@@ -199,7 +223,7 @@ namespace stubs.RepositoryServer
                 {
                     users.TryGetValue(form["j_username"] ?? "", out user);
                 }
-                if (user == null || user.Password != form["j_password"])
+                if (user == null || user.Password == null || user.Password != form["j_password"])
                 {
                     throw new StandInException(HttpStatusCode.Unauthorized, "authfailed");
                 }

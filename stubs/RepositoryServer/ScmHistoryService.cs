@@ -1,7 +1,9 @@
 // Part of the stand-in for the team repository server: the SCM history paths that the history
 // view's clients call (change sets with their authors and reasons, the change sets that changed an
 // item in a workspace, the states of an item inside a change set, whether the content of a state
-// is still stored, a workspace by id, the change sets of a component in a workspace), answered from the change sets that a test stores here.
+// is still stored, the change sets of a component in a workspace), answered from the change sets
+// that a test stores here, on the workspaces and components of ScmService.cs and the contributor
+// of each user of RepositoryServer.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -10,54 +12,47 @@ using Newtonsoft.Json.Linq;
 
 namespace stubs.RepositoryServer
 {
-    public class ScmHistoryService
+    public partial class ScmService
     {
-        public const string SCM_REST2_PATH = "service/com.ibm.team.scm.common.internal.rest2.IScmRestService/";
-
         private class ChangeSet { public string Author, Comment; public DateTime Date; public string[][] Reasons; }
         private class State { public string ChangeSet, StateId; public int Type; public DateTime Date; }
 
-        private readonly Dictionary<string, string> workspaces = new Dictionary<string, string>();
-        private readonly Dictionary<string, string> components = new Dictionary<string, string>();
-        private readonly Dictionary<string, string> contributors = new Dictionary<string, string>();
         private readonly Dictionary<string, ChangeSet> changeSets = new Dictionary<string, ChangeSet>();
         /// <summary>The states of each item, oldest first, by "workspace|component|item".</summary>
         private readonly Dictionary<string, List<State>> history = new Dictionary<string, List<State>>();
         /// <summary>Who deleted the content of a state and when, by "item|state".</summary>
         private readonly Dictionary<string, Tuple<string, long>> deleted = new Dictionary<string, Tuple<string, long>>();
 
-        public ScmHistoryService(RepositoryServer server)
+        private void HandleHistory(RepositoryServer server)
         {
-            server.Handle("GET", SCM_REST2_PATH + "workspace", r => Locked(() =>
-                new JObject { { "workspace", new JObject { { "itemId", r["workspaceItemId"] }, { "name", Find(workspaces, r["workspaceItemId"]) } } } }));
             server.Handle("GET", SCM_REST2_PATH + "componentHistory", r => Locked(() => new JObject
             {
-                { "workspace", new JObject { { "itemId", r["workspaceItemId"] }, { "name", Find(workspaces, r["workspaceItemId"]) } } },
-                { "component", new JObject { { "itemId", r["componentItemId"] }, { "name", Find(components, r["componentItemId"]) } } },
+                { "workspace", new JObject { { "itemId", r["workspaceItemId"] }, { "name", Find(workspaces, r["workspaceItemId"]).Name } } },
+                { "component", new JObject { { "itemId", r["componentItemId"] }, { "name", Find(components, r["componentItemId"]).Name } } },
                 { "changeSets", new JArray(history.Where(h => h.Key.StartsWith(r["workspaceItemId"] + "|" + r["componentItemId"] + "|"))
                     .SelectMany(h => h.Value).Select(s => s.ChangeSet).Distinct().OrderByDescending(id => changeSets[id].Date).Select(id =>
                     {
                         JObject dto = ToJson(id, changeSets[id]);
                         dto["lastChangeDate"] = (long)(changeSets[id].Date.ToUniversalTime() - new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc)).TotalMilliseconds;
-                        dto["author"] = new JObject { { "itemId", changeSets[id].Author }, { "name", contributors[changeSets[id].Author] } };
+                        dto["author"] = new JObject { { "itemId", changeSets[id].Author }, { "name", Contributor(changeSets[id].Author)["name"] } };
                         return dto;
                     })) }
             }));
-            server.Handle("GET", ScmService.SCM_PATH + "contributors", r => Locked(() => new JObject { { "contributors", new JArray(
-                Values(r, "contributorItemIds").Select(id => new JObject { { "itemId", id }, { "name", Find(contributors, id) } })) } }));
-            server.Handle("GET", ScmService.SCM_PATH + "changeSets", r => Locked(() => new JObject { { "changeSets", new JArray(
+            server.Handle("GET", SCM_PATH + "contributors", r => Locked(() => new JObject { { "contributors", new JArray(
+                Values(r, "contributorItemIds").Select(id => new JObject { { "itemId", id }, { "name", Contributor(id)["name"] } })) } }));
+            server.Handle("GET", SCM_PATH + "changeSets", r => Locked(() => new JObject { { "changeSets", new JArray(
                 Values(r, "changeSetItemIds").Select(id => ToJson(id, Find(changeSets, id)))) } }));
-            server.Handle("GET", ScmService.SCM_PATH + "itemHistory", r => Locked(() => new JObject
+            server.Handle("GET", SCM_PATH + "itemHistory", r => Locked(() => new JObject
             {
                 { "context", new JObject { { "itemId", r["workspaceItemId"] }, { "itemType", "Workspace" } } },
                 { "historyEntries", new JArray(Find(history, r["workspaceItemId"] + "|" + r["componentItemId"] + "|" + r["versionableItemId"])
                     .GroupBy(s => s.ChangeSet).Select(g => g.Last()).Reverse()
                     .Select(s => new JObject { { "changeSetItemId", s.ChangeSet }, { "stateId", s.StateId } })) }
             }));
-            server.Handle("GET", ScmService.SCM_PATH + "intermediateHistory", r => Locked(() => new JObject { { "nodes", new JArray(
+            server.Handle("GET", SCM_PATH + "intermediateHistory", r => Locked(() => new JObject { { "nodes", new JArray(
                 history.Where(h => h.Key.EndsWith("|" + r["versionableItemId"])).SelectMany(h => h.Value).Where(s => s.ChangeSet == r["changeSetItemId"])
                     .Select(s => new JObject { { "changeSetId", s.ChangeSet }, { "stateId", s.StateId }, { "type", s.Type }, { "date", s.Date.ToString("o") } })) } }));
-            server.Handle("GET", ScmService.FILESYSTEM_PATH + "contentStatus", r => Locked(() =>
+            server.Handle("GET", FILESYSTEM_PATH + "contentStatus", r => Locked(() =>
             {
                 string[] items = Values(r, "fileItemId"), states = Values(r, "fileItemStateId");
                 return new JArray(items.Select((item, i) =>
@@ -70,23 +65,9 @@ namespace stubs.RepositoryServer
             }));
         }
 
-        public string AddWorkspace(string name)
-        {
-            return Locked(() => Add(workspaces, name));
-        }
-
-        public string AddComponent(string name)
-        {
-            return Locked(() => Add(components, name));
-        }
-
-        public string AddContributor(string name)
-        {
-            return Locked(() => Add(contributors, name));
-        }
-
         /// <summary>
-        /// A change set; each reason is a work item's label and location.
+        /// A change set by the contributor with the id (RepositoryServer.Contributor); each reason
+        /// is a work item's label and location.
         /// </summary>
         public string AddChangeSet(string authorId, string comment, DateTime date, params string[][] reasons)
         {
@@ -132,14 +113,6 @@ namespace stubs.RepositoryServer
             };
         }
 
-        private T Locked<T>(Func<T> action)
-        {
-            lock (changeSets)
-            {
-                return action();
-            }
-        }
-
         private static string[] Values(StandInRequest r, string name)
         {
             return r.Query.GetValues(name) ?? new string[0];
@@ -152,19 +125,15 @@ namespace stubs.RepositoryServer
             return id;
         }
 
-        private static T Find<T>(Dictionary<string, T> items, string id)
+        /// <summary>The contributor record with the item id.</summary>
+        private JObject Contributor(string itemId)
         {
-            T item;
-            if (id == null || !items.TryGetValue(id, out item))
+            JObject contributor = server.ContributorById(itemId);
+            if (contributor == null)
             {
-                throw new StandInException(HttpStatusCode.NotFound, "no item " + id);
+                throw new StandInException(HttpStatusCode.NotFound, "no contributor " + itemId);
             }
-            return item;
-        }
-
-        private static string NewId()
-        {
-            return "_" + Guid.NewGuid().ToString("N");
+            return contributor;
         }
     }
 }

@@ -1,30 +1,36 @@
 // Part of the stand-in for the team repository server: the SCM and file system REST paths that
-// the SCM and file system clients call (a workspace or stream with its components, the
-// versionables at paths of a component with the items below them, the content of a file state),
-// answered from the workspaces, components and files that a test stores here.
+// the SCM and file system clients call (a workspace or stream with its components, a search of
+// workspaces and streams, the components of the repository, the versionables at paths of a
+// component with the items below them, the content of a file state), answered from the
+// workspaces, components and files that a test stores here. ScmHistoryService.cs holds the
+// history paths, on the same store.
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Net;
 using System.Text;
+using System.Text.RegularExpressions;
 using Newtonsoft.Json.Linq;
 
 namespace stubs.RepositoryServer
 {
-    public class ScmService
+    public partial class ScmService
     {
         public const string SCM_PATH = "service/com.ibm.team.scm.common.internal.rest.IScmRichClientRestService/";
         public const string FILESYSTEM_PATH = "service/com.ibm.team.filesystem.service.internal.rest.IFilesystemRestService/";
+        public const string SCM_REST2_PATH = "service/com.ibm.team.scm.common.internal.rest2.IScmRestService/";
 
         public const string FOLDER = "com.ibm.team.scm.Folder";
         public const string FILE = "com.ibm.team.filesystem.FileItem";
         public const string SYMBOLIC_LINK = "com.ibm.team.filesystem.SymbolicLink";
 
-        private class Workspace { public string Name; public bool Stream; public readonly List<string> Components = new List<string>(); }
+        private class Workspace { public string Name, OwnerId, OwnerType; public bool Stream; public readonly List<string> Components = new List<string>(); }
+        private class Component { public string Name, OwnerId, OwnerType; }
         private class Entry { public string Path, ItemId, StateId, Type, Name; }
 
+        private readonly RepositoryServer server;
         private readonly Dictionary<string, Workspace> workspaces = new Dictionary<string, Workspace>();
-        private readonly Dictionary<string, string> componentNames = new Dictionary<string, string>();
+        private readonly Dictionary<string, Component> components = new Dictionary<string, Component>();
         /// <summary>The items of each component in each workspace, by "workspace|component|path".</summary>
         private readonly Dictionary<string, Entry> entries = new Dictionary<string, Entry>();
         /// <summary>The content of each file state, by "item|state".</summary>
@@ -32,29 +38,38 @@ namespace stubs.RepositoryServer
 
         public ScmService(RepositoryServer server)
         {
-            server.Handle("GET", SCM_PATH + "workspace", GetWorkspace);
+            this.server = server;
+            server.Handle("GET", SCM_PATH + "workspace", r => Locked(() => ToJson(r["workspaceItemId"])));
+            server.Handle("GET", SCM_REST2_PATH + "workspace", r => Locked(() => new JObject { { "workspace", ToJson(r["workspaceItemId"]) } }));
+            server.Handle("GET", SCM_REST2_PATH + "searchWorkspaces", SearchWorkspaces);
+            server.Handle("GET", SCM_PATH + "components", GetComponents);
             server.Handle("GET", SCM_PATH + "versionables", GetVersionables);
             server.Handle("GET", FILESYSTEM_PATH + "contentForFileState", r =>
             {
                 lock (entries) { return Find(contents, r["itemId"] + "|" + r["stateId"]); }
             });
+            HandleHistory(server);
         }
 
-        public string AddWorkspace(string name, bool stream)
+        /// <summary>
+        /// A workspace or stream; its owner (a contributor's, project or team area's item id, with
+        /// that item's type name) when given.
+        /// </summary>
+        public string AddWorkspace(string name, bool stream, string ownerId = null, string ownerType = null)
         {
             string id = NewId();
-            lock (entries) { workspaces[id] = new Workspace { Name = name, Stream = stream }; }
+            lock (entries) { workspaces[id] = new Workspace { Name = name, Stream = stream, OwnerId = ownerId, OwnerType = ownerType }; }
             return id;
         }
 
-        /// <summary>A component in the workspace, with an empty root folder.</summary>
-        public string AddComponent(string workspaceId, string name)
+        /// <summary>A component in the workspace, with an empty root folder, owned as AddWorkspace says.</summary>
+        public string AddComponent(string workspaceId, string name, string ownerId = null, string ownerType = null)
         {
             string id = NewId();
             lock (entries)
             {
                 workspaces[workspaceId].Components.Add(id);
-                componentNames[id] = name;
+                components[id] = new Component { Name = name, OwnerId = ownerId, OwnerType = ownerType };
                 entries[workspaceId + "|" + id + "|/"] = new Entry { Path = "/", ItemId = NewId(), StateId = NewId(), Type = FOLDER, Name = "" };
             }
             return id;
@@ -89,18 +104,48 @@ namespace stubs.RepositoryServer
             }
         }
 
-        private object GetWorkspace(StandInRequest r)
+        /// <summary>The workspace or stream with the id, with its owner and components.</summary>
+        private JObject ToJson(string workspaceId)
         {
-            lock (entries)
+            Workspace workspace = Find(workspaces, workspaceId);
+            return new JObject
             {
-                Workspace workspace = Find(workspaces, r["workspaceItemId"]);
-                return new JObject
-                {
-                    { "itemId", r["workspaceItemId"] }, { "name", workspace.Name }, { "stream", workspace.Stream },
-                    { "currentComponentFlows", new JArray(workspace.Components.Select(c =>
-                        new JObject { { "component", new JObject { { "itemId", c }, { "name", componentNames[c] } } } })) }
-                };
-            }
+                { "itemId", workspaceId }, { "name", workspace.Name }, { "stream", workspace.Stream },
+                { "owner", workspace.OwnerId == null ? null : new JObject { { "itemId", workspace.OwnerId }, { "typeName", workspace.OwnerType } } },
+                { "currentComponentFlows", new JArray(workspace.Components.Select(c =>
+                    new JObject { { "component", new JObject { { "itemId", c }, { "name", components[c].Name } } } })) }
+            };
+        }
+
+        /// <summary>
+        /// The workspaces ("workspace"), streams ("stream") or both ("both") whose name matches
+        /// nameFilter ("*" any text, "?" any one character; none: all), owned by one of
+        /// ownerItemIds when given, by name; at most max of them.
+        /// </summary>
+        private object SearchWorkspaces(StandInRequest r)
+        {
+            string kind = r["kind"] ?? "both";
+            string filter = String.IsNullOrEmpty(r["nameFilter"]) ? "*" : r["nameFilter"];
+            Regex name = new Regex("^" + Regex.Escape(filter).Replace(@"\*", ".*").Replace(@"\?", ".") + "$", RegexOptions.IgnoreCase);
+            string[] owners = r.Query.GetValues("ownerItemIds");
+            int max = Int32.Parse(r["max"] ?? Int32.MaxValue.ToString());
+            return Locked(() => new JObject { { "items", new JArray(workspaces
+                .Where(w => (kind == "both" || w.Value.Stream == (kind == "stream")) && name.IsMatch(w.Value.Name)
+                    && (owners == null || owners.Contains(w.Value.OwnerId)))
+                .OrderBy(w => w.Value.Name).Take(max).Select(w => new JObject { { "workspace", ToJson(w.Key) } })) } });
+        }
+
+        /// <summary>
+        /// The components with componentItemIds, or those that one of ownerItemIds owns; all
+        /// components when neither is given.
+        /// </summary>
+        private object GetComponents(StandInRequest r)
+        {
+            string[] ids = r.Query.GetValues("componentItemIds"), owners = r.Query.GetValues("ownerItemIds");
+            return Locked(() => new JArray(components
+                .Where(c => (ids == null || ids.Contains(c.Key)) && (owners == null || owners.Contains(c.Value.OwnerId)))
+                .OrderBy(c => c.Value.Name).Select(c => new JObject { { "itemId", c.Key }, { "name", c.Value.Name },
+                    { "owner", c.Value.OwnerId == null ? null : new JObject { { "itemId", c.Value.OwnerId }, { "itemType", c.Value.OwnerType } } } })));
         }
 
         /// <summary>
@@ -137,6 +182,14 @@ namespace stubs.RepositoryServer
         private static JObject ToJson(Entry entry)
         {
             return new JObject { { "type", entry.Type }, { "itemId", entry.ItemId }, { "stateId", entry.StateId }, { "name", entry.Name } };
+        }
+
+        private T Locked<T>(Func<T> action)
+        {
+            lock (entries)
+            {
+                return action();
+            }
         }
 
         private static T Find<T>(Dictionary<string, T> items, string id)

@@ -37,6 +37,7 @@ namespace stubs.RepositoryServer
             public JObject Expression;
         }
 
+        private readonly RepositoryServer server;
         private readonly object sync = new object();
         private readonly List<WorkItem> workItems = new List<WorkItem>();
         private readonly List<Query> queries = new List<Query>();
@@ -47,6 +48,7 @@ namespace stubs.RepositoryServer
 
         public WorkItemService(RepositoryServer server)
         {
+            this.server = server;
             server.Handle("GET", WORKITEM_PATH + "workItem", r =>
             {
                 lock (sync)
@@ -134,9 +136,15 @@ namespace stubs.RepositoryServer
             return new JObject { { "id", id }, { "label", label } };
         }
 
-        private static JObject Contributor(string userId)
+        /// <summary>The user's contributor record, as the login gives it.</summary>
+        private JObject Contributor(string userId)
         {
-            return userId == null ? null : new JObject { { "itemId", "_" + userId }, { "userId", userId }, { "name", userId } };
+            return userId == null ? null : server.Contributor(userId);
+        }
+
+        private string ContributorId(string userId)
+        {
+            return userId == null ? null : (string)server.Contributor(userId)["itemId"];
         }
 
         private static JObject Entry(string key, JToken value)
@@ -144,7 +152,7 @@ namespace stubs.RepositoryServer
             return new JObject { { "key", key }, { "value", value } };
         }
 
-        private static JObject ToDTO(WorkItem w)
+        private JObject ToDTO(WorkItem w)
         {
             JArray attributes = new JArray
             {
@@ -184,7 +192,8 @@ namespace stubs.RepositoryServer
                     {
                         return Report(4, "No such work item", null);
                     }
-                    item = new WorkItem { Id = nextId++, ItemId = r["itemId"] ?? "_wi" + nextId, ProjectAreaId = r["projectAreaItemId"], Creator = r.UserId };
+                    int id = nextId++;
+                    item = new WorkItem { Id = id, ItemId = r["itemId"] ?? "_wi" + id, ProjectAreaId = r["projectAreaItemId"], Creator = r.UserId };
                     if (!String.IsNullOrEmpty(r["typeId"]))
                     {
                         item.Type = item.TypeName = r["typeId"];
@@ -204,7 +213,7 @@ namespace stubs.RepositoryServer
                     {
                         case "summary": item.Summary = value; break;
                         case "description": item.Description = value; break;
-                        case "owner": item.Owner = value != null && value.StartsWith("_") ? value.Substring(1) : value; break;
+                        case "owner": JObject owner = server.ContributorById(value); item.Owner = owner != null ? (string)owner["userId"] : value; break;
                         case "target": item.Target = value; break;
                         case "internalResolution": item.Resolution = item.ResolutionName = value; break;
                     }
@@ -288,14 +297,14 @@ namespace stubs.RepositoryServer
         }
 
         /// <summary>The value(s) of an attribute of the work item that conditions compare with.</summary>
-        private static string Value(WorkItem w, string attributeId)
+        private string Value(WorkItem w, string attributeId)
         {
             switch (attributeId)
             {
                 case "id": return w.Id.ToString();
                 case "projectArea": return w.ProjectAreaId;
-                case "owner": return w.Owner != null ? "_" + w.Owner : null;
-                case "creator": return w.Creator != null ? "_" + w.Creator : null;
+                case "owner": return ContributorId(w.Owner);
+                case "creator": return ContributorId(w.Creator);
                 case "target": return w.Target;
                 case "stateGroup": return w.StateGroup;
                 case "workItemType": return w.Type;
@@ -327,7 +336,7 @@ namespace stubs.RepositoryServer
                 foreach (JToken variable in condition["variables"] as JArray ?? new JArray())
                 {
                     string name = (string)(variable is JObject ? variable["id"] : variable);
-                    values.Add(name == "currentUser" ? "_" + userId : name == "currentIteration" ? CurrentIteration : name);
+                    values.Add(name == "currentUser" ? ContributorId(userId) : name == "currentIteration" ? CurrentIteration : name);
                 }
                 string actual = Value(w, attribute);
                 bool met;
@@ -364,7 +373,7 @@ namespace stubs.RepositoryServer
                 string scope = r["scope"];
                 if (scope == null || scope == "0")
                 {
-                    scopes.Add(new JObject { { "scope", 0 }, { "scopeItemId", "_" + r.UserId }, { "scopeName", r.UserId },
+                    scopes.Add(new JObject { { "scope", 0 }, { "scopeItemId", ContributorId(r.UserId) }, { "scopeName", Contributor(r.UserId)["name"] },
                         { "queries", new JArray(ofProject.Where(q => q.Owner == r.UserId).Select(ToDTO)) } });
                 }
                 if (scope == null || scope == "3")
@@ -414,7 +423,7 @@ namespace stubs.RepositoryServer
                     { "start", start }, { "total", all.Count },
                     { "summaries", new JArray(page.Select(w => new JObject
                         {
-                            { "id", w.Id }, { "itemId", w.ItemId }, { "summary", w.Summary }, { "ownerItemId", w.Owner != null ? "_" + w.Owner : null },
+                            { "id", w.Id }, { "itemId", w.ItemId }, { "summary", w.Summary }, { "ownerItemId", ContributorId(w.Owner) },
                             { "type", w.Type }, { "typeName", w.TypeName }, { "typeIconURL", "" },
                             { "state", w.State }, { "stateName", w.StateName }, { "stateIconURL", "" },
                             { "resolution", w.Resolution }, { "resolutionName", w.ResolutionName }, { "resolutionIconURL", "" }

@@ -199,13 +199,13 @@ namespace Tests.repository
         [Fact]
         public void CancelReachesTheServerWithThePathAndJsonBody()
         {
+            server.Handle("PUT", "resource/virtual/build/result/*/buildstate", r => null);
             manager.GetBuildResultPutServiceInterface<IBuildResultPutService>().putBuildResult("_result1", "CANCELED");
 
             StandInRequest request = server.Requests[server.Requests.Count - 1];
             Assert.Equal("PUT", request.Method);
             Assert.Equal("resource/virtual/build/result/_result1/buildstate", request.Path);
             Assert.Equal("{\"buildState\":\"CANCELED\"}", request.Body);
-            Assert.Equal("CANCELED", server.BuildResultStates["_result1"]);
         }
 
         [Fact]

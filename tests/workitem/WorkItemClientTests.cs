@@ -82,7 +82,7 @@ namespace Tests.workitem
             WorkItemDTO read = WorkItemClient.DefaultInstance.GetWorkItem("_wi2", repository, false, false, false, false, null);
 
             OperationReportDTO saved = WorkItemClient.DefaultInstance.SaveWorkItem(read.ItemId, read.StateId, repository,
-                new[] { "summary", "owner" }, new[] { "Faster search", "_carol" }, null, null, null, null);
+                new[] { "summary", "owner" }, new[] { "Faster search", (string)server.Contributor("carol")["itemId"] }, null, null, null, null);
             OperationReportDTO stale = WorkItemClient.DefaultInstance.SaveWorkItem(read.ItemId, read.StateId, repository,
                 new[] { "summary" }, new[] { "Lost" }, null, null, null, null);
 
@@ -157,7 +157,7 @@ namespace Tests.workitem
 
             Assert.Equal(new[] { 1, 3 }, page.WorkItemSummaryDTOs.Select(s => s.Id));
             Assert.Equal("Defect", page.WorkItemSummaryDTOs[1].TypeName);
-            Assert.Equal("_carol", page.WorkItemSummaryDTOs[1].OwnerItemId);
+            Assert.Equal((string)server.Contributor("carol")["itemId"], page.WorkItemSummaryDTOs[1].OwnerItemId);
         }
 
         [Fact]

@@ -21,7 +21,7 @@ namespace Tests.scm.historyview
     public class HistoryViewTests : IDisposable
     {
         private readonly RepositoryServer server = new RepositoryServer();
-        private readonly ScmHistoryService history;
+        private readonly ScmService history;
         private readonly ITeamRepositoryClient client = TeamPlatform.GetTeamRepositoryClient();
         private readonly ITeamRepository repository;
         private readonly string dana, lee, workspace, core;
@@ -29,17 +29,18 @@ namespace Tests.scm.historyview
         public HistoryViewTests()
         {
             server.AddUser("dana", "pw", "Dana");
-            history = new ScmHistoryService(server);
+            server.AddUser("lee", "pw", "Lee");
+            history = new ScmService(server);
             TeamRepositoryConnectionInfo info = new TeamRepositoryConnectionInfo();
             info.RepositoryURI = server.Url;
             info.UserName = "dana";
             info.Password = "pw";
             repository = client.CreateNewRepositoryConnection(info);
             repository.Login(null);
-            dana = history.AddContributor("Dana");
-            lee = history.AddContributor("Lee");
-            workspace = history.AddWorkspace("Dana's Work");
-            core = history.AddComponent("Core");
+            dana = (string)server.Contributor("dana")["itemId"];
+            lee = (string)server.Contributor("lee")["itemId"];
+            workspace = history.AddWorkspace("Dana's Work", false);
+            core = history.AddComponent(workspace, "Core");
         }
 
         public void Dispose()
@@ -111,7 +112,7 @@ namespace Tests.scm.historyview
             history.AddState(workspace, core, "a", first);
             history.AddState(workspace, core, "b", first);
             history.AddState(workspace, core, "b", second);
-            history.AddState(workspace, history.AddComponent("Other"), "c", history.AddChangeSet(dana, "elsewhere", new DateTime(2020, 1, 8, 9, 0, 0)));
+            history.AddState(workspace, history.AddComponent(workspace, "Other"), "c", history.AddChangeSet(dana, "elsewhere", new DateTime(2020, 1, 8, 9, 0, 0)));
 
             com.ibm.team.scm.rest.dto.HistoryDTO dto = ScmClient.DefaultInstance.GetComponentHistory(repository, workspace, core, null);
             ScmChangeSetList details = ScmClient.DefaultInstance.GetChangeSets(repository, dto.ChangeSets.Select(c => c.ItemId).ToArray(), null);
