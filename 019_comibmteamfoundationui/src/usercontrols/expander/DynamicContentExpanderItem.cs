@@ -53,7 +53,11 @@ namespace com.ibm.team.foundation.ui.usercontrols.expander
         public bool SectionVisible
         {
             get { return sectionVisible; }
-            set { sectionVisible = value; }
+            set
+            {
+                sectionVisible = value;
+                OnPropertyChanged("SectionVisible");
+            }
         }
 
         public Visibility MenuVisible { get; set; }

@@ -2,6 +2,7 @@ using System.Windows;
 using System.Windows.Input;
 using com.ibm.team.foundation.ui.handlers;
 using com.ibm.team.foundation.ui.usercontrols.expander;
+using com.ibm.team.process.ui.teamcentral.view;
 using com.ibm.team.workitem.ui.resources;
 using com.ibm.team.workitem.ui.teamdashboard.view;
 using com.ibm.team.workitem.ui.wizards.teamdashboard;
@@ -79,7 +80,7 @@ namespace com.ibm.team.workitem.ui.teamdashboard.handlers
             ITeamDashboardUIProvider o = Package.GetGlobalService(typeof(ITeamDashboardUIProvider)) as ITeamDashboardUIProvider;
             if (o != null)
             {
-                TeamDashboardUserControl dashboardPage = o.GetTeamDashboardView();
+                TeamCentralUserControl dashboardPage = o.GetTeamDashboardView();
                 dashboardPage.UpdateShowHideMenuItems();
             }
         }

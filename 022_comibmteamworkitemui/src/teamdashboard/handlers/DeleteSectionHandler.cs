@@ -1,5 +1,6 @@
 using System.Windows.Input;
 using com.ibm.team.foundation.ui.usercontrols.expander;
+using com.ibm.team.process.ui.teamcentral.view;
 using Microsoft.VisualStudio.Shell;
 
 namespace com.ibm.team.workitem.ui.teamdashboard.handlers
@@ -28,7 +29,7 @@ namespace com.ibm.team.workitem.ui.teamdashboard.handlers
                 ITeamDashboardUIProvider uiProvider = Package.GetGlobalService(typeof(ITeamDashboardUIProvider)) as ITeamDashboardUIProvider;
                 if (uiProvider != null)
                 {
-                    TeamDashboardUserControl dashboardView = uiProvider.GetTeamDashboardView();
+                    TeamCentralUserControl dashboardView = uiProvider.GetTeamDashboardView();
                     // The preference is deleted only when the view reports the section removed, so
                     // a refused delete leaves both view and storage unchanged.
                     bool deleted = dashboardView.DeleteSection(this.expander);

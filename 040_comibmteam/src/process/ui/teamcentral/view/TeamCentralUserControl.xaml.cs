@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
+using System.Linq;
 
 using System.Windows;
 using System.Windows.Controls;
@@ -75,7 +76,38 @@ namespace com.ibm.team.process.ui.teamcentral.view
 			else if(result != null)
 			{
 				input.AddAndSortList(result);
+				UpdateShowHideMenuItems();
 			}
+		}
+
+		/// <summary>
+		/// Removes the section from the view; false when the view does not show it.
+		/// </summary>
+		public bool DeleteSection(AbstractExpanderItem section)
+		{
+			bool deleted = sections.Remove(section);
+			if (deleted)
+			{
+				UpdateShowHideMenuItems();
+			}
+			return deleted;
+		}
+
+		/// <summary>
+		/// Lists each section that can be hidden in the view's context menu, by its name, checked
+		/// while it is shown; a click shows or hides it.
+		/// </summary>
+		public void UpdateShowHideMenuItems()
+		{
+			ContextMenu menu = new ContextMenu();
+			foreach (AbstractExpanderItem section in sections.OfType<AbstractExpanderItem>())
+			{
+				AbstractExpanderItem item = section;
+				MenuItem entry = new MenuItem { Header = item.Name, IsCheckable = true, IsChecked = item.SectionVisible };
+				entry.Click += (sender, e) => item.SectionVisible = entry.IsChecked;
+				menu.Items.Add(entry);
+			}
+			TeamCentralRoot.ContextMenu = menu;
 		}
 	}
 }
