@@ -67,6 +67,7 @@ namespace com.ibm.team.workitem.ui
 	[ProvideService(typeof(SToolWindowProvider))]
 	[ProvideEditorFactory(typeof(RtcEditorFactory), 110)]
 	[ProvideOptionPage(typeof(WebBrowserOptionPage), "Team Repository", "Web Browser", 0, 0, true)]
+	[ProvideOptionPage(typeof(GeneralOptionPage), "Team Repository", "General", 0, 0, true)]
 	[Guid("63043b71-700b-41eb-86cb-0a43de6aa566")]
 	[ProvideAutoLoad("{F1536EF8-92EC-443C-9ED7-FDADF150DA82}")]
 	public sealed class WorkItemUI : Package, IFeedsListener, IOpenUrlListener
