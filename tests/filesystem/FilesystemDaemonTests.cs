@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Net.Sockets;
+using com.ibm.team.filesystem.client;
 using com.ibm.team.filesystem.service.fsdaemon;
 using com.ibm.team.foundation.core.client;
 using Xunit;
@@ -87,6 +88,38 @@ namespace Tests.filesystem
             Assert.Null(daemon.ConnectionInfo);
             Assert.False(Answers(info));
             Assert.Null(DaemonUtils.GetDaemonConnectionInformation(sandbox, null));
+        }
+
+        /// <summary>
+        /// The client keeps one daemon a sandbox: asked again, it finds its daemon running, and
+        /// stopping one sandbox's daemon ends that daemon only.
+        /// </summary>
+        [Fact]
+        public void TheClientFindsTheDaemonItStartedRunningAndStopsIt()
+        {
+            string other = Path.Combine(root, "other");
+            Directory.CreateDirectory(other);
+            FilesystemClient client = FilesystemClient.DefaultInstance;
+            try
+            {
+                client.GetDaemonRestService(sandbox);
+                client.GetDaemonRestService(other);
+                FSDaemonConnectionInfo info = DaemonUtils.GetDaemonConnectionInformation(sandbox, null);
+                Assert.True(client.IsDaemonRunning(sandbox));
+
+                client.GetDaemonRestService(sandbox);
+                Assert.Equal(info.Key, DaemonUtils.GetDaemonConnectionInformation(sandbox, null).Key);
+                client.StopDaemon(sandbox, null);
+
+                Assert.False(client.IsDaemonRunning(sandbox));
+                Assert.False(Answers(info));
+                Assert.True(client.IsDaemonRunning(other));
+            }
+            finally
+            {
+                client.StopDaemon(sandbox, null);
+                client.StopDaemon(other, null);
+            }
         }
 
         [Fact]

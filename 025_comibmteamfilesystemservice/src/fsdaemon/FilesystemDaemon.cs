@@ -209,12 +209,12 @@ namespace com.ibm.team.filesystem.service.fsdaemon
                     debugArgs   = String.Format(debugArgs, debugPort);
                 }
 
-                // Returns the currently stored ConnectionInfo unchanged, without starting a
-                // process.
+                // Returns the stored ConnectionInfo (or, for an instance that stored none, that of
+                // the daemon the sandbox's channel is open to), without starting a process.
                 if (IsAttachedToARunningDaemon())
                 {
                     RTCTrace.Msg(TraceLevel.Warning, "FileSystemDaemon: using an already running daemon");
-                    return ConnectionInfo;
+                    return ConnectionInfo ?? FilesystemDaemonController.DefaultInstance.GetConnectionInfo(localFileArea);
                 }
 
                 string command;
@@ -245,6 +245,7 @@ namespace com.ibm.team.filesystem.service.fsdaemon
                         RTCTrace.Msg(TraceLevel.Warning, string.Format("Getting port and key information from the metadata of a running Daemon, URI {0}, key {1}", existingConnectionInfo.BaseURI, existingConnectionInfo.Key));
                         // The daemon belongs to someone else, so this instance does not own it.
                         ownDaemon = false;
+                        FilesystemDaemonController.DefaultInstance.OpenNotificationChannel(localFileArea, existingConnectionInfo);
                         return existingConnectionInfo;
                     }
 
@@ -393,6 +394,7 @@ namespace com.ibm.team.filesystem.service.fsdaemon
                 }
                 
                 ConnectionInfo = connectionInfo;
+                FilesystemDaemonController.DefaultInstance.OpenNotificationChannel(localFileArea, connectionInfo);
 
                 return connectionInfo;
             }
@@ -509,6 +511,7 @@ namespace com.ibm.team.filesystem.service.fsdaemon
                     stopProcess.WaitForExit();
                     daemonProcess = null;
                 }
+                FilesystemDaemonController.DefaultInstance.CloseNotificationChannel(localFileArea);
                 ConnectionInfo = null;
                 return;
             }

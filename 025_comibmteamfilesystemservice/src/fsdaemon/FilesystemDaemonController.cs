@@ -18,6 +18,11 @@ namespace com.ibm.team.filesystem.service.fsdaemon
         /// </summary>
         private readonly Hashtable channels = new Hashtable(new ResilientPathComparer());
 
+        /// <summary>
+        /// The details of the daemon at the other end of each channel, by sandbox path.
+        /// </summary>
+        private readonly Hashtable connectionInfos = new Hashtable(new ResilientPathComparer());
+
         internal static FilesystemDaemonController DefaultInstance
         {
             get { return defaultInstance; }
@@ -33,6 +38,7 @@ namespace com.ibm.team.filesystem.service.fsdaemon
             {
                 CloseNotificationChannel(sandbox);
                 channels[sandbox] = channel;
+                connectionInfos[sandbox] = connectionInfo;
             }
         }
 
@@ -44,6 +50,7 @@ namespace com.ibm.team.filesystem.service.fsdaemon
                 if (channel != null)
                 {
                     channels.Remove(sandbox);
+                    connectionInfos.Remove(sandbox);
                     channel.Close();
                 }
             }
@@ -64,6 +71,18 @@ namespace com.ibm.team.filesystem.service.fsdaemon
                 Socket socket = channel.Client;
                 // A closed connection reads as readable with nothing to read.
                 return socket != null && socket.Connected && !(socket.Poll(0, SelectMode.SelectRead) && socket.Available == 0);
+            }
+        }
+
+        /// <summary>
+        /// The details of the running daemon that the sandbox's channel is open to; null when
+        /// none is.
+        /// </summary>
+        internal FSDaemonConnectionInfo GetConnectionInfo(String sandbox)
+        {
+            lock (channels)
+            {
+                return HasActiveNotificationChannel(sandbox) ? connectionInfos[sandbox] as FSDaemonConnectionInfo : null;
             }
         }
     }
