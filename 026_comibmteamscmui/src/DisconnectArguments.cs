@@ -1,8 +1,6 @@
 using System.Collections.Generic;
-using com.ibm.team.foundation.ui.workbench;
 using com.ibm.team.foundation.core;
 using com.ibm.team.foundation.ui.dialogs;
-using com.ibm.team.scm.common.dto;
 
 namespace com.ibm.team.scm.ui
 {

@@ -13,11 +13,8 @@ namespace com.ibm.team.scm.ui
 	using System.Diagnostics;
 	using System.ComponentModel;
 
-	using UIUtils.Displays;
 
     using com.ibm.team.scm.common;
-    using com.ibm.team.scm.common.@internal;
-    using com.ibm.team.scm.common.dto;
     using com.ibm.team.scm.client;
 
     using com.ibm.team.foundation.core.operationrunner;
@@ -26,20 +23,17 @@ namespace com.ibm.team.scm.ui
     using com.ibm.team.foundation.ui.operationrunner;
     using com.ibm.team.foundation.ui.wpf;
     using com.ibm.team.foundation.core.io;
-    using com.ibm.team.foundation.core.util;
     using com.ibm.team.foundation.core;
-	using com.ibm.team.foundation.common.@internal.i18n;
+    using com.ibm.team.foundation.core.utils;
 
     using com.ibm.team.filesystem.client;
-    using com.ibm.team.filesystem.client.@internal;
 
-	using com.ibm.team.repository.client.login;
-	using com.ibm.team.repository.client.@internal.login;
 
     using com.ibm.team.scm.ui.resources;
 	using com.ibm.team.scm.ui.util;
 
 	using com.ibm.team.RTC.NET.diagnostic;
+	using com.ibm.team.foundation.ui.wizards;
 
     /// <summary>
     /// Interaction logic for ReviewIgnoresPage.xaml
@@ -58,7 +52,7 @@ namespace com.ibm.team.scm.ui
 
         #region Fields
 
-        private ShareWizardInput wizardInput;
+        private WizardInput wizardInput;
         private IList<String> shareRoots;
         /// <summary>
         /// Keyed by share root with a path comparer, so lookups treat differently written forms of
@@ -87,7 +81,7 @@ namespace com.ibm.team.scm.ui
         /// <summary>
         /// Constructor.
         /// </summary>
-        public ReviewIgnoresPage(ShareWizardInput wizardInput, ShareWizardOutput wizardOutput)
+        public ReviewIgnoresPage(WizardInput wizardInput, WizardOutput wizardOutput)
         {
             InitializeComponent();
             patternListView.ItemsSource = PatternList;
@@ -315,7 +309,7 @@ namespace com.ibm.team.scm.ui
 			// does nothing with the result.
 			IgnoreUnignoreUtility.CreateIgnoreFiles(PatternList, shareRoots);
 
-			WizardReturnEventArgs returnEventArgs = new WizardReturnEventArgs(WizardResult.Finished, (ShareWizardOutput)this.DataContext);
+			WizardReturnEventArgs returnEventArgs = new WizardReturnEventArgs(WizardResult.Finished, (WizardOutput)this.DataContext);
 			OverrideOnReturn(new ReturnEventArgs<WizardReturnEventArgs>(returnEventArgs));
 		}
 
@@ -537,12 +531,12 @@ namespace com.ibm.team.scm.ui
                         // Directory.GetDirectories/GetFiles wildcard matching is looser than the
                         // rule syntax (e.g. "*.abc" can also match "x.abcd"), so each hit is
                         // checked again with PathWildcard.
-                        if (PathWildcard.IsMatch(directory,match))
+                        if (WildcardSearchUtil.IsMatch(directory,match))
                             ignoredDirectories.Add(directory);
                     }
                     foreach (String file in Directory.GetFiles(parentdir, match))
                     {
-                        if (PathWildcard.IsMatch(file, match))
+                        if (WildcardSearchUtil.IsMatch(file, match))
                             ignoredFiles.Add(file);
                     }
                 }

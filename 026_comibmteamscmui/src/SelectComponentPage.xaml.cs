@@ -4,6 +4,7 @@ using System.Drawing;
 using System.Windows;
 using System.Windows.Controls;
 using System.ComponentModel;
+using System.Windows.Navigation;
 
 using UiResources = com.ibm.team.scm.ui.resources.SCMUILibraryResources;
 using Scm = com.ibm.team.scm;
@@ -18,6 +19,7 @@ using com.ibm.team.foundation.core.operationrunner;
 using com.ibm.team.process.ui.authentication;
 using com.ibm.team.scm.client;
 using com.ibm.team.foundation.ui.util;
+using com.ibm.team.foundation.ui.wizards;
 
 namespace com.ibm.team.scm.ui
 {
@@ -43,8 +45,8 @@ namespace com.ibm.team.scm.ui
         }
         
         private const String ROOT_NODE = "Root";
-        private ShareWizardInput wizardInput;
-        private ShareWizardOutput wizardOutput = new ShareWizardOutput();
+        private WizardInput wizardInput;
+        private WizardOutput wizardOutput = new WizardOutput();
         private Uri componentImage = SCMImageCollection.GetImageUri("compont_unld_obj.gif");
         private Uri workspaceImage = SCMImageCollection.GetImageUri("workspace_obj.gif");
         private PendingChildrenComputer pendingChildrenComputer;
@@ -63,7 +65,7 @@ namespace com.ibm.team.scm.ui
         /// Builds the connection list and selects its first entry. If the user cancels out of
         /// CheckForRepositories, the list stays empty and the page cancels itself from Loaded.
         /// </summary>
-        public SelectComponentPage(ShareWizardInput wizardInput, ShareWizardOutput wizardOutput)
+        public SelectComponentPage(WizardInput wizardInput, WizardOutput wizardOutput)
         {
             InitializeComponent();
 

@@ -1,5 +1,6 @@
 using System;
 using System.Windows.Navigation;
+using com.ibm.team.foundation.ui.wizards;
 
 namespace com.ibm.team.scm.ui
 {

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using com.ibm.team.filesystem.client;
 using com.ibm.team.filesystem.client.rest;
 using com.ibm.team.filesystem.client.rest.parameters;
-using com.ibm.team.filesystem.rest.client.ignores;
 using com.ibm.team.repository.common;
 using com.ibm.team.scm.common;
 

@@ -1,7 +1,8 @@
 using System;
 using System.ComponentModel;
 
-using com.ibm.team.filesystem.rest.client.resource;
+using com.ibm.team.scm.ui.itemssources;
+using com.ibm.team.scm.ui.jazzproperties;
 using com.ibm.team.scm.ui.resources;
 
 namespace com.ibm.team.scm.ui.extender
@@ -13,18 +14,21 @@ namespace com.ibm.team.scm.ui.extender
     [TypeConverter(typeof(ExpandableObjectConverter))]
     public class FileProperties
     {
-        private ResourcePropertiesDTO dto;
-        private FilePropertiesDTO file;
-        private ResourceExtender extender;
+        private readonly IPropertyDataCache cache;
 
-        public FileProperties(ResourceExtender extender, ResourcePropertiesDTO dto)
+        public FileProperties(IPropertyDataCache cache)
         {
-            this.extender = extender;
-            this.dto = dto;
+            this.cache = cache;
+        }
 
-            // A DTO without file properties gets an empty FilePropertiesDTO, so the getters below
-            // never dereference null.
-            this.file = dto.FileProperties ?? new FilePropertiesDTO();
+        /// <summary>
+        /// Read from the cache on each use, so a value changed through the cache shows at once.
+        /// Resource data without file properties gives empty ones, so the getters below never
+        /// dereference null.
+        /// </summary>
+        private FilePropertyData file
+        {
+            get { return this.cache.ResourceProps.FileProperties ?? new FilePropertyData(null); }
         }
 
         [GlobalDisplayName("EXECUTABLE_PROPERTY")]
@@ -47,9 +51,8 @@ namespace com.ibm.team.scm.ui.extender
 
             set
             {
-                PropertiesGetSetter.ChangeMimeTypeWithProgress(this.dto, value);
-                // Marks the extender dirty after every set, even when the value did not change.
-                this.extender.MarkDirty();
+                // Staged in the cache, which sends it now or on Apply as its edit mode says.
+                this.cache.SetMimeType(value);
             }
         }
 
@@ -87,8 +90,7 @@ namespace com.ibm.team.scm.ui.extender
 
             set
             {
-                PropertiesGetSetter.ChangeLineDelimiterWithProgress(this.dto, value);
-                this.extender.MarkDirty();
+                this.cache.SetLineDelimiter(value);
             }
         }
 

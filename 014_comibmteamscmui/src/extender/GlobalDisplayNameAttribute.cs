@@ -2,7 +2,6 @@ using System.Text;
 using System.Windows.Controls.Primitives;
 using System.Windows.Controls;
 using com.ibm.team.scm.ui.resources;
-using com.ibm.team.scm.ui.images;
 
 namespace com.ibm.team.scm.ui.extender
 {

@@ -14,7 +14,7 @@ using com.ibm.team.scm.ui.resources;
 
 namespace com.ibm.team.scm.ui.extender
 {
-	internal class PropertiesGetSetter
+	internal partial class PropertiesGetSetter
 	{
         public static ResourcePropertyChangeResultDTO ChangeLineDelimiterWithProgress(ResourcePropertiesDTO dto, LineDelimiterType delimiter)
         { 

@@ -196,6 +196,7 @@ namespace com.ibm.team.filesystem.client
                 statusHandler(this, new SyncStatusEventArgs(paths));
             }
             SyncEventsMediator.DefaultInstance.OnSyncStatusChanged(this, paths);
+            SyncEventsMediator.DefaultInstance.OnLoadedComponentsChanged(this, GetLoadedComponents());
         }
 
         /// <summary>
@@ -573,6 +574,28 @@ namespace com.ibm.team.filesystem.client
             if (handler != null)
             {
                 handler(sender, new SyncStatusEventArgs(resourcePaths));
+            }
+        }
+
+        public class LoadedComponentsEventArgs : EventArgs
+        {
+            public LoadedComponentsEventArgs(List<LoadedComponent> loadedComponents) { LoadedComponents = loadedComponents; }
+            public List<LoadedComponent> LoadedComponents { get; private set; }
+        }
+
+        public delegate void LoadedComponentsHandler(object sender, LoadedComponentsEventArgs e);
+
+        public event LoadedComponentsHandler LoadedComponentsEvent;
+
+        /// <summary>
+        /// The components now loaded in the sandbox, after a load or unload.
+        /// </summary>
+        public void OnLoadedComponentsChanged(object sender, List<LoadedComponent> loadedComponents)
+        {
+            LoadedComponentsHandler handler = LoadedComponentsEvent;
+            if (handler != null)
+            {
+                handler(sender, new LoadedComponentsEventArgs(loadedComponents));
             }
         }
     }

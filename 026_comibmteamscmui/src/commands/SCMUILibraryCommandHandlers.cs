@@ -10,8 +10,6 @@ using com.ibm.team.foundation.ui.handlers;
 using com.ibm.team.process.common;
 
 using com.ibm.team.repository.common;
-using com.ibm.team.repository.common.model;
-using com.ibm.team.repository.common.web;
 using com.ibm.team.repository.dtos;
 
 
@@ -20,22 +18,14 @@ using com.ibm.team.scm.ui.handlers;
 using com.ibm.team.scm.ui.operations;
 using com.ibm.team.scm.ui.util;
 using com.ibm.team.scm.ui.wizards.newrepositoryworkspace;
-using com.ibm.team.scm.ui.wizards.updateworkspace;
-using com.ibm.team.scm.ui.wizards.newstream;
 using com.ibm.team.scm.ui.editors.workspace;
 using com.ibm.team.scm.common;
-using com.ibm.team.scm.common.operations;
 using com.ibm.team.scm.common.wrappers;
 using com.ibm.team.foundation.ui.wizards;
 using com.ibm.team.foundation.ui.editors;
 using com.ibm.team.scm.common.events;
 
-using com.ibm.team.scm.Service.dtos;
 using com.ibm.team.scm.ui.resources;
-using com.ibm.team.foundation.ui.viewers;
-using com.ibm.team.foundation.ui.controls.propertyview;
-using com.ibm.team.scm.common.dto;
-using com.ibm.team.scm.ui.wizards.newworkspace;
 
 namespace com.ibm.team.scm.ui.commands
 {

@@ -6,7 +6,6 @@ using com.ibm.team.scm.client;
 using com.ibm.team.foundation.core.io;
 using com.ibm.team.foundation.ui;
 using com.ibm.team.foundation.ui.wpf;
-using com.ibm.team.scm.core;
 using com.ibm.team.foundation.ui.dialogs;
 using com.ibm.team.scm.ui.resources;
 

@@ -5,7 +5,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using com.ibm.team.foundation.core;
-using com.ibm.team.foundation.core.expression;
 using com.ibm.team.foundation.core.operationrunner;
 using com.ibm.team.foundation.ui;
 using com.ibm.team.foundation.ui.handlers;
@@ -16,21 +15,18 @@ using com.ibm.team.repository.client;
 using com.ibm.team.repository.common;
 using com.ibm.team.repository.common.exception;
 using com.ibm.team.scm.client;
-using com.ibm.team.scm.rich.rest.client;
 using com.ibm.team.scm.rich.rest.dto;
 using com.ibm.team.scm.ui.commands;
-using com.ibm.team.scm.ui.contributions;
 using com.ibm.team.scm.ui.dialogs;
-using com.ibm.team.scm.ui.rest.data;
 using com.ibm.team.scm.ui.itemssources.filebrowser;
 using com.ibm.team.scm.ui.resources;
-using com.ibm.team.foundation.ui.ctxhlp;
 using com.ibm.team.RTC.NET.diagnostic;
 using com.ibm.team.filesystem.client;
 using com.ibm.team.scm.common.rest;
 using com.ibm.team.filesystem.client.rest.parameters;
 using System.Windows.Controls.Primitives;
 using System;
+using com.ibm.team.scm.ui.util;
 
 namespace com.ibm.team.scm.ui.handlers
 {

@@ -9,7 +9,6 @@ namespace com.ibm.team.scm.ui.handlers
     using com.ibm.team.scm;
     using com.ibm.team.scm.ui.wizards.addcomponent;
     using com.ibm.team.foundation.ui.wizards;
-    using com.ibm.team.scm.viewsLib.wc;
     using com.ibm.team.scm.ui.commands;
     using com.ibm.team.scm.common;
     using com.ibm.team.scm.ui.resources;

@@ -3,7 +3,6 @@ using com.ibm.team.filesystem.rest.client.sync;
 using com.ibm.team.scm.common;
 using com.ibm.team.scm.ui.wizards;
 using com.ibm.team.repository.common;
-using com.ibm.team.repository.common.service;
 using System;
 
 namespace com.ibm.team.scm.ui.handlers

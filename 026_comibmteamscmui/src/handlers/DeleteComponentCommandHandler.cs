@@ -19,27 +19,18 @@ using com.ibm.team.repository.common.exception;
 
 using com.ibm.team.scm;
 using com.ibm.team.scm.common;
-using com.ibm.team.scm.common.client;
 using com.ibm.team.scm.common.events;
 using com.ibm.team.scm.ui.resources;
 using com.ibm.team.scm.ui.util;
-using com.ibm.team.scm.ui.events;
 using com.ibm.team.scm.ui.commands;
 using com.ibm.team.scm.service.cli;
 
 namespace com.ibm.team.scm.ui.handlers
 {
-	internal class DeleteComponentCommandHandler
+	internal class DeleteComponentCommandHandler : RemoveComponentFunctions
 	{
-        DependencyObject parent;
-
-        int numberOfSelectedComponents;
-        int numberOfComponentsPendingChanges;
-        int numberOfComponentsOutgoingChanges;
-
-		public DeleteComponentCommandHandler(TreeView parentUI)
+		public DeleteComponentCommandHandler(TreeView parentUI) : base(parentUI)
 		{
-            parent = parentUI;
 		}
 
         public void CmdCanExecute_DeleteComponent(Object sender, System.Windows.Input.CanExecuteRoutedEventArgs e)
@@ -222,12 +213,36 @@ namespace com.ibm.team.scm.ui.handlers
         	e.Handled = true;
         }
 
+	}
+
+	/// <summary>
+	/// What the delete and remove component handlers share: the counts of the selection, the
+	/// confirmations, and the unload, remove and delete operations.
+	/// </summary>
+	public class RemoveComponentFunctions
+	{
+        protected DependencyObject parent;
+
+        protected int numberOfSelectedComponents;
+        protected int numberOfComponentsPendingChanges;
+        protected int numberOfComponentsOutgoingChanges;
+
+        /// <summary>
+        /// The warning shown with the confirmation when a loaded component is to be removed.
+        /// </summary>
+        protected string RemoveLoadedComponentMessage = SCMUILibraryResources.UNLOAD_REMOVE_COMPONENT_MESSAGE;
+
+        public RemoveComponentFunctions(TreeView parentUI)
+        {
+            parent = parentUI;
+        }
+
         /// <summary>
         /// Prepares the message to show at the delete component confirmation dialog
         /// </summary>
         /// <param name="tree">Tree holding the selected components</param>
         /// <returns>String</returns>
-        private string CreateComponentRemoveMessage(CustomTreeView tree)
+        protected string CreateComponentRemoveMessage(CustomTreeView tree)
         {
             // The generic message is kept for a single component when the tree's selected item is
             // not a component, or when its parent has no name.
@@ -277,7 +292,7 @@ namespace com.ibm.team.scm.ui.handlers
 		/**
 		 * Unload a component, then delete it.
 		 */
-		void UnloadAndDeleteComponent(string sandboxFolder, ComponentWorkingCopy componentWC)
+		protected void UnloadAndDeleteComponent(string sandboxFolder, ComponentWorkingCopy componentWC)
 		{
             // get the workspace
             Workspace workspace = componentWC.Parent;
@@ -411,7 +426,7 @@ namespace com.ibm.team.scm.ui.handlers
         /// <summary>
         /// Deletes multiple components at once
         /// </summary>
-        void DeleteAllComponents(List<ComponentWorkingCopy> componentWCs)
+        protected void DeleteAllComponents(List<ComponentWorkingCopy> componentWCs)
         {
             // Returns early on an empty list, so the componentWCs[0] lookups below always have an
             // element.
@@ -493,7 +508,7 @@ namespace com.ibm.team.scm.ui.handlers
         /// <param name="workspace">Workspace working copy</param>
         /// <returns>TRUE the component is loaded.
         /// FALSE otherwise</returns>
-        Boolean NeedToUnloadComponent(WorkspaceWorkingCopy workspace, ComponentWorkingCopy component)
+        protected Boolean NeedToUnloadComponent(WorkspaceWorkingCopy workspace, ComponentWorkingCopy component)
         {
             // look up the loaded components in the sync cache
             List<SyncCache.LoadedComponent> loadedComponents = SyncCache.Instance.GetLoadedComponents();
@@ -516,7 +531,7 @@ namespace com.ibm.team.scm.ui.handlers
         /// </summary>
         /// <returns>True if Delete should proceed,
         /// False if it should be cancelled</returns>
-        bool ConfirmLoseUnresolvedChanges()
+        protected bool ConfirmLoseUnresolvedChanges()
         {
             string message = SCMUILibraryResources.CONFIRM_DELETE_COMPONENT_PENDING_CHANEGS;
             // With several components selected, the text says whether some or all of them have
@@ -534,7 +549,7 @@ namespace com.ibm.team.scm.ui.handlers
         /// </summary>
         /// <returns>True if Delete should proceed,
         /// False if it should be cancelled</returns>
-        bool ConfirmLoseOutgoingChanges()
+        protected bool ConfirmLoseOutgoingChanges()
         {
             string message = SCMUILibraryResources.CONFIRM_DELETE_COMPONENT_OUTGOING_CHANGES;
             // Same rule as for unresolved changes: fewer components with outgoing changes than
@@ -571,13 +586,13 @@ namespace com.ibm.team.scm.ui.handlers
         /// The question comes from CreateComponentRemoveMessage, and the unload warning is added to
         /// the dialog as separate content. Only the Yes button confirms.
         /// </summary>
-        bool ConfirmUnloadAndDeleteComponent(CustomTreeView parentControl)
+        protected bool ConfirmUnloadAndDeleteComponent(CustomTreeView parentControl)
         {
             string message = CreateComponentRemoveMessage(parentControl);
             BasicMessageDialog dialog = new BasicMessageDialog(parentControl, SCMUILibraryResources.CONFIRM_DELETE_TITLE, message, SystemIcons.Question, BasicMessageDialog.Yes_No, MessageBoxResult.No);
 
             DialogContent dialogContent = new DialogContent();
-            dialog.SetDialogContent(dialogContent.CreateDialogContent(SCMUILibraryResources.UNLOAD_REMOVE_COMPONENT_MESSAGE));
+            dialog.SetDialogContent(dialogContent.CreateDialogContent(RemoveLoadedComponentMessage));
 
             WPFUtil.ShowModalDialog(dialog);
 

@@ -13,14 +13,12 @@ using com.ibm.team.repository;
 using com.ibm.team.repository.client;
 using com.ibm.team.repository.common;
 using com.ibm.team.scm.common;
-using com.ibm.team.scm.ui.actions;
 using com.ibm.team.scm.ui.commands;
 using com.ibm.team.scm.ui.dialogs;
 using com.ibm.team.scm.ui.resources;
 using com.ibm.team.scm.ui.usercontrols.workspacestreampicker;
 using com.ibm.team.scm.ui.util;
 using com.ibm.team.filesystem.client;
-using com.ibm.team.scm.common.dto;
 using com.ibm.team.scm.common.events;
 
 namespace com.ibm.team.scm.ui.handlers

@@ -5,7 +5,6 @@ using com.ibm.team.scm.common.wrappers;
 using com.ibm.team.scm.ui.commands;
 using com.ibm.team.scm.ui.resources;
 using com.ibm.team.scm.ui.wizards.newrepositoryworkspace;
-using com.ibm.team.scm.ui.wizards.newstream;
 using System.Windows.Input;
 using com.ibm.team.repository.common;
 using com.ibm.team.repository.client.internalimpl;

@@ -4,8 +4,8 @@ using com.ibm.team.repository.client;
 using com.ibm.team.scm.common.wrappers;
 using com.ibm.team.scm.ui.dialogs;
 using com.ibm.team.scm.ui.itemssources.filebrowser;
-using com.ibm.team.scm.ui.rest.data;
 using System.Windows;
+using RepositoryItemType = com.ibm.team.scm.ui.filebrowser.RepositoryItemType;
 
 namespace com.ibm.team.scm.ui.handlers
 {

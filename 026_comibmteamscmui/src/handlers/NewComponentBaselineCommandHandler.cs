@@ -7,10 +7,7 @@ using System.Windows.Input;
 
 using com.ibm.team.filesystem.client;
 using com.ibm.team.filesystem.client.dilemma;
-using com.ibm.team.filesystem.client.resources;
-using com.ibm.team.filesystem.client.rest.exceptions;
 using com.ibm.team.filesystem.client.rest.parameters;
-using com.ibm.team.filesystem.client.serviceimpl;
 using com.ibm.team.filesystem.rest.client.workspace;
 using com.ibm.team.foundation.core.operationrunner;
 using com.ibm.team.foundation.ui;

@@ -18,6 +18,7 @@ using com.ibm.team.scm.ui.editors.workspace;
 using com.ibm.team.scm.ui.editors;
 using com.ibm.team.repository.common.exception;
 using System;
+using com.ibm.team.scm.ui.util;
 
 namespace com.ibm.team.scm.ui.handlers
 {

@@ -1,7 +1,6 @@
 using com.ibm.team.foundation.core.operationrunner;
 using com.ibm.team.foundation.ui.handlers;
 using com.ibm.team.scm.client;
-using com.ibm.team.scm.common.dto;
 using com.ibm.team.scm.ui.commands;
 using com.ibm.team.scm.ui.resources;
 using com.ibm.team.scm.ui.usercontrols.filebrowser;

@@ -1,8 +1,6 @@
 using System;
 
 using com.ibm.team.filesystem.client;
-using com.ibm.team.filesystem.common.agent;
-using com.ibm.team.filesystem.common.agent.dto;
 using com.ibm.team.process.common;
 using com.ibm.team.repository.common;
 using com.ibm.team.scm.common;

@@ -1,6 +1,5 @@
 using System;
 using System.ComponentModel;
-using com.ibm.team.repository.service.teamarea;
 using com.ibm.team.repository.client;
 using com.ibm.team.repository.client.internalimpl;
 using com.ibm.team.scm.common;

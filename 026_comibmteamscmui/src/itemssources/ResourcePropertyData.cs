@@ -5,7 +5,6 @@ using System.Windows;
 using com.ibm.team.filesystem.client;
 using com.ibm.team.filesystem.rest.client.resource;
 using com.ibm.team.filesystem.rest.client.sync;
-using com.ibm.team.filesystem.rest.contributed.resource;
 using com.ibm.team.foundation.core;
 using com.ibm.team.foundation.core.operationrunner;
 using com.ibm.team.foundation.dtos;

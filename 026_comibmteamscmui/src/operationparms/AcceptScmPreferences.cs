@@ -1,4 +1,3 @@
-using com.ibm.team.scm.ui.dilemmas;
 
 namespace com.ibm.team.scm.ui.operationparms
 {

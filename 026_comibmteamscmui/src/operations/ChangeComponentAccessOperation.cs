@@ -4,7 +4,6 @@ using com.ibm.team.foundation.core.operationrunner;
 using com.ibm.team.repository.common;
 using com.ibm.team.scm.client;
 using com.ibm.team.scm.common;
-using com.ibm.team.scm.common.dto;
 using com.ibm.team.scm.ui.resources;
 #pragma warning disable 1591
 

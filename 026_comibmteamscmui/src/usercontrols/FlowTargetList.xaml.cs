@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Controls;
 using com.ibm.team.scm.common;
-using com.ibm.team.scm.ui.dao;
 using com.ibm.team.scm.ui.dialogs;
 using System;
 using com.ibm.team.scm.ui.itemssources;
@@ -16,7 +15,6 @@ using System.Linq;
 using com.ibm.team.filesystem.common;
 using com.ibm.team.foundation.ui.wpf;
 using com.ibm.team.scm.ui.usercontrols.workspacestreampicker;
-using com.ibm.team.scm.ui.controls.Filters.FilterItems;
 using com.ibm.team.scm.rest.dto;
 using com.ibm.team.repository.common.events;
 

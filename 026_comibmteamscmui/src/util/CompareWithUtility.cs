@@ -17,7 +17,6 @@ using com.ibm.team.process.ui.authentication;
 using com.ibm.team.RTC.NET.diagnostic;
 using com.ibm.team.scm.ui.itemssources;
 using com.ibm.team.scm.ui.resources;
-using com.ibm.team.scm.ui.wizards.remotefileselectionwizard;
 using System.Windows.Media;
 
 namespace com.ibm.team.scm.ui.util

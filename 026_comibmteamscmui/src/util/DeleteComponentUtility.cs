@@ -1,6 +1,5 @@
 using System.Windows;
 using com.ibm.team.scm.ui.resources;
-using com.ibm.team.@internal.platform.util;
 using com.ibm.team.repository.common;
 using com.ibm.team.repository.common.util;
 using com.ibm.team.repository.client.internalimpl;

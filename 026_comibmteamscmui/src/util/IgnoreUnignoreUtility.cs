@@ -10,7 +10,6 @@ using com.ibm.team.foundation.ui.wpf;
 using com.ibm.team.foundation.ui.operationrunner;
 using com.ibm.team.foundation.core.operationrunner;
 using com.ibm.team.filesystem.rest.client.resource;
-using com.ibm.team.filesystem.rest.client.ignores;
 using com.ibm.team.foundation.ui;
 using com.ibm.team.filesystem.client;
 using com.ibm.team.filesystem.common.exceptions;
@@ -18,6 +17,7 @@ using com.ibm.team.foundation.core.io;
 using com.ibm.team.foundation.core;
 using com.ibm.team.process.ui.authentication;
 using com.ibm.team.repository.common;
+using com.ibm.team.scm.common;
 
 namespace com.ibm.team.scm.ui.util
 {

@@ -1,11 +1,9 @@
 using System;
 using com.ibm.team.filesystem.client;
-using com.ibm.team.filesystem.client.wrappers;
 using com.ibm.team.filesystem.common;
 using com.ibm.team.filesystem.rest.client.resource;
 using com.ibm.team.filesystem.ui;
 using com.ibm.team.foundation.core.operationrunner;
-using com.ibm.team.foundation.core.transport;
 using com.ibm.team.foundation.ui;
 using com.ibm.team.foundation.ui.operationrunner;
 using com.ibm.team.foundation.ui.wizards;
@@ -18,13 +16,10 @@ using com.ibm.team.scm.ui.dialogs;
 using com.ibm.team.scm.ui.handlers;
 using com.ibm.team.scm.ui.resources;
 using com.ibm.team.scm.ui.wizards.newrepositoryworkspace;
-using com.ibm.team.scm.ui.wizards.newstream;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Threading;
 using System.Collections.Generic;
-using delegates;
-using com.ibm.team.foundation.ui.forms;
 
 namespace com.ibm.team.scm.ui.util
 {

@@ -10,9 +10,7 @@ namespace com.ibm.team.scm.ui.util {
 	using com.ibm.team.repository.client.internalimpl;
 	using com.ibm.team.repository.common;
 
-	using com.ibm.team.scm.client.@internal;
 	using com.ibm.team.scm.ui.resources;
-	using com.ibm.team.scm.ui.welcome.loading;
 
 	using com.ibm.team.filesystem.client;
 

@@ -7,7 +7,6 @@ using com.ibm.team.process.ui.authentication;
 using com.ibm.team.repository.common;
 using com.ibm.team.repository.common.util;
 using com.ibm.team.scm.common;
-using com.ibm.teamstudio.core.preferences.path;
 
 namespace com.ibm.team.scm.ui.util
 {

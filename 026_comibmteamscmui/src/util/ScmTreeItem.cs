@@ -7,7 +7,6 @@ namespace com.ibm.team.scm.ui.util {
 
 	using com.ibm.team.foundation.ui;
 	using com.ibm.team.scm.ui.resources;
-	using com.ibm.team.repository.client.util;
 	using com.ibm.team.repository.client;
 	using com.ibm.team.repository.client.internalimpl;
 	using com.ibm.team.repository;

@@ -8,15 +8,12 @@ namespace com.ibm.team.scm.ui.util {
 	using com.ibm.team.foundation.ui;
 	using com.ibm.team.repository.common;
 	using com.ibm.team.filesystem.client;
-	using com.ibm.team.scm.common.dto;
 	using com.ibm.team.foundation.ui.wpf;
 	using com.ibm.team.repository;
 
 
-	using UiUtils;
 	using System.Windows;
 	using System.Runtime;
-	using com.ibm.team.repository.client.util;
 	using com.ibm.team.repository.client;
 	using System.Windows.Controls;
 	using com.ibm.team.scm.ui.dialogs;

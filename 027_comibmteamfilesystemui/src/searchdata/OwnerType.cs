@@ -1,5 +1,4 @@
 using com.ibm.team.filesystem.ui;
-using com.ibm.team.filesystem.ui.core;
 using com.ibm.team.foundation.ui;
 using com.ibm.team.foundation.ui.handlers;
 using com.ibm.team.process.common;

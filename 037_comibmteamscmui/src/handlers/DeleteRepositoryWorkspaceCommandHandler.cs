@@ -11,8 +11,8 @@ using com.ibm.team.scm.common;
 using com.ibm.team.scm.ui.commands;
 using com.ibm.team.scm.ui.operations;
 using com.ibm.team.scm.ui.util;
-using com.ibm.team.scm.ui.wpf;
 using com.ibm.team.scm.ui.resources;
+using com.ibm.team.scm.service.cli;
 
 namespace com.ibm.team.scm.ui.handlers
 {

@@ -2,6 +2,7 @@ using com.ibm.team.foundation.core.operationrunner;
 using com.ibm.team.foundation.core.wrappers;
 using com.ibm.team.repository.common;
 using com.ibm.team.scm.common.wrappers;
+using RepositoryItemType = com.ibm.team.scm.ui.filebrowser.RepositoryItemType;
 
 namespace com.ibm.team.scm.ui.itemssources.filebrowser
 {

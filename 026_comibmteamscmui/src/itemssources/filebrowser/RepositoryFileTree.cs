@@ -1,4 +1,3 @@
-using com.ibm.team.foundation.ui.ctxhlp;
 
 using System;
 using System.Collections.ObjectModel;
@@ -6,6 +5,7 @@ using System.Diagnostics;
 using System.Windows;
 using com.ibm.team.scm.ui.resources;
 using com.ibm.team.RTC.NET.diagnostic;
+using RepositoryItemType = com.ibm.team.scm.ui.filebrowser.RepositoryItemType;
 
 namespace com.ibm.team.scm.ui.itemssources.filebrowser
 {

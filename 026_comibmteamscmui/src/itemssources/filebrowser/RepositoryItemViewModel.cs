@@ -7,7 +7,6 @@ using com.ibm.team.foundation.core.operationrunner;
 using com.ibm.team.foundation.core.wrappers;
 using com.ibm.team.repository.client;
 using com.ibm.team.repository.common;
-using com.ibm.team.repository.common.client;
 using com.ibm.team.repository.dtos;
 using com.ibm.team.scm;
 using com.ibm.team.scm.client;
@@ -18,6 +17,7 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.Runtime.CompilerServices;
+using RepositoryItemType = com.ibm.team.scm.ui.filebrowser.RepositoryItemType;
 
 namespace com.ibm.team.scm.ui.itemssources.filebrowser
 {

@@ -14,7 +14,6 @@ using com.ibm.team.foundation.ui;
 using com.ibm.team.process.ui.internalimpl;
 using com.ibm.team.repository;
 using com.ibm.team.scm.ui.resources;
-using com.ibm.team.scm.ui.client.teamartifact;
 using com.ibm.team.RTC.NET.diagnostic;
 
 namespace com.ibm.team.scm.ui.teamartifact.stream

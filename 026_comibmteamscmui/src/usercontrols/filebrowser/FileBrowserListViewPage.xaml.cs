@@ -18,20 +18,18 @@ using com.ibm.team.foundation.ui.registry;
 using com.ibm.team.foundation.ui.operationrunner;
 using com.ibm.team.foundation.core.operationrunner;
 using com.ibm.team.foundation.core.wrappers;
-using com.ibm.team.foundation.cs.client;
 
 using System.Windows.Controls;
 using System.Windows;
 using com.ibm.team.scm.ui.handlers;
 using com.ibm.team.scm.ui.resources;
-using com.ibm.team.scm.ui.diff;
 using com.ibm.team.scm.ui.itemssources.filebrowser;
-using com.ibm.team.scm.ui.usercontrols.repositorybrowser;
 using System.Diagnostics;
 using com.ibm.team.scm.common.exceptions;
 using com.ibm.team.scm.ui.util;
 using com.ibm.team.scm.client;
 using com.ibm.team.RTC.NET.diagnostic;
+using RepositoryItemType = com.ibm.team.scm.ui.filebrowser.RepositoryItemType;
 
 namespace com.ibm.team.scm.ui.usercontrols.filebrowser
 {

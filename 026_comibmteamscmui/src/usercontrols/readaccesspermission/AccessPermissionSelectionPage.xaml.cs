@@ -8,7 +8,6 @@ using com.ibm.team.repository.client.internalimpl;
 using com.ibm.team.repository.common;
 using com.ibm.team.scm.ui.dialogs;
 using com.ibm.team.scm.ui.resources;
-using com.ibm.team.vs.@internal.service.dto;
 using com.ibm.team.scm.ui.util;
 using com.ibm.team.process.ui.dialogs;
 using com.ibm.team.foundation.ui.wpf;

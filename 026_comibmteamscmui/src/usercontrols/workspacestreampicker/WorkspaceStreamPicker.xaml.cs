@@ -11,7 +11,6 @@ using com.ibm.team.scm.common.wrappers;
 using com.ibm.team.repository.client;
 using com.ibm.team.repository.common;
 using com.ibm.team.scm.common;
-using com.ibm.team.repository.client.login.ui;
 using com.ibm.team.foundation.ui.operationrunner;
 using com.ibm.team.foundation.core.operationrunner;
 using com.ibm.team.scm.client;
@@ -24,7 +23,6 @@ using com.ibm.team.RTC.NET.diagnostic;
 using System.Diagnostics;
 using System.Windows.Controls.Primitives;
 using com.ibm.team.foundation.common;
-using com.ibm.team.foundation.core.operationrunner.async;
 
 
 namespace com.ibm.team.scm.ui.usercontrols.workspacestreampicker

@@ -4,7 +4,6 @@ using com.ibm.team.repository.common;
 using com.ibm.team.scm.client;
 using com.ibm.team.scm.common;
 using com.ibm.team.filesystem.client.registry;
-using com.ibm.team.scm.common.dto;
 using com.ibm.team.scm.common.wrappers;
 using System;
 using System.Collections.Generic;

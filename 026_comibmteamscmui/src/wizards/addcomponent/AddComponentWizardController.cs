@@ -50,53 +50,53 @@ namespace com.ibm.team.scm.ui.wizards.addcomponent
         /// </summary>
         public override Page CreateNextPage(Page currentPage)
         {
-            if (currentPage is SelectionWizard_Page1)
+            if (currentPage is AddComponent_Page1)
             {
                 if (data.SelectBaselineAsSource)
                 {
                     if (!data.ReplaceComponent)
                     {
-                        return new SelectionWizard_Page2_1(this);
+                        return new AddComponent_Page2_1(this);
                     }
                     else
                     {
-                        return new SelectionWizard_Page2_1_1(this);
+                        return new AddComponent_Page2_1_1(this);
                     }
                 }
                 else
                 {
                     if (data.ReplaceComponent)
                     {
-                        return new SelectionWizard_Page2_2(this, new ComponentInWorkspaceValidator(this));
+                        return new AddComponent_Page2_2(this, new ComponentInWorkspaceValidator(this));
                     }
                     else
                     {
-                        return new SelectionWizard_Page2_2(this);
+                        return new AddComponent_Page2_2(this);
                     }
                 }
             }
-            else if (currentPage is SelectionWizard_Page2_1)
+            else if (currentPage is AddComponent_Page2_1)
             {
-                return new SelectionWizard_Page2_1_1(this);
+                return new AddComponent_Page2_1_1(this);
             }
-            else if (currentPage is SelectionWizard_Page2_2)
+            else if (currentPage is AddComponent_Page2_2)
             {
                 if (data.SelectBaselineSetAsSource)
                 {
                     if (!data.ReplaceComponent)
                     {
-                        return new SelectionWizard_Page2_2_2(this);
+                        return new AddComponent_Page2_2_2(this);
                     }
                     else
                     {
-                        return new SelectionWizard_Page2_2_2(this, new ComponentInSnapshotValidator(this));
+                        return new AddComponent_Page2_2_2(this, new ComponentInSnapshotValidator(this));
                     }
                 }
                 else
                 {
                     if (!data.ReplaceComponent)
                     {
-                        return new SelectionWizard_Page2_2_1(this);
+                        return new AddComponent_Page2_2_1(this);
                     }
                 }
             }

@@ -3,6 +3,7 @@ using System.Windows;
 
 using System.Windows.Controls;
 using com.ibm.team.foundation.ui.wizards;
+using com.ibm.team.scm.ui.wizards.selectionwizard;
 
 namespace com.ibm.team.scm.ui.wizards.addcomponent
 {
@@ -15,7 +16,7 @@ namespace com.ibm.team.scm.ui.wizards.addcomponent
 		private AddComponentWizardData data;
 
 		// CONSTRUCTOR
-		public AddComponent_Page1(AddComponentWizardController controller)
+		public AddComponent_Page1(SelectionWizardController controller)
 		{
 			// The controller must be assigned first, because the wizard data is read from it on
 			// the next line.

@@ -15,6 +15,7 @@ using com.ibm.team.scm.ui.itemssources;
 using com.ibm.team.scm.ui.resources;
 using com.ibm.team.scm.ui.wizards;
 using com.ibm.team.foundation.ui.wizards;
+using com.ibm.team.scm.ui.wizards.selectionwizard;
 using com.ibm.team.scm.rich.rest.dto;
 
 namespace com.ibm.team.scm.ui.wizards.addcomponent
@@ -26,7 +27,7 @@ namespace com.ibm.team.scm.ui.wizards.addcomponent
     {
         private AddComponentWizardData data;
 
-        public AddComponent_Page2_1(AddComponentWizardController controller) : base()
+        public AddComponent_Page2_1(SelectionWizardController controller) : base()
         {
             this.Controller = controller;
             this.data = this.Controller.WizardData as AddComponentWizardData;
@@ -152,7 +153,7 @@ namespace com.ibm.team.scm.ui.wizards.addcomponent
                 foreach (ScmComponent c in components)
                 {
                     bool found = false;
-                    ListBox_ComponentWithOwnerItem workingCopy = new ListBox_ComponentWithOwnerItem(c.ItemId, c.Name);
+                    itemssources.ListBox_ComponentWithOwnerItem workingCopy = new itemssources.ListBox_ComponentWithOwnerItem(c.ItemId, c.Name);
                     foreach(ComponentOwnerWorkingCopy pa in this.processAreaOwners)
                     {
                         // If several entries share the ID, the last one wins.
@@ -191,7 +192,7 @@ namespace com.ibm.team.scm.ui.wizards.addcomponent
             // Selection is single. Next is enabled only when the selected item is a
             // ListBox_ComponentWithOwnerItem. Clearing the selection sets the stored component to
             // null and disables Next.
-            data.SelectedComponentForBaseline = ListBox_Components.SelectedItem as ListBox_ComponentWithOwnerItem;
+            data.SelectedComponentForBaseline = ListBox_Components.SelectedItem as itemssources.ListBox_ComponentWithOwnerItem;
             
             if (data.SelectedComponentForBaseline != null)
                 ButtonPanel.EnableNextButton = true;

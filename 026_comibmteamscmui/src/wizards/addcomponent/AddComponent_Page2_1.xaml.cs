@@ -7,6 +7,7 @@ using com.ibm.team.filesystem.client;
 using com.ibm.team.filesystem.rest.client.sync;
 using com.ibm.team.foundation.ui;
 using com.ibm.team.foundation.ui.wizards;
+using com.ibm.team.scm.ui.wizards.selectionwizard;
 using com.ibm.team.foundation.ui.operationrunner;
 using com.ibm.team.foundation.core.operationrunner;
 using com.ibm.team.foundation.core;
@@ -26,7 +27,7 @@ namespace com.ibm.team.scm.ui.wizards.addcomponent
     {
 		AddComponentWizardData data;
 
-		public AddComponent_Page2_1_1(AddComponentWizardController controller)
+		public AddComponent_Page2_1_1(SelectionWizardController controller)
         {
             this.Controller = controller as WizardController;
 			data = Controller.WizardData as AddComponentWizardData;

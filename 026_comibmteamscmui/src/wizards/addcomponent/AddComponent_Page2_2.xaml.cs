@@ -6,14 +6,16 @@ using com.ibm.team.filesystem.client;
 using com.ibm.team.scm;
 using com.ibm.team.filesystem.rest.client.sync;
 using com.ibm.team.foundation.ui.wizards;
+using com.ibm.team.scm.ui.wizards.selectionwizard;
 using com.ibm.team.foundation.ui.operationrunner;
 using com.ibm.team.foundation.core.operationrunner;
 using com.ibm.team.scm.ui.resources;
 using com.ibm.team.repository.common;
 using com.ibm.team.foundation.core;
 using com.ibm.team.RTC.NET.diagnostic;
-using com.ibm.team.scm.ui.wizards.openremoteworkspace;
 using com.ibm.team.scm.ui.usercontrols.workspacestreampicker;
+using com.ibm.team.foundation.ui.wpf;
+using com.ibm.team.foundation.ui.dialogs;
 
 namespace com.ibm.team.scm.ui.wizards.addcomponent
 {
@@ -25,8 +27,31 @@ namespace com.ibm.team.scm.ui.wizards.addcomponent
     {
 		AddComponentWizardData data;
 
-		public AddComponent_Page2_2(AddComponentWizardController controller)
+        /// <summary>
+        /// Checks the selection before the wizard goes on; none lets every selection pass.
+        /// </summary>
+        private readonly SelectionWizardGoNextValidator validator;
+
+        private bool SelectionIsValid()
         {
+            if (validator == null)
+            {
+                return true;
+            }
+            validator.SetWizadPageToValidate(this);
+            string errorMessage;
+            if (validator.Validate(out errorMessage))
+            {
+                return true;
+            }
+            WPFUtil.ShowModalDialog(new BasicMessageDialog(Controller.Parent, Controller.DialogTitle, errorMessage,
+                System.Drawing.SystemIcons.Warning, MessageBoxButton.OK, MessageBoxResult.OK));
+            return false;
+        }
+
+		public AddComponent_Page2_2(SelectionWizardController controller, SelectionWizardGoNextValidator validator = null)
+        {
+            this.validator = validator;
             this.Controller = controller as WizardController;
 			data = this.Controller.WizardData as AddComponentWizardData;
             InitializeComponent();
@@ -64,6 +89,13 @@ namespace com.ibm.team.scm.ui.wizards.addcomponent
 			ButtonPanel.EnableNextButton = false;
 		}
 		#endregion
-	} // AddComponent_Page2_2
+	    public override void GoNext()
+        {
+            if (SelectionIsValid())
+            {
+                base.GoNext();
+            }
+        }
+    } // AddComponent_Page2_2
 
 }

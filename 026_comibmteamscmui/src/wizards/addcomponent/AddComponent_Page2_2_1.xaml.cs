@@ -16,6 +16,7 @@ using com.ibm.team.scm.ui.itemssources;
 using com.ibm.team.scm.ui.resources;
 using com.ibm.team.scm.ui.wizards;
 using com.ibm.team.foundation.ui.wizards;
+using com.ibm.team.scm.ui.wizards.selectionwizard;
 
 namespace com.ibm.team.scm.ui.wizards.addcomponent
 {
@@ -26,7 +27,7 @@ namespace com.ibm.team.scm.ui.wizards.addcomponent
     {
         private AddComponentWizardData data;
 
-        public AddComponent_Page2_2_1(AddComponentWizardController controller)
+        public AddComponent_Page2_2_1(SelectionWizardController controller)
             : base()
         {
             this.Controller = controller;

@@ -8,6 +8,7 @@ using System.Windows.Threading;
 using com.ibm.team.filesystem.client;
 using com.ibm.team.filesystem.rest.client.sync;
 using com.ibm.team.foundation.ui.wizards;
+using com.ibm.team.scm.ui.wizards.selectionwizard;
 using com.ibm.team.foundation.ui.operationrunner;
 using com.ibm.team.foundation.core.operationrunner;
 using com.ibm.team.foundation.core;
@@ -19,6 +20,8 @@ using com.ibm.team.scm.common;
 using com.ibm.team.repository.common;
 using com.ibm.team.scm;
 using com.ibm.team.foundation.ui;
+using com.ibm.team.foundation.ui.wpf;
+using com.ibm.team.foundation.ui.dialogs;
 
 namespace com.ibm.team.scm.ui.wizards.addcomponent {
 	/// <summary>
@@ -28,7 +31,30 @@ namespace com.ibm.team.scm.ui.wizards.addcomponent {
 		AddComponentWizardData data;
 		private delegate void UpdateSnapshotSource();
 
-		public AddComponent_Page2_2_2(AddComponentWizardController controller) {
+        /// <summary>
+        /// Checks the selection before the wizard goes on; none lets every selection pass.
+        /// </summary>
+        private readonly SelectionWizardGoNextValidator validator;
+
+        private bool SelectionIsValid()
+        {
+            if (validator == null)
+            {
+                return true;
+            }
+            validator.SetWizadPageToValidate(this);
+            string errorMessage;
+            if (validator.Validate(out errorMessage))
+            {
+                return true;
+            }
+            WPFUtil.ShowModalDialog(new BasicMessageDialog(Controller.Parent, Controller.DialogTitle, errorMessage,
+                System.Drawing.SystemIcons.Warning, MessageBoxButton.OK, MessageBoxResult.OK));
+            return false;
+        }
+
+		public AddComponent_Page2_2_2(SelectionWizardController controller, SelectionWizardGoNextValidator validator = null) {
+            this.validator = validator;
 			Controller = controller as WizardController;
 			data = (controller as WizardController).WizardData as AddComponentWizardData;
 
@@ -130,6 +156,9 @@ namespace com.ibm.team.scm.ui.wizards.addcomponent {
 
 		// CONTROLLER METHODS
 		public override void Finish() {
+			if (!SelectionIsValid()) {
+				return;
+			}
 			OperationRunner<AddComponentWizardData, bool> addComponentRunner =
 			   new OperationRunner<AddComponentWizardData, bool>(
 				   new HiddenProgressViewer()

@@ -1,4 +1,3 @@
-using com.ibm.team.repository.service.teamarea;
 using com.ibm.team.scm.ui.resources;
 
 namespace com.ibm.team.scm.ui.wizards.changeflowtarget

@@ -17,6 +17,7 @@ using com.ibm.team.foundation.ui.operationrunner;
 using com.ibm.team.foundation.ui.util;
 using com.ibm.team.foundation.ui;
 using com.ibm.team.RTC.NET.diagnostic;
+using com.ibm.team.foundation.ui.wizards;
 
 namespace com.ibm.team.scm.ui.wizards.changeflowtarget
 {

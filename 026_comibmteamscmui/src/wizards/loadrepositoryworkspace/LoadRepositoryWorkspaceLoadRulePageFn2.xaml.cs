@@ -8,34 +8,23 @@ namespace com.ibm.team.scm.ui.wizards.loadrepositoryworkspace
     using System.Windows.Navigation;
 	using System.Windows.Forms;
 
-	using com.ibm.team.scm.ui.wpfadapters;
 
 
 	using com.ibm.team.scm.common;
-	using com.ibm.team.scm.common.dto;
-	using com.ibm.team.scm.common.@internal.rest.dto;
-	using com.ibm.team.scm.common.@internal;
 	using com.ibm.team.scm.client;
-	using com.ibm.team.scm.client.@internal;
 
 	using com.ibm.team.repository.common;
-	using com.ibm.team.repository.common.service;
 	using com.ibm.team.repository.client;
-	using com.ibm.team.repository.client.login;
-	using com.ibm.team.repository.client.@internal.login;
 
-	using com.ibm.team.filesystem.client.@internal;
 
 	using com.ibm.team.foundation.common.util;
-	using com.ibm.team.foundation.common.@internal.i18n;
 	using com.ibm.team.foundation.core.io;
-	using com.ibm.team.foundation.core.util;
 	using com.ibm.team.foundation.core.operationrunner;
 	using com.ibm.team.foundation.ui;
-	using com.ibm.team.foundation.ui.rcp;
 	using com.ibm.team.foundation.ui.wpf;
 
     using com.ibm.team.scm.ui.resources;
+    using com.ibm.team.foundation.ui.wizards;
 
     /// <summary>
     /// Interaction logic for LoadRepositoryWorkspaceLoadRulePageFn2.xaml

@@ -11,6 +11,7 @@ using Label = System.Windows.Controls.Label;
 using RadioButton = System.Windows.Controls.RadioButton;
 using Resources = com.ibm.team.scm.ui.resources.SCMUILibraryResources;
 using MessageBox = System.Windows.MessageBox;
+using com.ibm.team.foundation.ui.wizards;
 
 namespace com.ibm.team.scm.ui.wizards.loadrepositoryworkspace {
 	public partial class LoadRepositoryWorkspacePageFn1 : Page {

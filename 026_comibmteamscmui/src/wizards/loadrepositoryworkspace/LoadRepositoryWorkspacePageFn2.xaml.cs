@@ -18,6 +18,7 @@ using com.ibm.team.foundation.core.operationrunner;
 using com.ibm.team.foundation.ui;
 using com.ibm.team.filesystem.client;
 using com.ibm.team.RTC.NET.diagnostic;
+using com.ibm.team.foundation.ui.wizards;
 
 namespace com.ibm.team.scm.ui.wizards.loadrepositoryworkspace
 {

@@ -5,6 +5,7 @@ using System.Windows.Media.Animation;
 using System.Windows.Navigation;
 using com.ibm.team.scm.ui;
 using com.ibm.team.scm.ui.usercontrols;
+using com.ibm.team.foundation.ui.wizards;
 
 namespace com.ibm.team.scm.ui.wizards.loadrepositoryworkspace
 {

@@ -7,7 +7,6 @@ using System.Windows;
 using System.Windows.Documents;
 
 using com.ibm.team.filesystem.client;
-using com.ibm.team.foundation.common.text;
 using com.ibm.team.foundation.core.exception;
 using com.ibm.team.foundation.core.operationrunner;
 using com.ibm.team.foundation.core.status;
@@ -15,7 +14,6 @@ using com.ibm.team.foundation.ui;
 using com.ibm.team.foundation.ui.operationrunner;
 using com.ibm.team.foundation.ui.wpf;
 using com.ibm.team.filesystem.rest.client.core;
-using com.ibm.team.filesystem.rest.client.load;
 using com.ibm.team.filesystem.rest.client.sync;
 using com.ibm.team.RTC.NET.diagnostic;
 using com.ibm.team.scm.common;

@@ -1,7 +1,5 @@
 using com.ibm.team.filesystem.client.registry;
 using com.ibm.team.filesystem.rest.client.core;
-using com.ibm.team.filesystem.rest.client.load;
-using com.ibm.team.foundation.client;
 using com.ibm.team.foundation.common;
 using com.ibm.team.foundation.common.util;
 using com.ibm.team.foundation.core.io;
@@ -16,8 +14,6 @@ using com.ibm.team.scm.common;
 using com.ibm.team.scm.common.wrappers;
 using com.ibm.team.scm.rest.dto;
 using com.ibm.team.scm.ui.resources;
-using com.ibm.team.scm.ui.workitem;
-using com.ibm.team.workitem.common.exception;
 using System;
 using System.Collections.Generic;
 using System.Drawing;
@@ -29,22 +25,16 @@ using Page = System.Windows.Controls.Page;
 using com.ibm.team.filesystem.client;
 using com.ibm.team.filesystem.common.wrappers;
 using com.ibm.team.filesystem.common.events;
-using com.ibm.team.filesystem.client.util;
-using com.ibm.team.foundation.core.util;
 using System.Xml.Schema;
-using com.ibm.team.filesystem.cli.core;
-using com.ibm.team.repository.service.util;
 using com.ibm.team.scm.service;
 using com.ibm.team.repository.client;
 using com.ibm.team.repository.service;
-using com.ibm.team.filesystem.client.@internal;
-using com.ibm.team.filesystem.client.@internal.sharing;
-using com.ibm.team.scm.service.@internal;
 using System.Security.Cryptography;
+using com.ibm.team.foundation.ui.wizards;
 
 namespace com.ibm.team.scm.ui.wizards.loadrepositoryworkspace
 {
-    public class LoadWizardData : WizardData
+    public class LoadWizardData : WizardControllerWithOperationRunner
     {
         /// <summary>
         /// Chosen when the wizard is built and set into LoadOperation. It decides which pages are
@@ -58,7 +48,9 @@ namespace com.ibm.team.scm.ui.wizards.loadrepositoryworkspace
             LOAD_AS,
             TRACK_STREAM,
             LOAD_USING_LOADRULE,
-            BROWSE_FOLDERS_LOAD
+            BROWSE_FOLDERS_LOAD,
+            // The load that the load command starts: the components that the wizard shows.
+            DEFAULT = COMPONENT_LOAD
         }
 
         private readonly ITeamRepository repository;
@@ -322,6 +314,11 @@ namespace com.ibm.team.scm.ui.wizards.loadrepositoryworkspace
                 return new LoadRepositoryWorkspaceResyncPageFn2(this);
             }
             return new LoadRepositoryWorkspacePageFn1(this);
+        }
+
+        public override Page CreateNextPage(Page currentPage)
+        {
+            return currentPage is LoadRepositoryWorkspacePageFn1 ? GetSecondPage() : GetThirdPage();
         }
 
         public Page GetSecondPage()

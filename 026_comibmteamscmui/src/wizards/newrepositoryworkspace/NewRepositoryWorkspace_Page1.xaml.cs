@@ -20,6 +20,8 @@ using com.ibm.team.RTC.NET.diagnostic;
 using com.ibm.team.scm.common;
 using com.ibm.team.scm.ui.itemssources;
 using com.ibm.team.scm.ui.resources;
+using com.ibm.team.scm.ui.util;
+using com.ibm.team.process.ui;
 
 namespace com.ibm.team.scm.ui.wizards.newrepositoryworkspace
 {

@@ -18,9 +18,9 @@ using com.ibm.team.scm.ui.itemssources;
 using com.ibm.team.scm.ui.resources;
 using com.ibm.team.filesystem.client.registry;
 using com.ibm.team.filesystem.common;
-using com.ibm.team.repository.common.exceptions;
 using com.ibm.team.RTC.NET.diagnostic;
 using com.ibm.team.foundation.ui.wizards;
+using com.ibm.team.scm.ui.util;
 
 namespace com.ibm.team.scm.ui.wizards.newrepositoryworkspace
 {

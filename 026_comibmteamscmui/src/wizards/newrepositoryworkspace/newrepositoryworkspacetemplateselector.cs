@@ -4,8 +4,6 @@ using System.Windows.Controls;
 
 using com.ibm.team.filesystem.common.@internal;
 using com.ibm.team.scm.common;
-using com.ibm.team.scm.common.dto;
-using com.ibm.team.scm.ui.model;
 using com.ibm.team.foundation.ui;
 using com.ibm.team.scm.client;
 using com.ibm.team.process.ui.authentication;

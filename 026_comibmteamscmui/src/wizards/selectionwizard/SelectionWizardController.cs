@@ -15,6 +15,7 @@ using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Threading;
+using com.ibm.team.scm.ui.wizards.addcomponent;
 
 namespace com.ibm.team.scm.ui.wizards.selectionwizard
 {
@@ -54,7 +55,7 @@ namespace com.ibm.team.scm.ui.wizards.selectionwizard
 
         public override Page CreateFirstPage()
         {
-            return new SelectionWizard_Page1(this);
+            return new AddComponent_Page1(this);
         }
 
         /// <summary>
@@ -64,11 +65,11 @@ namespace com.ibm.team.scm.ui.wizards.selectionwizard
         /// </summary>
         public override Page CreateNextPage(Page currentPage)
         {
-            if (currentPage is SelectionWizard_Page1)
+            if (currentPage is AddComponent_Page1)
             {
                 if (data.SelectBaselineAsSource)
                 {
-                    return new SelectionWizard_Page2_1(this);
+                    return new AddComponent_Page2_1(this);
                 }
                 else if (data.SelectContributedAsSource)
                 {
@@ -77,22 +78,22 @@ namespace com.ibm.team.scm.ui.wizards.selectionwizard
                 }
                 else
                 {
-                    return new SelectionWizard_Page2_2(this);
+                    return new AddComponent_Page2_2(this);
                 }
             }
-            else if (currentPage is SelectionWizard_Page2_1)
+            else if (currentPage is AddComponent_Page2_1)
             {
-                return new SelectionWizard_Page2_1_1(this);
+                return new AddComponent_Page2_1_1(this);
             }
-            else if (currentPage is SelectionWizard_Page2_2)
+            else if (currentPage is AddComponent_Page2_2)
             {
                 if (data.SelectBaselineSetAsSource)
                 {
-                    return new SelectionWizard_Page2_2_2(this);
+                    return new AddComponent_Page2_2_2(this);
                 }
                 else
                 {
-                    return new SelectionWizard_Page2_2_1(this);
+                    return new AddComponent_Page2_2_1(this);
                 }
             }
 

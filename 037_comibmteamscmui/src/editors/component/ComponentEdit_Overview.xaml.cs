@@ -6,26 +6,23 @@ using System.Windows.Documents;
 using System.Windows.Threading;
 using com.ibm.team.foundation.core.operationrunner;
 using com.ibm.team.foundation.ui;
-using com.ibm.team.scm.ui.editors.@base;
 using com.ibm.team.scm.common;
-using com.ibm.team.scm.common.dto;
 using com.ibm.team.scm.ui.editors.component;
 using com.ibm.team.scm.ui.resources;
 using com.ibm.team.scm.ui.util;
 using com.ibm.team.foundation.ui.wpf;
 using com.ibm.team.foundation.ui.util;
 using com.ibm.team.repository.common;
-using com.ibm.team.process.client.provisional;
 using com.ibm.team.scm.ui.dialogs;
 using com.ibm.team.process.common;
 using System.Threading;
 using com.ibm.team.repository.client;
 using com.ibm.team.filesystem.client;
-using com.ibm.team.vs.@internal.service.dto;
 using com.ibm.team.RTC.NET.diagnostic;
 using System.Diagnostics;
 using com.ibm.team.process.client.internalimpl;
 using com.ibm.team.scm.common.events;
+using com.ibm.team.process.@internal.common.rest;
 
 namespace com.ibm.team.scm.ui.editors.component
 {

@@ -5,7 +5,7 @@ using com.ibm.team.repository.common;
 using com.ibm.team.scm.common;
 using com.ibm.team.scm.ui.resources;
 using com.ibm.team.process.common;
-using com.ibm.team.vs.@internal.service.dto;
+using com.ibm.team.process.@internal.common.rest;
 
 namespace com.ibm.team.scm.ui.editors.component
 {

@@ -13,7 +13,6 @@ using com.ibm.team.process;
 using com.ibm.team.process.client;
 using com.ibm.team.process.client.internalimpl;
 using com.ibm.team.process.common;
-using com.ibm.team.process.common.editors;
 using com.ibm.team.repository;
 using com.ibm.team.repository.client;
 using com.ibm.team.repository.common;
@@ -22,12 +21,11 @@ using com.ibm.team.RTC.NET.diagnostic;
 using com.ibm.team.scm;
 using com.ibm.team.scm.client;
 using com.ibm.team.scm.common;
-using com.ibm.team.scm.common.dto;
 using com.ibm.team.scm.common.events;
 using com.ibm.team.scm.common.wrappers;
 using com.ibm.team.scm.rest.dto;
 using com.ibm.team.scm.ui.resources;
-using com.ibm.team.vs.@internal.service.dto;
+using com.ibm.team.process.@internal.common.rest;
 
 namespace com.ibm.team.scm.ui.editors.workspace
 {

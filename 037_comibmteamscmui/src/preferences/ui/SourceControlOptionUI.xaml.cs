@@ -8,7 +8,6 @@ using System.Diagnostics;
 using com.ibm.team.foundation.preference.pages;
 using com.ibm.team.foundation.preference.ui;
 using com.ibm.team.foundation.ui.wpf;
-using com.ibm.team.scm.ui.validations;
 using com.ibm.team.scm.common.events;
 using com.ibm.team.scm.ui.preferences;
 

@@ -18,9 +18,10 @@ namespace com.ibm.team.scm.ui.wizards.addcomponent
 	/// </summary>
 	public class AddComponentWizardData: SelectionWizardData
 	{
-        public AddComponentWizardData(ITeamRepository repository, Workspace workspace, String eventsKey, ComponentWorkingCopy componentToReplace, bool replaceComponent)
+        public AddComponentWizardData(ITeamRepository repository, Workspace workspace, String eventsKey, ComponentWorkingCopy componentToReplace, bool replaceComponent, bool editorContext)
             : base(repository, workspace, eventsKey)
         {
+            EditorContext = editorContext;
             ReplaceComponent = replaceComponent;
             ComponentToReplace = componentToReplace;
 

@@ -1,0 +1,6 @@
+namespace com.ibm.team.scm.ui.itemssources
+{
+    public class ListBox_FlowTargetDetailItem
+    {
+    }
+}

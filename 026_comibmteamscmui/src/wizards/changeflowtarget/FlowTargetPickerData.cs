@@ -1,0 +1,6 @@
+namespace com.ibm.team.scm.ui.wizards.changeflowtarget
+{
+    public class FlowTargetPickerData
+    {
+    }
+}

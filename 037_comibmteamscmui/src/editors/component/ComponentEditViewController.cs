@@ -1,0 +1,6 @@
+namespace com.ibm.team.scm.ui.editors.component
+{
+    public class ComponentEditViewController
+    {
+    }
+}
