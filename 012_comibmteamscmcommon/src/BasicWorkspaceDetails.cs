@@ -48,5 +48,13 @@ namespace com.ibm.team.scm.common
             Stream = isStream;
         }
 
+        /// <summary>
+        /// The workspace (or stream) that the details describe, for the calls that take one.
+        /// </summary>
+        public static implicit operator Workspace(BasicWorkspaceDetails details)
+        {
+            return details == null ? null : new Workspace { ItemId = details.ItemId, Name = details.Name, Stream = details.Stream, Owner = details.Owner };
+        }
+
     }
 }

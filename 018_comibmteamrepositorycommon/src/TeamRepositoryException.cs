@@ -24,6 +24,20 @@ namespace com.ibm.team.repository {
             }
         }
 
+        /// <summary>
+        /// The status the server sent with its refusal, whose "-children" are its details (a
+        /// JSONObject); null when the message holds no JSON object.
+        /// </summary>
+        public Object ErrorStatusData {
+            get {
+                try {
+                    return com.ibm.team.foundation.json.JSONObject.ParseAny(new System.IO.StringReader(Message ?? String.Empty)) as com.ibm.team.foundation.json.JSONObject;
+                } catch (Newtonsoft.Json.JsonException) {
+                    return null;
+                }
+            }
+        }
+
         public TeamRepositoryException(String message) : base(message) { }
 
         public TeamRepositoryException(String message, Exception cause) : base(message, cause) { }

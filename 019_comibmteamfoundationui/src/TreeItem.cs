@@ -80,6 +80,21 @@ namespace com.ibm.team.foundation.ui
             }
         }
 
+        private string tooltip;
+
+        /// <summary>
+        /// The text shown when the pointer rests on the item.
+        /// </summary>
+        public string Tooltip
+        {
+            get { return tooltip; }
+            set
+            {
+                tooltip = value;
+                OnPropertyChanged("Tooltip");
+            }
+        }
+
         public TreeItem Parent { get; set; }
 
         public object Handle

@@ -173,7 +173,8 @@ namespace com.ibm.team.scm.ui
                 if (childHandle == null)
                 {
                     // get the workspaces
-                    Workspace[] workspaces = client.GetCurrentContributorWorkspaces(repository, new SubProgressMonitor(monitor, 100));
+                    List<Workspace> workspaces = client.GetWorkspacesOwnedBy(repository,
+                        new string[] { TeamRepositoryClient.DefaultInstance.GetCurrentLoggedInContributor(repository).ItemId }, false, new SubProgressMonitor(monitor, 100));
                     foreach (Workspace w in workspaces)
                     {
                         childHandle = new Handle(w, null);
@@ -187,7 +188,7 @@ namespace com.ibm.team.scm.ui
                 else
                 {
                     // get the components for the workspace
-                    Scm.Component[] components = client.GetComponentsByWorkspace(repository, childHandle.Workspace, new SubProgressMonitor(monitor, 100));
+                    Scm.Component[] components = client.GetComponentsByWorkspace(repository, childHandle.Workspace.ItemId, new SubProgressMonitor(monitor, 100));
                     List<Scm.Component> pendingToAdd;
                     // Appends components added while this fetch was pending. Example: 3 from the
                     // server plus 1 pending gives 4 nodes, server ones first. The pending list is

@@ -40,6 +40,11 @@ namespace com.ibm.team.scm.ui
         public bool ReviewIgnores { get; set; }
 
         /// <summary>
+        /// True when folders (not projects) are shared: the pages are titled so.
+        /// </summary>
+        public bool ShareFolders { get; set; }
+
+        /// <summary>
         /// List of directories inside the sandbox
         /// </summary>
         public IList<string> SubDirectoriesList { get; set; }

@@ -12,7 +12,7 @@ namespace com.ibm.team.process.ui.authentication
     /// Logs the user in to a repository from the UI: missing credentials are asked for, a refused
     /// login can be tried again, and the caller reads the repository's State afterwards.
     /// </summary>
-    public static class RepositoryConnectionUtils
+    public static partial class RepositoryConnectionUtils
     {
         public static bool IsRepoLoggedIn(ITeamRepository repository)
         {

@@ -19,6 +19,9 @@ namespace com.ibm.team.scm
         [DataMember(Name = "stream")]
         public bool Stream { get; set; }
 
+        [DataMember(Name = "description")]
+        public String Description { get; set; }
+
         /// <summary>
         /// The contributor who owns a workspace, or the project or team area that owns a stream.
         /// </summary>

@@ -34,7 +34,7 @@ namespace com.ibm.team.scm.ui.extender
 						client.GetTeamRepository(dto.Share.RepositoryURL);
 					if (repository != null)
 					{
-						return repository.UUID;
+						return repository.RepositoryId;
 					}
 				}
 				return ScmUIResources.VALUE_UNKNOWN;

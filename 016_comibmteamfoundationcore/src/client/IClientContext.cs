@@ -45,6 +45,8 @@ namespace com.ibm.team.foundation.core.client
     public enum ModeOfOperation
     {
         Advanced,
-        Basic
+        Basic,
+        CLIENT_ADVANCED = Advanced,
+        CLIENT_BASIC = Basic
     }
 }

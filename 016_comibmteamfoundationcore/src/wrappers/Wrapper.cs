@@ -205,7 +205,14 @@ namespace com.ibm.team.foundation.core.wrappers
         RESOURCE_PLANNING,
         THUMBNAIL,
         TREE_ITEM,
-        ViewOpenWorkItem
+        ViewOpenWorkItem,
+        // The SCM UI's hints: a workspace opened in its editor or in the timeline editor, an item
+        // of the editor framework, and the parts of an item a view shows (label, icon).
+        VIEW,
+        TimelineEditor,
+        FRAMEWORKNODE_EXTENSION,
+        LABEL,
+        ICON
     }
  
 }

@@ -543,6 +543,36 @@ namespace com.ibm.team.filesystem.client
                 monitor.Done();
             }
         }
+
+        /// <summary>
+        /// True when the current sandbox has the component of the workspace loaded.
+        /// </summary>
+        public bool IsLoadedComponent(String repositoryUrl, String workspaceItemId, String componentItemId)
+        {
+            return GetLoadedComponents().Any(c => SameRepository(c.repositoryUrl, repositoryUrl) && c.workspaceItemId == workspaceItemId && c.componentItemId == componentItemId);
+        }
+
+        /// <summary>
+        /// True when the current sandbox has any component of the workspace loaded.
+        /// </summary>
+        public bool IsWorkspaceLoaded(String repositoryUrl, String workspaceItemId)
+        {
+            return GetLoadedComponents().Any(c => SameRepository(c.repositoryUrl, repositoryUrl) && c.workspaceItemId == workspaceItemId);
+        }
+
+        /// <summary>
+        /// True when some but not all of the named components of the workspace are loaded.
+        /// </summary>
+        public bool IsWorkspacePartiallyLoaded(String repositoryUrl, String workspaceItemId, List<String> componentItemIds)
+        {
+            int loaded = componentItemIds.Count(id => IsLoadedComponent(repositoryUrl, workspaceItemId, id));
+            return loaded > 0 && loaded < componentItemIds.Count;
+        }
+
+        private static bool SameRepository(String url1, String url2)
+        {
+            return String.Equals((url1 ?? String.Empty).TrimEnd('/'), (url2 ?? String.Empty).TrimEnd('/'), StringComparison.OrdinalIgnoreCase);
+        }
     }
 
     /// <summary>

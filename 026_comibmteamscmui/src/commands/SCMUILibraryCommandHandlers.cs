@@ -26,6 +26,7 @@ using com.ibm.team.foundation.ui.editors;
 using com.ibm.team.scm.common.events;
 
 using com.ibm.team.scm.ui.resources;
+using com.ibm.team.scm.ui.wizards.newstream;
 
 namespace com.ibm.team.scm.ui.commands
 {

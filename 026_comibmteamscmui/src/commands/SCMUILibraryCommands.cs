@@ -33,6 +33,8 @@ namespace com.ibm.team.scm.ui.commands
         public static readonly RoutedUICommand RefreshWorkspaceGroups = Command(SCMUILibraryResources.SCMUIConstants_refresh_workspace_groups_label, "RefreshWorkspaceGroups");
         public static readonly RoutedUICommand RefreshWorkspaces = Command(SCMUILibraryResources.SCMUIConstants_refresh_workspaces_label, "RefreshWorkspaces");
         public static readonly RoutedUICommand RemoveFromIgnore = Command(SCMUILibraryResources.RemoveFromIgnore_Menu, "RemoveFromIgnore");
+        public static readonly RoutedUICommand RenameComponent = Command(SCMUILibraryResources.SCMUIConstants_rename_label, "RenameComponent");
+        public static readonly RoutedUICommand RenameStream = Command(SCMUILibraryResources.SCMUIConstants_rename_label, "RenameStream");
         public static readonly RoutedUICommand RenameWorkspace = Command(SCMUILibraryResources.SCMUIConstants_rename_workspace_label, "RenameWorkspace");
         public static readonly RoutedUICommand TrackInPendingChanges = Command(SCMUILibraryResources.TrackInPendingChanges, "TrackInPendingChanges");
         public static readonly RoutedUICommand TrackStream = Command(SCMUILibraryResources.SCMUIConstants_track_label, "TrackStream");

@@ -138,7 +138,7 @@ namespace com.ibm.team.scm.ui.dialogs
 							ComponentWorkingCopy wc = null;
 							if (baseline != null)
 							{
-								wc = new ComponentWorkingCopy(dto.ItemId, dto.Name, returnedWorkspace.Workspace, repository, baseline.Id, baseline.Name);
+								wc = new ComponentWorkingCopy(dto.ItemId, dto.Name, returnedWorkspace.Workspace, repository, null, baseline.Id, baseline.Name, null);
 							}
 							else
 							{

@@ -511,7 +511,7 @@ namespace com.ibm.team.scm.ui.handlers
         protected Boolean NeedToUnloadComponent(WorkspaceWorkingCopy workspace, ComponentWorkingCopy component)
         {
             // look up the loaded components in the sync cache
-            List<SyncCache.LoadedComponent> loadedComponents = SyncCache.Instance.GetLoadedComponents();
+            var loadedComponents = SyncCache.Instance.GetLoadedComponents();
             // A component counts as loaded only when the sync cache has an entry matching both its
             // item id and this workspace's item id. The same component loaded in another workspace
             // does not count.

@@ -9,6 +9,7 @@ using System.Windows.Input;
 using com.ibm.team.repository.common;
 using com.ibm.team.repository.client.internalimpl;
 using com.ibm.team.foundation.ui;
+using com.ibm.team.scm.ui.wizards.newstream;
 
 namespace com.ibm.team.scm.ui.handlers
 {

@@ -3574,5 +3574,198 @@ namespace com.ibm.team.scm.ui.resources {
                 return ResourceManager.GetString("Workspaces_Search_Input", resourceCulture);
             }
         }
+    
+        
+        internal static string CANNOT_CHANGE_ACCESS_CONTROL_TITLE {
+            get {
+                return ResourceManager.GetString("CANNOT_CHANGE_ACCESS_CONTROL_TITLE", resourceCulture);
+            }
+        }
+        
+        internal static string CANNOT_CHANGE_COMPONENT_ACCESS_MESSAGE {
+            get {
+                return ResourceManager.GetString("CANNOT_CHANGE_COMPONENT_ACCESS_MESSAGE", resourceCulture);
+            }
+        }
+        
+        internal static string CHANGE_COMPONENT_ACCESS_FAILED_MESSAGE {
+            get {
+                return ResourceManager.GetString("CHANGE_COMPONENT_ACCESS_FAILED_MESSAGE", resourceCulture);
+            }
+        }
+        
+        internal static string CHANGE_COMPONENT_OWNERSHIP_TITLE {
+            get {
+                return ResourceManager.GetString("CHANGE_COMPONENT_OWNERSHIP_TITLE", resourceCulture);
+            }
+        }
+        
+        internal static string CHANGE_COMPONENT_OWNER_FAILED_MESSAGE {
+            get {
+                return ResourceManager.GetString("CHANGE_COMPONENT_OWNER_FAILED_MESSAGE", resourceCulture);
+            }
+        }
+        
+        internal static string CHANGE_COMPONENT_OWNER_MESSAGE {
+            get {
+                return ResourceManager.GetString("CHANGE_COMPONENT_OWNER_MESSAGE", resourceCulture);
+            }
+        }
+        
+        internal static string COMPONENT_FLOW_SELECTION_MESSAGE {
+            get {
+                return ResourceManager.GetString("COMPONENT_FLOW_SELECTION_MESSAGE", resourceCulture);
+            }
+        }
+        
+        internal static string CONFIRM_CHANGE_COMPONENT_OWNER_MESSAGE {
+            get {
+                return ResourceManager.GetString("CONFIRM_CHANGE_COMPONENT_OWNER_MESSAGE", resourceCulture);
+            }
+        }
+        
+        internal static string CONFIRM_CHECKIN_MESSAGE {
+            get {
+                return ResourceManager.GetString("CONFIRM_CHECKIN_MESSAGE", resourceCulture);
+            }
+        }
+        
+        internal static string CONFIRM_CHECKIN_TITLE {
+            get {
+                return ResourceManager.GetString("CONFIRM_CHECKIN_TITLE", resourceCulture);
+            }
+        }
+        
+        internal static string CONFIRM_CREATE_STREAM_TITLE {
+            get {
+                return ResourceManager.GetString("CONFIRM_CREATE_STREAM_TITLE", resourceCulture);
+            }
+        }
+        
+        internal static string CONFIRM_CREATE_STREAM_WORKSPACE_HAS_PENDING_CHANGES {
+            get {
+                return ResourceManager.GetString("CONFIRM_CREATE_STREAM_WORKSPACE_HAS_PENDING_CHANGES", resourceCulture);
+            }
+        }
+        
+        internal static string CONFIRM_CREATE_STREAM_WORKSPACE_HAS_UNDELIVERED_CHANGES {
+            get {
+                return ResourceManager.GetString("CONFIRM_CREATE_STREAM_WORKSPACE_HAS_UNDELIVERED_CHANGES", resourceCulture);
+            }
+        }
+        
+        internal static string CONFIRM_CREATE_WORKSPACE {
+            get {
+                return ResourceManager.GetString("CONFIRM_CREATE_WORKSPACE", resourceCulture);
+            }
+        }
+        
+        internal static string CONFIRM_DELETE_STREAM_MESSAGE {
+            get {
+                return ResourceManager.GetString("CONFIRM_DELETE_STREAM_MESSAGE", resourceCulture);
+            }
+        }
+        
+        internal static string CONFIRM_DUPLICATE_WORKSPACE_PENDING_CHANGES {
+            get {
+                return ResourceManager.GetString("CONFIRM_DUPLICATE_WORKSPACE_PENDING_CHANGES", resourceCulture);
+            }
+        }
+        
+        internal static string DELETE_STREAM_TITLE {
+            get {
+                return ResourceManager.GetString("DELETE_STREAM_TITLE", resourceCulture);
+            }
+        }
+        
+        internal static string ERROR_FETCHING_FLOW_TARGET_COMPONENTS_MESSAGE {
+            get {
+                return ResourceManager.GetString("ERROR_FETCHING_FLOW_TARGET_COMPONENTS_MESSAGE", resourceCulture);
+            }
+        }
+        
+        internal static string ERROR_FETCHING_FLOW_TARGET_COMPONENTS_TITLE {
+            get {
+                return ResourceManager.GetString("ERROR_FETCHING_FLOW_TARGET_COMPONENTS_TITLE", resourceCulture);
+            }
+        }
+        
+        internal static string ERROR_MOVE_IN_REPOSITORY {
+            get {
+                return ResourceManager.GetString("ERROR_MOVE_IN_REPOSITORY", resourceCulture);
+            }
+        }
+        
+        internal static string FETCHING_FLOW_COMPONENTS {
+            get {
+                return ResourceManager.GetString("FETCHING_FLOW_COMPONENTS", resourceCulture);
+            }
+        }
+        
+        internal static string MOVE_IN_REPOSITORY {
+            get {
+                return ResourceManager.GetString("MOVE_IN_REPOSITORY", resourceCulture);
+            }
+        }
+        
+        internal static string OPEN_STREAM_FAILED_MESSAGE {
+            get {
+                return ResourceManager.GetString("OPEN_STREAM_FAILED_MESSAGE", resourceCulture);
+            }
+        }
+        
+        internal static string OPEN_WORKSPACE_FAILED_MESSAGE {
+            get {
+                return ResourceManager.GetString("OPEN_WORKSPACE_FAILED_MESSAGE", resourceCulture);
+            }
+        }
+        
+        internal static string REPOSITORY_WORKSPACE_CAPTION {
+            get {
+                return ResourceManager.GetString("REPOSITORY_WORKSPACE_CAPTION", resourceCulture);
+            }
+        }
+        
+        internal static string SAFELY_DELETE_STREAM_MESSAGE {
+            get {
+                return ResourceManager.GetString("SAFELY_DELETE_STREAM_MESSAGE", resourceCulture);
+            }
+        }
+        
+        internal static string SAFELY_DELETE_STREAM_TITLE {
+            get {
+                return ResourceManager.GetString("SAFELY_DELETE_STREAM_TITLE", resourceCulture);
+            }
+        }
+        
+        internal static string STREAM_CAPTION {
+            get {
+                return ResourceManager.GetString("STREAM_CAPTION", resourceCulture);
+            }
+        }
+        
+        internal static string UNABLE_TO_CREATE_STREAM_TITLE {
+            get {
+                return ResourceManager.GetString("UNABLE_TO_CREATE_STREAM_TITLE", resourceCulture);
+            }
+        }
+        
+        internal static string UNABLE_TO_CREATE_STREAM_WORKSPACE_HAS_ACTIVE_CHANGESETS {
+            get {
+                return ResourceManager.GetString("UNABLE_TO_CREATE_STREAM_WORKSPACE_HAS_ACTIVE_CHANGESETS", resourceCulture);
+            }
+        }
+        
+        internal static string UNABLE_TO_CREATE_WORKSPACE {
+            get {
+                return ResourceManager.GetString("UNABLE_TO_CREATE_WORKSPACE", resourceCulture);
+            }
+        }
+        
+        internal static string UNABLE_TO_DUPLICATE_WORKSPACE_HAS_ACTIVE_CHANGESETS {
+            get {
+                return ResourceManager.GetString("UNABLE_TO_DUPLICATE_WORKSPACE_HAS_ACTIVE_CHANGESETS", resourceCulture);
+            }
+        }
     }
 }

@@ -1,4 +1,5 @@
 using System;
+using System.Threading;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.Windows;
@@ -18,6 +19,7 @@ using com.ibm.team.RTC.NET.diagnostic;
 using com.ibm.team.scm.ui.itemssources;
 using com.ibm.team.scm.ui.resources;
 using System.Windows.Media;
+using com.ibm.team.scm.ui.wizards.remotefileselectionwizard;
 
 namespace com.ibm.team.scm.ui.util
 {
@@ -43,10 +45,10 @@ namespace com.ibm.team.scm.ui.util
             // The compare work runs only from the callback passed here, after the login operation
             // for this file's sandbox completes; the final true is passed through as given.
             FilesystemUtil.DoLoginOperation(sandbox, paths.ToArray(), SCMUILibraryResources.CompareWithPrevious,
-                delegate
+                new ThreadStart(delegate
                 {
                     ComparePostLogin(sandbox, currentFile);
-                }, true);
+                }), true);
         }
 
         /// <summary>
@@ -88,7 +90,7 @@ namespace com.ibm.team.scm.ui.util
                     if (properties.Shared)
                     {
                         // to ensure user is logged into the repository needed. Will wait
-                        if (RepositoryConnectionUtils.LoginSuccessfully(Dispatcher.CurrentDispatcher, FilesystemClient.DefaultInstance.GetRepositoryUrl(properties.Share.RepositoryId)))
+                        if (RepositoryUtil.Login(Dispatcher.CurrentDispatcher, FilesystemClient.DefaultInstance.GetRepositoryUrl(properties.Share.RepositoryId)))
                             FilesystemUtil.CompareWithProgress(sandbox, currentFile);
                     }
                        
@@ -118,10 +120,10 @@ namespace com.ibm.team.scm.ui.util
             List<String> paths = new List<string>();
             paths.Add(currentFile);
             FilesystemUtil.DoLoginOperation(sandbox, paths.ToArray(), SCMUILibraryResources.CompareWithRemote,
-                delegate
+                new ThreadStart(delegate
                 {
                     CompareWithRemotePostLogin(sandbox, currentFile);
-                }, true);
+                }), true);
         }
 
         /// <summary>
@@ -170,7 +172,7 @@ namespace com.ibm.team.scm.ui.util
                     if (propData.IsShared)
                     {
                         // to ensure user is logged into the repository needed. Will wait
-                        if (RepositoryConnectionUtils.LoginSuccessfully(Dispatcher.CurrentDispatcher, propData.RepositoryURI))
+                        if (RepositoryUtil.Login(Dispatcher.CurrentDispatcher, propData.RepositoryURI))
                             CompareWithRemote(null, propData.RepositoryURI, propData.ComponentId, propData.ItemId, propData.StateId, currentFile, true, sandbox);
                     }
                 }

@@ -1320,7 +1320,7 @@ namespace com.ibm.team.scm.ui.util {
 				
 				IncomingBaselineInformation[] incomingBaselineInfos = null;
 				
-				SyncCache.Instance.GetIncomingBaselinesInformation(sharedComponentIds, out incomingBaselineInfos, new SubProgressMonitor(monitor, 70));
+				SyncCache.Instance.GetIncomingBaselinesInformation(sharedComponentIds.ToArray(), out incomingBaselineInfos, new SubProgressMonitor(monitor, 70));
 				return incomingBaselineInfos;
 			}
 			finally
@@ -1415,7 +1415,7 @@ namespace com.ibm.team.scm.ui.util {
 						{
 							if(createNewRepositoryConnection)
 							{
-								ITeamRepository repo = RepositoryConnectionUtils.ValidateRepositoryConnection(Dispatcher.CurrentDispatcher, null);
+								ITeamRepository repo = RepositoryConnectionUtils.ValidateRepositoryConnection((System.Windows.DependencyObject)null, null);
 								if (!RepositoryConnectionUtils.IsRepoLoggedIn(repo))
 								return;
 							}
@@ -1424,7 +1424,7 @@ namespace com.ibm.team.scm.ui.util {
 						{
 							foreach (string repoUrl in repoUrls)
 							{
-								ITeamRepository repo = RepositoryConnectionUtils.ValidateRepositoryConnection(Dispatcher.CurrentDispatcher, repoUrl);
+								ITeamRepository repo = RepositoryConnectionUtils.ValidateRepositoryConnection((System.Windows.DependencyObject)null, repoUrl);
 								// The logins are checked in order, and the first repository that
 								// is not logged in stops the loop. Repositories later in the list
 								// are then never prompted.

@@ -67,7 +67,7 @@ namespace com.ibm.team.scm.ui.util
                      if (success)
                      {
 
-                         ComponentPickerDialog dialog = new ComponentPickerDialog(repositoryURI, contextId, componentId);
+                         ComponentPicker dialog = new ComponentPicker(repositoryURI, contextId, componentId);
                          bool? ok = dialog.ShowModalDialog();
 
                          // A cancelled or dismissed picker yields false or null; only an explicit

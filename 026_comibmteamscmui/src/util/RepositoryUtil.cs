@@ -1,3 +1,4 @@
+using System;
 using System.Windows.Threading;
 using com.ibm.team.foundation.core.operationrunner;
 using com.ibm.team.foundation.core.operations;
@@ -20,7 +21,10 @@ namespace com.ibm.team.scm.ui.util
         /// <returns>True if the login operation was successful.</returns>
         public static bool Login(Dispatcher dispatcher, string repositoryUrl)
         {
-            ITeamRepository repository = RepositoryConnectionUtils.ValidateRepositoryConnection(dispatcher, repositoryUrl);
+            // The login and its dialogs run on the dispatcher's thread.
+            ITeamRepository repository = dispatcher.CheckAccess()
+                ? RepositoryConnectionUtils.ValidateRepositoryConnection((System.Windows.DependencyObject)null, repositoryUrl)
+                : (ITeamRepository)dispatcher.Invoke(new Func<ITeamRepository>(() => RepositoryConnectionUtils.ValidateRepositoryConnection((System.Windows.DependencyObject)null, repositoryUrl)));
             if (repository == null)
             {
                 //the operation has been cancelled

@@ -1356,5 +1356,18 @@ namespace com.ibm.team.scm.ui.resources {
                 return ResourceManager.GetString("WORKSPACE_FLOW_TARGET_MESSAGE_IN_EDITOR", resourceCulture);
             }
         }
+    
+        
+        internal static string ChooseComponentLocationMessage {
+            get {
+                return ResourceManager.GetString("ChooseComponentLocationMessage", resourceCulture);
+            }
+        }
+        
+        internal static string REPLACEMENT_COMPONENT_SOURCE {
+            get {
+                return ResourceManager.GetString("REPLACEMENT_COMPONENT_SOURCE", resourceCulture);
+            }
+        }
     }
 }

@@ -140,9 +140,9 @@ namespace com.ibm.team.scm.ui.wizards.addcomponent
 				   new HiddenProgressViewer()
 			     );
 			addComponentRunner.Run(
-				 ((AddComponentWizardController)Controller).RunBeforeAddOperation,
+				 ((AddComponentWizardController)Controller).RunBeforeOperation,
 				data,
-				((AddComponentWizardController)Controller).runCompleted);
+				((AddComponentWizardController)Controller).RunBeforeOperationCompleted);
 		}
 	}
 }

@@ -198,7 +198,7 @@ namespace com.ibm.team.scm.ui.wizards.addcomponent
 
             
             OperationRunner<AddComponentWizardData, bool> runner = new OperationRunner<AddComponentWizardData, bool>(dlg);
-            runner.Run(((AddComponentWizardController)Controller).RunBeforeAddOperation, data, ((AddComponentWizardController)Controller).runCompleted);
+            runner.Run(((AddComponentWizardController)Controller).RunBeforeOperation, data, ((AddComponentWizardController)Controller).RunBeforeOperationCompleted);
         }
     }
 }

@@ -435,7 +435,7 @@ namespace com.ibm.team.scm.ui.wizards.loadrepositoryworkspace
             }
             else if (needToLoadCount == 0)
             {
-                return new com.ibm.team.foundation.core.status.Status(com.ibm.team.foundation.core.status.Severity.Error, SCMUILibraryResources.LoadRepositoryWorkspacePageFn2_error_no_folders_selected);
+                return new com.ibm.team.foundation.core.status.Status(com.ibm.team.foundation.core.status.Severity.ERROR, SCMUILibraryResources.LoadRepositoryWorkspacePageFn2_error_no_folders_selected);
             }
             else
             {

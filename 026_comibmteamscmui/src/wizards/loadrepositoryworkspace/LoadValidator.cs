@@ -86,7 +86,7 @@ namespace com.ibm.team.scm.ui.wizards.loadrepositoryworkspace
         protected VerifyInSyncResultDTO ReSyncOperation(Object arg, IProgressMonitor monitor)
         {
 
-            return FilesystemClient.DefaultInstance.GetOutOfSyncItems(data.Repository.ConnectionInfo.RepositoryURI, data.WorkspaceItemId, data.InitialComponentItemIds, data.bSingleStep, monitor);
+            return FilesystemClient.DefaultInstance.GetOutOfSyncItems(data.Repository.ConnectionInfo.RepositoryURI, data.WorkspaceItemId, data.InitialComponentItemIds == null ? null : new List<string>(data.InitialComponentItemIds), data.bSingleStep, monitor);
         }
 
         protected void ReSyncCompleted(Object arg, VerifyInSyncResultDTO result, bool isCancelled, Exception error)

@@ -50,7 +50,10 @@ namespace com.ibm.team.scm.ui.wizards.loadrepositoryworkspace
             LOAD_USING_LOADRULE,
             BROWSE_FOLDERS_LOAD,
             // The load that the load command starts: the components that the wizard shows.
-            DEFAULT = COMPONENT_LOAD
+            DEFAULT = COMPONENT_LOAD,
+            // The names that the wizard's first page and the workspace editor use for that load.
+            COMPLETE_LOAD = COMPONENT_LOAD,
+            LOAD_CONFIGUTATION = COMPONENT_LOAD
         }
 
         private readonly ITeamRepository repository;

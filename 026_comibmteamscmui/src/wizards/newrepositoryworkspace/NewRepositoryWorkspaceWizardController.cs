@@ -12,6 +12,7 @@ using com.ibm.team.repository.common;
 using com.ibm.team.scm.common;
 using com.ibm.team.scm.common.events;
 using com.ibm.team.scm.ui.resources;
+using com.ibm.team.scm.common.editors;
 
 namespace com.ibm.team.scm.ui.wizards.newrepositoryworkspace
 {

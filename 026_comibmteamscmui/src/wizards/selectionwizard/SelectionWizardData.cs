@@ -30,8 +30,8 @@ namespace com.ibm.team.scm.ui.wizards.selectionwizard
             }
             WorkspaceStreamPickerData = new WorkspaceStreamPickerDataContext(repository);
             AllBaselinesForComponent = new WorkerThreadObservableCollection<ListBox_BaselineItem>();
-            AllComponentsForBaseline = new WorkerThreadObservableCollection<ListBox_ComponentWithOwnerItem>();
-            AllComponentsFromWS = new WorkerThreadObservableCollection<ListBox_ComponentDetailItem>();
+            AllComponentsForBaseline = new WorkerThreadObservableCollection<itemssources.ListBox_ComponentWithOwnerItem>();
+            AllComponentsFromWS = new WorkerThreadObservableCollection<addcomponent.ListBox_ComponentDetailItem>();
             AllSnapshotsFromWS = new WorkerThreadObservableCollection<ListBox_BaselineSetItem>();
             SelectedComponents = new List<ComponentWorkingCopy>();
             BaselinedComponentsFromSelectedSnapshot = new List<BaselinedComponent>();
@@ -62,13 +62,13 @@ namespace com.ibm.team.scm.ui.wizards.selectionwizard
 
         public WorkerThreadObservableCollection<ListBox_BaselineItem> AllBaselinesForComponent { get; private set; }
 
-        public WorkerThreadObservableCollection<ListBox_ComponentWithOwnerItem> AllComponentsForBaseline { get; private set; }
+        public WorkerThreadObservableCollection<itemssources.ListBox_ComponentWithOwnerItem> AllComponentsForBaseline { get; private set; }
 
-        public WorkerThreadObservableCollection<ListBox_ComponentDetailItem> AllComponentsFromWS { get; private set; }
+        public WorkerThreadObservableCollection<addcomponent.ListBox_ComponentDetailItem> AllComponentsFromWS { get; private set; }
 
         public WorkerThreadObservableCollection<ListBox_BaselineSetItem> AllSnapshotsFromWS { get; private set; }
 
-        public ListBox_ComponentWithOwnerItem SelectedComponentForBaseline { get; set; }
+        public itemssources.ListBox_ComponentWithOwnerItem SelectedComponentForBaseline { get; set; }
 
         public ListBox_BaselineItem SelectedBaseline { get; set; }
 

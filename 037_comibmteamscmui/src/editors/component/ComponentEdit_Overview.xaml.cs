@@ -212,7 +212,7 @@ namespace com.ibm.team.scm.ui.editors.component
             VisibilityData visData = new VisibilityData();
             visData.Visibility = component.Visibility;
             visData.ProjectAreaScope = component.ProjectAreaIdForVisibility;
-            List<ProjectAreaWorkingCopy> projectAreas = ProcessClient.DefaultInstance.GetConnectedProjectAreas(editorData.Repository, true);
+            List<ProjectAreaWorkingCopy> projectAreas = ProcessClient.DefaultInstance.GetConnectedProjectAreas(editorData.Repository);
             visData.ProjectAreasInScope.AddRange(projectAreas);
 
             // Access cannot be edited while it is derived from a process area or team owner, so

@@ -619,7 +619,7 @@ namespace com.ibm.team.scm.ui.editors.workspace
                 VisibilityData visibilityData = new VisibilityData();
                 visibilityData.Visibility = editorData.WorkspaceVisibility;
                 visibilityData.ProjectAreaScope = editorData.ProjectAreaScope;
-                List<ProjectAreaWorkingCopy> list =  ProcessClient.DefaultInstance.GetConnectedProjectAreas(editorData.Repository, true);
+                List<ProjectAreaWorkingCopy> list =  ProcessClient.DefaultInstance.GetConnectedProjectAreas(editorData.Repository);
                 visibilityData.ProjectAreasInScope.AddRange(list);
                 WorkspacePermissionDialog dialog = new WorkspacePermissionDialog(this.Parent, visibilityData);
                 WPFUtil.ShowModalDialog(dialog);
@@ -1019,7 +1019,7 @@ namespace com.ibm.team.scm.ui.editors.workspace
                             {
                                 ComponentWrapper componentWrapper = new ComponentWrapper(workspaceWrapper, currentComponent.ItemId, currentComponent.Name, null);
 
-                                ParmsRepositoryFileBrowser browserParms = FileBrowserHandlerUtil.ShowFileInputFromComponent(componentWrapper);
+                                var browserParms = com.ibm.team.scm.ui.filebrowser.handlers.HandlerUtil.ShowFileInputFromComponent(componentWrapper);
 
                                 browserView.LabelContent = componentWrapper.ComponentName;
                                 browserView.LoadContents(browserParms);

@@ -447,7 +447,7 @@ namespace com.ibm.team.scm.ui.editors.workspace
                             // so its ID is queued for a placeholder name.
                             if (detailsList[i] == null)
                             {
-                                fetchWSList.Add(workspaceQueries[i].WorkspaceId);
+                                fetchWSList.Add(workspaceQueries[i].WorkspaceItemId);
                             }
                             else
                             {

@@ -28,6 +28,12 @@ namespace com.ibm.team.filesystem.rest.client.core
 
         [DataMember(Name = "creatorContributorName", Order = 6)]
         public String CreatorContributorName { get; set; }
+
+        /// <summary>
+        /// The repository the baseline is in.
+        /// </summary>
+        [DataMember(Name = "repositoryURL", Order = 7)]
+        public String RepositoryURL { get; set; }
     }
 
     /// <summary>

@@ -38,6 +38,26 @@ namespace com.ibm.team.filesystem.rest.client.core
 
         [DataMember(Name = "components", Order = 8)]
         public WorkspaceComponentDTO[] Components { get; set; }
+
+        /// <summary>
+        /// Who may read the workspace or stream.
+        /// </summary>
+        [DataMember(Name = "readScope", Order = 9)]
+        public ReadScopeDTO ReadScope { get; set; }
+    }
+
+    /// <summary>
+    /// The read access of a workspace or stream: its scope (VisibilityData's names) and the
+    /// project or team area it is limited to.
+    /// </summary>
+    [DataContract(Namespace = "com.ibm.team.filesystem.rest.client.core")]
+    public class ReadScopeDTO : Value
+    {
+        [DataMember(Name = "readScope", Order = 1)]
+        public String ReadScope { get; set; }
+
+        [DataMember(Name = "processAreaItemId", Order = 2)]
+        public String ProcessAreaItemId { get; set; }
     }
 
     /// <summary>

@@ -1,0 +1,31 @@
+using System;
+using com.ibm.team.foundation.core.operationrunner;
+using com.ibm.team.repository.common;
+using com.ibm.team.scm.common.rest;
+using com.ibm.team.scm.rest.dto;
+
+namespace com.ibm.team.scm.client
+{
+    public partial class ScmClient
+    {
+        /// <summary>
+        /// The folder of the component in the workspace or stream, by its item id, with the items
+        /// directly below it; null when there is no such folder.
+        /// </summary>
+        public VersionableDTO GetFolderVersionableForId(ITeamRepository repository, String workspaceItemId, String componentItemId, String folderItemId, IProgressMonitor monitor)
+        {
+            ParmsGetVersionableChildren parms = new ParmsGetVersionableChildren()
+            {
+                contextItemNamespace = WORKSPACE_NAMESPACE,
+                contextItemType = WORKSPACE_TYPE,
+                contextItemId = workspaceItemId,
+                componentItemId = componentItemId,
+                versionableItemNamespaces = new String[] { "com.ibm.team.filesystem" },
+                versionableItemTypes = new String[] { "Folder" },
+                versionableItemIds = new String[] { folderItemId }
+            };
+            VersionableDTO[] folders = GetScmRichClientRestService(repository).getVersionableChildren(parms, monitor);
+            return folders != null && folders.Length > 0 ? folders[0] : null;
+        }
+    }
+}
