@@ -52,11 +52,7 @@ namespace com.ibm.team.repository.common {
     /// and LOGGED_OUT.
     /// </summary>
     public enum TeamRepositoryState {
-        STATE_INITIAL, STATE_LOGGING_IN, STATE_LOGIN_PHASE_1, STATE_LOGGED_IN, STATE_LOGGING_OUT, STATE_LOGGED_OUT,
-        // The names the UI parts use for the same states: logged in (authenticated, connected),
-        // logged out (disconnected), and known (reached and identified, the login not complete).
-        LOGGED_IN = STATE_LOGGED_IN, LoggedIn = STATE_LOGGED_IN, AUTHENTICATED = STATE_LOGGED_IN, CONNECTED = STATE_LOGGED_IN,
-        DISCONNECTED = STATE_LOGGED_OUT, KNOWN = STATE_LOGIN_PHASE_1
+        STATE_INITIAL, STATE_LOGGING_IN, STATE_LOGIN_PHASE_1, STATE_LOGGED_IN, STATE_LOGGING_OUT, STATE_LOGGED_OUT
     }
 
 

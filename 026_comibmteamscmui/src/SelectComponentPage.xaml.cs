@@ -369,7 +369,7 @@ namespace com.ibm.team.scm.ui
                 if (!programmatic)
                 {
                     // A logged-out repository shows an empty tree until the user logs in.
-                    if (repository.State == TeamRepositoryState.LOGGED_IN)
+                    if (repository.State == TeamRepositoryState.STATE_LOGGED_IN)
                     {
                         loginButton.IsEnabled = false;
                         RefreshWorkspaceList(repository);
@@ -406,7 +406,7 @@ namespace com.ibm.team.scm.ui
                 // If the state is not LOGGED_IN afterwards, nothing changes and the user can try
                 // again.
                 RepositoryConnectionUtils.Login(this, repository);
-                if (repository.State == TeamRepositoryState.LOGGED_IN)
+                if (repository.State == TeamRepositoryState.STATE_LOGGED_IN)
                 {
                     loginButton.IsEnabled = false;
                     RefreshWorkspaceList(repository);
@@ -521,7 +521,7 @@ namespace com.ibm.team.scm.ui
         private void updateNewWorkspaceEnablements()
         {
             // NextButton is enabled if there are characters in the workspace text box and a logged in repository is selected
-            if (NewWorkspaceTextBox.Text.Length > 0 && connectionCombo.SelectedItem as ITeamRepository != null && ((ITeamRepository)connectionCombo.SelectedItem).State == TeamRepositoryState.LOGGED_IN)
+            if (NewWorkspaceTextBox.Text.Length > 0 && connectionCombo.SelectedItem as ITeamRepository != null && ((ITeamRepository)connectionCombo.SelectedItem).State == TeamRepositoryState.STATE_LOGGED_IN)
             {
                 nextButton.IsEnabled = true;
             }

@@ -19,13 +19,6 @@ namespace com.ibm.team.scm.common.preferences {
 		CHECK_IN_CHANGES_BEFORE_UPLOAD,
 		MAX_CANGES_IN_CHANGESET,
 		DECORATE_PENDING_CHANGES_WITH_BUILD_ERRORS,
-		SHOW_PENDING_CHANGES_WORK_ITEMS,
-		// The names the source control option page uses, after the ScmPreferences members.
-		ShowPendingPatches = SHOW_PENDING_PATCHES_IN_PC,
-		DecoratePCWithBuildErrors = DECORATE_PENDING_CHANGES_WITH_BUILD_ERRORS,
-		AutoDetectExternalChanges = SYNC_EXTERNAL_CHANGES_AUTOMATICALLY,
-		CheckForChangesBeforeUpload = CHECK_IN_CHANGES_BEFORE_UPLOAD,
-		RefreshSandboxAndRemoteChangesInPC = REFRESH_SANDBOX_AND_REMOTE_CHANGES_IN_PC,
-		MaxChanges = MAX_CANGES_IN_CHANGESET
+		SHOW_PENDING_CHANGES_WORK_ITEMS
 	}
 }

@@ -45,8 +45,6 @@ namespace com.ibm.team.foundation.core.client
     public enum ModeOfOperation
     {
         Advanced,
-        Basic,
-        CLIENT_ADVANCED = Advanced,
-        CLIENT_BASIC = Basic
+        Basic
     }
 }

@@ -94,7 +94,7 @@ namespace com.ibm.team.scm.ui.dialogs
                 com.ibm.team.repository.common.ITeamRepository repository = teamRepositoryClient.GetTeamRepository(repositoryUrl);
                 // A missing or logged-out repository gives an empty tree with no error, and
                 // returns before BeginWork, though Done still runs in finally.
-                if (repository == null || repository.State != com.ibm.team.repository.common.TeamRepositoryState.LOGGED_IN)
+                if (repository == null || repository.State != com.ibm.team.repository.common.TeamRepositoryState.STATE_LOGGED_IN)
                 {
                     return items;
                 }

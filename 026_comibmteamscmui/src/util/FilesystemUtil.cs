@@ -795,7 +795,7 @@ namespace com.ibm.team.scm.ui.util {
 			    		// Basic client mode has its own user action text. The other modes point to
 			    		// the pending changes view, and they add navigation help when the
 			    		// environment asks for it.
-			    		if (ModeOfOperation.CLIENT_BASIC ==(ClientEnvironment.ModeOfOperation))			
+			    		if (ModeOfOperation.Basic ==(ClientEnvironment.ModeOfOperation))			
 							userAction = FilesystemClientCommonMessages.CONFLICT_STATE_USE_UserAction_BASIC_MODE;
 			    		else
 			    		{
@@ -1639,7 +1639,7 @@ namespace com.ibm.team.scm.ui.util {
 						  	{
                                 // In basic client mode the message refers to a work area. In every
                                 // other mode it refers to a sandbox.
-                                String modeString = ((ModeOfOperation.CLIENT_BASIC).Equals(ClientEnvironment.ModeOfOperation)) ? String.Format(SCMUILibraryResources.SandboxIsInSync, SCMUILibraryResources.WORK_AREA) : String.Format(SCMUILibraryResources.SandboxIsInSync, SCMUILibraryResources.SANDBOX);                              
+                                String modeString = ((ModeOfOperation.Basic).Equals(ClientEnvironment.ModeOfOperation)) ? String.Format(SCMUILibraryResources.SandboxIsInSync, SCMUILibraryResources.WORK_AREA) : String.Format(SCMUILibraryResources.SandboxIsInSync, SCMUILibraryResources.SANDBOX);                              
 						  		com.ibm.team.foundation.ui.MessageDialog.Info(SCMUILibraryResources.RELOAD_OUTOFSYNC_RESOURCES,modeString);
 						  		return;
 						  	}

@@ -30,7 +30,7 @@ namespace com.ibm.team.scm.ui.util {
 				// If the first failed login returns early, later repositories are never tried and
 				// no repair runs.
 				RepositoryConnectionUtils.Login(parent, repo);
-				if (repo.State != TeamRepositoryState.LoggedIn) {
+				if (repo.State != TeamRepositoryState.STATE_LOGGED_IN) {
 					string repoName = repo.ConnectionInfo.Name;
 
 					string s = null;

@@ -31,7 +31,7 @@ namespace com.ibm.team.scm.ui.util
                 return false;
             }
 
-            return repository.State == TeamRepositoryState.LOGGED_IN;
+            return repository.State == TeamRepositoryState.STATE_LOGGED_IN;
         }
     }
 }

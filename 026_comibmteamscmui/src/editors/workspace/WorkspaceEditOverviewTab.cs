@@ -367,7 +367,7 @@ namespace com.ibm.team.scm.ui.editors.workspace
                 // The login button is enabled only when a repository is chosen and not logged in.
                 // With no repository it stays disabled, because OnClickLogin would have nothing to
                 // log into.
-                if (editorData.Repository != null && editorData.Repository.State != TeamRepositoryState.LOGGED_IN)
+                if (editorData.Repository != null && editorData.Repository.State != TeamRepositoryState.STATE_LOGGED_IN)
                 {
                     _Button_Login.IsEnabled = true;
                 }
@@ -383,7 +383,7 @@ namespace com.ibm.team.scm.ui.editors.workspace
             // A missing repository is treated the same as a logged-out one. repoName stays empty
             // so the message can still be formatted. A true result tells the caller to abort the
             // action.
-            if ((editorData.Repository != null && editorData.Repository.State != TeamRepositoryState.LOGGED_IN)
+            if ((editorData.Repository != null && editorData.Repository.State != TeamRepositoryState.STATE_LOGGED_IN)
                 || (editorData.Repository == null))
             {
                 string repoName = string.Empty;
@@ -405,7 +405,7 @@ namespace com.ibm.team.scm.ui.editors.workspace
                 RepositoryConnectionUtils.Login(this, editorData.Repository);
                 // Login may be cancelled or may fail. The button is disabled only if the
                 // repository is actually logged in afterwards.
-                if (editorData.Repository.State == TeamRepositoryState.LOGGED_IN)
+                if (editorData.Repository.State == TeamRepositoryState.STATE_LOGGED_IN)
                 {
                     _Button_Login.IsEnabled = false;
                 }
@@ -795,7 +795,7 @@ namespace com.ibm.team.scm.ui.editors.workspace
                                 // The dirty flag and the login check apply only to new editors.
                                 // For existing ones this branch is unreachable anyway, since the
                                 // combo is disabled.
-                                if (editorData.Repository.State != TeamRepositoryState.LOGGED_IN)
+                                if (editorData.Repository.State != TeamRepositoryState.STATE_LOGGED_IN)
                                 {
                                     _Button_Login.IsEnabled = true;
                                 }

@@ -81,7 +81,7 @@ namespace com.ibm.team.scm.ui.editors.workspace
                 monitor.Worked(10);
                 // When no repository is logged in, the refresh does nothing and does not raise an
                 // error.
-                if ((null == data.Repository) || (data.Repository.State != TeamRepositoryState.LOGGED_IN))
+                if ((null == data.Repository) || (data.Repository.State != TeamRepositoryState.STATE_LOGGED_IN))
                 {
                     return;
                 }
@@ -99,7 +99,7 @@ namespace com.ibm.team.scm.ui.editors.workspace
             try
             {
                 monitor.Worked(10);
-                if ((null == data.Repository) || (data.Repository.State != TeamRepositoryState.LOGGED_IN))
+                if ((null == data.Repository) || (data.Repository.State != TeamRepositoryState.STATE_LOGGED_IN))
                 {
                     return;
                 }
@@ -151,7 +151,7 @@ namespace com.ibm.team.scm.ui.editors.workspace
                 monitor.Worked(10);
 
                 // Without a logged-in repository the fetch ends quietly and no data is loaded.
-                if (data.Repository == null || data.Repository.State != TeamRepositoryState.LOGGED_IN)
+                if (data.Repository == null || data.Repository.State != TeamRepositoryState.STATE_LOGGED_IN)
                 {
                     return null;
                 }
@@ -370,7 +370,7 @@ namespace com.ibm.team.scm.ui.editors.workspace
                     // fetched if that repository is logged in.
                     ITeamRepository flowRepo = TeamPlatform.GetTeamRepositoryClient().GetTeamRepository(entry.RepositoryURL);
 
-                    if (flowRepo != null && flowRepo.State == TeamRepositoryState.LOGGED_IN)
+                    if (flowRepo != null && flowRepo.State == TeamRepositoryState.STATE_LOGGED_IN)
                     {
                         QueryWorkspace qws = new QueryWorkspace(ftwc.RepositoryUri, ftwc.ItemId, false, false);
                         queryList.Add(qws);

@@ -150,7 +150,7 @@ namespace com.ibm.team.scm.ui.teamartifact.workspace
                     string name = repository.ConnectionInfo.ShortName;
                     // Disconnected repositories still get a node, but with the offline tag in the
                     // name and an unresolved placeholder so they can be expanded later.
-                    if (repository.State != TeamRepositoryState.CONNECTED)
+                    if (repository.State != TeamRepositoryState.STATE_LOGGED_IN)
                     {
                         name = string.Format(Resources.SCMUILibraryResources.OFFLINE_WORKSPACE_GROUP_TAG, repository.ConnectionInfo.ShortName);
                     }
@@ -399,7 +399,7 @@ namespace com.ibm.team.scm.ui.teamartifact.workspace
             RTCTrace.Msg(System.Diagnostics.TraceLevel.Info, "MWDataProvider: Entering Repository_LoggedIn event handler");
             // Only acts when the repository really reports connected, since the event may fire for
             // a login that did not complete.
-            if (e.repository != null && e.repository.State == TeamRepositoryState.CONNECTED)
+            if (e.repository != null && e.repository.State == TeamRepositoryState.STATE_LOGGED_IN)
             {
                 ScmTreeItem repoItem = ScmTreeItemUtil.FindWorkspaceGroup(rootItem, e.repository);
                 RefreshWorkspaceGroupOnRepositoryLogin(e.repository, repoItem);
@@ -465,7 +465,7 @@ namespace com.ibm.team.scm.ui.teamartifact.workspace
             RTCTrace.Msg(System.Diagnostics.TraceLevel.Info, "MWDataProvider: Entering Repository_LoggedOut event handler");
             // Registry data for the repository is dropped so a later login refetches instead of
             // showing stale workspaces.
-            if (e.repository != null && e.repository.State == TeamRepositoryState.DISCONNECTED)
+            if (e.repository != null && e.repository.State == TeamRepositoryState.STATE_LOGGED_OUT)
             {
                 registry.RemoveWorkspacesForRepository(e.repository);
                 registry.RemoveComponentFolderRepository(e.repository);
@@ -511,7 +511,7 @@ namespace com.ibm.team.scm.ui.teamartifact.workspace
                 ITeamRepository repository = e.repository;
 
                 string name = repository.ConnectionInfo.ShortName;
-                if (repository.State != TeamRepositoryState.CONNECTED)
+                if (repository.State != TeamRepositoryState.STATE_LOGGED_IN)
                 {
                     name = string.Format(Resources.SCMUILibraryResources.OFFLINE_WORKSPACE_GROUP_TAG,
                         repository.ConnectionInfo.ShortName);
@@ -522,7 +522,7 @@ namespace com.ibm.team.scm.ui.teamartifact.workspace
                 repoItem.Add(new UnresolvedChildrenPlaceholderItem(repoItem));
                 TreeItem.InsertByName(rootItem, repoItem);
 
-                if (e.repository.State == TeamRepositoryState.CONNECTED)
+                if (e.repository.State == TeamRepositoryState.STATE_LOGGED_IN)
                 {
                     RefreshWorkspaceGroupOnRepositoryLogin(repository, repoItem);
                 }

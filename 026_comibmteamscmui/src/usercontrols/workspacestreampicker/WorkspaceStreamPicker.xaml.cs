@@ -354,7 +354,7 @@ namespace com.ibm.team.scm.ui.usercontrols.workspacestreampicker
         {
             // Only LOGGED_IN or KNOWN repositories are searched; anything else clears the results
             // and offers login.
-            if (repository == null || (repository.State != TeamRepositoryState.LOGGED_IN && repository.State != TeamRepositoryState.KNOWN))
+            if (repository == null || (repository.State != TeamRepositoryState.STATE_LOGGED_IN && repository.State != TeamRepositoryState.STATE_LOGIN_PHASE_1))
             {
                 this.LoginButton.IsEnabled = true;
                 data.ItemsToDisplay.Clear();
@@ -491,7 +491,7 @@ namespace com.ibm.team.scm.ui.usercontrols.workspacestreampicker
                 // Picking NEW opens the connection flow; the combo is rebuilt either way, so the
                 // NEW entry never stays selected.
                 repository = com.ibm.team.process.ui.authentication.RepositoryConnectionUtils.CreateNewRepositoryConnection(this.Parent);
-                if ((repository != null) && (repository.ConnectionInfo.RepositoryURI != null) && (repository.State == TeamRepositoryState.LOGGED_IN))
+                if ((repository != null) && (repository.ConnectionInfo.RepositoryURI != null) && (repository.State == TeamRepositoryState.STATE_LOGGED_IN))
                 {
                     InitRepositoryCombo(repository.ConnectionInfo.RepositoryURI);
                 }
@@ -522,7 +522,7 @@ namespace com.ibm.team.scm.ui.usercontrols.workspacestreampicker
             // Validates the connection and may prompt the user; the button stays enabled unless
             // the login succeeds.
             ITeamRepository repository = com.ibm.team.process.ui.authentication.RepositoryConnectionUtils.ValidateRepositoryConnection(this, result, viewer);
-            if ((repository != null) && (repository.State == TeamRepositoryState.LOGGED_IN))
+            if ((repository != null) && (repository.State == TeamRepositoryState.STATE_LOGGED_IN))
             {
                 this.LoginButton.IsEnabled = false;
                 this.TextBox_SearchString.Focus();

@@ -160,7 +160,7 @@ namespace com.ibm.team.scm.ui.wizards.newrepositoryworkspace
 					data.TargetRepository = RepositoryListSource[0].Handle;
 					ComboBox_Repository.SelectedItem = RepositoryListSource[0];
 					ComboBox_Repository.SelectedIndex = 0;
-					if (data.TargetRepository.State == TeamRepositoryState.LoggedIn)
+					if (data.TargetRepository.State == TeamRepositoryState.STATE_LOGGED_IN)
 					{
 						ObjectDataProvider provider = LayoutRoot.TryFindResource(STREAM_DATA_PROVIDER) as ObjectDataProvider;
 						NewWorkspaceStreamDataProvider streamProvider = provider.ObjectInstance as NewWorkspaceStreamDataProvider;
@@ -275,7 +275,7 @@ namespace com.ibm.team.scm.ui.wizards.newrepositoryworkspace
 				RepositoryListSource.Insert(RepositoryListSource.Count - 1, newItem);
 				ComboBox_Repository.SelectedItem = newItem;
 			}
-			if (data.TargetRepository.State != TeamRepositoryState.LoggedIn)
+			if (data.TargetRepository.State != TeamRepositoryState.STATE_LOGGED_IN)
 			{
 				Button_Login.IsEnabled = true;
 				EnableNextButton(false);
@@ -320,7 +320,7 @@ namespace com.ibm.team.scm.ui.wizards.newrepositoryworkspace
 			{
 				return;
 			}
-			if (RadioButton_FlowToStream.IsChecked == true && data.TargetRepository.State == TeamRepositoryState.LoggedIn)
+			if (RadioButton_FlowToStream.IsChecked == true && data.TargetRepository.State == TeamRepositoryState.STATE_LOGGED_IN)
 			{
 				MessageBoxResult answer = MessageDialog.YesNo(this, SCMUILibraryResources.ConnectToProjectAreasQuestion,
 					string.Format(SCMUILibraryResources.NotConnectedToProjectAreaCannotFlow, data.TargetRepository.ConnectionInfo.DisplayName),
@@ -411,7 +411,7 @@ namespace com.ibm.team.scm.ui.wizards.newrepositoryworkspace
 			{
 				TreeView_ProjectArea.IsEnabled = false;
 				data.SeedStream = null;
-				if (data.TargetRepository == null || data.TargetRepository.State != TeamRepositoryState.LoggedIn)
+				if (data.TargetRepository == null || data.TargetRepository.State != TeamRepositoryState.STATE_LOGGED_IN)
 				{
 					EnableNextButton(false);
 					return;

@@ -306,7 +306,7 @@ namespace com.ibm.team.scm.ui.wizards.newrepositoryworkspace
                 this.Button_Finish.IsEnabled = false;
                 this.Button_Next.IsEnabled = false;
                 
-                if (data.MyRepository != null && data.MyRepository.State == TeamRepositoryState.LoggedIn)
+                if (data.MyRepository != null && data.MyRepository.State == TeamRepositoryState.STATE_LOGGED_IN)
                 {
                     this.Button_Next.IsEnabled = true;
                 }
@@ -483,7 +483,7 @@ namespace com.ibm.team.scm.ui.wizards.newrepositoryworkspace
                 }
                 else
                 {
-                    if (data.MyRepository != null && data.MyRepository.State == TeamRepositoryState.LoggedIn)
+                    if (data.MyRepository != null && data.MyRepository.State == TeamRepositoryState.STATE_LOGGED_IN)
                     {
                         this.Button_Next.IsEnabled = true;
                     }
@@ -542,7 +542,7 @@ namespace com.ibm.team.scm.ui.wizards.newrepositoryworkspace
                         this.RepositoryListSource.Insert(this.RepositoryListSource.Count - 1, item);
                         this.ComboBox_Repository.SelectedItem = item;
                     }
-                    if (data.MyRepository.State != TeamRepositoryState.LoggedIn)
+                    if (data.MyRepository.State != TeamRepositoryState.STATE_LOGGED_IN)
                     {
                         this.Button_Login.IsEnabled = true;
                         this.Button_Next.IsEnabled = false;

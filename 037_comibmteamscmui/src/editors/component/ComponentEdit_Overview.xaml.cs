@@ -272,7 +272,7 @@ namespace com.ibm.team.scm.ui.editors.component
         private bool DisplayMessageIfNotLoggedIn()
         {
             RTCTrace.Msg(TraceLevel.Verbose, "ComponentEditOverViewTab: Entering DisplayMessageIfNotLoggedIn");
-            if ((editorData.Repository != null && editorData.Repository.State != TeamRepositoryState.AUTHENTICATED) ||
+            if ((editorData.Repository != null && editorData.Repository.State != TeamRepositoryState.STATE_LOGGED_IN) ||
                 editorData.Repository == null)
             {
                 // Stays empty when there is no repository, so the message is formatted with an

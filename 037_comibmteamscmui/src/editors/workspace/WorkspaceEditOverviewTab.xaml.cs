@@ -345,7 +345,7 @@ namespace com.ibm.team.scm.ui.editors.workspace
 		{
             if (controller.NewFlag)
             {
-                if (editorData.Repository != null && editorData.Repository.State != TeamRepositoryState.LOGGED_IN)
+                if (editorData.Repository != null && editorData.Repository.State != TeamRepositoryState.STATE_LOGGED_IN)
                 {
                     _Button_Login.IsEnabled = true;
                 }
@@ -364,7 +364,7 @@ namespace com.ibm.team.scm.ui.editors.workspace
         {
             // if not logged in, display a message and return true
             if ((editorData.Repository != null && 
-                editorData.Repository.State != TeamRepositoryState.LOGGED_IN) || editorData.Repository == null)
+                editorData.Repository.State != TeamRepositoryState.STATE_LOGGED_IN) || editorData.Repository == null)
             {   
                 string repoName = string.Empty;
                 if (editorData.Repository != null)
@@ -389,7 +389,7 @@ namespace com.ibm.team.scm.ui.editors.workspace
 
 				// Login may be cancelled or fail, so the button is only disabled when the state
 				// actually reports logged in.
-				if (editorData.Repository.State == TeamRepositoryState.LOGGED_IN)
+				if (editorData.Repository.State == TeamRepositoryState.STATE_LOGGED_IN)
 				{
 					_Button_Login.IsEnabled = false;
 				}
@@ -732,7 +732,7 @@ namespace com.ibm.team.scm.ui.editors.workspace
 
 						if( controller.NewFlag )
 						{
-                            if (editorData.Repository.State != TeamRepositoryState.LOGGED_IN)
+                            if (editorData.Repository.State != TeamRepositoryState.STATE_LOGGED_IN)
                             {
                                 _Button_Login.IsEnabled = true;
                             }

@@ -108,7 +108,7 @@ namespace com.ibm.team.scm.ui.editors.workspace
                 monitor.Worked(10);
                 // With no repository, or when it is not logged in, the refresh is skipped and no
                 // error is raised.
-                if (data.Repository == null || data.Repository.State != TeamRepositoryState.LOGGED_IN)
+                if (data.Repository == null || data.Repository.State != TeamRepositoryState.STATE_LOGGED_IN)
                 {
                     return;
                 }
@@ -150,7 +150,7 @@ namespace com.ibm.team.scm.ui.editors.workspace
                 monitor.Worked(10);
                 // With no repository, or when it is not logged in, the refresh is skipped and no
                 // error is raised.
-                if (data.Repository == null || data.Repository.State != TeamRepositoryState.LOGGED_IN)
+                if (data.Repository == null || data.Repository.State != TeamRepositoryState.STATE_LOGGED_IN)
                 {
                     return;
                 }
@@ -207,7 +207,7 @@ namespace com.ibm.team.scm.ui.editors.workspace
                 monitor.Worked(10);
                 // With no repository, or when it is not logged in, loading is skipped and returns
                 // null without an error.
-                if (data.Repository == null || data.Repository.State != TeamRepositoryState.LOGGED_IN)
+                if (data.Repository == null || data.Repository.State != TeamRepositoryState.STATE_LOGGED_IN)
                 {
                     return null;
                 }
@@ -414,7 +414,7 @@ namespace com.ibm.team.scm.ui.editors.workspace
                     }
 
                     currRepo = TeamPlatform.GetTeamRepositoryClient().GetTeamRepository(flowTarget.RepositoryURL);
-                    if (currRepo != null && currRepo.State == TeamRepositoryState.LOGGED_IN)
+                    if (currRepo != null && currRepo.State == TeamRepositoryState.STATE_LOGGED_IN)
                     {
                         QueryWorkspace qw = new QueryWorkspace(flowWC.RepositoryUri, flowWC.ItemId, false, false);
                         workspaceQueries.Add(qw);

@@ -100,7 +100,7 @@ namespace com.ibm.team.scm.ui.preferences.ui
             if (ScmPreferences.Instance.ShowPendingPatchedInPC != _showPendingPatchedInPC)
             {
                 ScmPreferences.Instance.ShowPendingPatchedInPC = _showPendingPatchedInPC;
-                ScmPreferencesEventArgs e = new ScmPreferencesEventArgs(ScmPreferenceType.ShowPendingPatches, ScmPreferences.Instance.ShowPendingPatchedInPC);
+                ScmPreferencesEventArgs e = new ScmPreferencesEventArgs(ScmPreferenceType.SHOW_PENDING_PATCHES_IN_PC, ScmPreferences.Instance.ShowPendingPatchedInPC);
                 ScmEventMediator.DefaultInstance.OnScmPreferencesChanged(this, e);
             }
 
@@ -121,7 +121,7 @@ namespace com.ibm.team.scm.ui.preferences.ui
             if (ScmPreferences.Instance.DecoratePCWithBuildErrors != _decoratePCWithBuildErrors)
             {
                 ScmPreferences.Instance.DecoratePCWithBuildErrors = _decoratePCWithBuildErrors;
-                ScmPreferencesEventArgs e = new ScmPreferencesEventArgs(ScmPreferenceType.DecoratePCWithBuildErrors, ScmPreferences.Instance.DecoratePCWithBuildErrors);
+                ScmPreferencesEventArgs e = new ScmPreferencesEventArgs(ScmPreferenceType.DECORATE_PENDING_CHANGES_WITH_BUILD_ERRORS, ScmPreferences.Instance.DecoratePCWithBuildErrors);
                 ScmEventMediator.DefaultInstance.OnScmPreferencesChanged(this, e);
             }
             if (ScmPreferences.Instance.ShowChangeSetFromWebUILinks != _showChangeSetFromWebUILinks)
@@ -133,7 +133,7 @@ namespace com.ibm.team.scm.ui.preferences.ui
             if (ScmPreferences.Instance.SyncExternalChangesAutomatically != _automaticallyDetectExternalChanges)
             {
                 ScmPreferences.Instance.SyncExternalChangesAutomatically = _automaticallyDetectExternalChanges;
-                ScmPreferencesEventArgs e = new ScmPreferencesEventArgs(ScmPreferenceType.AutoDetectExternalChanges, ScmPreferences.Instance.SyncExternalChangesAutomatically);
+                ScmPreferencesEventArgs e = new ScmPreferencesEventArgs(ScmPreferenceType.SYNC_EXTERNAL_CHANGES_AUTOMATICALLY, ScmPreferences.Instance.SyncExternalChangesAutomatically);
                 ScmEventMediator.DefaultInstance.OnScmPreferencesChanged(this, e);
             }
 
@@ -141,7 +141,7 @@ namespace com.ibm.team.scm.ui.preferences.ui
             if (ScmPreferences.Instance.CheckForChangesBeforeUpload != _checkForChangesBeforeUpload)
             {
                 ScmPreferences.Instance.CheckForChangesBeforeUpload = _checkForChangesBeforeUpload;
-                ScmPreferencesEventArgs e = new ScmPreferencesEventArgs(ScmPreferenceType.CheckForChangesBeforeUpload, ScmPreferences.Instance.CheckForChangesBeforeUpload);
+                ScmPreferencesEventArgs e = new ScmPreferencesEventArgs(ScmPreferenceType.CHECK_IN_CHANGES_BEFORE_UPLOAD, ScmPreferences.Instance.CheckForChangesBeforeUpload);
                 ScmEventMediator.DefaultInstance.OnScmPreferencesChanged(this, e);
             }
 
@@ -150,7 +150,7 @@ namespace com.ibm.team.scm.ui.preferences.ui
             {
                 ScmPreferences.Instance.RefreshSandboxAndRemoteChangesInPC = _refreshSandboxAndRemoteChanges;
                 ScmPreferencesEventArgs e = new ScmPreferencesEventArgs(
-                        ScmPreferenceType.RefreshSandboxAndRemoteChangesInPC,
+                        ScmPreferenceType.REFRESH_SANDBOX_AND_REMOTE_CHANGES_IN_PC,
                         ScmPreferences.Instance.RefreshSandboxAndRemoteChangesInPC);
                 ScmEventMediator.DefaultInstance.OnScmPreferencesChanged(this, e);
             }
@@ -172,7 +172,7 @@ namespace com.ibm.team.scm.ui.preferences.ui
                 ScmPreferences.Instance.MaxChangesInChangeset = _maxChangesInChangeset;
                 // Unlike the other events, this one carries true rather than the new limit, so
                 // listeners must read MaxChangesInChangeset themselves.
-                ScmPreferencesEventArgs e = new ScmPreferencesEventArgs(ScmPreferenceType.MaxChanges, true);
+                ScmPreferencesEventArgs e = new ScmPreferencesEventArgs(ScmPreferenceType.MAX_CANGES_IN_CHANGESET, true);
                 ScmEventMediator.DefaultInstance.OnScmPreferencesChanged(this, e);
             }
 
