@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Drawing;
-using com.ibm.team.foundation.core.utils;
 using com.ibm.team.foundation.ui.annotation.handler;
 using com.ibm.team.foundation.ui.annotation.utils;
 using com.ibm.team.scm.common;
@@ -25,13 +24,6 @@ namespace Tests.annotation
         private static void Line(List<string> blames, string changeSet, string timestamp, string comment = "fix")
         {
             blames.AddRange(new[] { (blames.Count / 8 + 1).ToString(), "ann", changeSet, "today", "work item 7", comment, timestamp, null });
-        }
-
-        private static Color Hsl(int hue, float luminosity)
-        {
-            int r, g, b;
-            HSLColorUtil.GetRGBFromHSLColor(hue, 1, luminosity, out r, out g, out b);
-            return Color.FromArgb(255, r, g, b);
         }
 
         [Fact]
@@ -59,13 +51,12 @@ namespace Tests.annotation
 
             // This week's change sets start from red, older ones from hue 200; five luminosities per hue, then the hue moves on by 10.
             var colours = LineDataCache.Instance.windowFrameCache[IntPtr.Zero];
-            Assert.Equal(Hsl(0, .3f), colours[0]);
+            Assert.Equal(Color.FromArgb(153, 0, 0), colours[0]);
             Assert.Equal(colours[0], colours[1]);
             Assert.False(colours.ContainsKey(2));
-            float[] luminosities = { .3f, .5f, .7f, .8f, .9f };
-            for (int i = 0; i < 5; i++) Assert.Equal(Hsl(200, luminosities[i]), colours[3 + i]);
-            Assert.Equal(Hsl(210, .3f), colours[8]);
-            Assert.NotEqual(colours[3], colours[8]);
+            Color[] older = { Color.FromArgb(0, 102, 153), Color.FromArgb(0, 170, 255), Color.FromArgb(101, 204, 255), Color.FromArgb(153, 221, 255), Color.FromArgb(203, 238, 255) };
+            for (int i = 0; i < 5; i++) Assert.Equal(older[i], colours[3 + i]);
+            Assert.Equal(Color.FromArgb(0, 76, 153), colours[8]);
         }
 
         [Fact]

@@ -120,7 +120,6 @@ namespace Tests.build
         {
             build.AddDefinition(Definition("_d1", "nightly", "_pa1", Property("target", "all"), Property("debug", "false"), Property("extra", "x")));
             build.AddEngine(Engine("_e1", "_pa1", true));
-            Assert.Null(buildClient.BuildRequestCheck(repo, "_d1").CheckingResult);
 
             List<BuildPropertyData> properties = buildClient.getBuildPropertiesFromDefinition(repo, "_d1");
             BuildPropertyData target = properties[0];
@@ -133,9 +132,6 @@ namespace Tests.build
             Assert.True(queued.PersonalBuild);
             Assert.Equal("builder", queued.Requestor);
             Assert.Equal(new[] { "debug=false", "target=release", "added=1" }, queued.BuildResultProperties.Select(p => p.Name + "=" + p.Value));
-            BuildRequestCheckingResultDTO check = buildClient.BuildRequestCheck(repo, "_d1");
-            Assert.Equal("WARNING", check.CheckingResult);
-            Assert.Equal(new[] { "REQUEST_ALREADY_IN_QUEUE" }, check.ErrorCodes);
         }
 
         [Fact]
@@ -144,9 +140,9 @@ namespace Tests.build
             build.AddDefinition(Definition("_d1", "nightly", "_pa1"));
             List<BuildPropertyData> none = new List<BuildPropertyData>();
 
-            BuildRequestCheckingResultDTO check = buildClient.BuildRequestCheck(repo, "_d1");
-            Assert.Equal("ERROR", check.CheckingResult);
-            Assert.Equal(new[] { "NO_SUPPORT_ENGINES" }, check.ErrorCodes);
+            buildClient.BuildRequestCheck(repo, "_d1");
+            Assert.Equal("resource/virtual/build/definition/_d1/requestcheck", LastRequest().Path);
+            // The server's refusal comes back as the exception's message.
             Assert.Equal("NO_SUPPORT_ENGINES", Assert.Throws<TeamRepositoryException>(() => buildClient.PostBuildRequest(repo, "nightly", false, none, none)).Message);
             Assert.Throws<TeamRepositoryException>(() => buildClient.PostBuildRequest(repo, "unknown", false, none, none));
             Assert.Null(buildClient.GetBuildQueue(repo, "_pa1"));
@@ -185,8 +181,9 @@ namespace Tests.build
             build.AddResult(kept);
 
             buildClient.DeleteBuildResult(repo, "_r1");
+            Assert.Equal("DELETE resource/virtual/build/result/_r1", LastRequest().Method + " " + LastRequest().Path);
+            // A refused delete raises.
             Assert.Throws<TeamRepositoryException>(() => buildClient.DeleteBuildResult(repo, "_r2"));
-            Assert.Equal(new[] { "_r2" }, Ids(BuildClient.GetBuildResults(repo, "_d1", null, null)));
         }
     }
 

@@ -41,6 +41,15 @@ namespace Tests.build
             server.Dispose();
         }
 
+        /// <summary>The last request the client sent.</summary>
+        protected StandInRequest LastRequest()
+        {
+            lock (server.Requests)
+            {
+                return server.Requests[server.Requests.Count - 1];
+            }
+        }
+
         protected static BuildProperty Property(string name, string value)
         {
             return new BuildProperty { Name = name, Value = value, Kind = BuildPropertyData.STRING_KIND };

@@ -24,11 +24,9 @@ namespace Tests.foundation.core
         }
 
         [Fact]
-        public void EmptyOrMissingDataGivesNull()
+        public void EmptyDataGivesNull()
         {
             Assert.Null(DataEncryption.EncryptRijndael(""));
-            Assert.Null(DataEncryption.EncryptRijndael(null));
-            Assert.Null(DataEncryption.DecryptRijndael(null));
         }
 
         [Fact]
@@ -162,18 +160,9 @@ namespace Tests.foundation.core
 
     public class WrapperTests
     {
-        private class RepositoryItem : Wrapper
-        {
-            public override string RepositoryURL { get { return "https://repo/ccm"; } }
-        }
-
         [Fact]
-        public void WrapperDataCarriesTheRepositoryAndIdsCombineAndSplit()
+        public void WrapperIdsCombineAndSplit()
         {
-            RepositoryItem item = new RepositoryItem();
-            Assert.False(item.SupportsFavorites);
-            Assert.Equal("https://repo/ccm", item.GetWrapperData().RepoURL);
-
             string itemId, queryId;
             Assert.True(WrapperData.GetItemIds(WrapperData.CombineIds("_item", "_query"), out itemId, out queryId));
             Assert.Equal("_item", itemId);

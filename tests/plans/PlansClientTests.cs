@@ -135,10 +135,13 @@ namespace Tests.plans
         public void PlannedItemsOfAnOwner()
         {
             plans.AddPlannedItem("_p1", 7, "_team");
-            plans.AddPlannedItem("_p1", 8, "_other");
-            plans.AddPlannedItem("_p2", 9, "_team");
 
-            Assert.Equal(new[] { "7" }, planClient.GetPlannedItems(repository, "_p1", "_pa", "_team", null));
+            List<string> items = planClient.GetPlannedItems(repository, "_p1", "_pa", "_team", null);
+
+            StandInRequest sent;
+            lock (server.Requests) { sent = server.Requests.Last(r => r.Path.EndsWith("/planItems")); }
+            Assert.Equal(new[] { "_p1", "_team" }, new[] { sent["planItemId"], sent["owner"] });
+            Assert.Equal(new[] { "7" }, items);
         }
 
         [Fact]
@@ -158,8 +161,8 @@ namespace Tests.plans
         [Fact]
         public void ProjectConfigurationAndRefusedCalls()
         {
-            plans.ProjectConfigurations["_pa"] = new JObject();
-            Assert.NotNull(planClient.GetProjectConfiguration(repository, "_pa", null));
+            plans.ProjectConfigurations["_pa"] = new JObject { { "progressMode", "timeSpent" } };
+            Assert.Equal("timeSpent", planClient.GetProjectConfiguration(repository, "_pa", null).ProgressMode);
             Assert.Throws<TeamRepositoryException>(() => planClient.GetProjectConfiguration(repository, "_unknown", null));
             Assert.Throws<TeamRepositoryException>(() => planClient.GetWorkItemProgress(repository, "_unknown", null));
 

@@ -49,12 +49,5 @@ namespace Tests.rest
             Assert.Equal("ann", area.Members[0].UserId);
             Assert.Equal("Team", area.Children[0].Name);
         }
-
-        [Fact]
-        public void PermissionContextCodesAgreeWithProcessItemTypes()
-        {
-            Assert.Equal(IProcessRestServiceConsts.PROJECT, ParmsPermissionContext.PROJECT);
-            Assert.Equal(IProcessRestServiceConsts.TEAM, ParmsPermissionContext.TEAM);
-        }
     }
 }

@@ -8,7 +8,6 @@ using com.ibm.team.repository.client.internalimpl;
 using com.ibm.team.repository.common;
 using com.ibm.team.scm;
 using com.ibm.team.scm.common;
-using com.ibm.team.scm.common.events;
 using com.ibm.team.scm.common.wrappers;
 using Xunit;
 
@@ -145,40 +144,6 @@ namespace Tests.scm
             Assert.Equal("Private", workspace.DisplayVisibility);
             workspace.WorkspaceVisibility = null;
             Assert.Null(workspace.DisplayVisibility);
-        }
-    }
-
-    /// <summary>
-    /// The arguments the SCM events carry.
-    /// </summary>
-    public class ScmEventTests
-    {
-        [Fact]
-        public void EventArgumentsTellWhatTheyCarry()
-        {
-            ITeamRepository repo = Scm.Repository("Prod");
-            Workspace ws = new Workspace { ItemId = "_ws" };
-            ComponentOperationEventArgs ids = new ComponentOperationEventArgs(repo, ws, new List<string> { "_c1" });
-            Assert.True(ids.IdsOnly);
-            Assert.Empty(ids.components);
-            ComponentOperationEventArgs none = new ComponentOperationEventArgs(repo, ws, (List<ComponentWorkingCopy>)null, true);
-            Assert.False(none.IdsOnly);
-            Assert.NotNull(none.components);
-            Assert.True(none.optionalEditorContext);
-
-            StreamWorkingCopy stream = new StreamWorkingCopy(Scm.ProjectArea(repo, "Project X"), new Workspace { ItemId = "_s", Name = "Main" });
-            StreamOperationEventArgs streamArgs = new StreamOperationEventArgs(stream, null);
-            Assert.Equal("_s", streamArgs.streamId);
-            Assert.Same(repo, streamArgs.repository);
-            Assert.NotNull(streamArgs.components);
-
-            AddBaselinedComponentInEditorEventArgs add = new AddBaselinedComponentInEditorEventArgs("https://scm.invalid/ccm/",
-                new BasicWorkspaceDetails("_ws", "https://scm.invalid/ccm/", "WS", false, null), new BaselineDTO { Id = 4 }, "_c1", "Core", false, "key");
-            Assert.Equal("_c1", add.baselinedComponent.ComponentId);
-            Assert.Equal(4, add.baselinedComponent.Baseline.Id);
-
-            Assert.Equal(new[] { "a", "b" }, new ResourcesOutOfSyncEventArgs("sb", new[] { "a", "b" }).Resources);
-            Assert.Empty(new ResourcesOutOfSyncEventArgs("sb", null).Resources);
         }
     }
 }

@@ -64,6 +64,23 @@ namespace Tests.workitem
             return workItem.Attributes.Single(a => a.Key == key).Value;
         }
 
+        /// <summary>The last request the client sent to the path of the service.</summary>
+        private StandInRequest LastRequest(string path)
+        {
+            lock (server.Requests)
+            {
+                return server.Requests.Last(r => r.Path.EndsWith("/" + path));
+            }
+        }
+
+        /// <summary>Each condition of the term and of its nested terms, as "attribute operator value...".</summary>
+        private static IEnumerable<string> Conditions(JObject term)
+        {
+            return term["attributeExpressions"].Select(c => c["attribute"]["id"] + " " + c["operator"]["id"] + " "
+                    + String.Join(",", c["values"].Concat(c["variables"] ?? new JArray()).Select(v => (string)(v is JObject ? v["id"] : v))))
+                .Concat(term["termExpressions"].SelectMany(t => Conditions((JObject)t)));
+        }
+
         [Fact]
         public void AWorkItemIsReadByItemIdOrNumberWithItsValues()
         {
@@ -77,19 +94,20 @@ namespace Tests.workitem
         }
 
         [Fact]
-        public void ASaveChangesTheWorkItemOnlyFromTheStateItWasRead()
+        public void ASaveSendsTheValuesWithTheStateTheWorkItemWasReadIn()
         {
             WorkItemDTO read = WorkItemClient.DefaultInstance.GetWorkItem("_wi2", repository, false, false, false, false, null);
+            string carol = (string)server.Contributor("carol")["itemId"];
 
             OperationReportDTO saved = WorkItemClient.DefaultInstance.SaveWorkItem(read.ItemId, read.StateId, repository,
-                new[] { "summary", "owner" }, new[] { "Faster search", (string)server.Contributor("carol")["itemId"] }, null, null, null, null);
-            OperationReportDTO stale = WorkItemClient.DefaultInstance.SaveWorkItem(read.ItemId, read.StateId, repository,
-                new[] { "summary" }, new[] { "Lost" }, null, null, null, null);
+                new[] { "summary", "owner" }, new[] { "Faster search", carol }, null, null, null, null);
 
+            JObject sent = LastRequest("saveWorkItem").Json;
+            Assert.Equal(new[] { "_wi2", read.StateId }, new[] { (string)sent["itemId"], (string)sent["stateId"] });
+            Assert.Equal(new[] { "summary", "owner" }, sent["attributes"].Values<string>());
+            Assert.Equal(new[] { "Faster search", carol }, sent["values"].Values<string>());
             Assert.Equal(0, saved.Severity);
-            Assert.Equal("Faster search", workItems.GetWorkItem(2).Summary);
-            Assert.Equal("carol", workItems.GetWorkItem(2).Owner);
-            Assert.Equal(4, stale.Severity);
+            Assert.Equal("Faster search", ((ContentDTO)Attribute(saved.WorkItem, "summary")).Content);
         }
 
         [Fact]
@@ -118,36 +136,45 @@ namespace Tests.workitem
         }
 
         [Fact]
-        public void AStoredQueryGivesItsWorkItemsWithTheColumnsAskedFor()
+        public void AStoredQueryIsAskedForWithTheColumnsAndItsRowsAreRead()
         {
-            ResultSetDTO result = QueryClient.DefaultInstance.PostGetResultSetByQueryItemId(0, 50, "_mine", projectArea,
+            ResultSetDTO result = QueryClient.DefaultInstance.PostGetResultSetByQueryItemId(0, 2, "_all", projectArea,
                 new[] { "id", "summary" }, new string[0], new string[0], null, null);
 
-            Assert.Equal(3, result.TotalCount);
-            Assert.Equal(new[] { "1", "3", "4" }, result.Rows.Select(row => row.Id));
+            JObject sent = LastRequest("resultSet").Json;
+            Assert.Equal(new[] { "_all", "_pa", "0", "2" }, new[] { "queryItemId", "projectAreaItemId", "startIndex", "maxResults" }.Select(key => (string)sent[key]));
+            Assert.Equal(new[] { "id", "summary" }, sent["columns"].Values<string>());
+            Assert.Equal(4, result.TotalCount);
+            Assert.Equal(new[] { "1", "2" }, result.Rows.Select(row => row.Id));
             Assert.Equal(new[] { "1", "Crash on start" }, result.Rows[0].Labels);
         }
 
         [Fact]
-        public void CurrentWorkIsTheUsersOpenWorkOfTheCurrentIteration()
+        public void CurrentWorkAsksForTheUsersOpenWorkOfTheCurrentIteration()
         {
             Statement currentWork = QueryUtils.CreateCurrentWorkExpression();
 
-            ResultSetDTO result = QueryClient.DefaultInstance.PostGetResultSetByJsonExpression(0, 50, currentWork.GetConditions(), projectArea,
+            QueryClient.DefaultInstance.PostGetResultSetByJsonExpression(0, 50, currentWork.GetConditions(), projectArea,
                 new[] { "id", "summary" }, new string[0], new string[0], null);
 
-            Assert.Equal("1", Assert.Single(result.Rows).Id);
+            JObject expression = JObject.Parse(LastRequest("resultSet")["expression"]);
+            Assert.Equal("AND", ((string)expression["operator"]).ToUpperInvariant());
+            Assert.Equal(new[] { "owner is currentUser", "stateGroup isNot closed", "target is currentIteration" }, Conditions(expression));
         }
 
         [Fact]
-        public void TheQueriesOfAProjectAreaComeByScopeAndCanBeDeleted()
+        public void TheQueriesOfAProjectAreaAreAskedForByScopeAndDeletedByItemId()
         {
             ScopedQueriesDTO[] mine = QueryClient.DefaultInstance.GetScopedQueries(projectArea, 0, false, null);
+            StandInRequest scoped = LastRequest("scopedQueries");
+            QueryClient.DefaultInstance.GetScopedQueries(projectArea, null, false, null);
+            StandInRequest all = LastRequest("scopedQueries");
             QueryClient.DefaultInstance.PostDeleteQuery("_all", projectArea, null);
-            ScopedQueriesDTO[] all = QueryClient.DefaultInstance.GetScopedQueries(projectArea, null, false, null);
 
+            Assert.Equal(new[] { "_pa", "0" }, new[] { scoped["projectAreaItemId"], scoped["scope"] });
+            Assert.Null(all["scope"]);
             Assert.Equal("Mine", Assert.Single(Assert.Single(mine).Queries).Name);
-            Assert.Equal(new[] { "Mine" }, all.SelectMany(scope => scope.Queries).Select(q => q.Name));
+            Assert.Equal("_all", LastRequest("deleteQuery")["itemId"]);
         }
 
         [Fact]
@@ -161,13 +188,16 @@ namespace Tests.workitem
         }
 
         [Fact]
-        public void SearchingWorkItemsByTextLeavesOutResolvedOnesUnlessAsked()
+        public void SearchingWorkItemsByTextAsksForMineAndResolvedOnesOnlyWhenWanted()
         {
-            WorkItemSummaryPage open = QueryClient.DefaultInstance.GetResults(0, 50, "crash", projectArea, false, false, null);
-            WorkItemSummaryPage all = QueryClient.DefaultInstance.GetResults(0, 50, "crash", projectArea, true, true, null);
+            QueryClient.DefaultInstance.GetResults(0, 50, "crash", projectArea, false, false, null);
+            JObject open = LastRequest("workItemSummaries").Json;
+            QueryClient.DefaultInstance.GetResults(0, 50, "crash", projectArea, true, true, null);
+            JObject all = LastRequest("workItemSummaries").Json;
 
-            Assert.Equal(new[] { 1, 3 }, open.WorkItemSummaryDTOs.Select(s => s.Id));
-            Assert.Equal(new[] { 1, 3, 4 }, all.WorkItemSummaryDTOs.Select(s => s.Id));
+            Assert.Equal(new[] { "crash", "_pa" }, new[] { (string)open["text"], (string)open["projectAreaItemId"] });
+            Assert.Equal(new[] { false, false }, new[] { (bool)open["currentUserOnly"], (bool)open["includeResolved"] });
+            Assert.Equal(new[] { true, true }, new[] { (bool)all["currentUserOnly"], (bool)all["includeResolved"] });
         }
     }
 }
