@@ -4,6 +4,7 @@ using System.Drawing;
 using System.Windows;
 using System.Windows.Controls;
 using System.ComponentModel;
+using System.Windows.Navigation;
 
 using UiResources = com.ibm.team.scm.ui.resources.SCMUILibraryResources;
 using Scm = com.ibm.team.scm;
@@ -18,6 +19,7 @@ using com.ibm.team.foundation.core.operationrunner;
 using com.ibm.team.process.ui.authentication;
 using com.ibm.team.scm.client;
 using com.ibm.team.foundation.ui.util;
+using com.ibm.team.foundation.ui.wizards;
 
 namespace com.ibm.team.scm.ui
 {
@@ -43,8 +45,8 @@ namespace com.ibm.team.scm.ui
         }
         
         private const String ROOT_NODE = "Root";
-        private ShareWizardInput wizardInput;
-        private ShareWizardOutput wizardOutput = new ShareWizardOutput();
+        private WizardInput wizardInput;
+        private WizardOutput wizardOutput = new WizardOutput();
         private Uri componentImage = SCMImageCollection.GetImageUri("compont_unld_obj.gif");
         private Uri workspaceImage = SCMImageCollection.GetImageUri("workspace_obj.gif");
         private PendingChildrenComputer pendingChildrenComputer;
@@ -63,7 +65,7 @@ namespace com.ibm.team.scm.ui
         /// Builds the connection list and selects its first entry. If the user cancels out of
         /// CheckForRepositories, the list stays empty and the page cancels itself from Loaded.
         /// </summary>
-        public SelectComponentPage(ShareWizardInput wizardInput, ShareWizardOutput wizardOutput)
+        public SelectComponentPage(WizardInput wizardInput, WizardOutput wizardOutput)
         {
             InitializeComponent();
 
@@ -171,7 +173,8 @@ namespace com.ibm.team.scm.ui
                 if (childHandle == null)
                 {
                     // get the workspaces
-                    Workspace[] workspaces = client.GetCurrentContributorWorkspaces(repository, new SubProgressMonitor(monitor, 100));
+                    List<Workspace> workspaces = client.GetWorkspacesOwnedBy(repository,
+                        new string[] { TeamRepositoryClient.DefaultInstance.GetCurrentLoggedInContributor(repository).ItemId }, false, new SubProgressMonitor(monitor, 100));
                     foreach (Workspace w in workspaces)
                     {
                         childHandle = new Handle(w, null);
@@ -185,7 +188,7 @@ namespace com.ibm.team.scm.ui
                 else
                 {
                     // get the components for the workspace
-                    Scm.Component[] components = client.GetComponentsByWorkspace(repository, childHandle.Workspace, new SubProgressMonitor(monitor, 100));
+                    Scm.Component[] components = client.GetComponentsByWorkspace(repository, childHandle.Workspace.ItemId, new SubProgressMonitor(monitor, 100));
                     List<Scm.Component> pendingToAdd;
                     // Appends components added while this fetch was pending. Example: 3 from the
                     // server plus 1 pending gives 4 nodes, server ones first. The pending list is
@@ -366,7 +369,7 @@ namespace com.ibm.team.scm.ui
                 if (!programmatic)
                 {
                     // A logged-out repository shows an empty tree until the user logs in.
-                    if (repository.State == TeamRepositoryState.LOGGED_IN)
+                    if (repository.State == TeamRepositoryState.STATE_LOGGED_IN)
                     {
                         loginButton.IsEnabled = false;
                         RefreshWorkspaceList(repository);
@@ -403,7 +406,7 @@ namespace com.ibm.team.scm.ui
                 // If the state is not LOGGED_IN afterwards, nothing changes and the user can try
                 // again.
                 RepositoryConnectionUtils.Login(this, repository);
-                if (repository.State == TeamRepositoryState.LOGGED_IN)
+                if (repository.State == TeamRepositoryState.STATE_LOGGED_IN)
                 {
                     loginButton.IsEnabled = false;
                     RefreshWorkspaceList(repository);
@@ -518,7 +521,7 @@ namespace com.ibm.team.scm.ui
         private void updateNewWorkspaceEnablements()
         {
             // NextButton is enabled if there are characters in the workspace text box and a logged in repository is selected
-            if (NewWorkspaceTextBox.Text.Length > 0 && connectionCombo.SelectedItem as ITeamRepository != null && ((ITeamRepository)connectionCombo.SelectedItem).State == TeamRepositoryState.LOGGED_IN)
+            if (NewWorkspaceTextBox.Text.Length > 0 && connectionCombo.SelectedItem as ITeamRepository != null && ((ITeamRepository)connectionCombo.SelectedItem).State == TeamRepositoryState.STATE_LOGGED_IN)
             {
                 nextButton.IsEnabled = true;
             }

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using com.ibm.team.filesystem.client;
 using com.ibm.team.filesystem.client.rest;
 using com.ibm.team.filesystem.client.rest.parameters;
-using com.ibm.team.filesystem.rest.client.ignores;
 using com.ibm.team.repository.common;
 using com.ibm.team.scm.common;
 
@@ -39,6 +38,11 @@ namespace com.ibm.team.scm.ui
         /// When true, WizardLauncher opens ReviewIgnoresPage first instead of SelectComponentPage.
         /// </summary>
         public bool ReviewIgnores { get; set; }
+
+        /// <summary>
+        /// True when folders (not projects) are shared: the pages are titled so.
+        /// </summary>
+        public bool ShareFolders { get; set; }
 
         /// <summary>
         /// List of directories inside the sandbox

@@ -9,29 +9,19 @@ using com.ibm.team.filesystem.client;
 using com.ibm.team.filesystem.client.dilemma;
 using com.ibm.team.filesystem.client.operations;
 using com.ibm.team.filesystem.client.rest.parameters;
-using com.ibm.team.filesystem.client.synchronize;
-using com.ibm.team.filesystem.common.ChangeDescriptions;
 using com.ibm.team.filesystem.common.exceptions;
-using com.ibm.team.filesystem.common.@internal.copyfileareas;
-using com.ibm.team.filesystem.common.@internal.rest.client.workspaceconfig;
 using com.ibm.team.filesystem.rest.client;
-using com.ibm.team.filesystem.rest.client.baseline;
-using com.ibm.team.filesystem.rest.client.changes;
 using com.ibm.team.filesystem.rest.client.changeset;
-using com.ibm.team.filesystem.rest.client.ignores;
 using com.ibm.team.filesystem.rest.client.locks;
 using com.ibm.team.filesystem.rest.client.resource;
-using com.ibm.team.filesystem.rest.client.shares;
 using com.ibm.team.filesystem.rest.client.sync;
 using com.ibm.team.filesystem.ui;
-using com.ibm.team.filesystem.ui.FileContentVersions;
 using com.ibm.team.foundation.common.util;
 using com.ibm.team.foundation.core;
 using com.ibm.team.foundation.core.client;
 using com.ibm.team.foundation.core.io;
 using com.ibm.team.foundation.core.operationrunner;
 using com.ibm.team.foundation.dtos;
-using com.ibm.team.foundation.dtos.foundation.rest.services;
 using com.ibm.team.foundation.ui;
 using com.ibm.team.foundation.ui.dialogs;
 using com.ibm.team.foundation.ui.operationrunner;
@@ -40,10 +30,8 @@ using com.ibm.team.foundation.ui.wpf;
 using com.ibm.team.process.client;
 using com.ibm.team.process.ui.authentication;
 using com.ibm.team.repository.client;
-using com.ibm.team.repository.client.operations;
 using com.ibm.team.repository.common;
 using com.ibm.team.repository.common.util;
-using com.ibm.team.scm.client.resource;
 using com.ibm.team.scm.common;
 using com.ibm.team.scm.common.events;
 using com.ibm.team.scm.common.wrappers;
@@ -807,7 +795,7 @@ namespace com.ibm.team.scm.ui.util {
 			    		// Basic client mode has its own user action text. The other modes point to
 			    		// the pending changes view, and they add navigation help when the
 			    		// environment asks for it.
-			    		if (ModeOfOperation.CLIENT_BASIC ==(ClientEnvironment.ModeOfOperation))			
+			    		if (ModeOfOperation.Basic ==(ClientEnvironment.ModeOfOperation))			
 							userAction = FilesystemClientCommonMessages.CONFLICT_STATE_USE_UserAction_BASIC_MODE;
 			    		else
 			    		{
@@ -1332,7 +1320,7 @@ namespace com.ibm.team.scm.ui.util {
 				
 				IncomingBaselineInformation[] incomingBaselineInfos = null;
 				
-				SyncCache.Instance.GetIncomingBaselinesInformation(sharedComponentIds, out incomingBaselineInfos, new SubProgressMonitor(monitor, 70));
+				SyncCache.Instance.GetIncomingBaselinesInformation(sharedComponentIds.ToArray(), out incomingBaselineInfos, new SubProgressMonitor(monitor, 70));
 				return incomingBaselineInfos;
 			}
 			finally
@@ -1427,7 +1415,7 @@ namespace com.ibm.team.scm.ui.util {
 						{
 							if(createNewRepositoryConnection)
 							{
-								ITeamRepository repo = RepositoryConnectionUtils.ValidateRepositoryConnection(Dispatcher.CurrentDispatcher, null);
+								ITeamRepository repo = RepositoryConnectionUtils.ValidateRepositoryConnection((System.Windows.DependencyObject)null, null);
 								if (!RepositoryConnectionUtils.IsRepoLoggedIn(repo))
 								return;
 							}
@@ -1436,7 +1424,7 @@ namespace com.ibm.team.scm.ui.util {
 						{
 							foreach (string repoUrl in repoUrls)
 							{
-								ITeamRepository repo = RepositoryConnectionUtils.ValidateRepositoryConnection(Dispatcher.CurrentDispatcher, repoUrl);
+								ITeamRepository repo = RepositoryConnectionUtils.ValidateRepositoryConnection((System.Windows.DependencyObject)null, repoUrl);
 								// The logins are checked in order, and the first repository that
 								// is not logged in stops the loop. Repositories later in the list
 								// are then never prompted.
@@ -1651,7 +1639,7 @@ namespace com.ibm.team.scm.ui.util {
 						  	{
                                 // In basic client mode the message refers to a work area. In every
                                 // other mode it refers to a sandbox.
-                                String modeString = ((ModeOfOperation.CLIENT_BASIC).Equals(ClientEnvironment.ModeOfOperation)) ? String.Format(SCMUILibraryResources.SandboxIsInSync, SCMUILibraryResources.WORK_AREA) : String.Format(SCMUILibraryResources.SandboxIsInSync, SCMUILibraryResources.SANDBOX);                              
+                                String modeString = ((ModeOfOperation.Basic).Equals(ClientEnvironment.ModeOfOperation)) ? String.Format(SCMUILibraryResources.SandboxIsInSync, SCMUILibraryResources.WORK_AREA) : String.Format(SCMUILibraryResources.SandboxIsInSync, SCMUILibraryResources.SANDBOX);                              
 						  		com.ibm.team.foundation.ui.MessageDialog.Info(SCMUILibraryResources.RELOAD_OUTOFSYNC_RESOURCES,modeString);
 						  		return;
 						  	}

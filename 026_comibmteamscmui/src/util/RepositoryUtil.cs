@@ -1,3 +1,4 @@
+using System;
 using System.Windows.Threading;
 using com.ibm.team.foundation.core.operationrunner;
 using com.ibm.team.foundation.core.operations;
@@ -7,7 +8,6 @@ using com.ibm.team.process.ui.authentication;
 using com.ibm.team.repository.common;
 using com.ibm.team.repository.common.util;
 using com.ibm.team.scm.common;
-using com.ibm.teamstudio.core.preferences.path;
 
 namespace com.ibm.team.scm.ui.util
 {
@@ -21,14 +21,17 @@ namespace com.ibm.team.scm.ui.util
         /// <returns>True if the login operation was successful.</returns>
         public static bool Login(Dispatcher dispatcher, string repositoryUrl)
         {
-            ITeamRepository repository = RepositoryConnectionUtils.ValidateRepositoryConnection(dispatcher, repositoryUrl);
+            // The login and its dialogs run on the dispatcher's thread.
+            ITeamRepository repository = dispatcher.CheckAccess()
+                ? RepositoryConnectionUtils.ValidateRepositoryConnection((System.Windows.DependencyObject)null, repositoryUrl)
+                : (ITeamRepository)dispatcher.Invoke(new Func<ITeamRepository>(() => RepositoryConnectionUtils.ValidateRepositoryConnection((System.Windows.DependencyObject)null, repositoryUrl)));
             if (repository == null)
             {
                 //the operation has been cancelled
                 return false;
             }
 
-            return repository.State == TeamRepositoryState.LOGGED_IN;
+            return repository.State == TeamRepositoryState.STATE_LOGGED_IN;
         }
     }
 }

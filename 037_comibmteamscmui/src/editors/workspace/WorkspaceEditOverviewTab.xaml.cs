@@ -10,21 +10,13 @@ using com.ibm.team.scm.common;
 using com.ibm.team.foundation.core.operationrunner;
 using com.ibm.team.repository.client;
 using com.ibm.team.repository.common;
-using com.ibm.team.repository.common.query;
-using com.ibm.team.scm.common.dto;
-using com.ibm.team.scm.common.internaldto;
-using com.ibm.team.scm.filebrowser.utils;
-using com.ibm.team.scm.ui.artifactresolvers;
-using com.ibm.team.scm.ui.comparator;
 using com.ibm.team.scm.ui.dialogs;
 using com.ibm.team.scm.ui.filebrowser;
 using com.ibm.team.scm.ui.handlers;
 using com.ibm.team.scm.ui.itemssources;
 using com.ibm.team.scm.ui.itemssources.filebrowser;
 using com.ibm.team.scm.ui.resources;
-using com.ibm.team.scm.ui.usercontrols.snapshotprovider;
 using com.ibm.team.scm.ui.usercontrols.workspacestreampicker;
-using com.ibm.team.scm.ui.utils;
 using com.ibm.team.scm.ui.wizards.addcomponent;
 using com.ibm.team.process.common;
 using com.ibm.team.process.ui.authentication;
@@ -35,7 +27,6 @@ using com.ibm.team.foundation.ui.dialogs;
 using com.ibm.team.foundation.ui.util;
 using com.ibm.team.foundation.ui;
 using com.ibm.team.scm.ui.wizards.loadrepositoryworkspace;
-using com.ibm.team.scm.@internal.common;
 using com.ibm.team.scm.common.events;
 using com.ibm.team.scm.common.wrappers;
 using com.ibm.team.scm.common.preferences;
@@ -43,15 +34,11 @@ using com.ibm.team.scm.common.editors;
 using com.ibm.team.scm.client;
 using com.ibm.team.filesystem.client;
 using Microsoft.VisualStudio.Shell;
-using com.ibm.team.process.client.workitems;
-using com.ibm.team.process.common.query.filters;
 using com.ibm.team.scm.ui.editors.component;
-using com.ibm.team.scm.ui.editors.snapshot;
-using com.ibm.team.scm.ui.dialogs.snaphotpicker;
-using com.ibm.team.scm.ui.dialogs.comparewith;
 using com.ibm.team.process.client;
 using com.ibm.team.process.client.internalimpl;
 using ListBox_ComponentDetailItem = com.ibm.team.scm.ui.itemssources.ListBox_ComponentDetailItem;
+using com.ibm.team.scm.ui.util;
 
 namespace com.ibm.team.scm.ui.editors.workspace
 {
@@ -358,7 +345,7 @@ namespace com.ibm.team.scm.ui.editors.workspace
 		{
             if (controller.NewFlag)
             {
-                if (editorData.Repository != null && editorData.Repository.State != TeamRepositoryState.LOGGED_IN)
+                if (editorData.Repository != null && editorData.Repository.State != TeamRepositoryState.STATE_LOGGED_IN)
                 {
                     _Button_Login.IsEnabled = true;
                 }
@@ -377,7 +364,7 @@ namespace com.ibm.team.scm.ui.editors.workspace
         {
             // if not logged in, display a message and return true
             if ((editorData.Repository != null && 
-                editorData.Repository.State != TeamRepositoryState.LOGGED_IN) || editorData.Repository == null)
+                editorData.Repository.State != TeamRepositoryState.STATE_LOGGED_IN) || editorData.Repository == null)
             {   
                 string repoName = string.Empty;
                 if (editorData.Repository != null)
@@ -402,7 +389,7 @@ namespace com.ibm.team.scm.ui.editors.workspace
 
 				// Login may be cancelled or fail, so the button is only disabled when the state
 				// actually reports logged in.
-				if (editorData.Repository.State == TeamRepositoryState.LOGGED_IN)
+				if (editorData.Repository.State == TeamRepositoryState.STATE_LOGGED_IN)
 				{
 					_Button_Login.IsEnabled = false;
 				}
@@ -632,7 +619,7 @@ namespace com.ibm.team.scm.ui.editors.workspace
                 VisibilityData visibilityData = new VisibilityData();
                 visibilityData.Visibility = editorData.WorkspaceVisibility;
                 visibilityData.ProjectAreaScope = editorData.ProjectAreaScope;
-                List<ProjectAreaWorkingCopy> list =  ProcessClient.DefaultInstance.GetConnectedProjectAreas(editorData.Repository, true);
+                List<ProjectAreaWorkingCopy> list =  ProcessClient.DefaultInstance.GetConnectedProjectAreas(editorData.Repository);
                 visibilityData.ProjectAreasInScope.AddRange(list);
                 WorkspacePermissionDialog dialog = new WorkspacePermissionDialog(this.Parent, visibilityData);
                 WPFUtil.ShowModalDialog(dialog);
@@ -745,7 +732,7 @@ namespace com.ibm.team.scm.ui.editors.workspace
 
 						if( controller.NewFlag )
 						{
-                            if (editorData.Repository.State != TeamRepositoryState.LOGGED_IN)
+                            if (editorData.Repository.State != TeamRepositoryState.STATE_LOGGED_IN)
                             {
                                 _Button_Login.IsEnabled = true;
                             }
@@ -1032,7 +1019,7 @@ namespace com.ibm.team.scm.ui.editors.workspace
                             {
                                 ComponentWrapper componentWrapper = new ComponentWrapper(workspaceWrapper, currentComponent.ItemId, currentComponent.Name, null);
 
-                                ParmsRepositoryFileBrowser browserParms = FileBrowserHandlerUtil.ShowFileInputFromComponent(componentWrapper);
+                                var browserParms = com.ibm.team.scm.ui.filebrowser.handlers.HandlerUtil.ShowFileInputFromComponent(componentWrapper);
 
                                 browserView.LabelContent = componentWrapper.ComponentName;
                                 browserView.LoadContents(browserParms);
