@@ -25,10 +25,6 @@ namespace com.ibm.team.scm.ui.util
     /// </summary>
     public class IgnoreListWindow : RTCDialog
     {
-        public const string SCOPE_LOCAL = "directory-local";
-        public const string SCOPE_RECURSIVE = "directory-recursive";
-        private const string JAZZIGNORE_FILE = ".jazzignore";
-
         private readonly string sandbox;
         private readonly string[] files;
         private readonly RadioButton byName = new RadioButton { IsChecked = true, Margin = new Thickness(0, 4, 0, 0) };
@@ -71,28 +67,9 @@ namespace com.ibm.team.scm.ui.util
 
         public override void PerformAction()
         {
-            NewPatterns = PatternsFor(sandbox, files, byExtension.IsChecked == true, recursive.IsChecked == true);
+            NewPatterns = IgnoreUnignoreUtility.PatternsFor(sandbox, files, byExtension.IsChecked == true, recursive.IsChecked == true);
             IgnoredFiles = new List<string>(files);
             base.PerformAction();
-        }
-
-        /// <summary>
-        /// One rule per folder and name (a file's name, or "*" and its extension), kept in the
-        /// .jazzignore of the file's folder.
-        /// </summary>
-        public static List<Pattern> PatternsFor(string sandbox, IEnumerable<string> files, bool byExtension, bool recursive)
-        {
-            List<Pattern> patterns = new List<Pattern>();
-            foreach (string file in files)
-            {
-                string name = byExtension ? "*" + Path.GetExtension(file) : Path.GetFileName(file);
-                string ignoreFile = Path.Combine(Path.GetDirectoryName(file), JAZZIGNORE_FILE);
-                if (!patterns.Any(p => p.Name == name && ResilientPath.Equals(p.Directory, Path.GetDirectoryName(file))))
-                {
-                    patterns.Add(new Pattern(sandbox, name, recursive ? SCOPE_RECURSIVE : SCOPE_LOCAL, null, ignoreFile));
-                }
-            }
-            return patterns;
         }
     }
 
@@ -102,14 +79,13 @@ namespace com.ibm.team.scm.ui.util
     /// </summary>
     public class UnIgnoreListWindow : RTCDialog
     {
-        private const string JAZZIGNORE_FILE = ".jazzignore";
         private readonly ListBox rules = new ListBox { SelectionMode = SelectionMode.Multiple, MinHeight = 120, MinWidth = 300 };
 
         public UnIgnoreListWindow(string sandbox, string shareDir, string[] files)
         {
             Title = SCMUILibraryResources.IgnoreTitle;
             SizeToContent = SizeToContent.WidthAndHeight;
-            foreach (JazzIgnoreRuleDTO rule in RulesIgnoring(sandbox, shareDir, files))
+            foreach (JazzIgnoreRuleDTO rule in IgnoreUnignoreUtility.RulesIgnoring(sandbox, shareDir, files))
             {
                 rules.Items.Add(new ListBoxItem { Content = rule.Pattern + " (" + PathUtil.GetResourcePath(rule.Path) + ")", Tag = rule, IsSelected = true });
             }
@@ -129,80 +105,6 @@ namespace com.ibm.team.scm.ui.util
         {
             IgnoreRuleList = rules.Items.Cast<ListBoxItem>().Where(i => i.IsSelected).Select(i => (JazzIgnoreRuleDTO)i.Tag).ToList();
             base.PerformAction();
-        }
-
-        /// <summary>
-        /// The rules that ignore any of the files: those of the .jazzignore in a file's own
-        /// folder, and the recursive ones of the folders above it up to the share folder. Each
-        /// rule's path is its folder relative to the sandbox.
-        /// </summary>
-        public static List<JazzIgnoreRuleDTO> RulesIgnoring(string sandbox, string shareDir, IEnumerable<string> files)
-        {
-            List<JazzIgnoreRuleDTO> found = new List<JazzIgnoreRuleDTO>();
-            foreach (string file in files)
-            {
-                string name = Path.GetFileName(file);
-                string directory = Path.GetDirectoryName(file);
-                bool ownFolder = true;
-                while (directory != null && ResilientPath.IsSameOrChildOf(directory, shareDir ?? sandbox))
-                {
-                    foreach (KeyValuePair<string, string> rule in ReadRules(Path.Combine(directory, JAZZIGNORE_FILE)))
-                    {
-                        bool applies = rule.Value == IgnoreListWindow.SCOPE_RECURSIVE || ownFolder;
-                        string relative = ResilientPath.GetRelativePath(directory, sandbox);
-                        if (applies && WildcardSearchUtil.IsMatch(name, rule.Key)
-                            && !found.Any(r => r.Pattern == rule.Key && PathUtil.GetResourcePath(r.Path) == relative))
-                        {
-                            found.Add(new JazzIgnoreRuleDTO
-                            {
-                                Pattern = rule.Key,
-                                Scope = rule.Value,
-                                Path = new PathDTO { Segments = relative.Split(new[] { Path.DirectorySeparatorChar }, StringSplitOptions.RemoveEmptyEntries) }
-                            });
-                        }
-                    }
-                    ownFolder = false;
-                    directory = Path.GetDirectoryName(directory);
-                }
-            }
-            return found;
-        }
-
-        /// <summary>
-        /// The rules of a .jazzignore file as pattern and scope: the braced names after
-        /// core.ignore (this folder) and core.ignore.recursive (and below).
-        /// </summary>
-        private static IEnumerable<KeyValuePair<string, string>> ReadRules(string ignoreFile)
-        {
-            if (!File.Exists(ignoreFile))
-            {
-                yield break;
-            }
-            string scope = null;
-            foreach (string line in File.ReadAllLines(ignoreFile))
-            {
-                string text = line.Trim();
-                if (text.StartsWith("#"))
-                {
-                    continue;
-                }
-                if (text.StartsWith("core.ignore.recursive") || text.StartsWith("core.global.ignore"))
-                {
-                    scope = IgnoreListWindow.SCOPE_RECURSIVE;
-                }
-                else if (text.StartsWith("core.ignore"))
-                {
-                    scope = IgnoreListWindow.SCOPE_LOCAL;
-                }
-                if (scope == null)
-                {
-                    continue;
-                }
-                foreach (Match match in Regex.Matches(text, @"\{([^\}]*)\}"))
-                {
-                    yield return new KeyValuePair<string, string>(match.Groups[1].Value, scope);
-                }
-            }
         }
     }
 }

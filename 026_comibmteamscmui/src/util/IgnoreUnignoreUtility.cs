@@ -24,7 +24,7 @@ namespace com.ibm.team.scm.ui.util
     /// <summary>
     /// Ignores and unignores files, and rewrites the .jazzignore files under share roots.
     /// </summary>
-    public class IgnoreUnignoreUtility
+    public partial class IgnoreUnignoreUtility
     {
         private const String JAZZIGNORE_FILE = ".jazzignore";
 

@@ -45,6 +45,72 @@ namespace com.ibm.team.scm.ui.wizards.newrepositoryworkspace
 
         /// <summary>The workspace created, once the wizard has run.</summary>
         public WorkspaceWorkingCopy NewWorkspace { get; set; }
+
+        /// <summary>
+        /// Creates the workspace that the data describes in its repository: with the seed's
+        /// components (a stream's or a workspace's, or the snapshot's baselines) and, from a
+        /// stream, flowing to that stream.
+        /// </summary>
+        public WorkspaceWorkingCopy CreateWorkspace(IProgressMonitor monitor)
+        {
+            monitor = ProgressMonitorUtil.BeginWork(monitor, SCMUILibraryResources.CREATE_NEW_WORKSPACE_MESSAGE, 100);
+            try
+            {
+                FilesystemClient client = FilesystemClient.DefaultInstance;
+                ComponentEditChanges componentChanges = new ComponentEditChanges();
+                FlowTargetEditChanges flowTargetChanges = new FlowTargetEditChanges();
+                com.ibm.team.scm.Workspace seed = null;
+                ITeamRepository seedRepository = null;
+                if (SeedStream != null)
+                {
+                    seed = SeedStream.DTO;
+                    seedRepository = TargetRepository ?? SeedStream.Repository;
+                    FlowTargetWorkingCopy target = new FlowTargetWorkingCopy(seedRepository.ConnectionInfo.RepositoryURI, seed.ItemId, seed.Name, null, true, true);
+                    target.IsStream = true;
+                    flowTargetChanges.FlowTargetScopeChanges.Add(target);
+                    flowTargetChanges.NewDefaultFlowTarget = target;
+                    flowTargetChanges.NewCurrentFlowTarget = target;
+                    flowTargetChanges.FlowTargetChangesPresent = true;
+                }
+                else if (SeedWorkspace != null)
+                {
+                    seed = SeedWorkspace.DTO;
+                    seedRepository = SeedWorkspace.Parent;
+                }
+                if (seed != null)
+                {
+                    List<WorkspaceComponentDTO> components = client.GetComponentsForWorkspace(seedRepository, seed.ItemId, new SubProgressMonitor(monitor, 30));
+                    componentChanges.ComponentsToBeAddedFromAnotherWorkspace.AddRange(
+                        client.CreateComponentWorkingCopyList(seedRepository, seed, components.ToArray()));
+                }
+                else if (SeedBaselineItemIds != null && SeedBaselineItemIds.Count > 0)
+                {
+                    GetBaselinesDTO baselines = client.GetBaselines(MyRepository, SeedBaselineItemIds, new SubProgressMonitor(monitor, 30));
+                    foreach (BaselineDTO baseline in baselines.BaselinesInRepository ?? new BaselineDTO[0])
+                    {
+                        componentChanges.BaselinedComponentsToBeAdded.Add(new BaselinedComponent(baseline, baseline.ComponentItemId, null));
+                    }
+                }
+                componentChanges.ComponentChangesPresent = componentChanges.ComponentsToBeAddedFromAnotherWorkspace.Count > 0
+                    || componentChanges.BaselinedComponentsToBeAdded.Count > 0;
+
+                WorkspaceDetailsDTO details = client.SaveChangesToWorkspace(MyRepository, null, WorkspaceName, WorkspaceDescription, false,
+                    null, null, null, null, componentChanges, null, flowTargetChanges, new SubProgressMonitor(monitor, 60));
+                if (details == null)
+                {
+                    return null;
+                }
+                com.ibm.team.scm.Workspace created = new com.ibm.team.scm.Workspace { ItemId = details.ItemId, Name = details.Name, Stream = details.Stream, Owner = details.Owner };
+                WorkspaceWorkingCopy workspace = new WorkspaceWorkingCopy(MyRepository, created);
+                WorkspaceRegistry.DefaultInstance.AddNewWorkspace(workspace,
+                    client.CreateComponentWorkingCopyList(MyRepository, created, details.Components ?? new WorkspaceComponentDTO[0]));
+                return workspace;
+            }
+            finally
+            {
+                monitor.Done();
+            }
+        }
     }
 
     /// <summary>
@@ -99,7 +165,7 @@ namespace com.ibm.team.scm.ui.wizards.newrepositoryworkspace
 
         protected override object RunOperation(object arg, IProgressMonitor monitor)
         {
-            data.NewWorkspace = CreateWorkspace(data, monitor);
+            data.NewWorkspace = data.CreateWorkspace(monitor);
             return data.NewWorkspace;
         }
 
@@ -109,72 +175,6 @@ namespace com.ibm.team.scm.ui.wizards.newrepositoryworkspace
             if (!isCancelled && error == null && data.NewWorkspace != null)
             {
                 ScmEventMediator.DefaultInstance.OnWorkspaceCreated(this, data.NewWorkspace);
-            }
-        }
-
-        /// <summary>
-        /// Creates the workspace that the data describes in its repository: with the seed's
-        /// components (a stream's or a workspace's, or the snapshot's baselines) and, from a
-        /// stream, flowing to that stream.
-        /// </summary>
-        public static WorkspaceWorkingCopy CreateWorkspace(NewWorkspaceWizardData data, IProgressMonitor monitor)
-        {
-            monitor = ProgressMonitorUtil.BeginWork(monitor, SCMUILibraryResources.CREATE_NEW_WORKSPACE_MESSAGE, 100);
-            try
-            {
-                FilesystemClient client = FilesystemClient.DefaultInstance;
-                ComponentEditChanges componentChanges = new ComponentEditChanges();
-                FlowTargetEditChanges flowTargetChanges = new FlowTargetEditChanges();
-                com.ibm.team.scm.Workspace seed = null;
-                ITeamRepository seedRepository = null;
-                if (data.SeedStream != null)
-                {
-                    seed = data.SeedStream.DTO;
-                    seedRepository = data.TargetRepository ?? data.SeedStream.Repository;
-                    FlowTargetWorkingCopy target = new FlowTargetWorkingCopy(seedRepository.ConnectionInfo.RepositoryURI, seed.ItemId, seed.Name, null, true, true);
-                    target.IsStream = true;
-                    flowTargetChanges.FlowTargetScopeChanges.Add(target);
-                    flowTargetChanges.NewDefaultFlowTarget = target;
-                    flowTargetChanges.NewCurrentFlowTarget = target;
-                    flowTargetChanges.FlowTargetChangesPresent = true;
-                }
-                else if (data.SeedWorkspace != null)
-                {
-                    seed = data.SeedWorkspace.DTO;
-                    seedRepository = data.SeedWorkspace.Parent;
-                }
-                if (seed != null)
-                {
-                    List<WorkspaceComponentDTO> components = client.GetComponentsForWorkspace(seedRepository, seed.ItemId, new SubProgressMonitor(monitor, 30));
-                    componentChanges.ComponentsToBeAddedFromAnotherWorkspace.AddRange(
-                        client.CreateComponentWorkingCopyList(seedRepository, seed, components.ToArray()));
-                }
-                else if (data.SeedBaselineItemIds != null && data.SeedBaselineItemIds.Count > 0)
-                {
-                    GetBaselinesDTO baselines = client.GetBaselines(data.MyRepository, data.SeedBaselineItemIds, new SubProgressMonitor(monitor, 30));
-                    foreach (BaselineDTO baseline in baselines.BaselinesInRepository ?? new BaselineDTO[0])
-                    {
-                        componentChanges.BaselinedComponentsToBeAdded.Add(new BaselinedComponent(baseline, baseline.ComponentItemId, null));
-                    }
-                }
-                componentChanges.ComponentChangesPresent = componentChanges.ComponentsToBeAddedFromAnotherWorkspace.Count > 0
-                    || componentChanges.BaselinedComponentsToBeAdded.Count > 0;
-
-                WorkspaceDetailsDTO details = client.SaveChangesToWorkspace(data.MyRepository, null, data.WorkspaceName, data.WorkspaceDescription, false,
-                    null, null, null, null, componentChanges, null, flowTargetChanges, new SubProgressMonitor(monitor, 60));
-                if (details == null)
-                {
-                    return null;
-                }
-                com.ibm.team.scm.Workspace created = new com.ibm.team.scm.Workspace { ItemId = details.ItemId, Name = details.Name, Stream = details.Stream, Owner = details.Owner };
-                WorkspaceWorkingCopy workspace = new WorkspaceWorkingCopy(data.MyRepository, created);
-                WorkspaceRegistry.DefaultInstance.AddNewWorkspace(workspace,
-                    client.CreateComponentWorkingCopyList(data.MyRepository, created, details.Components ?? new WorkspaceComponentDTO[0]));
-                return workspace;
-            }
-            finally
-            {
-                monitor.Done();
             }
         }
     }

@@ -1,0 +1,183 @@
+using System;
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using System.IO;
+using System.Linq;
+using com.ibm.team.filesystem.client.registry;
+using com.ibm.team.filesystem.rest.client.resource;
+using com.ibm.team.foundation.core.operationrunner;
+using com.ibm.team.foundation.dtos;
+using com.ibm.team.foundation.ui;
+using com.ibm.team.process.@internal.common.rest;
+using com.ibm.team.process.common;
+using com.ibm.team.repository;
+using com.ibm.team.repository.client;
+using com.ibm.team.repository.common;
+using com.ibm.team.scm.common;
+using com.ibm.team.scm.ui.util;
+using com.ibm.team.scm.ui.wizards.newrepositoryworkspace;
+using Newtonsoft.Json.Linq;
+using stubs.RepositoryServer;
+using Xunit;
+
+namespace Tests.scm.ScmUILibrary
+{
+    /// <summary>
+    /// Ignoring and unignoring files of a sandbox through the library's ignore windows and
+    /// IgnoreUnignoreUtility: the rules and the .jazzignore files they are kept in.
+    /// </summary>
+    public class IgnoreTests : IDisposable
+    {
+        private readonly string sandbox = Path.Combine(Path.GetTempPath(), "ignore-" + Guid.NewGuid().ToString("N"));
+        private readonly string share;
+        private readonly string src;
+
+        public IgnoreTests()
+        {
+            share = Path.Combine(sandbox, "share");
+            src = Path.Combine(share, "src");
+            Directory.CreateDirectory(Path.Combine(src, "sub"));
+        }
+
+        public void Dispose()
+        {
+            Directory.Delete(sandbox, true);
+        }
+
+        private string File(params string[] path)
+        {
+            string file = Path.Combine(new[] { src }.Concat(path).ToArray());
+            System.IO.File.WriteAllText(file, "x");
+            return file;
+        }
+
+        private void Ignore(string file, bool byExtension, bool recursive)
+        {
+            List<Pattern> patterns = IgnoreUnignoreUtility.PatternsFor(sandbox, new[] { file }, byExtension, recursive);
+            IgnoreUnignoreUtility.CreateIgnoreFiles(new Collection<Pattern>(patterns), new[] { share });
+        }
+
+        [Fact]
+        public void IgnoringAFileByItsExtensionWritesTheRuleIntoTheJazzignoreOfItsFolder()
+        {
+            string file = File("a.class");
+            List<Pattern> patterns = IgnoreUnignoreUtility.PatternsFor(sandbox, new[] { file }, true, false);
+
+            IgnoreUnignoreUtility.CreateIgnoreFiles(new Collection<Pattern>(patterns), new[] { share });
+
+            // The rule the daemon is sent names its folder relative to the sandbox.
+            Assert.Equal(Path.Combine("share", "src"), patterns.Single().Location);
+            string text = System.IO.File.ReadAllText(Path.Combine(src, ".jazzignore"));
+            string local = text.Substring(text.IndexOf("core.ignore="));
+            Assert.Contains("{*.class}", local);
+            Assert.DoesNotContain("{*.class}", text.Substring(0, text.IndexOf("core.ignore=")));
+        }
+
+        [Fact]
+        public void UnignoreFindsTheRuleThatIgnoresTheFile()
+        {
+            string file = File("a.class");
+            Ignore(file, true, false);
+
+            JazzIgnoreRuleDTO rule = IgnoreUnignoreUtility.RulesIgnoring(sandbox, share, new[] { file }).Single();
+
+            Assert.Equal("*.class", rule.Pattern);
+            Assert.Equal(IgnoreUnignoreUtility.SCOPE_LOCAL, rule.Scope);
+            Assert.Equal(Path.Combine("share", "src"), PathUtil.GetResourcePath(rule.Path));
+        }
+
+        [Fact]
+        public void AFoldersLocalRuleDoesNotIgnoreFilesBelowItButARecursiveOneDoes()
+        {
+            string below = File("sub", "b.class");
+            Ignore(File("a.class"), true, false);
+            Assert.Empty(IgnoreUnignoreUtility.RulesIgnoring(sandbox, share, new[] { below }));
+
+            Ignore(File("a.class"), true, true);
+            Assert.Equal(IgnoreUnignoreUtility.SCOPE_RECURSIVE, IgnoreUnignoreUtility.RulesIgnoring(sandbox, share, new[] { below }).Single().Scope);
+        }
+
+        [Fact]
+        public void WritingTheRulesDeletesTheJazzignoreOfAFolderLeftWithoutRules()
+        {
+            string stale = Path.Combine(src, "sub", ".jazzignore");
+            System.IO.File.WriteAllText(stale, "core.ignore= {old}");
+
+            Ignore(File("a.class"), false, false);
+
+            Assert.False(System.IO.File.Exists(stale));
+            Assert.Contains("{a.class}", System.IO.File.ReadAllText(Path.Combine(src, ".jazzignore")));
+        }
+    }
+
+    /// <summary>
+    /// Creating a repository workspace (the new workspace wizard's job), against the
+    /// repository-server stand-in.
+    /// </summary>
+    [Collection("repository")]
+    public class WorkspaceTests : IDisposable
+    {
+        private readonly RepositoryServer server = new RepositoryServer();
+        private readonly ScmService scm;
+        private readonly ITeamRepositoryClient client = TeamPlatform.GetTeamRepositoryClient();
+        private readonly ITeamRepository repository;
+        private readonly string dana;
+
+        public WorkspaceTests()
+        {
+            server.AddUser("dana", "pw", "Dana");
+            dana = (string)server.Contributor("dana")["itemId"];
+            scm = new ScmService(server);
+            TeamRepositoryConnectionInfo info = new TeamRepositoryConnectionInfo();
+            info.RepositoryURI = server.Url;
+            info.UserName = "dana";
+            info.Password = "pw";
+            repository = client.CreateNewRepositoryConnection(info);
+            repository.Login(null);
+        }
+
+        private ProjectAreaWorkingCopy ProjectArea()
+        {
+            return new ProjectAreaWorkingCopy(repository, new ProjectAreaDTO { ItemId = "pa", Name = "Project" }, ProjectAreaState.LIVE);
+        }
+
+        public void Dispose()
+        {
+            client.RemoveTeamRepository(repository);
+            server.Dispose();
+        }
+
+        [Fact]
+        public void ANewWorkspaceFromAStreamStartsWithItsComponentsAndFlowsToIt()
+        {
+            string stream = scm.AddWorkspace("Main", true);
+            string core = scm.AddComponent(stream, "Core");
+            string docs = scm.AddComponent(stream, "Docs");
+            StreamWorkingCopy seed = new StreamWorkingCopy(ProjectArea(), new com.ibm.team.scm.Workspace { ItemId = stream, Name = "Main", Stream = true });
+            NewWorkspaceWizardData data = new NewWorkspaceWizardData { MyRepository = repository, TargetRepository = repository, SeedStream = seed, WorkspaceName = "Main Workspace" };
+
+            WorkspaceWorkingCopy created = data.CreateWorkspace(new NullProgressMonitor());
+
+            JObject sent = server.Requests.Last(r => r.Path.EndsWith("saveWorkspace")).Json;
+            Assert.True(sent["workspaceItemId"] == null || sent["workspaceItemId"].Type == JTokenType.Null);
+            Assert.Equal("Main Workspace", (string)sent["name"]);
+            Assert.Equal(new[] { core, docs }, sent["componentsToAdd"].Select(s => (string)s["componentItemId"]).OrderBy(id => id == core ? 0 : 1).ToArray());
+            Assert.All(sent["componentsToAdd"], s => { Assert.Equal(stream, (string)s["itemId"]); Assert.Equal("workspace", (string)s["itemTypeId"]); });
+            JToken flow = sent["flowTargets"].Single();
+            Assert.Equal(stream, (string)flow["workspaceItemId"]);
+            Assert.True((bool)flow["defaultFlow"] && (bool)flow["currentFlow"]);
+            Assert.Equal("Main Workspace", created.DTO.Name);
+            Assert.Equal(new[] { "Core", "Docs" }, WorkspaceRegistry.DefaultInstance.GetComponentsForWorkspace(created, new NullProgressMonitor()).Select(c => c.Name).OrderBy(n => n).ToArray());
+        }
+
+        [Fact]
+        public void ANewWorkspaceFromAStreamTheRepositoryDoesNotKnowFails()
+        {
+            StreamWorkingCopy seed = new StreamWorkingCopy(ProjectArea(), new com.ibm.team.scm.Workspace { ItemId = "gone", Name = "Gone", Stream = true });
+            NewWorkspaceWizardData data = new NewWorkspaceWizardData { MyRepository = repository, TargetRepository = repository, SeedStream = seed, WorkspaceName = "W" };
+
+            Assert.ThrowsAny<TeamRepositoryException>(() => data.CreateWorkspace(new NullProgressMonitor()));
+            Assert.DoesNotContain(server.Requests, r => r.Path.EndsWith("saveWorkspace"));
+        }
+    }
+}
