@@ -1,7 +1,8 @@
 // Part of the stand-in for the team repository server: the file system service's workspace
 // paths that the source control UI library (026) calls: the details of workspaces and streams
-// (name, owner, components, flow targets) and saving a workspace (creating it, with components
-// added from seeds, or renaming it, with its flow targets), on the store of ScmService.cs. The
+// (name, owner, components, flow targets), saving a workspace (creating it, with components
+// added from seeds, or renaming it, with its flow targets) and creating a stream, on the store of
+// ScmService.cs. The
 // saved workspace belongs to the user of the request.
 using System;
 using System.Collections.Generic;
@@ -20,6 +21,25 @@ namespace stubs.RepositoryServer
             server.Handle("GET", FILESYSTEM_PATH + "workspaceDetails", r => Locked(() =>
                 new JArray((r.Query.GetValues("workspaceItemIds") ?? new string[0]).Select(id => Details(id, r["includeComponents"] == "true")))));
             server.Handle("POST", FILESYSTEM_PATH + "saveWorkspace", r => Locked(() => SaveWorkspace(r)));
+            server.Handle("POST", SCM_REST2_PATH + "createStream", r => Locked(() => CreateStream(r)));
+        }
+
+        /// <summary>
+        /// Creates a stream owned by the project or team area, holding the components named
+        /// (all of them components of the store).
+        /// </summary>
+        private JObject CreateStream(StandInRequest r)
+        {
+            string id = NewId();
+            Workspace stream = new Workspace { Name = (string)r.Json["name"], Stream = true, OwnerId = (string)r.Json["ownerItemId"], OwnerType = (string)r.Json["ownerType"] };
+            foreach (JToken component in (r.Json["componentItemIds"] as JArray) ?? new JArray())
+            {
+                Find(components, (string)component);
+                stream.Components.Add((string)component);
+                entries[id + "|" + (string)component + "|/"] = new Entry { Path = "/", ItemId = NewId(), StateId = NewId(), Type = FOLDER, Name = "" };
+            }
+            workspaces[id] = stream;
+            return new JObject { { "workspace", ToJson(id) } };
         }
 
         private JObject Details(string workspaceId, bool includeComponents)

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.IO;
 using System.Linq;
+using com.ibm.team.filesystem.client;
 using com.ibm.team.filesystem.client.registry;
 using com.ibm.team.filesystem.rest.client.resource;
 using com.ibm.team.foundation.core.operationrunner;
@@ -14,8 +15,10 @@ using com.ibm.team.repository;
 using com.ibm.team.repository.client;
 using com.ibm.team.repository.common;
 using com.ibm.team.scm.common;
+using com.ibm.team.scm.ui;
 using com.ibm.team.scm.ui.util;
 using com.ibm.team.scm.ui.wizards.newrepositoryworkspace;
+using com.ibm.team.scm.ui.wizards.newstream;
 using Newtonsoft.Json.Linq;
 using stubs.RepositoryServer;
 using Xunit;
@@ -111,8 +114,8 @@ namespace Tests.scm.ScmUILibrary
     }
 
     /// <summary>
-    /// Creating a repository workspace (the new workspace wizard's job), against the
-    /// repository-server stand-in.
+    /// Creating a repository workspace and a stream (the new workspace and new stream wizards'
+    /// jobs), against the repository-server stand-in.
     /// </summary>
     [Collection("repository")]
     public class WorkspaceTests : IDisposable
@@ -171,6 +174,27 @@ namespace Tests.scm.ScmUILibrary
         }
 
         [Fact]
+        public void ANewStreamOfATeamAreaHoldsTheComponentsOfItsSeedWorkspace()
+        {
+            string workspace = scm.AddWorkspace("Mine", false, dana);
+            string core = scm.AddComponent(workspace, "Core");
+            ProjectAreaWorkingCopy projectArea = ProjectArea();
+            TeamAreaWorkingCopy team = new TeamAreaWorkingCopy(projectArea, "team", "Team");
+
+            StreamWorkingCopy stream = new NewStreamWizardController(null, new com.ibm.team.scm.Workspace { ItemId = workspace, Name = "Mine" }, false)
+                .CreateStream(projectArea, team, "Team Stream", new NullProgressMonitor());
+
+            JObject sent = server.Requests.Last(r => r.Path.EndsWith("createStream")).Json;
+            Assert.Equal("team", (string)sent["ownerItemId"]);
+            Assert.Equal(com.ibm.team.scm.client.ScmClient.TEAM_AREA, (string)sent["ownerType"]);
+            Assert.Equal("Team Stream", (string)sent["name"]);
+            Assert.Equal(new[] { core }, sent["componentItemIds"].Select(c => (string)c).ToArray());
+            Assert.Equal(workspace, (string)sent["seedWorkspaceItemId"]);
+            Assert.Same(team, stream.ParentTeamArea);
+            Assert.True(stream.DTO.Stream);
+        }
+
+        [Fact]
         public void ANewWorkspaceFromAStreamTheRepositoryDoesNotKnowFails()
         {
             StreamWorkingCopy seed = new StreamWorkingCopy(ProjectArea(), new com.ibm.team.scm.Workspace { ItemId = "gone", Name = "Gone", Stream = true });
@@ -178,6 +202,45 @@ namespace Tests.scm.ScmUILibrary
 
             Assert.ThrowsAny<TeamRepositoryException>(() => data.CreateWorkspace(new NullProgressMonitor()));
             Assert.DoesNotContain(server.Requests, r => r.Path.EndsWith("saveWorkspace"));
+        }
+    }
+
+    /// <summary>
+    /// The copy file area that operations without a sandbox of their own borrow.
+    /// </summary>
+    [Collection("repository")]
+    public class CopyFileAreaTests
+    {
+        [Fact]
+        public void WithoutASandboxOneTemporaryAreaIsSharedAndDeletedWhenTheLastUserReleasesIt()
+        {
+            FilesystemClient.DefaultInstance.CurrentSandbox = null;
+            string first = CopyFileAreaUtils.DefaultInstance.AcquireACopyFileArea(new NullProgressMonitor());
+            string second = CopyFileAreaUtils.DefaultInstance.AcquireACopyFileArea(new NullProgressMonitor());
+            Assert.Equal(first, second);
+
+            CopyFileAreaUtils.DefaultInstance.ReleaseCopyFileAreaIfTemporary(new NullProgressMonitor());
+            Assert.True(Directory.Exists(first));
+            CopyFileAreaUtils.DefaultInstance.ReleaseCopyFileAreaIfTemporary(new NullProgressMonitor());
+            Assert.False(Directory.Exists(first));
+        }
+
+        [Fact]
+        public void TheCurrentSandboxIsLentAndNeverDeleted()
+        {
+            string sandbox = PathUtil.GetTemporaryDirectory();
+            FilesystemClient.DefaultInstance.CurrentSandbox = sandbox;
+            try
+            {
+                Assert.Equal(sandbox, CopyFileAreaUtils.DefaultInstance.AcquireACopyFileArea(new NullProgressMonitor()));
+                CopyFileAreaUtils.DefaultInstance.ReleaseCopyFileAreaIfTemporary(new NullProgressMonitor());
+                Assert.True(Directory.Exists(sandbox));
+            }
+            finally
+            {
+                FilesystemClient.DefaultInstance.CurrentSandbox = null;
+                Directory.Delete(sandbox);
+            }
         }
     }
 }
