@@ -31,6 +31,14 @@ namespace com.ibm.team.scm.ui.util
         private readonly RadioButton byExtension = new RadioButton { Margin = new Thickness(0, 4, 0, 0) };
         private readonly CheckBox recursive = new CheckBox { Margin = new Thickness(0, 8, 0, 0) };
 
+        /// <summary>
+        /// For files below the share root, a folder directly inside the sandbox.
+        /// </summary>
+        public IgnoreListWindow(string shareRoot, string[] files)
+            : this(Path.GetDirectoryName(shareRoot), shareRoot, files)
+        {
+        }
+
         public IgnoreListWindow(string sandbox, string shareDir, string[] files)
         {
             this.sandbox = sandbox;
