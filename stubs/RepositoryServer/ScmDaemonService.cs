@@ -2,9 +2,10 @@
 // process that scm.exe starts, not rebuilt). It listens on localhost and writes its port and key to
 // the sandbox's descriptor as the daemon does, so that FilesystemClient finds it running, and it
 // answers the daemon paths that the history view calls: the sync view and ignored paths of the
-// sandbox (nothing loaded), a workspace's change sets with their changes, the compare of two
-// states (the editor it opens is not shown: the request is kept), loading a file state into the
-// sandbox and deleting stored content, from the SCM store of ScmService.
+// sandbox (nothing loaded), a workspace's change sets with their changes, where a file is in the
+// sandbox, the compare of two states or of a state with the local file (the editor it opens is not
+// shown: the request is kept), loading a file state into the sandbox and deleting stored content,
+// from the SCM store of ScmService.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -150,7 +151,15 @@ namespace stubs.RepositoryServer
                         JObject settings = JObject.Parse(r["settings"]);
                         return scm.Locked(() => scm.ChangeSetsInWorkspace((string)settings["context"]["itemId"], Values(r, "changeSetItemIds"))).ToString(Formatting.None);
                     case "POST showItemCompare":
+                    case "POST showLocalChangeCompare":
                         return null;
+                    case "GET shareablePath":
+                        return scm.Locked(() =>
+                        {
+                            Entry entry = scm.entries.Where(e => e.Key.StartsWith(r["workspaceItemId"] + "|" + r["componentItemId"] + "|")).Select(e => e.Value)
+                                .FirstOrDefault(e => e.ItemId == r["versionableItemId"]);
+                            return entry != null && File.Exists(Path.Combine(r["sandboxPath"], entry.Path.TrimStart('/'))) ? entry.Path : "";
+                        });
                     case "POST loadFileState":
                         return scm.Locked(() =>
                         {

@@ -116,6 +116,22 @@ namespace Tests.scm.historyview
         }
 
         [Fact]
+        public void CompareWithLocalComparesTheStateTheChangeSetLeftWithTheSandboxCopyOrItsPath()
+        {
+            string imported = scm.AddState(workspace, core, fileId, importSet);
+            scm.AddState(workspace, core, fileId, fixSet);
+
+            new CompareFileWithLocalOperation(file, importSet).Run(new NullProgressMonitor());
+
+            JObject compare = Request("showLocalChangeCompare");
+            Assert.Equal(new[] { fileId, imported, "/src/a.txt" }, new[] { (string)compare["itemId"], (string)compare["stateId"], (string)compare["path"] });
+            Directory.CreateDirectory(Path.Combine(sandbox, "src"));
+            File.WriteAllText(Path.Combine(sandbox, "src", "a.txt"), "local");
+            new CompareFileWithLocalOperation(file, importSet).Run(new NullProgressMonitor());
+            Assert.Equal(Path.Combine(sandbox, "src", "a.txt"), (string)Request("showLocalChangeCompare")["path"]);
+        }
+
+        [Fact]
         public void LoadingAVersionPutsTheStateTheChangeSetLeftIntoTheSandbox()
         {
             scm.AddFileState(workspace, core, fileId, importSet, "imported");
