@@ -28,12 +28,12 @@ namespace com.ibm.team.foundation.ui
         }
 
         public TreeItem(string name, Uri icon, TreeItem parent)
-            : this(name, icon, parent, null, null)
+            : this(name, icon, parent, (string)null, null)
         {
         }
 
         public TreeItem(string name, Uri icon, TreeItem parent, object handle)
-            : this(name, icon, parent, null, handle)
+            : this(name, icon, parent, (string)null, handle)
         {
         }
 
@@ -290,6 +290,32 @@ namespace com.ibm.team.foundation.ui
         public static void SortByName(List<TreeItem> items)
         {
             items.Sort(delegate(TreeItem a, TreeItem b) { return a.CompareTo(b); });
+        }
+
+        private bool? isTicked;
+
+        public TreeItem(string name, Uri icon, TreeItem parent, bool? isTicked, object handle)
+            : this(name, icon, parent, isTicked, null, handle)
+        {
+        }
+
+        public TreeItem(string name, Uri icon, TreeItem parent, bool? isTicked, string decorator, object handle)
+            : this(name, icon, parent, decorator, handle)
+        {
+            this.isTicked = isTicked;
+        }
+
+        /// <summary>
+        /// The state of the item's check box: null when only some of its children are ticked.
+        /// </summary>
+        public bool? IsTicked
+        {
+            get { return isTicked; }
+            set
+            {
+                isTicked = value;
+                OnPropertyChanged("IsTicked");
+            }
         }
     }
 }

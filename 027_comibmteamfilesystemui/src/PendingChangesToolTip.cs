@@ -57,7 +57,7 @@ namespace com.ibm.team.filesystem.ui {
             }
             // Get the client
             string copyFileArea = SyncCache.Instance.GetCopyFileArea();
-            IFilesystemRestClient client = FSServiceInterfaceManager.DefaultInstance.GetFilesystemRestClient(copyFileArea, null);
+            IFilesystemDaemonRestService client = FSServiceInterfaceManager.DefaultInstance.GetFilesystemRestClient(copyFileArea, null);
             // Pass over the parm
             ParmsSyncDescription parms = new ParmsSyncDescription();
             parms.id = id;

@@ -125,7 +125,7 @@ namespace com.ibm.team.filesystem.ui
             }
 
             IScmFunctions scmFunctions = base.Package as IScmFunctions;
-            IVsSccProject2[] loadedProjects = scmFunctions.GetLoadedControllableProjects();
+            IList<IVsSccProject2> loadedProjects = scmFunctions.GetLoadedControllableProjects();
             foreach(IVsSccProject2 p in loadedProjects)
             {
                 // see if the project's file name matches our fileList

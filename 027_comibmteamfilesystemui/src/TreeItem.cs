@@ -95,6 +95,13 @@ namespace com.ibm.team.filesystem.ui
         }
 
         /// <summary>
+        /// A node that only shows a text, such as the note of an empty view.
+        /// </summary>
+        public TreeItem(string name, TreeItemType type) : this(name, type, null, null, null)
+        {
+        }
+
+        /// <summary>
         /// Resets a reused node so it carries no icon decorations, overlays, locks, colour or error
         /// count from its previous role. Fields are written directly, so no PropertyChanged is
         /// raised here. Expanded and Selected are kept as they were.

@@ -1866,7 +1866,7 @@ namespace com.ibm.team.filesystem.ui
             }
 
             string cfa = SyncCache.Instance.GetCopyFileArea();
-            List<string> filePathsWithError = SolutionBuildOutputUtil.GetFilePathsWithErrors();
+            List<string> filePathsWithError = SolutionBuildOutputUtil.GetFilePathsWithErrors(null);
             PartialDeliverDilemma dilemma = new PartialDeliverDilemma();
             TreeItemsUtil.GetOutgoingChanges(dilemma, treeitems);
             if (dilemma.FileList == null || dilemma.FileList.Count == 0)

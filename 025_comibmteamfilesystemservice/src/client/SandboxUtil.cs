@@ -106,6 +106,15 @@ namespace com.ibm.team.filesystem.client
         }
 
         /// <summary>
+        /// Whether the folder is a top-level folder of a sandbox.
+        /// </summary>
+        public static bool IsTopLevelFolder(String path)
+        {
+            bool isTopLevelFolder;
+            return IsTopLevelFolder(path, out isTopLevelFolder) && isTopLevelFolder;
+        }
+
+        /// <summary>
         /// Stops the daemons of the sandboxes and leaves no sandbox current.
         /// </summary>
         public static void CloseFileAreas(IProgressMonitor monitor, String taskName)

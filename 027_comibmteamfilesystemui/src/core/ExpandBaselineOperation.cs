@@ -17,7 +17,7 @@ namespace com.ibm.team.filesystem.ui.core
             monitor.BeginWork(FilesystemUIResources.ExpandingBaseline, 2);
             try
             {
-                IFilesystemRestClient service = FSServiceInterfaceManager.DefaultInstance.GetFilesystemRestClient(cfa, new SubProgressMonitor(monitor, 1));
+                IFilesystemDaemonRestService service = FSServiceInterfaceManager.DefaultInstance.GetFilesystemRestClient(cfa, new SubProgressMonitor(monitor, 1));
 
                 return service.getChangeSetsBaseline(parms, new SubProgressMonitor(monitor, 1));
             }

@@ -116,7 +116,7 @@ namespace com.ibm.team.filesystem.ui.handlers
 			{
 				monitor = com.ibm.team.foundation.core.operationrunner.ProgressMonitorUtil.BeginWork(monitor, FilesystemUIResources.GeneralProgressMessage, 100);
 
-                IFilesystemRestClient fsclient = FSServiceInterfaceManager.DefaultInstance.GetFilesystemRestClient(new SubProgressMonitor(monitor, 20));
+                IFilesystemDaemonRestService fsclient = FSServiceInterfaceManager.DefaultInstance.GetFilesystemRestClient(new SubProgressMonitor(monitor, 20));
                 monitor.Worked(20);
 
                 com.ibm.team.filesystem.client.rest.parameters.ParmsAssociateChangeRequestInfo parms = new com.ibm.team.filesystem.client.rest.parameters.ParmsAssociateChangeRequestInfo();

@@ -87,7 +87,7 @@ namespace com.ibm.team.filesystem.ui.handlers
             } else if (selection.Type == TreeItemType.COMPONENT) {
                 workspace = selection.FindHandleOfType<WorkspaceSyncDTO>();
                 ComponentSyncDTO component = selection.Handle as ComponentSyncDTO;
-                flowTargetConfigInput.ComponentToChange = component;
+                flowTargetConfigInput.ComponentToChange = new List<ComponentSyncDTO> { component };
                 flowTargetConfigInput.WorkspaceToBeChanged = false;
             } else {
                 RTCTrace.Msg(TraceLevel.Warning, "Flow target can be changed only for workspace or component. Control should never reach here!");

@@ -1630,6 +1630,15 @@ namespace com.ibm.team.filesystem.ui.resources {
         }
         
         /// <summary>
+        ///   Looks up a localized string similar to Locked by {0}.
+        /// </summary>
+        public static string LockedByDecorator {
+            get {
+                return ResourceManager.GetString("LockedByDecorator", resourceCulture);
+            }
+        }
+        
+        /// <summary>
         ///   Looks up a localized string similar to Locks header.
         /// </summary>
         public static string LocksHeader {

@@ -143,7 +143,7 @@ namespace com.ibm.team.filesystem.ui.searchdata
                     return null;
                 }
 
-                IFilesystemRestClient client = FSServiceInterfaceManager.DefaultInstance.GetFilesystemRestClient(new SubProgressMonitor(monitor, 50));
+                IFilesystemDaemonRestService client = FSServiceInterfaceManager.DefaultInstance.GetFilesystemRestClient(new SubProgressMonitor(monitor, 50));
 
                 ProgressMonitorUtil.CheckCancel(monitor);
 

@@ -210,7 +210,7 @@ namespace com.ibm.team.filesystem.ui.searchdata {
 
         private static void FillComponentKeyMap(ScmComponent2List components, IDictionary<string, string> dictionary) {
             if (components != null && components.Components != null) {
-                foreach (ScmComponent component in components.Components) {
+                foreach (ScmComponent2 component in components.Components) {
                     if (!dictionary.ContainsKey(component.ItemId)) {
                         dictionary[component.ItemId] = component.Name;
                     }

@@ -13,6 +13,8 @@ using com.ibm.team.filesystem.client;
 
 namespace com.ibm.team.filesystem.ui.uiutil
 {
+    using TreeItem = com.ibm.team.foundation.ui.TreeItem;
+
     //  A dialog to request that the user selects child folder(s) or file(s) to refresh from a sandbox
 
     public partial class RefreshSandboxDialog : RTCDialog

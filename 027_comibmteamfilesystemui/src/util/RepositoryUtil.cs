@@ -50,7 +50,7 @@ namespace com.ibm.team.filesystem.ui.util
         private static com.ibm.team.filesystem.rest.client.core.TeamRepositoryDTO[] GetRepositories(IProgressMonitor monitor)
         {
             monitor = ProgressMonitorUtil.BeginWork(monitor, ui.resources.FilesystemUIResources.FetchingRepositories, 50);
-            com.ibm.team.filesystem.service.rest.IFilesystemRestClient client = com.ibm.team.filesystem.client.FSServiceInterfaceManager.DefaultInstance.GetFilesystemRestClient(new SubProgressMonitor(monitor, 10));
+            com.ibm.team.filesystem.client.IFilesystemDaemonRestService client = com.ibm.team.filesystem.client.FSServiceInterfaceManager.DefaultInstance.GetFilesystemRestClient(new SubProgressMonitor(monitor, 10));
             try
             {
                 if (client != null)

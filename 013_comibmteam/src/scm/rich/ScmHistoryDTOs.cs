@@ -62,6 +62,18 @@ namespace com.ibm.team.scm.rich.rest.dto
 
         [DataMember(Name = "targetComment", Order = 2)]
         public String TargetComment { get; set; }
+
+        [DataMember(Name = "linkTypeId", Order = 3)]
+        public String LinkTypeId { get; set; }
+
+        [DataMember(Name = "targetContentType", Order = 4)]
+        public String TargetContentType { get; set; }
+
+        /// <summary>
+        /// XML about the target, such as &lt;link uri="..."/&gt; naming the link item.
+        /// </summary>
+        [DataMember(Name = "targetExtraInfo", Order = 5)]
+        public String TargetExtraInfo { get; set; }
     }
 
     /// <summary>

@@ -12,6 +12,9 @@ using com.ibm.team.repository.service.rest.internalimpl;
 using com.ibm.team.scm.common.events;
 using com.ibm.team.scm.common.wrappers;
 using com.ibm.team.scm.service.rest;
+using com.ibm.team.filesystem.common.wrappers;
+using com.ibm.team.filesystem.rest.client.sync;
+using com.ibm.team.foundation.core.operations;
 
 namespace com.ibm.team.filesystem.client.operations
 {
@@ -75,12 +78,35 @@ namespace com.ibm.team.filesystem.client.operations
             }
             return RepositoryRestServiceProxy.DefaultInstance.GetServiceInterfaceManagerForRepository(repository).GetModeledRestServiceInterface<IScmRestService>();
         }
+
+        /// <summary>
+        /// The files of the pending changes view by the stream their component flows to (the
+        /// component's flow target, else its workspace) and their component.
+        /// </summary>
+        internal static IEnumerable<Tuple<WorkspaceWrapper, String, String[]>> Group(IEnumerable<FileItemWrapper> files)
+        {
+            return files.Where(f => f != null && f.ComponentWrapper != null).GroupBy(f => Stream(f.ComponentWrapper))
+                .Select(g => Tuple.Create(new WorkspaceWrapper(g.Key.Item1, g.Key.Item2, g.Key.Item2, null, null, true), g.Key.Item3, g.Select(f => f.FileItemId).Distinct().ToArray()));
+        }
+
+        private static Tuple<String, String, String> Stream(ComponentWrapper component)
+        {
+            ComponentSyncDTO sync = component.DescribingDTO as ComponentSyncDTO;
+            WorkspaceSyncDTO workspace = component.WorkspaceWrapper == null ? null : component.WorkspaceWrapper.DescribingDTO as WorkspaceSyncDTO;
+            if (sync != null && !String.IsNullOrEmpty(sync.TargetWorkspaceItemId))
+            {
+                String repositoryUrl = !String.IsNullOrEmpty(sync.TargetRepositoryUrl) ? sync.TargetRepositoryUrl
+                    : workspace != null && !String.IsNullOrEmpty(workspace.TargetRepositoryUrl) ? workspace.TargetRepositoryUrl : component.RepositoryURL;
+                return Tuple.Create(repositoryUrl, sync.TargetWorkspaceItemId, component.ComponentId);
+            }
+            return Tuple.Create(component.RepositoryURL, component.WorkspaceId, component.ComponentId);
+        }
     }
 
     /// <summary>
     /// Locks sandbox files in streams, so that nobody else delivers changes to them there.
     /// </summary>
-    public class LockResourcesOperation
+    public class LockResourcesOperation : AbstractOperation
     {
         public static void Run(ResourcePropertiesDTO[] resources, WorkspaceWrapper[] streams, IProgressMonitor monitor)
         {
@@ -98,13 +124,41 @@ namespace com.ibm.team.filesystem.client.operations
                 monitor.Done();
             }
         }
+
+        private readonly List<FileItemWrapper> files;
+
+        /// <summary>
+        /// Locks the files of the pending changes view in the streams their components flow to.
+        /// </summary>
+        public LockResourcesOperation(List<FileItemWrapper> files)
+        {
+            this.files = files ?? new List<FileItemWrapper>();
+        }
+
+        public override bool Run(IProgressMonitor monitor)
+        {
+            List<Tuple<WorkspaceWrapper, String, String[]>> parts = LockParts.Group(files).ToList();
+            monitor = ProgressMonitorUtil.BeginWork(monitor, null, Math.Max(parts.Count, 1));
+            try
+            {
+                foreach (Tuple<WorkspaceWrapper, String, String[]> part in parts)
+                {
+                    LockParts.Service(part.Item1).postLockResources(part.Item1.ItemId, part.Item2, part.Item3, new SubProgressMonitor(monitor, 1));
+                }
+                return true;
+            }
+            finally
+            {
+                monitor.Done();
+            }
+        }
     }
 
     /// <summary>
     /// Releases locks of sandbox files in streams; listeners hear of each released resource on
     /// the dispatcher's thread.
     /// </summary>
-    public class UnlockResourcesOperation
+    public class UnlockResourcesOperation : AbstractOperation
     {
         public static UnlockResourcesResultDTO Run(Dispatcher dispatcher, ResourcePropertiesDTO[] resources, WorkspaceWrapper[] streams, IProgressMonitor monitor)
         {
@@ -136,6 +190,25 @@ namespace com.ibm.team.filesystem.client.operations
             {
                 monitor.Done();
             }
+        }
+
+        private readonly Dispatcher dispatcher;
+        private readonly List<FileItemWrapper> files;
+
+        /// <summary>
+        /// Releases the locks of the files of the pending changes view in the streams their
+        /// components flow to.
+        /// </summary>
+        public UnlockResourcesOperation(Dispatcher dispatcher, List<FileItemWrapper> files)
+        {
+            this.dispatcher = dispatcher;
+            this.files = files ?? new List<FileItemWrapper>();
+        }
+
+        public override bool Run(IProgressMonitor monitor)
+        {
+            List<LockWrapper> locks = LockParts.Group(files).SelectMany(part => part.Item3.Select(id => new LockWrapper(part.Item1.RepositoryURL, id, null, part.Item2, part.Item1.ItemId))).ToList();
+            return new UnlockLocksOperation(dispatcher, locks).Run(monitor);
         }
     }
 }
