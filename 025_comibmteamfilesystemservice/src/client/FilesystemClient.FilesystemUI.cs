@@ -15,6 +15,8 @@ namespace com.ibm.team.filesystem.client
     /// </summary>
     public partial class FilesystemClient
     {
+        public static bool IsFolder(com.ibm.team.filesystem.rest.client.conflict.ConflictedChangeDTO change) { return change != null && IsType(change.VersionableItemType, FOLDER_TYPE); }
+
         /// <summary>
         /// The snapshots of the workspace or stream, from its repository.
         /// </summary>

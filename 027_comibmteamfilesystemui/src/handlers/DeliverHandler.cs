@@ -184,5 +184,7 @@ namespace com.ibm.team.filesystem.ui
         public static RoutedUICommand RemoveChangeRequest = new RoutedUICommand(FilesystemUIResources.RemoveChangeRequestsCmd, "RemoveChangeRequests", typeof(FilesystemCommands));
         public static RoutedUICommand OpenChangeRequest = new RoutedUICommand(FilesystemUIResources.OpenChangeRequests, "OpenChangeRequest", typeof(FilesystemCommands));
         public static RoutedUICommand CopyChangeSetUri = new RoutedUICommand(FilesystemUIResources.CopyUrl_Menu, "CopyURL", typeof(FilesystemCommands));
+        public static RoutedUICommand ContentAccept = new RoutedUICommand(FilesystemUIResources.Accept_Menu, "ContentAccept", typeof(FilesystemCommands));
+        public static RoutedUICommand ReverseChangeSet = new RoutedUICommand(FilesystemUIResources.ReverseChangeSet_Menu, "ReverseChangeSet", typeof(FilesystemCommands));
     }
 }

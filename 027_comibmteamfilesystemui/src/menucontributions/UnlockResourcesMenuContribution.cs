@@ -7,7 +7,7 @@ using System.Windows;
 using com.ibm.team.filesystem.common.wrappers;
 using com.ibm.team.filesystem.ui.handlers;
 using com.ibm.team.filesystem.ui.resources;
-
+using com.ibm.team.foundation.core.wrappers;
 
 namespace com.ibm.team.filesystem.ui.menucontributions
 {

@@ -802,6 +802,15 @@ namespace com.ibm.team.filesystem.ui.resources {
         }
         
         /// <summary>
+        ///   Looks up a localized string similar to No workspace of the sandbox loads the component {0}..
+        /// </summary>
+        public static string ContentAcceptNoWorkspace {
+            get {
+                return ResourceManager.GetString("ContentAcceptNoWorkspace", resourceCulture);
+            }
+        }
+        
+        /// <summary>
         ///   Looks up a localized string similar to Content accept as patch confirmation message.
         /// </summary>
         public static string ContentAcceptAsPatchConfirmationMessage {

@@ -734,5 +734,16 @@ namespace com.ibm.team.filesystem.client.registry
                 }
             }
         }
+
+        /// <summary>
+        /// The streams kept for the project areas of every repository, without reading.
+        /// </summary>
+        public List<StreamWorkingCopy> GetCachedStreams()
+        {
+            lock (sync)
+            {
+                return streams.SelectMany(entry => entry.Value).ToList();
+            }
+        }
     }
 }

@@ -19,6 +19,9 @@ namespace com.ibm.team.filesystem.rest.client.conflict
 
         [DataMember(Name = "path", Order = 3)]
         public PathDTO Path { get; set; }
+
+        [DataMember(Name = "versionableItemType", Order = 4)]
+        public String VersionableItemType { get; set; }
     }
 
     /// <summary>
