@@ -1,0 +1,302 @@
+// Stand-in for the SCM daemon of a sandbox (the engine that scm.exe starts; not rebuilt): an
+// HttpListener on localhost that writes the sandbox's descriptor (.jazz5/.descriptors.dat) as the
+// daemon does, so that the file system client attaches to it, and answers the daemon's REST paths
+// of the pending changes view from a sandbox held in memory: its workspaces, their components,
+// the local changes not checked in and the outgoing change sets. Check-in moves local changes into
+// a change set, deliver takes outgoing change sets to the flow target, accepting and accepting as
+// a patch record what the sandbox took in.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using System.Threading;
+using System.Web;
+using Newtonsoft.Json.Linq;
+
+namespace stubs.RepositoryServer
+{
+    public class SandboxDaemon : IDisposable
+    {
+        public const string DAEMON_PATH = "service/com.ibm.team.filesystem.client.internal.rest.IFilesystemRestClient/";
+
+        private class ChangeSet { public string Id, Comment; public readonly List<JObject> Changes = new List<JObject>(); }
+        private class Component { public string Id, Name, Current; public readonly List<JObject> LocalChanges = new List<JObject>(); public readonly List<ChangeSet> Outgoing = new List<ChangeSet>(); }
+        private class Workspace { public string RepositoryUrl, Id, Name, TargetId; public readonly List<Component> Components = new List<Component>(); }
+
+        private readonly HttpListener listener = new HttpListener();
+        private readonly List<Workspace> workspaces = new List<Workspace>();
+        private readonly string descriptor;
+
+        /// <summary>Every request received, in order.</summary>
+        public readonly List<StandInRequest> Requests = new List<StandInRequest>();
+
+        /// <summary>The change sets delivered to the flow targets, by "target|change set".</summary>
+        public readonly List<string> Delivered = new List<string>();
+
+        /// <summary>The change sets accepted into workspaces, by "workspace|change set".</summary>
+        public readonly List<string> Accepted = new List<string>();
+
+        /// <summary>The pending patches, by id: their change sets, reversed when asked.</summary>
+        public readonly Dictionary<string, string> Patches = new Dictionary<string, string>();
+
+        public SandboxDaemon(string sandbox)
+        {
+            TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
+            probe.Start();
+            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+            probe.Stop();
+            listener.Prefixes.Add("http://localhost:" + port + "/");
+            listener.Start();
+            descriptor = Path.Combine(Path.Combine(sandbox, ".jazz5"), ".descriptors.dat");
+            Directory.CreateDirectory(Path.GetDirectoryName(descriptor));
+            File.WriteAllText(descriptor, "Port: " + port + Environment.NewLine + "Key: " + Guid.NewGuid().ToString("N") + Environment.NewLine);
+            new Thread(Serve) { IsBackground = true }.Start();
+        }
+
+        public void AddWorkspace(string repositoryUrl, string workspaceItemId, string name, string targetItemId)
+        {
+            lock (workspaces) { workspaces.Add(new Workspace { RepositoryUrl = repositoryUrl, Id = workspaceItemId, Name = name, TargetId = targetItemId }); }
+        }
+
+        public void AddComponent(string workspaceItemId, string componentItemId, string name)
+        {
+            lock (workspaces) { workspaces.First(w => w.Id == workspaceItemId).Components.Add(new Component { Id = componentItemId, Name = name }); }
+        }
+
+        /// <summary>A file changed in the sandbox and not checked in.</summary>
+        public void AddLocalChange(string workspaceItemId, string componentItemId, string fileItemId, string path)
+        {
+            lock (workspaces)
+            {
+                Find(workspaceItemId, componentItemId).LocalChanges.Add(new JObject { { "targetVersionableItemId", fileItemId }, { "path", path }, { "name", Path.GetFileName(path) },
+                    { "versionableItemType", "file" }, { "contentType", true } });
+            }
+        }
+
+        /// <summary>The comments of the component's outgoing change sets, each with its files' paths.</summary>
+        public string[] Outgoing(string workspaceItemId, string componentItemId)
+        {
+            lock (workspaces)
+            {
+                return Find(workspaceItemId, componentItemId).Outgoing.Select(c => c.Comment + ":" + String.Join(",", c.Changes.Select(f => (string)f["path"]))).ToArray();
+            }
+        }
+
+        public void Dispose()
+        {
+            listener.Close();
+            File.Delete(descriptor);
+        }
+
+        private Component Find(string workspaceItemId, string componentItemId)
+        {
+            Workspace workspace = workspaces.FirstOrDefault(w => w.Id == workspaceItemId);
+            Component component = workspace == null ? null : workspace.Components.FirstOrDefault(c => c.Id == componentItemId);
+            if (component == null)
+            {
+                throw new StandInException(HttpStatusCode.NotFound, "No component " + componentItemId + " in workspace " + workspaceItemId);
+            }
+            return component;
+        }
+
+        private object Answer(StandInRequest request)
+        {
+            switch (request.Method + " " + request.Path)
+            {
+                case "GET " + DAEMON_PATH + "syncView": return SyncView();
+                case "POST " + DAEMON_PATH + "refresh": return null;
+                case "POST " + DAEMON_PATH + "createChangeSet":
+                    return new JObject { { "changeSetItemId", NewChangeSet(Find(request["workspaceItemId"], request["componentItemId"]), request["comment"]).Id } };
+                case "POST " + DAEMON_PATH + "checkInChanges": return CheckIn(request.Json);
+                case "POST " + DAEMON_PATH + "deliverChanges": return Deliver(request.Json);
+                case "POST " + DAEMON_PATH + "workspaceUpdate":
+                    foreach (JObject accept in Array(request.Json["accept"]))
+                    {
+                        Accepted.AddRange(Array(accept["changeSetItemIds"]).Select(id => accept["workspace"]["workspaceItemId"] + "|" + id));
+                    }
+                    return new JObject { { "cancelled", false } };
+                case "POST " + DAEMON_PATH + "acceptAsPatch":
+                    string patch = "_patch" + (Patches.Count + 1);
+                    Patches[patch] = String.Join(",", Array(request.Json["changeSetItemIds"])) + ((bool?)request.Json["reverse"] == true ? " reversed" : "");
+                    return new JObject { { "pendingPatchIds", new JArray(patch) } };
+            }
+            throw new StandInException(HttpStatusCode.NotFound, "No daemon path " + request.Path);
+        }
+
+        private static IEnumerable<JToken> Array(JToken token)
+        {
+            return token is JArray ? (IEnumerable<JToken>)token : new JToken[0];
+        }
+
+        private static ChangeSet NewChangeSet(Component component, string comment)
+        {
+            ChangeSet changeSet = new ChangeSet { Id = "_cs" + Guid.NewGuid().ToString("N"), Comment = comment ?? "" };
+            component.Outgoing.Add(changeSet);
+            component.Current = changeSet.Id;
+            return changeSet;
+        }
+
+        private JObject SyncView()
+        {
+            return new JObject
+            {
+                { "workspaces", new JArray(workspaces.Select(w => new JObject
+                {
+                    { "workspaceItemId", w.Id }, { "workspaceName", w.Name }, { "repositoryUrl", w.RepositoryUrl }, { "repositoryLoggedIn", true },
+                    { "targetWorkspaceItemId", w.TargetId },
+                    { "components", new JArray(w.Components.Select(c => new JObject
+                    {
+                        { "componentItemId", c.Id }, { "componentName", c.Name }, { "loaded", true }, { "targetWorkspaceItemId", w.TargetId },
+                        { "currentOutgoingChangeSetItemId", c.Current },
+                        { "outgoingChangeSetsAfterBasis", new JArray(c.Outgoing.Select(s => new JObject
+                            { { "changeSetItemId", s.Id }, { "changeSetComment", s.Comment }, { "repositoryUrl", w.RepositoryUrl }, { "componentItemId", c.Id }, { "isActive", s.Id == c.Current } })) },
+                        { "unresolved", c.LocalChanges.Count == 0 ? null : new JArray(new JObject { { "path", "/" }, { "localChanges", new JArray(c.LocalChanges) } }) }
+                    })) }
+                })) }
+            };
+        }
+
+        /// <summary>
+        /// Each request checks in the local changes of a component (those of the versionables
+        /// given, else all) into the change set given, a new one, or the current one.
+        /// </summary>
+        private JObject CheckIn(JObject parms)
+        {
+            List<string> committed = new List<string>();
+            foreach (JToken request in Array(parms["requests"]))
+            {
+                Component component = Find((string)request["workspace"]["workspaceItemId"], (string)request["componentItemId"]);
+                string[] only = Array(request["versionableItemIds"]).Select(t => (string)t).ToArray();
+                List<JObject> changes = component.LocalChanges.Where(l => only.Length == 0 || only.Contains((string)l["targetVersionableItemId"])).ToList();
+                if (changes.Count == 0)
+                {
+                    continue;
+                }
+                string target = (string)request["changeSetItemId"] ?? ((bool?)request["newChangeSet"] == true ? null : component.Current);
+                ChangeSet changeSet = target == null ? NewChangeSet(component, (string)request["comment"]) : component.Outgoing.FirstOrDefault(c => c.Id == target);
+                if (changeSet == null)
+                {
+                    throw new StandInException(HttpStatusCode.NotFound, "No outgoing change set " + target);
+                }
+                changeSet.Changes.AddRange(changes);
+                changes.ForEach(l => component.LocalChanges.Remove(l));
+                committed.Add(changeSet.Id);
+            }
+            return new JObject { { "cancelled", false }, { "changeSetsCommitted", new JArray(committed.Distinct()) } };
+        }
+
+        /// <summary>
+        /// Delivers the outgoing change sets of the components given, and the change sets given.
+        /// A component whose changes are not all checked in stops the delivery unless the
+        /// instruction says to check them in ("check-in") or to leave them ("no").
+        /// </summary>
+        private JObject Deliver(JObject parms)
+        {
+            string instruction = (string)parms.SelectToken("pendingChangesDilemmaHandler.pendingChangesInstruction") ?? "cancel";
+            List<Tuple<Workspace, Component, ChangeSet>> delivery = new List<Tuple<Workspace, Component, ChangeSet>>();
+            List<JObject> notCheckedIn = new List<JObject>();
+            foreach (JToken request in Array(parms["requests"]))
+            {
+                Workspace workspace = workspaces.First(w => w.Id == (string)request["workspace"]["workspaceItemId"]);
+                string[] componentIds = Array(request["componentItemIds"]).Select(t => (string)t).ToArray();
+                string[] changeSetIds = Array(request["changeSetItemIds"]).Select(t => (string)t).ToArray();
+                foreach (Component component in workspace.Components)
+                {
+                    List<ChangeSet> changeSets = component.Outgoing.Where(c => componentIds.Contains(component.Id) || changeSetIds.Contains(c.Id)).ToList();
+                    if (changeSets.Count == 0)
+                    {
+                        continue;
+                    }
+                    if (component.LocalChanges.Count > 0 && instruction == "check-in")
+                    {
+                        ChangeSet current = component.Outgoing.FirstOrDefault(c => c.Id == component.Current) ?? NewChangeSet(component, "");
+                        current.Changes.AddRange(component.LocalChanges);
+                        component.LocalChanges.Clear();
+                        if (!changeSets.Contains(current)) changeSets.Add(current);
+                    }
+                    else if (component.LocalChanges.Count > 0 && instruction != "no")
+                    {
+                        notCheckedIn.Add(new JObject { { "itemId", workspace.Id }, { "name", workspace.Name } });
+                    }
+                    delivery.AddRange(changeSets.Select(c => Tuple.Create(workspace, component, c)));
+                }
+            }
+            if (notCheckedIn.Count > 0)
+            {
+                return new JObject { { "cancelled", true }, { "configurationsWithUnCheckedInChanges", new JArray(notCheckedIn) } };
+            }
+            foreach (Tuple<Workspace, Component, ChangeSet> delivered in delivery)
+            {
+                delivered.Item2.Outgoing.Remove(delivered.Item3);
+                Delivered.Add(delivered.Item1.TargetId + "|" + delivered.Item3.Id);
+            }
+            return new JObject { { "cancelled", false } };
+        }
+
+        private void Serve()
+        {
+            while (listener.IsListening)
+            {
+                HttpListenerContext context;
+                try
+                {
+                    context = listener.GetContext();
+                }
+                catch (Exception)
+                {
+                    return;
+                }
+                ThreadPool.QueueUserWorkItem(state => Reply((HttpListenerContext)state), context);
+            }
+        }
+
+        private void Reply(HttpListenerContext context)
+        {
+            HttpStatusCode status = HttpStatusCode.OK;
+            byte[] bytes;
+            try
+            {
+                string body = new StreamReader(context.Request.InputStream, Encoding.UTF8).ReadToEnd();
+                StandInRequest request = new StandInRequest
+                {
+                    Method = context.Request.HttpMethod,
+                    Path = context.Request.Url.AbsolutePath.TrimStart('/'),
+                    Query = HttpUtility.ParseQueryString(context.Request.Url.Query),
+                    Body = body,
+                    Json = body.TrimStart().StartsWith("{") ? JObject.Parse(body) : null
+                };
+                object answer;
+                lock (workspaces)
+                {
+                    Requests.Add(request);
+                    answer = Answer(request);
+                }
+                bytes = Encoding.UTF8.GetBytes(answer == null ? "" : answer.ToString());
+            }
+            catch (StandInException e)
+            {
+                status = e.Status;
+                bytes = Encoding.UTF8.GetBytes(e.Message);
+            }
+            catch (Exception e)
+            {
+                status = HttpStatusCode.InternalServerError;
+                bytes = Encoding.UTF8.GetBytes(e.Message);
+            }
+            try
+            {
+                context.Response.StatusCode = (int)status;
+                context.Response.ContentType = "application/json";
+                context.Response.ContentLength64 = bytes.Length;
+                context.Response.OutputStream.Write(bytes, 0, bytes.Length);
+                context.Response.Close();
+            }
+            catch (Exception)
+            {
+            }
+        }
+    }
+}

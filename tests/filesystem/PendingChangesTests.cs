@@ -1,0 +1,108 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using com.ibm.team.filesystem.client;
+using com.ibm.team.filesystem.client.dilemma;
+using com.ibm.team.filesystem.client.operations;
+using com.ibm.team.filesystem.rest.client.sync;
+using com.ibm.team.foundation.core.client;
+using stubs.RepositoryServer;
+using Xunit;
+
+namespace Tests.filesystem.pendingchanges
+{
+    /// <summary>
+    /// The pending changes view's operations on a sandbox whose daemon is the stand-in
+    /// (stubs/RepositoryServer/SandboxDaemon.cs): the client attaches to it by the sandbox's
+    /// descriptor, as it does to a running daemon.
+    /// </summary>
+    [Collection("repository")]
+    public class PendingChangesTests : IDisposable
+    {
+        private const string REPOSITORY = "https://repository.example/jazz/";
+        private readonly string root = Path.Combine(Path.GetTempPath(), "pc-" + Guid.NewGuid().ToString("N"));
+        private readonly string sandbox;
+        private readonly SandboxDaemon daemon;
+
+        public PendingChangesTests()
+        {
+            sandbox = Path.Combine(root, "sandbox");
+            Directory.CreateDirectory(sandbox);
+            // The client needs the tool it would start; the sandbox's descriptor names the
+            // stand-in daemon, so it attaches to that one instead.
+            string eclipse = Path.Combine(root, "3rd Party", "scmtools", "eclipse");
+            Directory.CreateDirectory(eclipse);
+            File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "scm.exe"), Path.Combine(eclipse, "scm.exe"));
+            ClientEnvironment.CurrentApplicationInstallRegistry = new ThirdPartyFolder(Path.Combine(root, "3rd Party"));
+            daemon = new SandboxDaemon(sandbox);
+            daemon.AddWorkspace(REPOSITORY, "_ws", "Dana's workspace", "_stream");
+            daemon.AddComponent("_ws", "_core", "Core");
+            daemon.AddLocalChange("_ws", "_core", "_a", "/Core/a.cs");
+            daemon.AddLocalChange("_ws", "_core", "_b", "/Core/b.cs");
+        }
+
+        public void Dispose()
+        {
+            FilesystemClient.DefaultInstance.StopDaemon(sandbox, null);
+            daemon.Dispose();
+            Directory.Delete(root, true);
+        }
+
+        private class ThirdPartyFolder : IInstallRegistryProvider
+        {
+            public ThirdPartyFolder(string path) { ThirdPartyFolderPath = path; }
+            public string InstallRegKey { get { return null; } }
+            public string InstallPath { get { return null; } }
+            public string ThirdPartyFolderPath { get; private set; }
+            public string InstallBinPath { get { return null; } }
+            public string JREBinPath { get { return null; } }
+            public string HelpPath { get { return null; } }
+        }
+
+        private ComponentArtifact Core()
+        {
+            WorkspaceSyncDTO workspace = FilesystemClient.DefaultInstance.GetRefreshSyncView(sandbox, null).Workspaces.Single();
+            return new ComponentArtifact(new WorkspaceArtifact(sandbox, workspace), workspace.Components.Single());
+        }
+
+        [Fact]
+        public void CheckInPutsTheComponentsLocalChangesIntoItsCurrentChangeSet()
+        {
+            CheckInOperation checkIn = new CheckInOperation(null, new List<ComponentArtifact> { Core() }, null, null);
+
+            Assert.True(checkIn.Run(null));
+            Assert.Equal(new[] { ":/Core/a.cs,/Core/b.cs" }, daemon.Outgoing("_ws", "_core"));
+        }
+
+        [Fact]
+        public void DeliverTakesTheOutgoingChangeSetsToTheFlowTarget()
+        {
+            new CheckInOperation(null, new List<ComponentArtifact> { Core() }, null, null).Run(null);
+            ComponentArtifact core = Core();
+            ChangeSetSyncDTO changeSet = core.component.OutgoingChangeSetsAfterBasis.Single();
+
+            DeliverOperation deliver = new DeliverOperation(null, new List<ComponentArtifact> { core }, null, null);
+
+            Assert.True(deliver.Run(null));
+            Assert.Equal(new[] { "_stream|" + changeSet.ChangeSetItemId }, daemon.Delivered);
+            Assert.Empty(daemon.Outgoing("_ws", "_core"));
+        }
+
+        [Fact]
+        public void DeliverStopsAtChangesNotCheckedInUntilTheUserSaysToCheckThemIn()
+        {
+            new CheckInOperation(null, new List<ComponentArtifact> { Core() }, null, null).Run(null);
+            daemon.AddLocalChange("_ws", "_core", "_c", "/Core/c.cs");
+            DeliverOperation deliver = new DeliverOperation(null, new List<ComponentArtifact> { Core() }, null, null);
+
+            Assert.False(deliver.Run(null));
+            Assert.Equal("_ws", deliver.Result.ConfigurationsWithUnCheckedInChanges.Single().ItemId);
+            Assert.Empty(daemon.Delivered);
+
+            deliver.PendingChangesDilemma.Instruction.pendingChangesInstruction = PendingChangesDilemma.CHECK_IN;
+            Assert.True(deliver.Run(null));
+            Assert.Empty(daemon.Outgoing("_ws", "_core"));
+        }
+    }
+}
