@@ -18,7 +18,7 @@ namespace Tests.filesystem.pendingchanges
     /// descriptor, as it does to a running daemon.
     /// </summary>
     [Collection("repository")]
-    public class PendingChangesTests : IDisposable
+    public partial class PendingChangesTests : IDisposable
     {
         private const string REPOSITORY = "https://repository.example/jazz/";
         private readonly string root = Path.Combine(Path.GetTempPath(), "pc-" + Guid.NewGuid().ToString("N"));
