@@ -2,9 +2,10 @@
 // HttpListener on localhost that writes the sandbox's descriptor (.jazz5/.descriptors.dat) as the
 // daemon does, so that the file system client attaches to it, and answers the daemon's REST paths
 // of the pending changes view from a sandbox held in memory: its workspaces, their components,
-// the local changes not checked in and the outgoing change sets. Check-in moves local changes into
-// a change set, deliver takes outgoing change sets to the flow target, accepting and accepting as
-// a patch record what the sandbox took in.
+// the local changes not checked in and the outgoing and suspended change sets. Check-in moves local
+// changes into a change set, deliver takes outgoing change sets to the flow target, suspend, discard,
+// complete and set current change the component's change sets, accepting and accepting as a patch
+// record what the sandbox took in.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -23,7 +24,13 @@ namespace stubs.RepositoryServer
         public const string DAEMON_PATH = "service/com.ibm.team.filesystem.client.internal.rest.IFilesystemRestClient/";
 
         private class ChangeSet { public string Id, Comment; public readonly List<JObject> Changes = new List<JObject>(); }
-        private class Component { public string Id, Name, Current; public readonly List<JObject> LocalChanges = new List<JObject>(); public readonly List<ChangeSet> Outgoing = new List<ChangeSet>(); }
+        private class Component
+        {
+            public string Id, Name, Current;
+            public readonly List<JObject> LocalChanges = new List<JObject>();
+            public readonly List<ChangeSet> Outgoing = new List<ChangeSet>(), Suspended = new List<ChangeSet>();
+            public readonly HashSet<string> Complete = new HashSet<string>();
+        }
         private class Workspace { public string RepositoryUrl, Id, Name, TargetId; public readonly List<Component> Components = new List<Component>(); }
 
         private readonly HttpListener listener = new HttpListener();
@@ -111,6 +118,10 @@ namespace stubs.RepositoryServer
                 case "POST " + DAEMON_PATH + "createChangeSet":
                     return new JObject { { "changeSetItemId", NewChangeSet(Find(request["workspaceItemId"], request["componentItemId"]), request["comment"]).Id } };
                 case "POST " + DAEMON_PATH + "checkInChanges": return CheckIn(request.Json);
+                case "POST " + DAEMON_PATH + "suspendChangeSets": return ChangeSets(request.Json, (c, s) => { c.Outgoing.Remove(s); c.Suspended.Add(s); });
+                case "POST " + DAEMON_PATH + "discardChangeSets": return ChangeSets(request.Json, (c, s) => c.Outgoing.Remove(s));
+                case "POST " + DAEMON_PATH + "completeChangeSets": return ChangeSets(request.Json, (c, s) => c.Complete.Add(s.Id));
+                case "POST " + DAEMON_PATH + "currentChangeSet": return ChangeSets(request.Json, (c, s) => c.Current = s.Id);
                 case "POST " + DAEMON_PATH + "deliverChanges": return Deliver(request.Json);
                 case "POST " + DAEMON_PATH + "workspaceUpdate":
                     foreach (JObject accept in Array(request.Json["accept"]))
@@ -129,6 +140,32 @@ namespace stubs.RepositoryServer
         private static IEnumerable<JToken> Array(JToken token)
         {
             return token is JArray ? (IEnumerable<JToken>)token : new JToken[0];
+        }
+
+        /// <summary>
+        /// Does the work to each change set named (by workspace and component); a change set that
+        /// leaves the outgoing ones or is completed is no longer the current one.
+        /// </summary>
+        private JObject ChangeSets(JObject parms, Action<Component, ChangeSet> work)
+        {
+            foreach (JToken group in Array(parms["changeSets"]))
+            {
+                Component component = Find((string)group["workspace"]["workspaceItemId"], (string)group["componentItemId"]);
+                foreach (string id in Array(group["changeSetItemIds"]).Select(t => (string)t))
+                {
+                    ChangeSet changeSet = component.Outgoing.Concat(component.Suspended).FirstOrDefault(c => c.Id == id);
+                    if (changeSet == null)
+                    {
+                        throw new StandInException(HttpStatusCode.NotFound, "No change set " + id);
+                    }
+                    if (changeSet.Id == component.Current)
+                    {
+                        component.Current = null;
+                    }
+                    work(component, changeSet);
+                }
+            }
+            return new JObject();
         }
 
         private static ChangeSet NewChangeSet(Component component, string comment)
@@ -151,12 +188,18 @@ namespace stubs.RepositoryServer
                     {
                         { "componentItemId", c.Id }, { "componentName", c.Name }, { "loaded", true }, { "targetWorkspaceItemId", w.TargetId },
                         { "currentOutgoingChangeSetItemId", c.Current },
-                        { "outgoingChangeSetsAfterBasis", new JArray(c.Outgoing.Select(s => new JObject
-                            { { "changeSetItemId", s.Id }, { "changeSetComment", s.Comment }, { "repositoryUrl", w.RepositoryUrl }, { "componentItemId", c.Id }, { "isActive", s.Id == c.Current } })) },
+                        { "outgoingChangeSetsAfterBasis", new JArray(c.Outgoing.Select(s => ToJson(w, c, s))) },
+                        { "suspended", new JArray(c.Suspended.Select(s => ToJson(w, c, s))) },
                         { "unresolved", c.LocalChanges.Count == 0 ? null : new JArray(new JObject { { "path", "/" }, { "localChanges", new JArray(c.LocalChanges) } }) }
                     })) }
                 })) }
             };
+        }
+
+        private static JObject ToJson(Workspace workspace, Component component, ChangeSet changeSet)
+        {
+            return new JObject { { "changeSetItemId", changeSet.Id }, { "changeSetComment", changeSet.Comment }, { "repositoryUrl", workspace.RepositoryUrl },
+                { "componentItemId", component.Id }, { "isActive", !component.Complete.Contains(changeSet.Id) } };
         }
 
         /// <summary>

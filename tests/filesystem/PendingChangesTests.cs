@@ -104,5 +104,34 @@ namespace Tests.filesystem.pendingchanges
             Assert.True(deliver.Run(null));
             Assert.Empty(daemon.Outgoing("_ws", "_core"));
         }
+
+        private ChangeSetArtifact CheckedIn()
+        {
+            new CheckInOperation(null, new List<ComponentArtifact> { Core() }, null, null).Run(null);
+            ComponentArtifact core = Core();
+            return new ChangeSetArtifact(core, core.component.OutgoingChangeSetsAfterBasis.Single(), ArtifactStatus.Outgoing);
+        }
+
+        [Fact]
+        public void SuspendTakesTheChangeSetOutOfTheWorkspaceToBeResumedLater()
+        {
+            ChangeSetArtifact changeSet = CheckedIn();
+
+            Assert.True(new SuspendOperation(new List<ChangeSetArtifact> { changeSet }).Run(null));
+            Newtonsoft.Json.Linq.JToken group = daemon.Requests.Last().Json["changeSets"][0];
+            Assert.Equal("_ws _core " + changeSet.changeSet.ChangeSetItemId, group["workspace"]["workspaceItemId"] + " " + group["componentItemId"] + " " + group["changeSetItemIds"][0]);
+            Assert.Equal(changeSet.changeSet.ChangeSetItemId, Core().component.Suspended.Single().ChangeSetItemId);
+        }
+
+        [Fact]
+        public void CompleteEndsTheCurrentChangeSet()
+        {
+            ChangeSetArtifact changeSet = CheckedIn();
+
+            Assert.True(new CompleteOperation(new List<ChangeSetArtifact> { changeSet }).Run(null));
+            ComponentSyncDTO core = Core().component;
+            Assert.Null(core.CurrentOutgoingChangeSetItemId);
+            Assert.False(core.OutgoingChangeSetsAfterBasis.Single().IsActive);
+        }
     }
 }
