@@ -1,7 +1,7 @@
 // Part of the stand-in for the team repository server: the file system paths of the pending
 // changes view and its searches (the snapshots of a workspace or stream: made, listed, deleted;
-// the links of change sets to change requests: added, removed), answered from what the client
-// stores here.
+// the links of change sets to change requests: added, removed; the locks on files of streams:
+// taken, released), answered from what the client stores here.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -14,6 +14,9 @@ namespace stubs.RepositoryServer
     {
         private readonly RepositoryServer server;
         private readonly List<JObject> snapshots = new List<JObject>();
+
+        /// <summary>The locks held, by "stream|component|file", with the user who holds each.</summary>
+        public readonly Dictionary<string, string> Locks = new Dictionary<string, string>();
 
         /// <summary>The links of change sets to change requests, each as the client sent it.</summary>
         public readonly List<JObject> ChangeRequestLinks = new List<JObject>();
@@ -41,6 +44,8 @@ namespace stubs.RepositoryServer
                 lock (ChangeRequestLinks) { ChangeRequestLinks.Add(r.Json); }
                 return null;
             });
+            server.Handle("POST", ScmService.SCM_REST2_PATH + "lockResources", r => Lock(r, true));
+            server.Handle("POST", ScmService.SCM_REST2_PATH + "unlockResources", r => Lock(r, false));
             server.Handle("POST", path + "removeChangeRequest", r =>
             {
                 lock (ChangeRequestLinks) { ChangeRequestLinks.RemoveAll(l => (string)l["changeSetItemId"] == r["changeSetItemId"] && (string)l["targetUri"] == r["targetUri"]); }
@@ -65,6 +70,28 @@ namespace stubs.RepositoryServer
             };
             lock (snapshots) { snapshots.Add(new JObject { { "workspace", workspace["workspaceItemId"] }, { "snapshot", snapshot } }); }
             return new JObject { { "baselineSet", snapshot } };
+        }
+
+        /// <summary>
+        /// Locks (or releases) the files of a component in a stream for the user of the request; a
+        /// file locked by someone else can be neither locked nor released.
+        /// </summary>
+        private object Lock(StandInRequest request, bool lockThem)
+        {
+            lock (Locks)
+            {
+                string[] keys = ((JArray)request.Json["versionableItemIds"]).Select(id => request["streamItemId"] + "|" + request["componentItemId"] + "|" + id).ToArray();
+                string holder;
+                if (keys.Any(k => Locks.TryGetValue(k, out holder) && holder != request.UserId))
+                {
+                    throw new StandInException(HttpStatusCode.Conflict, "A file is locked by someone else");
+                }
+                foreach (string key in keys)
+                {
+                    if (lockThem) Locks[key] = request.UserId; else Locks.Remove(key);
+                }
+            }
+            return null;
         }
 
         private JObject Snapshot(string itemId)

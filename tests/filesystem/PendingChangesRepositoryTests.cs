@@ -1,6 +1,10 @@
 using System;
 using System.Linq;
+using System.Collections.Generic;
 using com.ibm.team.filesystem.client.operations;
+using com.ibm.team.filesystem.common.wrappers;
+using com.ibm.team.filesystem.rest.client.sync;
+using com.ibm.team.scm.common.events;
 using com.ibm.team.repository.client;
 using com.ibm.team.repository.common;
 using com.ibm.team.scm.common.wrappers;
@@ -78,6 +82,53 @@ namespace Tests.filesystem.pendingchanges
             StandInRequest request = server.Requests.Last();
             Assert.Equal("_ws first release", request.Json["workspace"]["workspaceItemId"] + " " + request["description"]);
             Assert.Equal("Release 1", create.Result.BaselineSet.Name);
+        }
+
+        [Fact]
+        public void FilesAreLockedInTheStreamTheirComponentFlowsTo()
+        {
+            WorkspaceWrapper workspace = new WorkspaceWrapper(server.Url, "_ws", "Dana's workspace", null, null, false);
+            ComponentWrapper core = new ComponentWrapper(workspace, "_core", "Core", new ComponentSyncDTO { ComponentItemId = "_core", TargetWorkspaceItemId = "_stream" });
+            List<FileItemWrapper> files = new List<FileItemWrapper> { new FileItemWrapper(core, "_a", "a.cs", null, null), new FileItemWrapper(core, "_b", "b.cs", null, null) };
+
+            Assert.True(new LockResourcesOperation(files).Run(null));
+            Assert.Equal(new[] { "_stream|_core|_a", "_stream|_core|_b" }, service.Locks.Keys.OrderBy(k => k).ToArray());
+        }
+
+        [Fact]
+        public void UnlockReleasesTheLocksStreamByStreamAndTellsTheListeners()
+        {
+            service.Locks["_main|_core|_a"] = "dana";
+            service.Locks["_main|_core|_b"] = "dana";
+            service.Locks["_old|_core|_c"] = "dana";
+            List<string> released = new List<string>();
+            EventHandler<ResourceUnlockEventArgs> listener = (s, e) => released.AddRange(e.ResourceList.Select(r => r.StreamId + "|" + r.ItemId));
+            ScmEventMediator.DefaultInstance.ResourceUnlocked += listener;
+            try
+            {
+                List<LockWrapper> locks = new List<LockWrapper>
+                {
+                    new LockWrapper(server.Url, "_a", "a.cs", "_core", "_main"), new LockWrapper(server.Url, "_b", "b.cs", "_core", "_main"), new LockWrapper(server.Url, "_c", "c.cs", "_core", "_old")
+                };
+                Assert.True(new UnlockLocksOperation(null, locks).Run(null));
+            }
+            finally
+            {
+                ScmEventMediator.DefaultInstance.ResourceUnlocked -= listener;
+            }
+
+            Assert.Empty(service.Locks);
+            Assert.Equal(2, server.Requests.Count(r => r.Path.EndsWith("unlockResources")));
+            Assert.Equal(new[] { "_main|_a", "_main|_b", "_old|_c" }, released.OrderBy(r => r).ToArray());
+        }
+
+        [Fact]
+        public void AFileLockedBySomeoneElseIsNotReleased()
+        {
+            service.Locks["_main|_core|_a"] = "lee";
+
+            Assert.ThrowsAny<Exception>(() => new UnlockLocksOperation(null, new List<LockWrapper> { new LockWrapper(server.Url, "_a", "a.cs", "_core", "_main") }).Run(null));
+            Assert.Equal("lee", service.Locks["_main|_core|_a"]);
         }
     }
 }
