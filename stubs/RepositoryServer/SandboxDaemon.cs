@@ -5,7 +5,7 @@
 // the local changes not checked in and the outgoing and suspended change sets. Check-in moves local
 // changes into a change set, deliver takes outgoing change sets to the flow target, suspend, discard,
 // complete and set current change the component's change sets, accepting and accepting as a patch
-// record what the sandbox took in.
+// record what the sandbox took in, and merging a pending patch takes it out of the pending ones.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -115,6 +115,15 @@ namespace stubs.RepositoryServer
             {
                 case "GET " + DAEMON_PATH + "syncView": return SyncView();
                 case "POST " + DAEMON_PATH + "refresh": return null;
+                case "GET " + DAEMON_PATH + "ignoredPaths": return new JArray();
+                case "POST " + DAEMON_PATH + "mergePatches":
+                    string[] merged = Array(request.Json["pendingPatchIds"]).Select(t => (string)t).ToArray();
+                    if (merged.Length == 0 || merged.Any(id => !Patches.ContainsKey(id)))
+                    {
+                        throw new StandInException(HttpStatusCode.NotFound, "No pending patch " + String.Join(",", merged));
+                    }
+                    foreach (string id in merged) Patches.Remove(id);
+                    return new JObject { { "someHunksFailed", false }, { "someHunksMatched", true } };
                 case "POST " + DAEMON_PATH + "createChangeSet":
                     return new JObject { { "changeSetItemId", NewChangeSet(Find(request["workspaceItemId"], request["componentItemId"]), request["comment"]).Id } };
                 case "POST " + DAEMON_PATH + "checkInChanges": return CheckIn(request.Json);

@@ -133,5 +133,17 @@ namespace Tests.filesystem.pendingchanges
             Assert.Null(core.CurrentOutgoingChangeSetItemId);
             Assert.False(core.OutgoingChangeSetsAfterBasis.Single().IsActive);
         }
+
+        [Fact]
+        public void AcceptTakesTheIncomingChangeSetsIntoTheirWorkspace()
+        {
+            ComponentArtifact core = Core();
+            ChangeSetArtifact incoming = new ChangeSetArtifact(core, new ChangeSetSyncDTO { ChangeSetItemId = "_in1" }, ArtifactStatus.Incoming);
+
+            WorkspaceUpdateByAcceptOperation accept = new WorkspaceUpdateByAcceptOperation(null, null, null, new List<ChangeSetArtifact> { incoming, incoming });
+
+            Assert.True(accept.Run(null));
+            Assert.Equal(new[] { "_ws|_in1" }, daemon.Accepted);
+        }
     }
 }
