@@ -66,21 +66,6 @@ namespace com.ibm.team.repository {
                 }
             }
         }
-
-        /// <summary>
-        /// The status that the server sent with its refusal under "errorStatusData" (its message
-        /// and its children's, as "-message" and "-children"); null when there is none.
-        /// </summary>
-        public Object ErrorStatusData {
-            get {
-                try {
-                    com.ibm.team.foundation.json.JSONObject answer = com.ibm.team.foundation.json.JSONObject.ParseAny(new System.IO.StringReader(Message ?? String.Empty)) as com.ibm.team.foundation.json.JSONObject;
-                    return answer != null ? answer.Get("errorStatusData") : null;
-                } catch (Newtonsoft.Json.JsonException) {
-                    return null;
-                }
-            }
-        }
     }
 
     /// <summary>

@@ -97,19 +97,5 @@ namespace com.ibm.team.process.ui.authentication
             Login(parent, repository);
             return repository;
         }
-
-        /// <summary>
-        /// As ValidateRepositoryConnection(parent, repositoryURI), showing the login's progress in
-        /// the viewer.
-        /// </summary>
-        public static ITeamRepository ValidateRepositoryConnection(DependencyObject parent, string repositoryURI, IProgressViewer viewer)
-        {
-            ITeamRepository repository = com.ibm.team.repository.client.TeamPlatform.GetTeamRepositoryClient().GetTeamRepository(repositoryURI);
-            if (repository != null && !IsRepoLoggedIn(repository))
-            {
-                Login(parent, repository, viewer);
-            }
-            return IsRepoLoggedIn(repository) ? repository : null;
-        }
     }
 }
