@@ -182,7 +182,7 @@ namespace com.ibm.team.filesystem.ui
                     new LoadWizardData (
                         null,
                         TeamRepositoryClient.DefaultInstance.GetTeamRepository (kvp.Value),
-                        kvp.Key, null, com.ibm.team.scm.ui.wizards.loadrepositoryworkspace.LoadWizardData.LoadRepoOption.LOAD_SANDBOX).Show ();
+                        kvp.Key, null, com.ibm.team.scm.ui.wizards.loadrepositoryworkspace.LoadWizardData.LoadRepoOption.RELOAD_OUT_OF_SYNC).Show ();
                 }
             }
         }

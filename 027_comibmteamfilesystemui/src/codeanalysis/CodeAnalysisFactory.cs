@@ -28,6 +28,11 @@ namespace com.ibm.team.filesystem.ui.codeanalysis
         private CodeAnalysisFactory()
         {
             tools = new Dictionary<string, ICodeAnalysisTool>(1);
+            // The tools that the client knows; a precondition naming another tool uses the
+            // generic one.
+            AddTool(ToolFxCop.DefaultInstance);
+            AddTool(ToolGeneric.DefaultInstance);
+            AddTool(DummyErrorTool.DefaultInstance);
         }
 
         /// <summary>

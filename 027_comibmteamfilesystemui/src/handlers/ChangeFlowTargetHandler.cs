@@ -122,7 +122,7 @@ namespace com.ibm.team.filesystem.ui.handlers
             // Launch the dialog
             try
             {
-                SCMUILibraryLauncher.LaunchChangeFlowTarget(flowTargetConfigInput);
+                new com.ibm.team.scm.ui.wizards.changeflowtarget.ChangeFlowWizardData(flowTargetConfigInput, ParentControl).Show();
             }
             catch (Exception ex) {
                 // Launch failures are shown to the user here rather than passed to the base class,

@@ -14,7 +14,6 @@ using com.ibm.team.RTC.NET.diagnostic;
 using com.ibm.team.scm.common.wrappers;
 using com.ibm.team.scm.common;
 using com.ibm.team.scm.ui.dialogs;
-using com.ibm.team.scm.ui.usercontrols.common;
 using com.ibm.team.foundation.ui.wpf;
 namespace com.ibm.team.filesystem.ui.handlers {
 

@@ -20,8 +20,6 @@ using com.ibm.team.scm;
 using com.ibm.team.scm.client;
 using com.ibm.team.scm.common;
 using com.ibm.team.scm.common.wrappers;
-using com.ibm.team.scm.ui.tagging.controls;
-using com.ibm.team.scm.ui.usercontrols.baselinepicker;
 using IProgressMonitor = com.ibm.team.foundation.core.operationrunner.IProgressMonitor;
 
 namespace com.ibm.team.filesystem.ui.handlers {

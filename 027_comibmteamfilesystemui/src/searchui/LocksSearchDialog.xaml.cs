@@ -11,6 +11,7 @@ using com.ibm.team.scm.client;
 using com.ibm.team.scm.common;
 using com.ibm.team.scm.service.rest;
 using com.ibm.team.scm.ui.dialogs;
+using com.ibm.team.scm.ui.usercontrols.workspacestreampicker;
 using com.ibm.team.filesystem.ui.searchdata;
 using com.ibm.team.process.common;
 using com.ibm.team.process.ui.authentication;
@@ -267,13 +268,13 @@ namespace com.ibm.team.filesystem.ui.searchui
                 var loc = locationCombo.SelectedItem as LocationData;
                 if (loc != null && loc.IsStreamNode)
                 {
-                    var dialog = new StreamPickerDialog(info.GetRepository().ConnectionInfo.RepositoryURI);
+                    var dialog = new WorkspaceStreamPickerDialog(this, new WorkspaceStreamPickerDataContext(info.GetRepository(), false, true, false));
                     WPFUtil.ShowModalDialog(dialog);
                     // A picked stream goes first in the list and is kept in selectedLocation,
                     // which CheckComponentAndWorksapce needs to check component membership.
-                    if (dialog.DialogResult.HasValue && dialog.DialogResult.Value && dialog.Selection != null)
+                    if (dialog.DialogResult.HasValue && dialog.DialogResult.Value && dialog.SelectedWorkspace != null)
                     {
-                        BasicWorkspaceDetails details = dialog.Selection;
+                        BasicWorkspaceDetails details = dialog.SelectedWorkspace;
                         ITeamRepository r = TeamPlatform.GetTeamRepositoryClient().GetTeamRepository(details.repositoryUrl);
                         selectedLocation = ScmClient.DefaultInstance.GetWorkspace(r, details.ItemId, null).Workspace;
                         var data = new LocationData(selectedLocation.ItemId, selectedLocation.Name, selectedLocation.Stream);

@@ -91,7 +91,7 @@ namespace com.ibm.team.filesystem.ui.uiutil
             try
             {
                 ITeamRepository teamRepository = TeamPlatform.GetTeamRepositoryClient().GetTeamRepository(repositoryUrl);
-                RepositoryResourceDialog dialog = new RepositoryResourceDialog(Parent, teamRepository, workspaceId, data.DTO.ComponentItemId, null);
+                RepositoryFileSelectionDialog dialog = new RepositoryFileSelectionDialog(Parent, teamRepository, workspaceId, data.DTO.ComponentItemId, null);
                 WPFUtil.ShowModalDialog(dialog);
                 if (dialog.DialogResult == true)
                 {

@@ -18,6 +18,7 @@ using com.ibm.team.foundation.ui.operationrunner;
 using com.ibm.team.foundation.ui.wpf;
 using com.ibm.team.repository;
 using com.ibm.team.RTC.NET.diagnostic;
+using com.ibm.team.scm.service.cli;
 
 
 namespace com.ibm.team.filesystem.ui.util
