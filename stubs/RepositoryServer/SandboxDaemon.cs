@@ -4,7 +4,7 @@
 // of the pending changes view from a sandbox held in memory: its workspaces, their components,
 // the local changes not checked in and the outgoing and suspended change sets. Check-in moves local
 // changes into a change set, deliver takes outgoing change sets to the flow target, suspend, discard,
-// complete and set current change the component's change sets, accepting and accepting as a patch
+// complete, set current and comment change the component's change sets, accepting and accepting as a patch
 // record what the sandbox took in, and merging a pending patch takes it out of the pending ones.
 using System;
 using System.Collections.Generic;
@@ -131,6 +131,18 @@ namespace stubs.RepositoryServer
                 case "POST " + DAEMON_PATH + "discardChangeSets": return ChangeSets(request.Json, (c, s) => c.Outgoing.Remove(s));
                 case "POST " + DAEMON_PATH + "completeChangeSets": return ChangeSets(request.Json, (c, s) => c.Complete.Add(s.Id));
                 case "POST " + DAEMON_PATH + "currentChangeSet": return ChangeSets(request.Json, (c, s) => c.Current = s.Id);
+                case "POST " + DAEMON_PATH + "changeSetComments":
+                    foreach (JToken comment in Array(request.Json["comments"]))
+                    {
+                        string id = (string)comment["changeSet"]["changeSetItemId"];
+                        ChangeSet changeSet = workspaces.SelectMany(w => w.Components).SelectMany(c => c.Outgoing.Concat(c.Suspended)).FirstOrDefault(c => c.Id == id);
+                        if (changeSet == null)
+                        {
+                            throw new StandInException(HttpStatusCode.NotFound, "No change set " + id);
+                        }
+                        changeSet.Comment = (string)comment["comment"];
+                    }
+                    return null;
                 case "POST " + DAEMON_PATH + "deliverChanges": return Deliver(request.Json);
                 case "POST " + DAEMON_PATH + "workspaceUpdate":
                     foreach (JObject accept in Array(request.Json["accept"]))
@@ -159,10 +171,14 @@ namespace stubs.RepositoryServer
         {
             foreach (JToken group in Array(parms["changeSets"]))
             {
-                Component component = Find((string)group["workspace"]["workspaceItemId"], (string)group["componentItemId"]);
+                string workspaceItemId = (string)group["workspace"]["workspaceItemId"];
                 foreach (string id in Array(group["changeSetItemIds"]).Select(t => (string)t))
                 {
-                    ChangeSet changeSet = component.Outgoing.Concat(component.Suspended).FirstOrDefault(c => c.Id == id);
+                    // Without a component, the change set is looked for in all of the workspace's.
+                    Component component = group["componentItemId"] != null && group["componentItemId"].Type != JTokenType.Null
+                        ? Find(workspaceItemId, (string)group["componentItemId"])
+                        : workspaces.Where(w => w.Id == workspaceItemId).SelectMany(w => w.Components).FirstOrDefault(c => c.Outgoing.Concat(c.Suspended).Any(s => s.Id == id));
+                    ChangeSet changeSet = component == null ? null : component.Outgoing.Concat(component.Suspended).FirstOrDefault(c => c.Id == id);
                     if (changeSet == null)
                     {
                         throw new StandInException(HttpStatusCode.NotFound, "No change set " + id);

@@ -7,6 +7,7 @@ using com.ibm.team.filesystem.client.dilemma;
 using com.ibm.team.filesystem.client.operations;
 using com.ibm.team.filesystem.rest.client.sync;
 using com.ibm.team.foundation.core.client;
+using com.ibm.team.foundation.core.operationrunner;
 using stubs.RepositoryServer;
 using Xunit;
 
@@ -44,6 +45,7 @@ namespace Tests.filesystem.pendingchanges
 
         public void Dispose()
         {
+            SyncCache.Instance.SetCurrentCopyFileArea(null, new NullProgressMonitor());
             FilesystemClient.DefaultInstance.StopDaemon(sandbox, null);
             daemon.Dispose();
             Directory.Delete(root, true);
@@ -144,6 +146,36 @@ namespace Tests.filesystem.pendingchanges
 
             Assert.True(accept.Run(null));
             Assert.Equal(new[] { "_ws|_in1" }, daemon.Accepted);
+        }
+
+        [Fact]
+        public void DiscardTakesTheChangeSetOutOfTheWorkspace()
+        {
+            SyncCache.Instance.SetCurrentCopyFileArea(sandbox, new NullProgressMonitor());
+            ChangeSetArtifact changeSet = CheckedIn();
+
+            Assert.True(new DiscardOperation(REPOSITORY, "_ws", new[] { changeSet.changeSet.ChangeSetItemId }).Run(null));
+            Assert.Empty(Core().component.OutgoingChangeSetsAfterBasis);
+        }
+
+        [Fact]
+        public void EditingTheCommentSetsItOnEachChangeSet()
+        {
+            SyncCache.Instance.SetCurrentCopyFileArea(sandbox, new NullProgressMonitor());
+            ChangeSetArtifact changeSet = CheckedIn();
+
+            Assert.True(new EditChangeSetCommentOperation(REPOSITORY, new[] { changeSet.changeSet.ChangeSetItemId }, "Fix the parser").Run(null));
+            Assert.Equal(new[] { "Fix the parser:/Core/a.cs,/Core/b.cs" }, daemon.Outgoing("_ws", "_core"));
+        }
+
+        [Fact]
+        public void CheckingInToAChangeSetThatIsNoLongerOutgoingFails()
+        {
+            ComponentArtifact core = Core();
+            CheckInArtifact stale = new CheckInArtifact(core, core.component.Unresolved.Single().LocalChanges.ToList(), new ChangeSetSyncDTO { ChangeSetItemId = "_gone" }, false);
+
+            Assert.ThrowsAny<Exception>(() => new CheckInOperation(null, null, stale, null).Run(null));
+            Assert.Empty(daemon.Outgoing("_ws", "_core"));
         }
     }
 }
