@@ -132,20 +132,23 @@ namespace Tests.filesystem.pendingchanges
     }
 
     /// <summary>
-    /// The snapshot search of a workspace, against the stand-in server's snapshot paths.
+    /// The SCM searches of snapshots and components, against the stand-in server.
     /// </summary>
     [Collection("repository")]
-    public class SnapshotSearchTests : IDisposable
+    public class ScmSearchTests : IDisposable
     {
         private readonly RepositoryServer server = new RepositoryServer();
         private readonly ITeamRepositoryClient client = TeamPlatform.GetTeamRepositoryClient();
         private readonly ITeamRepository repository;
         private readonly WorkspaceWrapper workspace;
 
-        public SnapshotSearchTests()
+        private readonly ScmService scm;
+
+        public ScmSearchTests()
         {
             server.AddUser("dana", "pw", "Dana");
             new PendingChangesService(server);
+            scm = new ScmService(server);
             repository = client.CreateNewRepositoryConnection(new TeamRepositoryConnectionInfo { RepositoryURI = server.Url, UserName = "dana", Password = "pw" });
             repository.Login(null);
             workspace = new WorkspaceWrapper(server.Url, "_ws", "Dana's workspace", null, null, false);
@@ -168,6 +171,23 @@ namespace Tests.filesystem.pendingchanges
             search.Compute(null);
 
             Assert.Equal(new[] { "Release 1", "Release 2" }, search.SearchEntries.Cast<SnapshotViewObject>().Select(s => s.Name).OrderBy(n => n).ToArray());
+        }
+
+        [Fact]
+        public void TheComponentSearchListsTheOwnersComponentsWhoseNameStartsWithThePrefix()
+        {
+            string dana = (string)server.Contributor("dana")["itemId"];
+            string stream = scm.AddWorkspace("Main", true);
+            foreach (string name in new[] { "Core", "Core Tests", "Docs" })
+            {
+                scm.AddComponent(stream, name, dana, "Contributor");
+            }
+            scm.AddComponent(stream, "Core of Lee", "_lee", "Contributor");
+
+            ComponentSearchData search = new ComponentSearchData("components", repository, dana, OwnerType.CONTRIBUTOR, "Core");
+            search.Compute(null);
+
+            Assert.Equal(new[] { "Core Dana", "Core Tests Dana" }, search.SearchEntries.Cast<ComponentViewObject>().Select(c => c.Name + " " + c.Owner).ToArray());
         }
 
         [Fact]
