@@ -3,7 +3,8 @@
 // daemon does, so that the file system client attaches to it, and answers the daemon's REST paths
 // of the pending changes view from a sandbox held in memory: its workspaces, their components,
 // the local changes not checked in and the outgoing and suspended change sets. Check-in moves local
-// changes into a change set, deliver takes outgoing change sets to the flow target, suspend, discard,
+// changes into a change set (and undo drops them), moving changes takes them to another change set,
+// deliver takes outgoing change sets to the flow target, suspend, resume, discard,
 // complete, set current and comment change the component's change sets, accepting and accepting as a patch
 // record what the sandbox took in, and merging a pending patch takes it out of the pending ones.
 using System;
@@ -149,7 +150,17 @@ namespace stubs.RepositoryServer
                     {
                         Accepted.AddRange(Array(accept["changeSetItemIds"]).Select(id => accept["workspace"]["workspaceItemId"] + "|" + id));
                     }
+                    ChangeSets(new JObject { { "changeSets", request.Json["resume"] } }, (c, s) => { c.Suspended.Remove(s); c.Outgoing.Add(s); });
                     return new JObject { { "cancelled", false } };
+                case "POST " + DAEMON_PATH + "undoLocalChanges":
+                    foreach (JToken undo in Array(request.Json["undoRequests"]))
+                    {
+                        string[] only = Array(undo["versionableItemIds"]).Select(t => (string)t).ToArray();
+                        Find((string)undo["workspace"]["workspaceItemId"], (string)undo["componentItemId"]).LocalChanges
+                            .RemoveAll(l => only.Length == 0 || only.Contains((string)l["targetVersionableItemId"]));
+                    }
+                    return new JObject { { "cancelled", false } };
+                case "POST " + DAEMON_PATH + "relocateChanges": return Relocate(request.Json);
                 case "POST " + DAEMON_PATH + "acceptAsPatch":
                     string patch = "_patch" + (Patches.Count + 1);
                     Patches[patch] = String.Join(",", Array(request.Json["changeSetItemIds"])) + ((bool?)request.Json["reverse"] == true ? " reversed" : "");
@@ -219,6 +230,27 @@ namespace stubs.RepositoryServer
                     })) }
                 })) }
             };
+        }
+
+        /// <summary>
+        /// Moves the changes of versionables from one outgoing change set of a component to
+        /// another, or to a new one.
+        /// </summary>
+        private JObject Relocate(JObject parms)
+        {
+            Component component = Find((string)parms["workspace"]["workspaceItemId"], (string)parms["componentItemId"]);
+            ChangeSet source = component.Outgoing.FirstOrDefault(c => c.Id == (string)parms["sourceChangeSetItemId"]);
+            if (source == null)
+            {
+                throw new StandInException(HttpStatusCode.NotFound, "No outgoing change set " + parms["sourceChangeSetItemId"]);
+            }
+            string targetId = (string)parms["targetChangeSetItemId"];
+            ChangeSet target = targetId == null ? NewChangeSet(component, "") : component.Outgoing.First(c => c.Id == targetId);
+            string[] items = Array(parms["versionableItemIds"]).Select(t => (string)t).ToArray();
+            List<JObject> moved = source.Changes.Where(f => items.Contains((string)f["targetVersionableItemId"])).ToList();
+            moved.ForEach(f => source.Changes.Remove(f));
+            target.Changes.AddRange(moved);
+            return null;
         }
 
         private static JObject ToJson(Workspace workspace, Component component, ChangeSet changeSet)

@@ -177,5 +177,36 @@ namespace Tests.filesystem.pendingchanges
             Assert.ThrowsAny<Exception>(() => new CheckInOperation(null, null, stale, null).Run(null));
             Assert.Empty(daemon.Outgoing("_ws", "_core"));
         }
+
+        [Fact]
+        public void ResumeBringsASuspendedChangeSetBack()
+        {
+            ChangeSetArtifact changeSet = CheckedIn();
+            new SuspendOperation(new List<ChangeSetArtifact> { changeSet }).Run(null);
+            ComponentArtifact core = Core();
+
+            Assert.True(new ResumeOperation(new List<ChangeSetArtifact> { new ChangeSetArtifact(core, core.component.Suspended.Single(), ArtifactStatus.Suspended) }).Run(null));
+            Assert.Equal(changeSet.changeSet.ChangeSetItemId, Core().component.OutgoingChangeSetsAfterBasis.Single().ChangeSetItemId);
+        }
+
+        [Fact]
+        public void UndoDropsTheChosenLocalChangesOnly()
+        {
+            ComponentArtifact core = Core();
+            LocalChangeSyncDTO a = core.component.Unresolved.Single().LocalChanges.Single(l => l.Path == "/Core/a.cs");
+
+            Assert.True(new UndoLocalChangesOperation(new List<LocalChangeArtifact> { new LocalChangeArtifact(core, a) }).Run(null));
+            Assert.Equal(new[] { "/Core/b.cs" }, Core().component.Unresolved.Single().LocalChanges.Select(l => l.Path).ToArray());
+        }
+
+        [Fact]
+        public void MovingAChangeToANewChangeSetTakesItOutOfItsOwn()
+        {
+            ChangeSetArtifact changeSet = CheckedIn();
+            ChangeArtifact a = new ChangeArtifact(changeSet, new ChangeSyncDTO { VersionableItemId = "_a" });
+
+            Assert.True(new RelocateOperation(sandbox, REPOSITORY, "_ws", new List<ChangeArtifact> { a }, null).Run(null));
+            Assert.Equal(new[] { ":/Core/b.cs", ":/Core/a.cs" }, daemon.Outgoing("_ws", "_core"));
+        }
     }
 }
