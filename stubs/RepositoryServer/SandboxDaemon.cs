@@ -1,12 +1,16 @@
 // Stand-in for the SCM daemon of a sandbox (the engine that scm.exe starts; not rebuilt): an
 // HttpListener on localhost that writes the sandbox's descriptor (.jazz5/.descriptors.dat) as the
-// daemon does, so that the file system client attaches to it, and answers the daemon's REST paths
-// of the pending changes view from a sandbox held in memory: its workspaces, their components,
-// the local changes not checked in and the outgoing and suspended change sets. Check-in moves local
-// changes into a change set (and undo drops them), moving changes takes them to another change set,
-// deliver takes outgoing change sets to the flow target, suspend, resume, discard,
+// daemon does, so that the file system client attaches to it, and answers the daemon's REST paths.
+// Those of the pending changes view come from a sandbox held in memory: its workspaces, their
+// components, the local changes not checked in and the outgoing and suspended change sets. Check-in
+// moves local changes into a change set (and undo drops them), moving changes takes them to another
+// change set, deliver takes outgoing change sets to the flow target, suspend, resume, discard,
 // complete, set current and comment change the component's change sets, accepting and accepting as a patch
 // record what the sandbox took in, and merging a pending patch takes it out of the pending ones.
+// The compares that the history view asks for are not shown (the request is kept); its other paths
+// (a workspace's change sets with their changes, where a file is in the sandbox, loading a file
+// state into the sandbox, deleting stored content) are answered from the SCM store of ScmService,
+// which adds them when it starts the daemon (ScmService.StartDaemon, at the end of this file).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -15,7 +19,6 @@ using System.Net;
 using System.Net.Sockets;
 using System.Text;
 using System.Threading;
-using System.Web;
 using Newtonsoft.Json.Linq;
 
 namespace stubs.RepositoryServer
@@ -35,6 +38,8 @@ namespace stubs.RepositoryServer
         private class Workspace { public string RepositoryUrl, Id, Name, TargetId; public readonly List<Component> Components = new List<Component>(); }
 
         private readonly HttpListener listener = new HttpListener();
+        /// <summary>The paths answered from data held elsewhere, by "method path below DAEMON_PATH".</summary>
+        private readonly Dictionary<string, StandInHandler> handlers = new Dictionary<string, StandInHandler>();
         private readonly List<Workspace> workspaces = new List<Workspace>();
         private readonly string descriptor;
 
@@ -62,6 +67,12 @@ namespace stubs.RepositoryServer
             Directory.CreateDirectory(Path.GetDirectoryName(descriptor));
             File.WriteAllText(descriptor, "Port: " + port + Environment.NewLine + "Key: " + Guid.NewGuid().ToString("N") + Environment.NewLine);
             new Thread(Serve) { IsBackground = true }.Start();
+        }
+
+        /// <summary>Answers the method and path (below DAEMON_PATH), as "GET changeSets", with the handler.</summary>
+        public void Handle(string methodAndPath, StandInHandler handler)
+        {
+            lock (workspaces) { handlers[methodAndPath] = handler; }
         }
 
         public void AddWorkspace(string repositoryUrl, string workspaceItemId, string name, string targetItemId)
@@ -112,12 +123,20 @@ namespace stubs.RepositoryServer
 
         private object Answer(StandInRequest request)
         {
-            switch (request.Method + " " + request.Path)
+            string path = request.Method + " " + request.Path.Replace(DAEMON_PATH, "");
+            StandInHandler handler;
+            if (handlers.TryGetValue(path, out handler))
             {
-                case "GET " + DAEMON_PATH + "syncView": return SyncView();
-                case "POST " + DAEMON_PATH + "refresh": return null;
-                case "GET " + DAEMON_PATH + "ignoredPaths": return new JArray();
-                case "POST " + DAEMON_PATH + "mergePatches":
+                return handler(request);
+            }
+            switch (path)
+            {
+                case "GET syncView": return SyncView();
+                case "POST refresh": return null;
+                case "GET ignoredPaths": return new JArray();
+                case "POST showItemCompare":
+                case "POST showLocalChangeCompare": return null;
+                case "POST mergePatches":
                     string[] merged = Array(request.Json["pendingPatchIds"]).Select(t => (string)t).ToArray();
                     if (merged.Length == 0 || merged.Any(id => !Patches.ContainsKey(id)))
                     {
@@ -125,14 +144,14 @@ namespace stubs.RepositoryServer
                     }
                     foreach (string id in merged) Patches.Remove(id);
                     return new JObject { { "someHunksFailed", false }, { "someHunksMatched", true } };
-                case "POST " + DAEMON_PATH + "createChangeSet":
+                case "POST createChangeSet":
                     return new JObject { { "changeSetItemId", NewChangeSet(Find(request["workspaceItemId"], request["componentItemId"]), request["comment"]).Id } };
-                case "POST " + DAEMON_PATH + "checkInChanges": return CheckIn(request.Json);
-                case "POST " + DAEMON_PATH + "suspendChangeSets": return ChangeSets(request.Json, (c, s) => { c.Outgoing.Remove(s); c.Suspended.Add(s); });
-                case "POST " + DAEMON_PATH + "discardChangeSets": return ChangeSets(request.Json, (c, s) => c.Outgoing.Remove(s));
-                case "POST " + DAEMON_PATH + "completeChangeSets": return ChangeSets(request.Json, (c, s) => c.Complete.Add(s.Id));
-                case "POST " + DAEMON_PATH + "currentChangeSet": return ChangeSets(request.Json, (c, s) => c.Current = s.Id);
-                case "POST " + DAEMON_PATH + "changeSetComments":
+                case "POST checkInChanges": return CheckIn(request.Json);
+                case "POST suspendChangeSets": return ChangeSets(request.Json, (c, s) => { c.Outgoing.Remove(s); c.Suspended.Add(s); });
+                case "POST discardChangeSets": return ChangeSets(request.Json, (c, s) => c.Outgoing.Remove(s));
+                case "POST completeChangeSets": return ChangeSets(request.Json, (c, s) => c.Complete.Add(s.Id));
+                case "POST currentChangeSet": return ChangeSets(request.Json, (c, s) => c.Current = s.Id);
+                case "POST changeSetComments":
                     foreach (JToken comment in Array(request.Json["comments"]))
                     {
                         string id = (string)comment["changeSet"]["changeSetItemId"];
@@ -144,15 +163,15 @@ namespace stubs.RepositoryServer
                         changeSet.Comment = (string)comment["comment"];
                     }
                     return null;
-                case "POST " + DAEMON_PATH + "deliverChanges": return Deliver(request.Json);
-                case "POST " + DAEMON_PATH + "workspaceUpdate":
+                case "POST deliverChanges": return Deliver(request.Json);
+                case "POST workspaceUpdate":
                     foreach (JObject accept in Array(request.Json["accept"]))
                     {
                         Accepted.AddRange(Array(accept["changeSetItemIds"]).Select(id => accept["workspace"]["workspaceItemId"] + "|" + id));
                     }
                     ChangeSets(new JObject { { "changeSets", request.Json["resume"] } }, (c, s) => { c.Suspended.Remove(s); c.Outgoing.Add(s); });
                     return new JObject { { "cancelled", false } };
-                case "POST " + DAEMON_PATH + "undoLocalChanges":
+                case "POST undoLocalChanges":
                     foreach (JToken undo in Array(request.Json["undoRequests"]))
                     {
                         string[] only = Array(undo["versionableItemIds"]).Select(t => (string)t).ToArray();
@@ -160,8 +179,8 @@ namespace stubs.RepositoryServer
                             .RemoveAll(l => only.Length == 0 || only.Contains((string)l["targetVersionableItemId"]));
                     }
                     return new JObject { { "cancelled", false } };
-                case "POST " + DAEMON_PATH + "relocateChanges": return Relocate(request.Json);
-                case "POST " + DAEMON_PATH + "acceptAsPatch":
+                case "POST relocateChanges": return Relocate(request.Json);
+                case "POST acceptAsPatch":
                     string patch = "_patch" + (Patches.Count + 1);
                     Patches[patch] = String.Join(",", Array(request.Json["changeSetItemIds"])) + ((bool?)request.Json["reverse"] == true ? " reversed" : "");
                     return new JObject { { "pendingPatchIds", new JArray(patch) } };
@@ -364,7 +383,7 @@ namespace stubs.RepositoryServer
                 {
                     Method = context.Request.HttpMethod,
                     Path = context.Request.Url.AbsolutePath.TrimStart('/'),
-                    Query = HttpUtility.ParseQueryString(context.Request.Url.Query),
+                    Query = context.Request.QueryString,
                     Body = body,
                     Json = body.TrimStart().StartsWith("{") ? JObject.Parse(body) : null
                 };
@@ -397,6 +416,76 @@ namespace stubs.RepositoryServer
             catch (Exception)
             {
             }
+        }
+    }
+    public partial class ScmService
+    {
+        /// <summary>
+        /// Starts the daemon of the sandbox (an existing folder), answering the history view's paths
+        /// from this store; dispose it to stop it.
+        /// </summary>
+        public SandboxDaemon StartDaemon(string sandbox)
+        {
+            SandboxDaemon daemon = new SandboxDaemon(sandbox);
+            // The change sets with the changes they made to the items of the workspace: each item's
+            // state before the change set and the last state it made.
+            daemon.Handle("GET changeSets", r => Locked(() => new JArray(Values(r, "changeSetItemIds").Select(id =>
+            {
+                string workspaceId = (string)JObject.Parse(r["settings"])["context"]["itemId"];
+                ChangeSet changeSet = Find(changeSets, id);
+                JArray changes = new JArray(history.Where(h => h.Key.StartsWith(workspaceId + "|") && h.Value.Any(s => s.ChangeSet == id)).Select(h =>
+                {
+                    string itemId = h.Key.Split('|')[2];
+                    int first = h.Value.FindIndex(s => s.ChangeSet == id);
+                    Entry entry = entries.Values.FirstOrDefault(e => e.ItemId == itemId);
+                    return new JObject
+                    {
+                        { "versionableItemId", itemId }, { "versionableItemType", "file" }, { "pathHint", entry != null ? entry.Path : itemId },
+                        { "beforeStateId", first > 0 ? h.Value[first - 1].StateId : null }, { "afterStateId", h.Value.Last(s => s.ChangeSet == id).StateId },
+                    };
+                }));
+                return new JObject
+                {
+                    { "changeSetItemId", id }, { "changeSetComment", changeSet.Comment }, { "authorContributorItemId", changeSet.Author },
+                    { "changes", new JArray(new JObject { { "path", "/" }, { "changes", changes } }) },
+                    { "workItems", changeSet.Reasons.Length == 0 ? null : new JArray(changeSet.Reasons.Select(reason => new JObject { { "label", reason[0] } })) },
+                };
+            }))));
+            daemon.Handle("GET shareablePath", r => Locked(() =>
+            {
+                Entry entry = entries.Where(e => e.Key.StartsWith(r["workspaceItemId"] + "|" + r["componentItemId"] + "|")).Select(e => e.Value)
+                    .FirstOrDefault(e => e.ItemId == r["versionableItemId"]);
+                return entry != null && File.Exists(Path.Combine(r["sandboxPath"], entry.Path.TrimStart('/'))) ? entry.Path : "";
+            }));
+            daemon.Handle("POST loadFileState", r => Locked(() =>
+            {
+                Entry entry = entries.Where(e => e.Key.Contains("|" + r["componentItemId"] + "|")).Select(e => e.Value).FirstOrDefault(e => e.ItemId == r["fileItemId"]);
+                byte[] content = Find(contents, r["fileItemId"] + "|" + r["fileItemStateId"]);
+                if (entry == null)
+                {
+                    throw new StandInException(HttpStatusCode.NotFound, "no file " + r["fileItemId"]);
+                }
+                string file = Path.Combine(r["sandboxPath"], entry.Path.TrimStart('/'));
+                Directory.CreateDirectory(Path.GetDirectoryName(file));
+                File.WriteAllBytes(file, content);
+                return new JObject();
+            }));
+            daemon.Handle("POST deleteContent", r =>
+            {
+                DeleteContent(r["itemId"], r["stateId"], null, (long)(DateTime.UtcNow - new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc)).TotalMilliseconds);
+                return null;
+            });
+            return daemon;
+        }
+
+        /// <summary>
+        /// A state of the item made by the change set (as AddState), whose content is the text.
+        /// </summary>
+        public string AddFileState(string workspaceId, string componentId, string itemId, string changeSetId, string content)
+        {
+            string stateId = AddState(workspaceId, componentId, itemId, changeSetId);
+            lock (entries) { contents[itemId + "|" + stateId] = Encoding.UTF8.GetBytes(content); }
+            return stateId;
         }
     }
 }

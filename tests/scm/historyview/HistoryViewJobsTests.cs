@@ -31,7 +31,7 @@ namespace Tests.scm.historyview
         private readonly string root = Path.Combine(Path.GetTempPath(), "history-" + Guid.NewGuid().ToString("N"));
         private readonly string sandbox;
         private readonly IInstallRegistryProvider previousRegistry = ClientEnvironment.CurrentApplicationInstallRegistry;
-        private readonly ScmService.Daemon daemon;
+        private readonly SandboxDaemon daemon;
         private readonly string dana, workspace, core, other, fileId, importSet, fixSet;
         private readonly FileItemWrapper file;
 
