@@ -1,6 +1,5 @@
 using System.Windows;
 using Microsoft.VisualStudio.Shell;
-using com.ibm.team.filesystem.ui.parameters;
 using com.ibm.team.filesystem.ui.sandboxexplorer.resources;
 namespace com.ibm.team.filesystem.ui.sandboxexplorer
 {

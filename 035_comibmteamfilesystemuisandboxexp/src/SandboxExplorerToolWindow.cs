@@ -4,7 +4,6 @@ using System.Windows.Automation.Peers;
 using System.Windows.Controls;
 using com.ibm.team.filesystem.client;
 using com.ibm.team.filesystem.common;
-using com.ibm.team.filesystem.ui.sandboxexplorer.framework;
 using com.ibm.team.filesystem.ui.sandboxexplorer.resources;
 using com.ibm.team.foundation.ui.wpf;
 using com.ibm.team.scm.ui;

@@ -5,7 +5,6 @@ using System.IO;
 using com.ibm.team.filesystem.ui.sandboxexplorer.events;
 using com.ibm.team.foundation.ui;
 using com.ibm.team.scm.ui;
-using com.ibm.team.foundation.ui.process;
 using com.ibm.team.foundation.core.operationrunner;
 using System.Windows.Controls;
 using System.Windows;
@@ -16,7 +15,6 @@ using com.ibm.team.filesystem.client;
 using com.ibm.team.filesystem.common.events;
 using com.ibm.team.filesystem.ui.sandboxexplorer.resources;
 using com.ibm.team.filesystem.common.wrappers;
-using com.ibm.team.foundation.core.operationrunner.com.ibm.team.foundation.core.operationrunner;
 using com.ibm.team.filesystem.rest.client.resource;
 
 

@@ -10,8 +10,6 @@ using com.ibm.team.filesystem.common.wrappers;
 using com.ibm.team.foundation.core.operationrunner;
 using com.ibm.team.foundation.ui;
 
-using com.ibm.team.filesystem.common.@internal;
-using com.ibm.team.foundation.core.email;
 
 namespace com.ibm.team.filesystem.ui.sandboxexplorer
 {

@@ -11,7 +11,7 @@ namespace com.ibm.team.filesystem.client
     /// Where sandboxes and their shares are on disk: a sandbox is a folder holding the ".jazz5"
     /// metadata folder, and each top-level folder below it is the root of a share.
     /// </summary>
-    public static class SandboxUtil
+    public static partial class SandboxUtil
     {
         /// <summary>
         /// The metadata folder that makes a folder a sandbox.

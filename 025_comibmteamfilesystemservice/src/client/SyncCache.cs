@@ -44,12 +44,18 @@ namespace com.ibm.team.filesystem.client
             public SyncViewDTO SyncView { get; private set; }
             /// <summary>The same view, under the name the pending changes and sandbox views read.</summary>
             public SyncViewDTO SyncViewDTO { get { return SyncView; } }
+            /// <summary>The sandbox (copy file area) that the view is of.</summary>
+            public String CFA { get; set; }
         }
 
         public class SyncStatusEventArgs : EventArgs
         {
             public readonly List<String> resourcePaths;
             public SyncStatusEventArgs(List<String> resourcePaths) { this.resourcePaths = resourcePaths; }
+            /// <summary>Whether the locked resources are to be read again.</summary>
+            public bool updateLocks;
+            /// <summary>The folders (full paths) holding resources whose ignored state changed.</summary>
+            public List<String> ignoredResources;
         }
 
         /// <summary>
@@ -90,6 +96,7 @@ namespace com.ibm.team.filesystem.client
         private readonly object sync = new object();
         private SyncViewDTO syncView;
         private HashSet<String> ignored = new HashSet<String>(StringComparer.OrdinalIgnoreCase);
+        private List<String> changedIgnores = new List<String>();
 
         public static SyncCache Instance
         {
@@ -162,6 +169,7 @@ namespace com.ibm.team.filesystem.client
                 {
                     syncView = view;
                     ignoresChanged = !ignored.SetEquals(ignoredNow);
+                    changedIgnores = ignored.Except(ignoredNow).Union(ignoredNow.Except(ignored)).ToList();
                     ignored = ignoredNow;
                 }
                 Notify(view, ignoresChanged);
@@ -177,7 +185,7 @@ namespace com.ibm.team.filesystem.client
             SyncViewHandler viewHandler = SyncViewEvent;
             if (viewHandler != null)
             {
-                viewHandler(this, new SyncViewEventArgs(view));
+                viewHandler(this, new SyncViewEventArgs(view) { CFA = GetCopyFileArea() });
             }
             ScheduledUpdatesHandler updatesHandler = ScheduledUpdatesEvent;
             if (updatesHandler != null)
@@ -193,7 +201,12 @@ namespace com.ibm.team.filesystem.client
             SyncStatusHandler statusHandler = SyncStatusEvent;
             if (statusHandler != null)
             {
-                statusHandler(this, new SyncStatusEventArgs(paths));
+                String sandbox = GetCopyFileArea();
+                statusHandler(this, new SyncStatusEventArgs(paths)
+                {
+                    updateLocks = sandbox != null,
+                    ignoredResources = sandbox == null ? null : changedIgnores.Select(path => System.IO.Path.GetDirectoryName(FilesystemClient.DefaultInstance.GetOSPath(sandbox, path, null))).Distinct().ToList()
+                });
             }
             SyncEventsMediator.DefaultInstance.OnSyncStatusChanged(this, paths);
         }

@@ -1,11 +1,8 @@
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
-using com.ibm.team.filesystem.cli.core;
 using com.ibm.team.filesystem.client;
-using com.ibm.team.filesystem.client.persistence;
 using com.ibm.team.filesystem.common;
-using com.ibm.team.filesystem.ui.operations;
 using com.ibm.team.filesystem.ui.sandboxexplorer.dialogs;
 using com.ibm.team.filesystem.ui.sandboxexplorer.handlers;
 using com.ibm.team.filesystem.ui.sandboxexplorer.resources;
@@ -15,8 +12,6 @@ using com.ibm.team.foundation.ui;
 using com.ibm.team.foundation.ui.handlers;
 using com.ibm.team.foundation.ui.wpf;
 using com.ibm.team.scm.common.preferences;
-using com.ibm.team.scm.service.cli;
-using com.ibm.team.scm.service.cli.operations;
 using com.ibm.team.scm.ui.dialogs;
 
 namespace com.ibm.team.filesystem.ui.sandboxexplorer.commands

@@ -4,8 +4,6 @@ using com.ibm.team.filesystem.ui.sandboxexplorer.handlers;
 using System.Windows.Controls;
 using com.ibm.team.foundation.ui.handlers;
 using com.ibm.team.filesystem.common;
-using com.ibm.team.filesystem.ui.sandboxexplorer.views;
-using com.ibm.team.foundation.client;
 
 namespace com.ibm.team.filesystem.ui.sandboxexplorer.commands
 {

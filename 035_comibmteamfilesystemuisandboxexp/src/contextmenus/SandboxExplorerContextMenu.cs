@@ -11,7 +11,6 @@ using com.ibm.team.foundation.ui.registry;
 
 using com.ibm.team.filesystem.ui.sandboxexplorer.commands;
 using com.ibm.team.filesystem.ui.sandboxexplorer.resources;
-using com.ibm.team.filesystem.common.@internal;
 using com.ibm.team.filesystem.common.wrappers;
 using com.ibm.team.filesystem.client;
 using com.ibm.team.foundation.core.io;
@@ -218,8 +217,8 @@ namespace com.ibm.team.filesystem.ui.sandboxexplorer.contextmenus
                         //Determine if the repository is connected
                         //and the last connection attempt was successful
                         if (repo != null &&
-                            repo.State == TeamRepositoryState.Connected &&
-                            repo.ErrorState == TeamRepositoryErrorState.NO_ERROR)
+                            repo.State == TeamRepositoryState.STATE_LOGGED_IN &&
+                            repo.ErrorState == TeamRepositoryErrorState.ERROR_STATE_NONE)
                         {
                             allowRepoOperations = true;
                         }
@@ -580,8 +579,8 @@ namespace com.ibm.team.filesystem.ui.sandboxexplorer.contextmenus
                         //Determine if the repository is connected
                         //and the last connection attempt was successful
                         if (sit.Repository != null &&
-                            sit.Repository.State == TeamRepositoryState.Connected &&
-                            sit.Repository.ErrorState == TeamRepositoryErrorState.NO_ERROR)
+                            sit.Repository.State == TeamRepositoryState.STATE_LOGGED_IN &&
+                            sit.Repository.ErrorState == TeamRepositoryErrorState.ERROR_STATE_NONE)
                         {
                             continue; //success
                         }

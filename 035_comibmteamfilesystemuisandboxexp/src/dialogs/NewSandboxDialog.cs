@@ -4,7 +4,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Forms;
 
-using com.ibm.team.filesystem.core.io;
 using com.ibm.team.filesystem.ui.sandboxexplorer.resources;
 using com.ibm.team.foundation.ui.dialogs;
 using com.ibm.team.foundation.ui.usercontrols;

@@ -1,6 +1,5 @@
 using System;
 using com.ibm.team.foundation.ui;
-using com.ibm.team.foundation.ui.views;
 using com.ibm.team.repository.common;
 using System.Collections.Generic;
 

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 
 using com.ibm.team.filesystem.common;
 using com.ibm.team.foundation.core.operationrunner;
-using com.ibm.team.scm.common.dto;
 
 namespace com.ibm.team.filesystem.ui.sandboxexplorer.events {
 	/// <summary>

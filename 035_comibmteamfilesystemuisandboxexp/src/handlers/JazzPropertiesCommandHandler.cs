@@ -12,18 +12,13 @@ using com.ibm.team.foundation.core.exception;
 using com.ibm.team.foundation.core.status;
 using System.Windows;
 using com.ibm.team.foundation.ui.wpf;
-using com.ibm.team.scm.ui.components;
 using com.ibm.team.scm.common;
-using UiUtils.filesystem.ui;
-using FileSystemUtil;
 using com.ibm.team.filesystem.ui.sandboxexplorer.events;
 using com.ibm.team.filesystem.common.wrappers;
 using System.IO;
 using com.ibm.team.filesystem.client;
 using com.ibm.team.repository.client;
-using com.ibm.team.repository.common.client;
 using com.ibm.team.repository.service;
-using com.ibm.team.scm.common.@internal;
 
 namespace com.ibm.team.filesystem.ui.sandboxexplorer.handlers
 {

@@ -10,7 +10,6 @@ using com.ibm.team.filesystem.ui.sandboxexplorer.commands;
 using com.ibm.team.filesystem.ui.sandboxexplorer.dialogs;
 using com.ibm.team.filesystem.ui.sandboxexplorer.resources;
 
-using com.ibm.team.foundation.core.exceptions;
 using com.ibm.team.foundation.core.io;
 using com.ibm.team.foundation.core.operationrunner;
 using com.ibm.team.foundation.ui;

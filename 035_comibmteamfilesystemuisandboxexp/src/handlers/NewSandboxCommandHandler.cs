@@ -137,7 +137,7 @@ namespace com.ibm.team.filesystem.ui.sandboxexplorer.handlers
             }
             catch (System.Exception e)
             {
-                throw new CoreException(new Status(Severity.Error, SandboxExplorerResources.Error_can_not_start_daemon), e);
+                throw new CoreException(new Status(Severity.ERROR, SandboxExplorerResources.Error_can_not_start_daemon), e);
             }
             finally
             {

@@ -9,7 +9,6 @@ using com.ibm.team.filesystem.common.wrappers;
 using com.ibm.team.filesystem.ui.sandboxexplorer.commands;
 using com.ibm.team.filesystem.ui.sandboxexplorer.resources;
 
-using com.ibm.team.foundation.core.exceptions;
 using com.ibm.team.foundation.core.operationrunner;
 using com.ibm.team.foundation.ui;
 using com.ibm.team.foundation.ui.handlers;

@@ -13,7 +13,6 @@ using com.ibm.team.filesystem.ui.sandboxexplorer.resources;
 using com.ibm.team.foundation.ui.wpf;
 using com.ibm.team.filesystem.common.wrappers;
 using com.ibm.team.scm.common;
-using com.ibm.team.filesystem.rest.client.share;
 using com.ibm.team.scm.ui.util;
 using com.ibm.team.filesystem.client;
 using com.ibm.team.scm.common.events;

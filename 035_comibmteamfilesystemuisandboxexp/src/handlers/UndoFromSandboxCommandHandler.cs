@@ -6,7 +6,6 @@ using System.Windows.Controls;
 using System.Windows.Input;
 
 using com.ibm.team.filesystem.client;
-using com.ibm.team.filesystem.client.resources;
 using com.ibm.team.filesystem.common;
 using com.ibm.team.filesystem.common.wrappers;
 using com.ibm.team.filesystem.ui.sandboxexplorer.commands;

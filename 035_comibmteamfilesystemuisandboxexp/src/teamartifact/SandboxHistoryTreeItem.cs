@@ -3,11 +3,6 @@ using com.ibm.team.repository.common;
 using com.ibm.team.foundation.ui;
 using System.Windows;
 using com.ibm.team.scm.ui.dialogs;
-using com.ibm.team.foundation.ui.views;
-using com.ibm.team.foundation.ui.operations;
-using com.ibm.team.foundation.ui.operations.impl;
-using com.ibm.team.scm.ui.model;
-using com.ibm.team.scm.service.cli.operations;
 using com.ibm.team.scm.ui;
 
 namespace com.ibm.team.filesystem.ui.sandboxexplorer.teamartifact

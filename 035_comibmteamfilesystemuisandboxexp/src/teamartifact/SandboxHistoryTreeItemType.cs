@@ -7,16 +7,10 @@ using com.ibm.team.filesystem.client;
 using com.ibm.team.filesystem.common;
 using com.ibm.team.filesystem.common.wrappers;
 using com.ibm.team.foundation.core.operationrunner;
-using com.ibm.team.wi.common;
 using com.ibm.team.RTC.NET.diagnostic;
 
 using com.ibm.team.repository.common;
-using com.ibm.team.filesystem.rest.client.history;
-using com.ibm.team.filesystem.rest.client.sandbox;
-using com.ibm.team.filesystem.common.@internal;
-using com.ibm.team.filesystem.client.@internal;
 
-using ReflectedSandboxDTOs = com.ibm.team.filesystem.ws.service.dtos.sandbox;
 
 
 
