@@ -10,6 +10,8 @@
 //   scm daemon stop <sandbox>
 //       Reads the sandbox's descriptor and asks that daemon to stop ("stop <key>"); the daemon
 //       removes the descriptor and exits.
+//   While it runs, the daemon answers the sandbox's REST calls over HTTP on the same port
+//   (DaemonService.cs).
 using System;
 using System.IO;
 using System.Net;
@@ -141,6 +143,14 @@ namespace stubs.scm
                 }
                 catch (IOException)
                 {
+                    return;
+                }
+                if (line != null && (line.StartsWith("GET ") || line.StartsWith("POST ")))
+                {
+                    if (sandbox != null)
+                    {
+                        new DaemonService(sandbox).Answer(line, reader, client.GetStream());
+                    }
                     return;
                 }
                 if (line != "stop " + key)
