@@ -86,7 +86,8 @@ namespace com.ibm.team.filesystem.ui.sandboxexplorer.handlers
                 // The share root comes from the first selected item only, so all items are assumed
                 // to share it; an empty selection throws here.
                 string shareRoot = SandboxUtil.GetShareRoot(itemList[0]);
-                CheckinUndoUtility.CheckIn(sandbox,shareRoot, itemList.ToArray()); 
+                // A plain check-in: the explorer asks for no comment.
+                CheckinUndoUtility.CheckIn(sandbox,shareRoot, itemList.ToArray(), new com.ibm.team.scm.ui.operationparms.ChangeSetCheckinParms(false)); 
             }
         }
         public override string ActionTitle
