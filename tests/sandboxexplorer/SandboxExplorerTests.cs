@@ -2,11 +2,13 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Threading;
 using com.ibm.team.filesystem.client;
 using com.ibm.team.filesystem.common;
 using com.ibm.team.filesystem.common.wrappers;
 using com.ibm.team.filesystem.rest.client.resource;
 using com.ibm.team.filesystem.ui.sandboxexplorer;
+using com.ibm.team.filesystem.ui.sandboxexplorer.events;
 using com.ibm.team.filesystem.ui.sandboxexplorer.teamartifact;
 using com.ibm.team.foundation.core.client;
 using com.ibm.team.foundation.core.operationrunner;
@@ -171,6 +173,38 @@ namespace Tests.sandboxexplorer
 
             Assert.Null(SandboxInformatonCache.DefaultInstance.GetSandboxItemSyncInfo(ProjectFile("src", "b.cs")));
             Assert.Contains(ProjectFile("src", "b.cs"), SandboxInformatonCache.DefaultInstance.CacheUpdates);
+        }
+
+        /// <summary>
+        /// When an ignore rule changes, the cache has the explorer refresh the folder of the items
+        /// whose ignored state changed.
+        /// </summary>
+        [Fact]
+        public void AChangedIgnoreRuleRefreshesTheFolderOfTheItem()
+        {
+            ShareProject();
+            SyncCache.Instance.SetCurrentCopyFileArea(sandbox, new NullProgressMonitor());
+            ManualResetEvent refreshed = new ManualResetEvent(false);
+            EventHandler<RefreshFolderEventArgs> handler = (sender, e) =>
+            {
+                if (e.refreshedFolders.Contains(ProjectFile("src")))
+                {
+                    refreshed.Set();
+                }
+            };
+            SandboxExplorerEventMediator.DefaultInstance.RefreshFolders += handler;
+            try
+            {
+                File.WriteAllText(ProjectFile("src", ".jazzignore"), "core.ignore = {a.cs}\n");
+
+                SyncCache.Instance.RaiseSyncViewEvent();
+
+                Assert.True(refreshed.WaitOne(10000));
+            }
+            finally
+            {
+                SandboxExplorerEventMediator.DefaultInstance.RefreshFolders -= handler;
+            }
         }
 
         /// <summary>
