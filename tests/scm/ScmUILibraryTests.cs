@@ -203,6 +203,24 @@ namespace Tests.scm.ScmUILibrary
             Assert.ThrowsAny<TeamRepositoryException>(() => data.CreateWorkspace(new NullProgressMonitor()));
             Assert.DoesNotContain(server.Requests, r => r.Path.EndsWith("saveWorkspace"));
         }
+
+        /// <summary>Lock and unlock take resources of one workspace only, and its repository's URL.</summary>
+        [Fact]
+        public void LockingAsksThatTheResourcesAreSharedFromOneWorkspace()
+        {
+            Func<string, string, ResourcePropertiesDTO> resource = (item, workspace) => new ResourcePropertiesDTO
+            {
+                Shared = item != null, ItemId = item,
+                Share = new com.ibm.team.filesystem.rest.client.core.ShareDTO { ContextItemId = workspace, RepositoryId = repository.RepositoryId }
+            };
+            string url, workspaceId;
+
+            Assert.True(FilesystemUtil.AreResourcesFromSameWorkspace(new[] { resource("a", "w1"), resource("b", "w1") }, out url, out workspaceId));
+            Assert.Equal(server.Url, url);
+            Assert.Equal("w1", workspaceId);
+            Assert.False(FilesystemUtil.AreResourcesFromSameWorkspace(new[] { resource("a", "w1"), resource("b", "w2") }, out url, out workspaceId));
+            Assert.False(FilesystemUtil.AreResourcesFromSameWorkspace(new[] { resource("a", "w1"), resource(null, "w1") }, out url, out workspaceId));
+        }
     }
 
     /// <summary>
