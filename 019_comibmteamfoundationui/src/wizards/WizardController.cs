@@ -34,6 +34,11 @@ namespace com.ibm.team.foundation.ui.wizards
         /// </summary>
         public WizardResult Result { get; private set; }
 
+        /// <summary>
+        /// Raised once, when the wizard ends; a window that shows the pages itself closes on it.
+        /// </summary>
+        public event EventHandler<WizardReturnEventArgs> Returned;
+
         public abstract Page CreateFirstPage();
 
         /// <summary>
@@ -73,6 +78,10 @@ namespace com.ibm.team.foundation.ui.wizards
                 return;
             }
             Result = e.Result;
+            if (Returned != null)
+            {
+                Returned(this, e);
+            }
             if (window != null)
             {
                 NavigationWindow closing = window;
