@@ -262,3 +262,71 @@ namespace Tests.scm.ScmUILibrary
         }
     }
 }
+
+namespace Tests.scm.ScmUILibrary
+{
+    /// <summary>
+    /// FilesystemUtil's one-click SCM calls on a sandbox whose daemon is the stand-in
+    /// (stubs/RepositoryServer/SandboxDaemon.cs).
+    /// </summary>
+    [Collection("repository")]
+    public class FilesystemUtilTests : IDisposable
+    {
+        private const string REPOSITORY = "https://repository.example/jazz/";
+        private readonly string root = Path.Combine(Path.GetTempPath(), "fsu-" + Guid.NewGuid().ToString("N"));
+        private readonly string sandbox;
+        private readonly SandboxDaemon daemon;
+
+        public FilesystemUtilTests()
+        {
+            sandbox = Path.Combine(root, "sandbox");
+            string eclipse = Path.Combine(root, "3rd Party", "scmtools", "eclipse");
+            Directory.CreateDirectory(sandbox);
+            Directory.CreateDirectory(eclipse);
+            System.IO.File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "scm.exe"), Path.Combine(eclipse, "scm.exe"));
+            com.ibm.team.foundation.core.client.ClientEnvironment.CurrentApplicationInstallRegistry = new ThirdPartyFolder(Path.Combine(root, "3rd Party"));
+            daemon = new SandboxDaemon(sandbox);
+            daemon.AddWorkspace(REPOSITORY, "_ws", "Dana's workspace", "_stream");
+            daemon.AddComponent("_ws", "_core", "Core");
+            daemon.AddLocalChange("_ws", "_core", "_a", "/Core/a.cs");
+            daemon.AddLocalChange("_ws", "_core", "_b", "/Core/b.cs");
+        }
+
+        public void Dispose()
+        {
+            FilesystemClient.DefaultInstance.StopDaemon(sandbox, null);
+            daemon.Dispose();
+            Directory.Delete(root, true);
+        }
+
+        private class ThirdPartyFolder : com.ibm.team.foundation.core.client.IInstallRegistryProvider
+        {
+            public ThirdPartyFolder(string path) { ThirdPartyFolderPath = path; }
+            public string InstallRegKey { get { return null; } }
+            public string InstallPath { get { return null; } }
+            public string ThirdPartyFolderPath { get; private set; }
+            public string InstallBinPath { get { return null; } }
+            public string JREBinPath { get { return null; } }
+            public string HelpPath { get { return null; } }
+        }
+
+        [Fact]
+        public void CheckingInToANewChangeSetTakesOnlyTheChosenFiles()
+        {
+            var result = FilesystemUtil.CheckinVersionableIdsToNewChangeset(sandbox, REPOSITORY, new[] { "_a" }, "_ws", "_core", new NullProgressMonitor());
+
+            JToken checkIn = daemon.Requests.Single(r => r.Path.EndsWith("checkInChanges")).Json["requests"].Single();
+            Assert.Equal(result.ChangeSetsCommitted.Single(), (string)checkIn["changeSetItemId"]);
+            Assert.Equal(new[] { "_a" }, checkIn["versionableItemIds"].Select(t => (string)t).ToArray());
+            Assert.Equal(new[] { ":/Core/a.cs" }, daemon.Outgoing("_ws", "_core"));
+        }
+
+        [Fact]
+        public void CheckingInNoFilesMakesNoChangeSet()
+        {
+            Assert.Null(FilesystemUtil.CheckinVersionableIdsToNewChangeset(sandbox, REPOSITORY, new string[0], "_ws", "_core", new NullProgressMonitor()));
+            Assert.Empty(daemon.Requests);
+            Assert.Empty(daemon.Outgoing("_ws", "_core"));
+        }
+    }
+}

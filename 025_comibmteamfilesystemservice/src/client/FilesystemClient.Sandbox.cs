@@ -294,7 +294,9 @@ namespace com.ibm.team.filesystem.client
         public CheckInResultDTO CheckInVersionables(String sandbox, String repositoryUrl, String workspaceItemId, String componentItemId, String changeSetItemId, String comment,
             String[] versionableItemIds, ParmsPendingChangesDilemmaHandler pendingChangesDilemmaHandler, ParmsOutOfSyncInstructions outOfSyncInstructions, IProgressMonitor monitor)
         {
-            return GetDaemonService(sandbox).postCheckIn(sandbox, repositoryUrl, workspaceItemId, componentItemId, changeSetItemId, null, versionableItemIds, monitor);
+            ParmsCheckInRequest request = new ParmsCheckInRequest { workspace = new ParmsWorkspace { repositoryUrl = repositoryUrl, workspaceItemId = workspaceItemId },
+                componentItemId = componentItemId, changeSetItemId = changeSetItemId, comment = comment, versionableItemIds = versionableItemIds };
+            return CheckIn(sandbox, new ParmsCheckInChanges { requests = new[] { request }, outOfSyncInstructions = outOfSyncInstructions }, monitor);
         }
 
         public CreateResultDTO CreateNewChangeSet(String sandbox, String repositoryUrl, String workspaceItemId, String componentItemId, IProgressMonitor monitor)
