@@ -4,6 +4,7 @@ using System.Windows.Input;
 using com.ibm.team.filesystem.client.operations;
 using com.ibm.team.filesystem.ui.resources;
 using com.ibm.team.filesystem.ui.searchdata;
+using com.ibm.team.filesystem.ui.searchui;
 using com.ibm.team.foundation.core.operations;
 using com.ibm.team.foundation.search.ui;
 using com.ibm.team.foundation.ui;

@@ -1,6 +1,7 @@
 using System.Windows;
 using System.Windows.Controls;
 using com.ibm.team.filesystem.ui.searchdata;
+using com.ibm.team.foundation.ui.wizards;
 using com.ibm.team.scm.ui.wizards;
 using com.ibm.team.scm.ui.wizards.changeflowtarget;
 
