@@ -802,6 +802,15 @@ namespace com.ibm.team.filesystem.ui.resources {
         }
         
         /// <summary>
+        ///   Looks up a localized string similar to No workspace of the sandbox loads the component {0}..
+        /// </summary>
+        public static string ContentAcceptNoWorkspace {
+            get {
+                return ResourceManager.GetString("ContentAcceptNoWorkspace", resourceCulture);
+            }
+        }
+        
+        /// <summary>
         ///   Looks up a localized string similar to Content accept as patch confirmation message.
         /// </summary>
         public static string ContentAcceptAsPatchConfirmationMessage {
@@ -1626,6 +1635,15 @@ namespace com.ibm.team.filesystem.ui.resources {
         public static string LockedCountsDecorator {
             get {
                 return ResourceManager.GetString("LockedCountsDecorator", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Locked by {0}.
+        /// </summary>
+        public static string LockedByDecorator {
+            get {
+                return ResourceManager.GetString("LockedByDecorator", resourceCulture);
             }
         }
         
