@@ -16,7 +16,6 @@ using com.ibm.team.filesystem.client;
 using com.ibm.team.filesystem.client.rest.parameters;
 using com.ibm.team.filesystem.common;
 using com.ibm.team.filesystem.rest.client.core;
-using com.ibm.team.foundation.client.@internal.infrastructure;
 using com.ibm.team.foundation.core.operationrunner;
 using com.ibm.team.foundation.core.wrappers;
 using com.ibm.team.foundation.ui;
@@ -30,17 +29,13 @@ using com.ibm.team.repository.client;
 using com.ibm.team.repository.dtos;
 using com.ibm.team.scm.build.ui;
 using com.ibm.team.scm.client;
-using com.ibm.team.scm.client.wrappers;
 using com.ibm.team.scm.common;
 using com.ibm.team.scm.common.wrappers;
 using com.ibm.team.scm.rest.dto;
 using com.ibm.team.scm.ui;
 using com.ibm.team.scm.ui.handlers;
-using com.ibm.team.scm.ui.helpers;
 using com.ibm.team.scm.ui.wizards.newrepositoryworkspace;
 using com.ibm.team.scm.ui.wizards.newstream;
-using com.ibm.team.scm.ui.wpf;
-using com.ibm.team.vs.@internal.service.dto;
 
 namespace com.ibm.team.scm.build.commands
 {

@@ -212,7 +212,10 @@ namespace com.ibm.team.foundation.core.wrappers
         TimelineEditor,
         FRAMEWORKNODE_EXTENSION,
         LABEL,
-        ICON
+        ICON,
+        // The work item navigator: removing work items from a change set there asks once for
+        // confirmation instead of showing the selection dialog (038).
+        Navigator
     }
  
 }

@@ -15,8 +15,8 @@ namespace com.ibm.team.filesystem.service.rest
     ]
     public interface IFileSystemWorkItemRestClient
     {
-        DeliverResultDTO postDeliverAndResolve(ParmsPostDeliverAndResolve parms, IProgressMonitor monitor);
-        SuspendResultDTO postSubmitForReview(ParmsPostSubmitForReview parms, IProgressMonitor monitor);
+        com.ibm.team.filesystem.workitems.rest.DeliverAndResolveResultDTO postDeliverAndResolve(ParmsPostDeliverAndResolve parms, IProgressMonitor monitor);
+        com.ibm.team.filesystem.workitems.rest.SubmitForReviewResultDTO postSubmitForReview(ParmsPostSubmitForReview parms, IProgressMonitor monitor);
         /// <summary>
         /// Adding and removing share one parameter type, so the method called decides the
         /// direction.

@@ -11,6 +11,19 @@ namespace com.ibm.team.filesystem.service.rest
         public string repositoryUrl;
 
         public string changeSetId;
+
+        public ParmsWorkspace source;
+        public ParmsWorkspace target;
+        public string[] changeSets;
+        public com.ibm.team.filesystem.client.workitems.rest.parameters.ParmsWorkItem[] workItemIds;
+        public string workItemComment;
+        public com.ibm.team.filesystem.client.workitems.rest.parameters.ParmsContributorList reviewers;
+        public string approvalSubject;
+        public bool shouldResolve;
+        public ParmsDeliverDilemmaHandler deliverHandler;
+        public ParmsPendingChangesDilemmaHandler pendingChangesHandler;
+        public ParmsOutOfSyncInstructions outOfSyncHandler;
+        public com.ibm.team.filesystem.client.workitems.rest.parameters.ParmsWorkItemDilemmaHandler workItemHandler;
     }
 }
 

@@ -17,15 +17,11 @@ using com.ibm.team.foundation.core.operations;
 using com.ibm.team.foundation.ui;
 
 using com.ibm.team.repository.client;
-using com.ibm.team.repository.client.util;
 using com.ibm.team.repository.common;
 
 using com.ibm.team.scm.client;
-using com.ibm.team.scm.common.linefeed;
 using com.ibm.team.scm.rest.dto;
 using com.ibm.team.scm.ui;
-using com.ibm.team.scm.ui.views;
-using com.ibm.team.scm.ui.visualStudio.dialogs;
 using com.ibm.team.scm.workitem.commands;
 using com.ibm.team.scm.workitem.operations;
 
@@ -34,6 +30,7 @@ using com.ibm.team.workitem.ui.dialogs.workitemselection;
 
 using Microsoft.VisualStudio.Shell;
 
+using TreeItem = com.ibm.team.filesystem.ui.TreeItem;
 namespace com.ibm.team.scm.workitem.handlers
 {
     /// <summary>

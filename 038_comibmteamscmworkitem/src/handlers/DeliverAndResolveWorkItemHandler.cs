@@ -18,6 +18,7 @@ using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Input;
 
+using TreeItem = com.ibm.team.filesystem.ui.TreeItem;
 namespace com.ibm.team.scm.workitem.handlers
 {
     /// <summary>
@@ -116,7 +117,7 @@ namespace com.ibm.team.scm.workitem.handlers
             // The status bar viewer shows connection progress; a repository that exists but is not
             // connected also ends the command.
             ITeamRepository repository = RepositoryConnectionUtils.ValidateRepositoryConnection(control, repoURL, statusbarProgressViewer);
-            if (repository == null || repository.State != TeamRepositoryState.Connected)
+            if (repository == null || repository.State != TeamRepositoryState.STATE_LOGGED_IN)
             {
                 return null;
             }

@@ -5,11 +5,9 @@ using Microsoft.VisualStudio.Shell;
 using com.ibm.team.workitem.ui.wrappers;
 using com.ibm.team.workitem.ui.workitemhistory.events;
 using com.ibm.team.workitem.common.wrapper;
-using com.ibm.team.repository.common.widgets;
+using WorkItemHistoryWrapper = com.ibm.team.workitem.ui.wrappers.WorkItemHistoryWrapper;
 
 using com.ibm.team.scm.ui;
-using com.ibm.team.scm.ui.views;
-using com.ibm.team.scm.ui.visualStudio;
 
 using com.ibm.team.foundation.common;
 using com.ibm.team.foundation.ui;
@@ -49,7 +47,7 @@ namespace com.ibm.team.scm.workitem.handlers
             foreach (var workItem in updates)
             {
 
-                var associatedChangeSets = PendingChangesView.GetChangeSetsAssociatedWithWorkitem(workItem.WorkItemItemID, TreeItemType.CHANGESET_OUTGOING);
+                var associatedChangeSets = PendingChangesView.GetChangeSetsAssociatedWithWorkitem(workItem.WorkItemItemID, TreeItemType.OUTGOING_CHANGESET);
 
                 if ( associatedChangeSets != null && associatedChangeSets.Count > 0)
                 {
@@ -60,7 +58,7 @@ namespace com.ibm.team.scm.workitem.handlers
                 }
 
                 // Try the incoming change sets this time
-                associatedChangeSets = PendingChangesView.GetChangeSetsAssociatedWithWorkitem(workItem.WorkItemItemID, TreeItemType.CHANGESET_INCOMING);
+                associatedChangeSets = PendingChangesView.GetChangeSetsAssociatedWithWorkitem(workItem.WorkItemItemID, TreeItemType.INCOMING_CHANGESET);
                 if (associatedChangeSets != null && associatedChangeSets.Count > 0)
                 {
                     PendingChangesSynchronizer.RaiseSyncCacheEvent();

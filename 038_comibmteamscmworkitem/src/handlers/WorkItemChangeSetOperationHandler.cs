@@ -15,7 +15,6 @@ using com.ibm.team.foundation.ui.util;
 using com.ibm.team.foundation.ui.wpf;
 using com.ibm.team.process.common;
 using com.ibm.team.process.ui.authentication;
-using com.ibm.team.RTC.NET.common;
 using com.ibm.team.RTC.NET.diagnostic;
 using com.ibm.team.repository.client;
 using com.ibm.team.repository.common;
@@ -609,7 +608,7 @@ namespace com.ibm.team.scm.workitem.handlers
                         ITeamRepository repository = TeamPlatform.GetTeamRepositoryClient().GetTeamRepository(repositoryURL);
                         if (workItemIds != null)
                         {
-                            WorkItemsUtil.OpenWorkItems(ParentControl, workItemIds, repository);
+                            WorkItemsUIUtil.OpenWorkItems(ParentControl, workItemIds, repository);
                         }
                     }
                     else

@@ -1,4 +1,5 @@
 using com.ibm.team.filesystem.client;
+using com.ibm.team.filesystem.ui.util;
 using com.ibm.team.foundation.core.operationrunner;
 using com.ibm.team.foundation.core.operations;
 using com.ibm.team.workitem.ui.explorer.attributes;
@@ -32,7 +33,7 @@ namespace com.ibm.team.scm.workitem.operations
 		{
 			// The monitor is sized at 100 units but one unit is reported per change set and work
 			// item pair, so the bar is not full when there are fewer than 100 pairs.
-			monitor = ProgressMonitorUtil.BeginWork(monitor, ResourceUtil.AssociateWorkItems_process, 100);
+			monitor = ProgressMonitorUtil.BeginWork(monitor, ResourceUtil.AssociateWorkItems, 100);
 			try
 			{
                 // Every work item is linked to every change set: 3 change sets and 2 work items

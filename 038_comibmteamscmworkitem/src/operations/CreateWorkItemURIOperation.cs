@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System;
 
-using com.ibm.team.filesystem.ui.model;
 using com.ibm.team.filesystem.ui.util;
 using com.ibm.team.filesystem.common.wrappers;
 
@@ -10,14 +9,9 @@ using com.ibm.team.foundation.core.operations;
 
 using com.ibm.team.repository.common;
 using com.ibm.team.repository.client;
-using com.ibm.team.repository.client.operations;
 
 using com.ibm.team.scm.rest.dto;
-using com.ibm.team.scm.common.dto;
-using com.ibm.team.scm.client.operations;
 using com.ibm.team.filesystem.rest.client.sync;
-using com.ibm.team.workitem.ui.workspaceprojectarea;
-using com.ibm.team.repository.client.util;
 using com.ibm.team.workitem.rest.dto;
 using com.ibm.team.workitem.client.internalimpl;
 

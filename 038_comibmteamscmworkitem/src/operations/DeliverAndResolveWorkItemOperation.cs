@@ -2,6 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Xml.Serialization;
 using com.ibm.team.filesystem.client;
+using com.ibm.team.filesystem.service.rest;
+using com.ibm.team.filesystem.ui.util;
 using com.ibm.team.filesystem.client.operations;
 using com.ibm.team.filesystem.ui;
 using com.ibm.team.filesystem.rest.client.changeset;
@@ -12,8 +14,6 @@ using com.ibm.team.foundation.common;
 using com.ibm.team.foundation.common.util;
 using com.ibm.team.foundation.core.operationrunner;
 using com.ibm.team.foundation.core.operations;
-using com.ibm.team.repository.client.operations;
-using com.ibm.team.scm.client.operations;
 using com.ibm.team.workitem.ui;
 using com.ibm.team.scm.rest.dto;
 

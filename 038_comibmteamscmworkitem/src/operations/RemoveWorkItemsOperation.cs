@@ -6,6 +6,7 @@ namespace com.ibm.team.scm.workitem.operations
     using com.ibm.team.foundation.core.operationrunner;
 
     using com.ibm.team.filesystem.client;
+    using com.ibm.team.filesystem.ui.util;
     using com.ibm.team.filesystem.rest.client.sync;
     using com.ibm.team.repository.client;
     using com.ibm.team.repository.common;
@@ -47,7 +48,7 @@ namespace com.ibm.team.scm.workitem.operations
 
         public override bool Run(IProgressMonitor monitor)
         {
-            monitor = ProgressMonitorUtil.BeginWork(monitor, ResourceUtil.RemoveWorkItems_process, 100);
+            monitor = ProgressMonitorUtil.BeginWork(monitor, ResourceUtil.RemoveWorkItems, 100);
 
             try
             {

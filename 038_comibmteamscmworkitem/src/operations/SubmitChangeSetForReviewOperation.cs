@@ -3,6 +3,7 @@ namespace com.ibm.team.scm.workitem.operations
     using System.Collections.Generic;
 
     using com.ibm.team.filesystem.client;
+    using com.ibm.team.filesystem.ui.util;
     using com.ibm.team.filesystem.client.dilemma;
     using com.ibm.team.filesystem.client.rest.parameters;
     using com.ibm.team.filesystem.client.workitems.rest.parameters;

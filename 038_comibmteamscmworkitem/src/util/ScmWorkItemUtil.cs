@@ -1,6 +1,6 @@
 using com.ibm.team.filesystem.client;
+using com.ibm.team.filesystem.ui.util;
 using com.ibm.team.filesystem.common.wrappers;
-using com.ibm.team.filesystem.ui.services.workitems;
 using com.ibm.team.foundation.core.operationrunner;
 using com.ibm.team.process;
 using com.ibm.team.process.client;

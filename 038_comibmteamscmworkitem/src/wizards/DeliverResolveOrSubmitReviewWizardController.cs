@@ -11,7 +11,6 @@ using com.ibm.team.repository.common;
 using com.ibm.team.foundation.ui.wpf;
 using com.ibm.team.workitem.ui.wizards.newworkitem;
 using com.ibm.team.workitem.ui.dialogs.lightweightworkitemcreator;
-using com.ibm.team.workitem.ui.workspaceprojectarea;
 
 using Ids = com.ibm.team.workitem.query.rest.dto;
 using com.ibm.team.workitem.ui.dialogs.workitemselection;

@@ -15,6 +15,8 @@ namespace com.ibm.team.filesystem.client.workitems.rest.parameters
         public string approvalSubject;
         public bool suspendChangeSets;
         public ParmsWorkItemDilemmaHandler workItemHandler;
+        public ParmsPendingChangesDilemmaHandler pendingChangesHandler;
+        public ParmsOutOfSyncInstructions outOfSyncInstructions;
     }
 
     /// <summary>
