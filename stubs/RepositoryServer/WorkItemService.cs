@@ -431,5 +431,11 @@ namespace stubs.RepositoryServer
                 };
             }
         }
+
+        /// <summary>The work item with the item id, or null.</summary>
+        public WorkItem FindByItemId(string itemId)
+        {
+            lock (sync) { return workItems.FirstOrDefault(w => w.ItemId == itemId); }
+        }
     }
 }
