@@ -40,11 +40,12 @@ namespace com.ibm.team.build
         }
 
         /// <summary>
-        /// The parts that add to the build UI's elements (042: the work items of a build result)
-        /// reference this one, so they are named here and loaded from beside it; the registry then
-        /// makes their MenuContributionExtensions. A part that is not installed is skipped.
+        /// The parts that add to the build UI's elements (042: the work items of a build result;
+        /// 010: the source-control actions on build definitions and results) reference this one, so
+        /// they are named here and loaded from beside it; the registry then makes their
+        /// MenuContributionExtensions. A part that is not installed is skipped.
         /// </summary>
-        private static readonly string[] ExtensionAssemblies = { "com.ibm.team.workitem.build" };
+        private static readonly string[] ExtensionAssemblies = { "com.ibm.team.workitem.build", "com.ibm.team.scm.build" };
 
         private static void LoadMenuContributionExtensions()
         {

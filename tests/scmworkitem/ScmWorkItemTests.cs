@@ -109,7 +109,7 @@ namespace Tests.scmworkitem
         public void DeliverAndResolveSendsTheChangeSetsWorkItemsAndReviewersAndReadsTheAnswer()
         {
             DeliverAndResolveWorkItemOperation operation = new DeliverAndResolveWorkItemOperation(server.Url, server.Url, "_ws", "_stream",
-                new[] { "_cs1", "_cs2" }, new HashSet<string> { "_wi1" }, "Fixed", true, new[] { "_rev" }, "Please review");
+                new[] { "_cs1", "_cs2" }, new HashSet<string> { "_wi1" }, "Fixed", true, new[] { "_rev" }, "Please review", true, 86400000L);
 
             Assert.True(operation.Run(new NullProgressMonitor()));
 
@@ -121,6 +121,7 @@ namespace Tests.scmworkitem
             Assert.True((bool)parms["shouldResolve"]);
             Assert.Equal(new[] { "_rev" }, parms["reviewers"]["contributorItemIds"].Select(t => (string)t));
             Assert.Equal("Please review", (string)parms["approvalSubject"]);
+            Assert.Equal(86400000L, (long)parms["dueDate"]);
             Assert.Equal(1, ((DeliverAndResolveResultDTO)operation.Result).WorkItemResult.TotalWorkItems);
         }
 

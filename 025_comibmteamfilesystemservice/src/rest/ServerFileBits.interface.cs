@@ -19,6 +19,8 @@ namespace com.ibm.team.filesystem.service.rest
         public string workItemComment;
         public com.ibm.team.filesystem.client.workitems.rest.parameters.ParmsContributorList reviewers;
         public string approvalSubject;
+        // Milliseconds since 1970 UTC; null when the approval has no due date.
+        public long? dueDate;
         public bool shouldResolve;
         public ParmsDeliverDilemmaHandler deliverHandler;
         public ParmsPendingChangesDilemmaHandler pendingChangesHandler;

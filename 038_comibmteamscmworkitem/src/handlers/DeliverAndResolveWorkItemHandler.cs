@@ -142,7 +142,7 @@ namespace com.ibm.team.scm.workitem.handlers
                 {
                     return null;
                 }
-                return new DeliverAndResolveWorkItemOperation(repoURL, targetRepoURL, workspaceId, targetWorkspaceId, changeSetIds, workItemIds, wizData.WorkItemComment, wizData.ShouldResolveDeliveredOrSuspendReviewed, wizData.ReviewerItemIds, wizData.ApprovalSubject);
+                return new DeliverAndResolveWorkItemOperation(repoURL, targetRepoURL, workspaceId, targetWorkspaceId, changeSetIds, workItemIds, wizData.WorkItemComment, wizData.ShouldResolveDeliveredOrSuspendReviewed, wizData.ReviewerItemIds, wizData.ApprovalSubject, wizData.IsDueDateSet, wizData.DueDate);
             }
             return null;
         }

@@ -129,7 +129,7 @@ namespace com.ibm.team.scm.workitem.handlers
                 {
                     return null;
                 }
-                return new SubmitChangeSetForReviewOperation(repositoryUrl, workspaceItemId, changeSetItemIds, workItemIds, data.WorkItemComment, data.ShouldResolveDeliveredOrSuspendReviewed, data.ReviewerItemIds, data.ApprovalSubject);
+                return new SubmitChangeSetForReviewOperation(repositoryUrl, workspaceItemId, changeSetItemIds, workItemIds, data.WorkItemComment, data.ShouldResolveDeliveredOrSuspendReviewed, data.ReviewerItemIds, data.ApprovalSubject, data.IsDueDateSet, data.DueDate);
             }
             // Reached when the wizard was cancelled or closed before finishing.
             return null;

@@ -42,6 +42,8 @@ namespace com.ibm.team.scm.workitem.operations
         /// </summary>
         public Boolean flagDeliverMissingWorkItems = false;
 
+        private readonly long? dueDate;
+
 
         /// <summary>
         /// The work item dilemma handler, for handling unresolvable work items and to handle the conditions that trigger a Conflict
@@ -70,8 +72,11 @@ namespace com.ibm.team.scm.workitem.operations
                                                   String workItemComment,
                                                   Boolean shouldResolve,
                                                   String[] reviewerItemIds,
-                                                  String approvalSubject)
+                                                  String approvalSubject,
+                                                  bool isDueDateSet = false,
+                                                  long dueDate = 0)
         {
+            this.dueDate = isDueDateSet ? dueDate : (long?)null;
             this.repositoryUrl = repositoryUrl;
             this.targetRepositoryUrl = targetRepositoryUrl;
 
@@ -134,6 +139,7 @@ namespace com.ibm.team.scm.workitem.operations
                     parms.reviewers.repositoryUrl = this.repositoryUrl;
                     parms.reviewers.contributorItemIds = this.reviewerItemIds;
                     parms.approvalSubject = this.approvalSubject;
+                    parms.dueDate = this.dueDate;
                 }
 
                 parms.shouldResolve = this.shouldResolve;

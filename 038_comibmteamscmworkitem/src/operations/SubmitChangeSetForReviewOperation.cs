@@ -33,6 +33,8 @@ namespace com.ibm.team.scm.workitem.operations
         private readonly string[] reviewerItemIds;
         private readonly string approvalSubject;
 
+        private readonly long? dueDate;
+
         public ParmsWorkItemDilemmaHandler WorkItemDilemmaHandler { get; set; }
 
         public PendingChangesDilemma PendingChangesDilemma { get; set; }
@@ -46,8 +48,9 @@ namespace com.ibm.team.scm.workitem.operations
         /// empty set sends no work item links.
         /// </summary>
         public SubmitChangeSetForReviewOperation(string repositoryUrl, string sourceId, string[] changeSetIds, HashSet<string> workItemItemIds, 
-            string workItemComment, bool suspendChangeSets, string[] reviewerItemIds , string approvalSubject)
+            string workItemComment, bool suspendChangeSets, string[] reviewerItemIds , string approvalSubject, bool isDueDateSet = false, long dueDate = 0)
         {
+            this.dueDate = isDueDateSet ? dueDate : (long?)null;
             this.repositoryUrl = repositoryUrl;
             this.sourceId = sourceId;
             this.changeSetIds = changeSetIds;
@@ -99,6 +102,7 @@ namespace com.ibm.team.scm.workitem.operations
                     parms.reviewers.repositoryUrl = repositoryUrl;
                     parms.reviewers.contributorItemIds = reviewerItemIds; 
                     parms.approvalSubject = approvalSubject;
+                    parms.dueDate = dueDate;
                 }
                 parms.suspendChangeSets = suspendChangeSets;
                 // The dilemma instructions are read here, so any change to the handler properties

@@ -47,5 +47,9 @@ namespace com.ibm.team.scm.workitem.wizards
         public bool IsFinished { get; set; }
         public string[] ReviewerItemIds { get; set; }
         public string ApprovalSubject { get; set; }
+        // The due date of the approval (024's wizard): milliseconds since 1970 UTC, used only when
+        // IsDueDateSet.
+        public bool IsDueDateSet { get; set; }
+        public long DueDate { get; set; }
     }
 }

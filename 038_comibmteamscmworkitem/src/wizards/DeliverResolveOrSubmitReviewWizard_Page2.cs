@@ -203,9 +203,26 @@ namespace com.ibm.team.scm.workitem.wizards
                 }
                 
                 this.data.ApprovalSubject = this.TextBox_ReviewSubject.Text;
+                // The picker's own check box says whether the approval has a due date.
+                this.data.IsDueDateSet = this.dueDatePicker.Checked;
+                if (this.dueDatePicker.Checked)
+                {
+                    this.data.DueDate = GetDueDate();
+                }
             }
 
             this.Controller.OnReturn(this, new WizardReturnEventArgs(WizardResult.Finished, this.data));
+        }
+
+        /// <summary>
+        /// The chosen day at local noon, in milliseconds since 1970-01-01 UTC, so that the instant
+        /// falls on the same calendar day for offsets up to twelve hours.
+        /// </summary>
+        private long GetDueDate()
+        {
+            DateTime day = this.dueDatePicker.Value.Date;
+            DateTime noon = new DateTime(day.Year, day.Month, day.Day, 12, 0, 0).ToUniversalTime();
+            return (long)noon.Subtract(new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc)).TotalMilliseconds;
         }
     }
 }

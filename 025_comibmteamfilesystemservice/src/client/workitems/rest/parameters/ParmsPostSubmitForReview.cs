@@ -13,6 +13,8 @@ namespace com.ibm.team.filesystem.client.workitems.rest.parameters
         public string workItemComment;
         public ParmsContributorList reviewers;
         public string approvalSubject;
+        // Milliseconds since 1970 UTC; null when the approval has no due date.
+        public long? dueDate;
         public bool suspendChangeSets;
         public ParmsWorkItemDilemmaHandler workItemHandler;
         public ParmsPendingChangesDilemmaHandler pendingChangesHandler;
