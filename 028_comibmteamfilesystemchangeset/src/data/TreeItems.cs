@@ -3,12 +3,12 @@ using com.ibm.team.foundation.ui;
 namespace com.ibm.team.filesystem.changeset.data
 {
     /// <summary>
-    /// Observable collection of TreeItem objects
+    /// Observable collection of ChangesetTreeItem objects
     /// </summary>
-    public class TreeItems : WorkerThreadObservableCollection<TreeItem>
+    public class TreeItems : WorkerThreadObservableCollection<ChangesetTreeItem>
     {
         /// <summary>
-        /// Adds no members; this gives a collection of TreeItem its own type.
+        /// Adds no members; this gives a collection of ChangesetTreeItem its own type.
         /// </summary>
         public TreeItems()
         {

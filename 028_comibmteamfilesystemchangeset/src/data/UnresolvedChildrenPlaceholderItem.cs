@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using com.ibm.team.filesystem.changeset.resources;
 using System.Threading;
+using com.ibm.team.foundation.ui;
 using System;
 
 namespace com.ibm.team.filesystem.changeset.data

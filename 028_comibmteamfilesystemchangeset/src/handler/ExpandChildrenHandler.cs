@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Windows.Input;
 using com.ibm.team.filesystem.changeset.handler;
 using com.ibm.team.repository.client;
-using com.ibm.team.repository.client.ui;
 using com.ibm.team.filesystem.changeset.resources;
 using com.ibm.team.foundation.ui;
 using com.ibm.team.filesystem.changeset.data;

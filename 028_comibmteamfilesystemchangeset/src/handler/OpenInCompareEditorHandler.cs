@@ -11,7 +11,6 @@ using com.ibm.team.foundation.ui.handlers;
 using com.ibm.team.foundation.ui.operationrunner;
 using com.ibm.team.foundation.ui.registry;
 using com.ibm.team.repository.client;
-using com.ibm.team.scm.common.dto;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -121,7 +120,7 @@ namespace com.ibm.team.filesystem.changeset.handler
                 // compare the raw before and after states under one name.
                 if (arg.IsMove)
                 {
-                    com.ibm.team.filesystem.client.operations.OpenCompareEditor.OpenOnChangeSync(arg.repositoryURL,
+                    com.ibm.team.filesystem.client.operations.OpenCompareEditor.OpenOnChangeSet(arg.repositoryURL,
                             Util.GetCFA(new SubProgressMonitor(monitor, 10), true),
                             arg.Dto,
                             new SubProgressMonitor(monitor, 50));
@@ -142,7 +141,7 @@ namespace com.ibm.team.filesystem.changeset.handler
                             beforeStateId,
                             arg.FileName,
                             arg.AfterStateID,
-                            arg.FileName,
+                            arg.FileName, null, null,
                             new SubProgressMonitor(monitor, 50));
                 }
             }

@@ -1,8 +1,8 @@
 using com.ibm.team.filesystem.changeset.handler;
 using com.ibm.team.filesystem.rest.client.sync;
 using com.ibm.team.foundation.ui;
-using com.ibm.team.foundation.ui.search.data;
-using com.ibm.team.foundation.ui.search.events;
+using com.ibm.team.foundation.search.data;
+using com.ibm.team.foundation.search.events;
 using com.ibm.team.process.ui.events;
 using com.ibm.team.RTC.NET.diagnostic;
 using System;
@@ -31,6 +31,8 @@ namespace com.ibm.team.filesystem.changeset.ui
         public ChangeSetDisplay(IChangeSetExplorerViewProvider changeSetExplorerViewProvider)
         {
             viewProvider = changeSetExplorerViewProvider;
+            WebBrowserEventMediator.DefaultInstance.AddClickListener(WebBrowserChangeSetLinkClicked, new ChangeSetKeyMatcher());
+            SearchResultsEventMediator.DefaultInstance.DoubleClicked += SearchResultMouseDoubleClick;
         }
 
         

@@ -2,7 +2,6 @@ using com.ibm.team.process.ui.events;
 using com.ibm.team.scm.common.preferences;
 using com.ibm.team.repository.client;
 using com.ibm.team.repository.common;
-using com.ibm.team.scm.common.@internal.rest.dto;
 
 namespace com.ibm.team.filesystem.changeset.ui {
 

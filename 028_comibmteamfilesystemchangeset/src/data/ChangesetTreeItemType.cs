@@ -3,7 +3,7 @@ namespace com.ibm.team.filesystem.changeset.data
     /// <summary>
     /// Values are explicit. GetDefaultIcon has icons only for BASELINE through CHANGESET.
     /// </summary>
-    public enum TreeItemType
+    public enum ChangesetTreeItemType
     {
         BASELINE = 0,
         COMPONENT = 1,

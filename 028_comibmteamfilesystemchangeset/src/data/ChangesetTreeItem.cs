@@ -11,11 +11,11 @@ namespace com.ibm.team.filesystem.changeset.data
     /// A node is itself the observable collection of its child nodes. Parent is a separate link,
     /// set through the constructor or the setter rather than by adding to a collection.
     /// </summary>
-    public class TreeItem : WorkerThreadObservableCollection<TreeItem>, IComparable, INotifyPropertyChanged
+    public class ChangesetTreeItem : WorkerThreadObservableCollection<ChangesetTreeItem>, IComparable, INotifyPropertyChanged
     {
         private String name;
-        private TreeItem parent;
-        private TreeItemType type;
+        private ChangesetTreeItem parent;
+        private ChangesetTreeItemType type;
         private Object handle;
         private String icon;
         private String property1;
@@ -47,7 +47,7 @@ namespace com.ibm.team.filesystem.changeset.data
             }
         }
 
-        public TreeItem(String name, TreeItem parent, TreeItemType type, Object handle)
+        public ChangesetTreeItem(String name, ChangesetTreeItem parent, ChangesetTreeItemType type, Object handle)
         {
             this.name = name;
             this.parent = parent;
@@ -65,7 +65,7 @@ namespace com.ibm.team.filesystem.changeset.data
         /// Only this constructor sets ChangeSetID and ComponentID. The other leaves both null, and
         /// neither can change afterwards.
         /// </summary>
-        public TreeItem(String name, TreeItem parent, TreeItemType type, Object handle, String changesetID, String componentID)
+        public ChangesetTreeItem(String name, ChangesetTreeItem parent, ChangesetTreeItemType type, Object handle, String changesetID, String componentID)
         {
             this.name = name;
             this.parent = parent;
@@ -79,11 +79,11 @@ namespace com.ibm.team.filesystem.changeset.data
 
         /// <summary>
         /// Orders by name length alone: "ab" sorts before "abc", and "ab" and "cd" compare as
-        /// equal. obj must be a non-null TreeItem, or the cast or the Name access throws.
+        /// equal. obj must be a non-null ChangesetTreeItem, or the cast or the Name access throws.
         /// </summary>
         public int CompareTo(object obj)
         {
-            TreeItem item = (TreeItem)obj;
+            ChangesetTreeItem item = (ChangesetTreeItem)obj;
 
             if (this.Name.Length < item.Name.Length) { return -1; }
             if (this.Name.Length == item.Name.Length) { return 0; }
@@ -94,23 +94,23 @@ namespace com.ibm.team.filesystem.changeset.data
         /// Paths point into the images folder one level up. Types without a case, such as GROUP or
         /// UNKNOWN, get null.
         /// </summary>
-        public static String GetDefaultIcon(TreeItemType type)
+        public static String GetDefaultIcon(ChangesetTreeItemType type)
         {
             switch (type)
             {
-                case TreeItemType.FOLDER: return "..\\images\\folder_obj.gif";
-                case TreeItemType.IN_FOLDER: return "..\\images\\in_folder_obj.gif";
-                case TreeItemType.OUT_FOLDER: return "..\\images\\out_folder_obj.gif";
-                case TreeItemType.FILE: return "..\\images\\file_obj.gif";
-                case TreeItemType.CHANGESET: return "..\\images\\compchange_obj.gif";
-                case TreeItemType.COMPONENT: return "..\\images\\compont_obj.gif";
-                case TreeItemType.BASELINE: return "..\\images\\baseline_obj.gif";
-                case TreeItemType.SYMLINK: return "..\\images\\symbolic_link.gif";
+                case ChangesetTreeItemType.FOLDER: return "..\\images\\folder_obj.gif";
+                case ChangesetTreeItemType.IN_FOLDER: return "..\\images\\in_folder_obj.gif";
+                case ChangesetTreeItemType.OUT_FOLDER: return "..\\images\\out_folder_obj.gif";
+                case ChangesetTreeItemType.FILE: return "..\\images\\file_obj.gif";
+                case ChangesetTreeItemType.CHANGESET: return "..\\images\\compchange_obj.gif";
+                case ChangesetTreeItemType.COMPONENT: return "..\\images\\compont_obj.gif";
+                case ChangesetTreeItemType.BASELINE: return "..\\images\\baseline_obj.gif";
+                case ChangesetTreeItemType.SYMLINK: return "..\\images\\symbolic_link.gif";
                 default: return null;
             }
         }
 
-        public TreeItemType Type
+        public ChangesetTreeItemType Type
         {
             get
             {
@@ -145,7 +145,7 @@ namespace com.ibm.team.filesystem.changeset.data
             }
         }
 
-        public TreeItem Parent
+        public ChangesetTreeItem Parent
         {
             get
             {
@@ -257,7 +257,7 @@ namespace com.ibm.team.filesystem.changeset.data
         {
             get
             {
-                TreeItem comp = FindItemOfType(TreeItemType.COMPONENT);
+                ChangesetTreeItem comp = FindItemOfType(ChangesetTreeItemType.COMPONENT);
                 return comp == null ? null : comp.owningWorkspaceID;
             }
             set
@@ -347,7 +347,7 @@ namespace com.ibm.team.filesystem.changeset.data
         public T FindHandleOfType<T>() where T : class
         {
             Type typeToFind = typeof(T);
-            TreeItem item = this;
+            ChangesetTreeItem item = this;
             while (item != null && !typeToFind.IsInstanceOfType(item.Handle))
             {
                 item = item.Parent;
@@ -359,9 +359,9 @@ namespace com.ibm.team.filesystem.changeset.data
         /// Checks this item first, then each parent. Returns null if the root is passed without a
         /// match.
         /// </summary>
-        public TreeItem FindItemOfType(TreeItemType type)
+        public ChangesetTreeItem FindItemOfType(ChangesetTreeItemType type)
         {
-            TreeItem item = this;
+            ChangesetTreeItem item = this;
             while (item != null && item.Type != type)
             {
                 item = item.Parent;
