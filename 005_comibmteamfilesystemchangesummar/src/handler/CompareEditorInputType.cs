@@ -1,16 +1,8 @@
 using com.ibm.team.filesystem.changesummary.data;
 
-using com.ibm.team.filesystem.ide.core.compare;
-using com.ibm.team.filesystem.client.@internal;
-using com.ibm.team.filesystem.ide.core.events;
-using com.ibm.team.filesystem.ui.FilesystemPlugin_VS;
 using com.ibm.team.repository.common.util;
-using com.ibm.team.scm.client.compare.@internal;
-using com.ibm.team.filesystem.ui.properties;
 using com.ibm.team.repository.client;
 using com.ibm.team.scm.common;
-using com.ibm.team.scm.common.dto;
-using com.ibm.team.scm.common.@internal;
 
 using System.Windows;
 using com.ibm.team.filesystem.changesummary.ui;

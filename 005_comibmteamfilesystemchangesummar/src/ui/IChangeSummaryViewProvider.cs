@@ -1,21 +1,12 @@
 using com.ibm.team.filesystem.changesummary.view;
-using com.ibm.team.filesystem.client.copyfileareas.@internal;
-using com.ibm.team.filesystem.ide.core;
-using com.ibm.team.filesystem.ide.core.events;
-using com.ibm.team.filesystem.ide.core.util;
 using com.ibm.team.repository.client;
 using com.ibm.team.scm.common;
-using com.ibm.team.scm.common.dto;
-using com.ibm.team.scm.common.@internal;
 using Microsoft.VisualStudio.PlatformUI;
 
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Forms;
 using System.Windows.Forms.Integration;
-using com.ibm.team.filesystem.ui.planning;
-using com.ibm.team.filesystem.ui.properties;
-using com.ibm.team.filesystem.ui.compareEditorInput;
 
 using MessageBox = System.Windows.Forms.MessageBox;
 using Point = System.Drawing.Point;

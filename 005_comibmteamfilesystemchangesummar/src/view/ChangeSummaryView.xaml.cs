@@ -1,28 +1,13 @@
 using com.ibm.team.filesystem.changesummary.data;
 
-using com.ibm.team.filesystem.client.@internal;
-using com.ibm.team.filesystem.ide.core.compare;
-using com.ibm.team.filesystem.ide.core.events;
-using com.ibm.team.filesystem.ide.core.util;
-using com.ibm.team.filesystem.Resources;
 using com.ibm.team.filesystem.ui;
-using com.ibm.team.filesystem.ui.compareEditorInput;
-using com.ibm.team.filesystem.ui.FilesystemPlugin_VS;
-using com.ibm.team.filesystem.ui.planning;
-using com.ibm.team.filesystem.ui.properties;
 using com.ibm.team.process.client;
-using com.ibm.team.process.@internal.client;
 using com.ibm.team.repository.client;
-using com.ibm.team.repository.client.util;
 using com.ibm.team.repository.common;
 using com.ibm.team.repository.common.util;
 
 using com.ibm.team.scm.common;
-using com.ibm.team.scm.common.dto;
-using com.ibm.team.scm.common.@internal;
-using com.ibm.team.scm.common.@internal.rest.dto;
 using com.ibm.team.scm.common.rest;
-using com.ibm.team.scm.common.rest.@internal.notification;
 using com.ibm.team.scm.rich.rest.dto;
 using Microsoft.VisualStudio.PlatformUI;
 

@@ -7,13 +7,11 @@ using com.ibm.team.filesystem.changesummary.data;
 using com.ibm.team.filesystem.changesummary.util;
 using com.ibm.team.foundation.core.operationrunner;
 using com.ibm.team.foundation.ui;
-using com.ibm.team.foundation.ui.extensions;
 using com.ibm.team.repository.client;
 using com.ibm.team.repository.common;
 using com.ibm.team.scm.client;
 using com.ibm.team.scm.common.wrappers;
 using com.ibm.team.scm.rich.rest.dto;
-using com.ibm.team.scm.util;
 using com.ibm.team.RTC.NET.diagnostic;
 
 namespace com.ibm.team.filesystem.changesummary.view

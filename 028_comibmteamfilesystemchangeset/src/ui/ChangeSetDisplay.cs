@@ -152,7 +152,7 @@ namespace com.ibm.team.filesystem.changeset.ui
 
             bool managed = com.ibm.team.repository.client.TeamPlatform.GetTeamRepositoryClient().DoesArtifactBelongToaManagedRepository(uri, out repo);
 
-            if (managed && repo != null && repo.State == com.ibm.team.repository.common.TeamRepositoryState.CONNECTED)
+            if (managed && repo != null && repo.State == com.ibm.team.repository.common.TeamRepositoryState.STATE_LOGGED_IN)
             {
                 return repo;
             }
@@ -168,7 +168,7 @@ namespace com.ibm.team.filesystem.changeset.ui
             // The URL must begin with the repository root followed by the change set item service
             // path.
             bool match = repo != null &&
-                    url.StartsWith(GetRepoURL(repo, url) + SCM_CS_SERVICE) && repo.State == com.ibm.team.repository.common.TeamRepositoryState.CONNECTED;
+                    url.StartsWith(GetRepoURL(repo, url) + SCM_CS_SERVICE) && repo.State == com.ibm.team.repository.common.TeamRepositoryState.STATE_LOGGED_IN;
 
 
 

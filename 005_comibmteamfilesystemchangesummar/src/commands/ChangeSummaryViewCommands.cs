@@ -1,0 +1,17 @@
+using System.Windows.Input;
+using com.ibm.team.filesystem.changesummary.resources;
+
+namespace com.ibm.team.filesystem.changesummary.commands
+{
+    /// <summary>
+    /// The routed commands of the change summary's context menus.
+    /// </summary>
+    public static class ChangeSummaryViewCommands
+    {
+        public static readonly RoutedUICommand OpenInCompareEditorCommand =
+            new RoutedUICommand(ChangeSummaryViewResources.OpenInCompareEditor, "OpenInCompareEditor", typeof(ChangeSummaryViewCommands));
+
+        public static readonly RoutedUICommand ExpandCollapseChildrenCommand =
+            new RoutedUICommand(ChangeSummaryViewResources.ExpandChildren, "ExpandCollapseChildren", typeof(ChangeSummaryViewCommands));
+    }
+}
