@@ -49,6 +49,7 @@ namespace stubs.RepositoryServer
                 lock (entries) { return Find(contents, r["itemId"] + "|" + r["stateId"]); }
             });
             HandleHistory(server);
+            HandleChangeSummary(server);
         }
 
         /// <summary>
