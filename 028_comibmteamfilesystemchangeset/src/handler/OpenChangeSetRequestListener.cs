@@ -1,6 +1,5 @@
 using com.ibm.team.filesystem.changeset.handler;
 using com.ibm.team.filesystem.changeset.ui;
-using com.ibm.team.filesystem.ui.data;
 using com.ibm.team.filesystem.ui.events;
 using com.ibm.team.scm.common.wrappers;
 using System;
