@@ -5,11 +5,11 @@ using com.ibm.team.scm.common.wrappers;
 using com.ibm.team.scm.ui.commands;
 using com.ibm.team.scm.ui.resources;
 using com.ibm.team.scm.ui.wizards.newrepositoryworkspace;
-using com.ibm.team.scm.ui.wizards.newstream;
 using System.Windows.Input;
 using com.ibm.team.repository.common;
 using com.ibm.team.repository.client.internalimpl;
 using com.ibm.team.foundation.ui;
+using com.ibm.team.scm.ui.wizards.newstream;
 
 namespace com.ibm.team.scm.ui.handlers
 {

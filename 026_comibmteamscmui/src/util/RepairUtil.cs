@@ -10,9 +10,7 @@ namespace com.ibm.team.scm.ui.util {
 	using com.ibm.team.repository.client.internalimpl;
 	using com.ibm.team.repository.common;
 
-	using com.ibm.team.scm.client.@internal;
 	using com.ibm.team.scm.ui.resources;
-	using com.ibm.team.scm.ui.welcome.loading;
 
 	using com.ibm.team.filesystem.client;
 
@@ -32,7 +30,7 @@ namespace com.ibm.team.scm.ui.util {
 				// If the first failed login returns early, later repositories are never tried and
 				// no repair runs.
 				RepositoryConnectionUtils.Login(parent, repo);
-				if (repo.State != TeamRepositoryState.LoggedIn) {
+				if (repo.State != TeamRepositoryState.STATE_LOGGED_IN) {
 					string repoName = repo.ConnectionInfo.Name;
 
 					string s = null;

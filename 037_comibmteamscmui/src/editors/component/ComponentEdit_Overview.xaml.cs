@@ -6,26 +6,23 @@ using System.Windows.Documents;
 using System.Windows.Threading;
 using com.ibm.team.foundation.core.operationrunner;
 using com.ibm.team.foundation.ui;
-using com.ibm.team.scm.ui.editors.@base;
 using com.ibm.team.scm.common;
-using com.ibm.team.scm.common.dto;
 using com.ibm.team.scm.ui.editors.component;
 using com.ibm.team.scm.ui.resources;
 using com.ibm.team.scm.ui.util;
 using com.ibm.team.foundation.ui.wpf;
 using com.ibm.team.foundation.ui.util;
 using com.ibm.team.repository.common;
-using com.ibm.team.process.client.provisional;
 using com.ibm.team.scm.ui.dialogs;
 using com.ibm.team.process.common;
 using System.Threading;
 using com.ibm.team.repository.client;
 using com.ibm.team.filesystem.client;
-using com.ibm.team.vs.@internal.service.dto;
 using com.ibm.team.RTC.NET.diagnostic;
 using System.Diagnostics;
 using com.ibm.team.process.client.internalimpl;
 using com.ibm.team.scm.common.events;
+using com.ibm.team.process.@internal.common.rest;
 
 namespace com.ibm.team.scm.ui.editors.component
 {
@@ -215,7 +212,7 @@ namespace com.ibm.team.scm.ui.editors.component
             VisibilityData visData = new VisibilityData();
             visData.Visibility = component.Visibility;
             visData.ProjectAreaScope = component.ProjectAreaIdForVisibility;
-            List<ProjectAreaWorkingCopy> projectAreas = ProcessClient.DefaultInstance.GetConnectedProjectAreas(editorData.Repository, true);
+            List<ProjectAreaWorkingCopy> projectAreas = ProcessClient.DefaultInstance.GetConnectedProjectAreas(editorData.Repository);
             visData.ProjectAreasInScope.AddRange(projectAreas);
 
             // Access cannot be edited while it is derived from a process area or team owner, so
@@ -275,7 +272,7 @@ namespace com.ibm.team.scm.ui.editors.component
         private bool DisplayMessageIfNotLoggedIn()
         {
             RTCTrace.Msg(TraceLevel.Verbose, "ComponentEditOverViewTab: Entering DisplayMessageIfNotLoggedIn");
-            if ((editorData.Repository != null && editorData.Repository.State != TeamRepositoryState.AUTHENTICATED) ||
+            if ((editorData.Repository != null && editorData.Repository.State != TeamRepositoryState.STATE_LOGGED_IN) ||
                 editorData.Repository == null)
             {
                 // Stays empty when there is no repository, so the message is formatted with an

@@ -13,7 +13,6 @@ using com.ibm.team.process;
 using com.ibm.team.process.client;
 using com.ibm.team.process.client.internalimpl;
 using com.ibm.team.process.common;
-using com.ibm.team.process.common.editors;
 using com.ibm.team.repository;
 using com.ibm.team.repository.client;
 using com.ibm.team.repository.common;
@@ -22,12 +21,11 @@ using com.ibm.team.RTC.NET.diagnostic;
 using com.ibm.team.scm;
 using com.ibm.team.scm.client;
 using com.ibm.team.scm.common;
-using com.ibm.team.scm.common.dto;
 using com.ibm.team.scm.common.events;
 using com.ibm.team.scm.common.wrappers;
 using com.ibm.team.scm.rest.dto;
 using com.ibm.team.scm.ui.resources;
-using com.ibm.team.vs.@internal.service.dto;
+using com.ibm.team.process.@internal.common.rest;
 
 namespace com.ibm.team.scm.ui.editors.workspace
 {
@@ -110,7 +108,7 @@ namespace com.ibm.team.scm.ui.editors.workspace
                 monitor.Worked(10);
                 // With no repository, or when it is not logged in, the refresh is skipped and no
                 // error is raised.
-                if (data.Repository == null || data.Repository.State != TeamRepositoryState.LOGGED_IN)
+                if (data.Repository == null || data.Repository.State != TeamRepositoryState.STATE_LOGGED_IN)
                 {
                     return;
                 }
@@ -152,7 +150,7 @@ namespace com.ibm.team.scm.ui.editors.workspace
                 monitor.Worked(10);
                 // With no repository, or when it is not logged in, the refresh is skipped and no
                 // error is raised.
-                if (data.Repository == null || data.Repository.State != TeamRepositoryState.LOGGED_IN)
+                if (data.Repository == null || data.Repository.State != TeamRepositoryState.STATE_LOGGED_IN)
                 {
                     return;
                 }
@@ -209,7 +207,7 @@ namespace com.ibm.team.scm.ui.editors.workspace
                 monitor.Worked(10);
                 // With no repository, or when it is not logged in, loading is skipped and returns
                 // null without an error.
-                if (data.Repository == null || data.Repository.State != TeamRepositoryState.LOGGED_IN)
+                if (data.Repository == null || data.Repository.State != TeamRepositoryState.STATE_LOGGED_IN)
                 {
                     return null;
                 }
@@ -416,7 +414,7 @@ namespace com.ibm.team.scm.ui.editors.workspace
                     }
 
                     currRepo = TeamPlatform.GetTeamRepositoryClient().GetTeamRepository(flowTarget.RepositoryURL);
-                    if (currRepo != null && currRepo.State == TeamRepositoryState.LOGGED_IN)
+                    if (currRepo != null && currRepo.State == TeamRepositoryState.STATE_LOGGED_IN)
                     {
                         QueryWorkspace qw = new QueryWorkspace(flowWC.RepositoryUri, flowWC.ItemId, false, false);
                         workspaceQueries.Add(qw);
@@ -449,7 +447,7 @@ namespace com.ibm.team.scm.ui.editors.workspace
                             // so its ID is queued for a placeholder name.
                             if (detailsList[i] == null)
                             {
-                                fetchWSList.Add(workspaceQueries[i].WorkspaceId);
+                                fetchWSList.Add(workspaceQueries[i].WorkspaceItemId);
                             }
                             else
                             {
