@@ -20,7 +20,7 @@ using Newtonsoft.Json.Linq;
 
 namespace stubs.RepositoryServer
 {
-    public class SandboxDaemon : IDisposable
+    public partial class SandboxDaemon : IDisposable
     {
         public const string DAEMON_PATH = "service/com.ibm.team.filesystem.client.internal.rest.IFilesystemRestClient/";
 
@@ -117,6 +117,7 @@ namespace stubs.RepositoryServer
                 case "GET " + DAEMON_PATH + "syncView": return SyncView();
                 case "POST " + DAEMON_PATH + "refresh": return null;
                 case "GET " + DAEMON_PATH + "ignoredPaths": return new JArray();
+                case "GET " + DAEMON_PATH + "changeSets": return GetChangeSets(request);
                 case "POST " + DAEMON_PATH + "mergePatches":
                     string[] merged = Array(request.Json["pendingPatchIds"]).Select(t => (string)t).ToArray();
                     if (merged.Length == 0 || merged.Any(id => !Patches.ContainsKey(id)))

@@ -1,18 +1,84 @@
+using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using com.ibm.team.filesystem.changeset.data;
+using com.ibm.team.filesystem.client;
 using com.ibm.team.filesystem.rest.client.sync;
+using com.ibm.team.foundation.core.client;
+using com.ibm.team.foundation.core.operationrunner;
+using stubs.RepositoryServer;
 using Xunit;
 
 namespace Tests.changeset
 {
     /// <summary>
-    /// The change set explorer's data provider (028): how it lays out change sets for the
+    /// The change set explorer's data provider (028): loading change sets by id from the file
+    /// system client (against the stand-in daemon of a sandbox), and how it lays them out for the
     /// structural page. (ChangeSetDisplay and the views implement WPF interfaces that Mono cannot
     /// load.)
     /// </summary>
+    [Collection("repository")]
     public class ChangeSetExplorerTests
     {
+        private class ThirdPartyFolder : IInstallRegistryProvider
+        {
+            public ThirdPartyFolder(string path) { ThirdPartyFolderPath = path; }
+            public string InstallRegKey { get { return null; } }
+            public string InstallPath { get { return null; } }
+            public string ThirdPartyFolderPath { get; private set; }
+            public string InstallBinPath { get { return null; } }
+            public string JREBinPath { get { return null; } }
+            public string HelpPath { get { return null; } }
+        }
+
+        [Fact]
+        public void LoadsTheChangeSetsWithTheirChangesInTheWorkspace()
+        {
+            string root = Path.Combine(Path.GetTempPath(), "cse-" + Guid.NewGuid().ToString("N"));
+            string sandbox = Path.Combine(root, "sandbox");
+            Directory.CreateDirectory(sandbox);
+            string eclipse = Path.Combine(root, "3rd Party", "scmtools", "eclipse");
+            Directory.CreateDirectory(eclipse);
+            File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "scm.exe"), Path.Combine(eclipse, "scm.exe"));
+            ClientEnvironment.CurrentApplicationInstallRegistry = new ThirdPartyFolder(Path.Combine(root, "3rd Party"));
+            SandboxDaemon daemon = new SandboxDaemon(sandbox);
+            try
+            {
+                daemon.AddWorkspace("https://repository.example/jazz/", "_ws", "Dana's workspace", null);
+                daemon.AddComponent("_ws", "_core", "Core");
+                daemon.AddLocalChange("_ws", "_core", "_a", "/Core/src/a.cs");
+                string first = daemon.CheckInToNewChangeSet("_ws", "_core", "parser");
+                daemon.AddLocalChange("_ws", "_core", "_b", "/Core/doc/b.txt");
+                daemon.AddLocalChange("_ws", "_core", "_c", "/Core/src/c.cs");
+                string second = daemon.CheckInToNewChangeSet("_ws", "_core", "docs");
+                SyncCache.Instance.SetCurrentCopyFileArea(sandbox, new NullProgressMonitor());
+
+                ChangeSetConfigInput input = new ChangeSetConfigInput
+                {
+                    RepositoryURL = "https://repository.example/jazz/", ContextID = "_ws", ContextIDType = "workspace", ChangeSetIDs = new[] { first, second }
+                };
+                RawChangeSetDataProvider provider = RawChangeSetDataProvider.Load(input, null);
+
+                StandInRequest request = daemon.Requests.Single(r => r.Path.EndsWith("/changeSets"));
+                Assert.Equal(new[] { first, second }, request.Query.GetValues("changeSetItemIds"));
+                Assert.Equal(new[] { "parser", "docs" }, provider.ChangeSets.Select(cs => cs.ChangeSetComment));
+                Assert.Equal("_ws", provider.OwningWorkspaceID);
+                Assert.Equal(new[] { "_core" }, provider.GetComponents().Select(c => c.Key));
+
+                // An input limited to a component keeps only that component's change sets.
+                input.ComponentID = "_docs";
+                Assert.Empty(RawChangeSetDataProvider.Load(input, null).ChangeSets);
+            }
+            finally
+            {
+                SyncCache.Instance.SetCurrentCopyFileArea(null, new NullProgressMonitor());
+                FilesystemClient.DefaultInstance.StopDaemon(sandbox, null);
+                daemon.Dispose();
+                Directory.Delete(root, true);
+            }
+        }
+
         private static ChangeSetSyncDTO ChangeSet(string id, string componentId, params string[] paths)
         {
             return new ChangeSetSyncDTO
