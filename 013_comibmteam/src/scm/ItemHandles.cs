@@ -33,4 +33,12 @@ namespace com.ibm.team.scm
     {
         String ItemId { get; }
     }
+
+    /// <summary>
+    /// A reference to a change set by its item id.
+    /// </summary>
+    public interface IChangeSetHandle
+    {
+        String ItemId { get; }
+    }
 }

@@ -1,5 +1,4 @@
 using System;
-using com.ibm.team.foundation.ui.annotate;
 using com.ibm.team.foundation.core.quickdiff;
 using System.Windows.Controls;
 using System.Collections.Generic;

@@ -2,7 +2,6 @@ using System;
 
 using System.Windows;
 using com.ibm.team.foundation.ui;
-using com.ibm.team.foundation.ui.annotate;
 using com.ibm.team.scm.ui.util;
 using com.ibm.team.scm.ui.resources;
 using com.ibm.team.repository.common;

@@ -168,5 +168,22 @@ namespace com.ibm.team.scm.ui.options
             }
             base.OnApply(e);
         }
+    
+        /// <summary>
+        /// Whether properties are compared too: "always", "never" or "prompt".
+        /// </summary>
+        [DesignerSerializationVisibility(DesignerSerializationVisibility.Visible)]
+        public string CompareProperties
+        {
+            get; set;
+        }
+
+        /// <summary>
+        /// Stores the options, as applying the page does.
+        /// </summary>
+        public void Save()
+        {
+            SaveSettingsToStorage();
+        }
     }
 }

@@ -6,7 +6,6 @@ namespace com.ibm.team.filesystem.ui.filters
     using com.ibm.team.foundation.core.io;
     using com.ibm.team.scm.ui;
     using com.ibm.team.scm.ui.resources;
-    using com.ibm.team.scmtools.vs;
     using Microsoft.VisualStudio.Shell;
     using Microsoft.VisualStudio.Shell.Interop;
     using System;
