@@ -3,12 +3,8 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using com.ibm.team.RTC.NET.diagnostic;
-using com.ibm.team.dtos.core;
-using com.ibm.team.filesystem.client.@internal;
 using com.ibm.team.filesystem.common;
-using com.ibm.team.filesystem.common.util;
 using com.ibm.team.filesystem.ui;
-using com.ibm.team.filesystem.ui.operations;
 using com.ibm.team.foundation.common;
 using com.ibm.team.foundation.core.operationrunner;
 using com.ibm.team.foundation.ui.operationrunner;
@@ -19,9 +15,6 @@ using com.ibm.team.repository.client;
 using com.ibm.team.repository.common;
 using com.ibm.team.scm.client;
 using com.ibm.team.scm.common;
-using com.ibm.team.scm.common.dto;
-using com.ibm.team.scm.common.@internal;
-using com.ibm.team.scm.common.@internal.dto;
 using com.ibm.team.scm.ui.dialogs;
 
 namespace com.ibm.team.scm.ui

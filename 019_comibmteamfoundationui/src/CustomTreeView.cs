@@ -214,5 +214,32 @@ namespace com.ibm.team.foundation.ui
         {
             return System.Windows.Controls.Primitives.ToggleButton.IsCheckedProperty;
         }
+
+        /// <summary>
+        /// A right-click selects the node under the mouse, unless it is one of the selected nodes.
+        /// </summary>
+        protected override void OnPreviewMouseRightButtonDown(MouseButtonEventArgs e)
+        {
+            TreeViewItem node = FindParentTreeViewItem(e.OriginalSource as DependencyObject);
+            if (node != null && !selectedItems.Contains(ItemOf(node)))
+            {
+                node.IsSelected = true;
+                node.Focus();
+            }
+            base.OnPreviewMouseRightButtonDown(e);
+        }
+
+        /// <summary>
+        /// Before the parts build a context menu, Tag holds the node of the selected item: the
+        /// TreeViewItem that their menus open on.
+        /// </summary>
+        protected override void OnContextMenuOpening(ContextMenuEventArgs e)
+        {
+            if (SelectedItem != null)
+            {
+                Tag = ContainerFromItem(this, SelectedItem);
+            }
+            base.OnContextMenuOpening(e);
+        }
     }
 }

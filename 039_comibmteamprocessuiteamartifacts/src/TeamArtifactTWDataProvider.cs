@@ -345,10 +345,12 @@ namespace com.ibm.team.process.ui.teamartifacts {
 
         private void Domain_Added(object sender, DomainUpdateEventArgs e) {
             RedrawTeamArtifactsView();
+            ProcessUIEventMediator.DefaultInstance.RaiseTeamArtifactsDomainAdded(new TeamArtifactsDomainChangeArgs(e.domainName, items));
         }
 
         private void Domain_Removed(object sender, DomainUpdateEventArgs e) {
             RedrawTeamArtifactsView();
+            ProcessUIEventMediator.DefaultInstance.RaiseTeamArtifactsDomainRemoved(new TeamArtifactsDomainChangeArgs(e.domainName, items));
         }
 
         /**

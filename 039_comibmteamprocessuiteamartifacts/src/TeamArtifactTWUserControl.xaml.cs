@@ -37,6 +37,15 @@ namespace com.ibm.team.process.ui.teamartifacts
             // Nodes that hold a placeholder get their children when they are expanded.
             pendingChildrenComputer = new PendingChildrenComputer(Dispatcher);
             TreeView_TeamArtifactsTW.AddHandler(TreeViewItem.ExpandedEvent, new RoutedEventHandler(pendingChildrenComputer.OnNodeExpanded));
+            // The parts that own nodes of the tree give their children, through the mediator.
+            pendingChildrenComputer.ChildrenProviders += ProcessUIEventMediator.DefaultInstance.RaiseNodeExpanded;
+            TreeView_TeamArtifactsTW.KeyDown += delegate(object sender, KeyEventArgs e)
+            {
+                if (e.Key == Key.Delete)
+                {
+                    ProcessUIEventMediator.DefaultInstance.RaiseTeamArtifactsNodeDeleteKeyClicked(sender, e);
+                }
+            };
 
             CommandBindingCollection bindings = TreeView_TeamArtifactsTW.CommandBindings;
             bindings.Add(new OpenFeedCommandHandler(this).Binding);
@@ -60,8 +69,8 @@ namespace com.ibm.team.process.ui.teamartifacts
         }
 
         /// <summary>
-        /// A feed offers its commands, the feeds node the subscriptions; every node offers to
-        /// collapse the tree.
+        /// A feed offers its commands, the feeds node the subscriptions, and the part that owns
+        /// any other node its own menu; every node that no part handles offers to collapse the tree.
         /// </summary>
         private void TreeView_ContextMenuOpening(object sender, ContextMenuEventArgs e)
         {
@@ -76,6 +85,15 @@ namespace com.ibm.team.process.ui.teamartifacts
             else if (taItem != null && taItem.Type == TATreeItemType.FEEDS_ROOT)
             {
                 AddCommands(menu, FeedsCommands.NewTeamEventSubscription, FeedsCommands.AddNewFeedSubscription, FeedsCommands.RefreshFeedsFolder);
+            }
+            else
+            {
+                // The part that owns any other node opens its own menu and handles the event.
+                ProcessUIEventMediator.DefaultInstance.RaiseContextMenuOpening(sender, e);
+                if (e.Handled)
+                {
+                    return;
+                }
             }
             MenuItem collapseAll = new MenuItem { Header = TeamArtifactsResources.COLLAPSE_ALL };
             collapseAll.Click += delegate { ProcessUIEventMediator.DefaultInstance.RaiseCollapseAllNodes(TreeView_TeamArtifactsTW); };

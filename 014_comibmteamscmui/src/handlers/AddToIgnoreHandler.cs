@@ -7,7 +7,6 @@ using com.ibm.team.foundation.ui.operationrunner;
 using System.Collections.Generic;
 using com.ibm.team.filesystem.common.wrappers;
 using System.Windows;
-using com.ibm.team.repository.wrappers;
 using com.ibm.team.filesystem.client;
 using com.ibm.team.filesystem.rest.client.sync;
 using com.ibm.team.foundation.core.io;

@@ -14,7 +14,6 @@ using com.ibm.team.foundation.ui.operationrunner;
 using com.ibm.team.foundation.ui.wpf;
 using com.ibm.team.repository.client;
 using com.ibm.team.scm.common;
-using UiUtils.Logging;
 using com.ibm.team.scm.ui.util;
 using com.ibm.team.filesystem.rest.client.sync;
 

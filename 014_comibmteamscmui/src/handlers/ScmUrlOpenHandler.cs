@@ -47,7 +47,7 @@ namespace com.ibm.team.scm.ui.handlers
             {
                 if (repo != null)
                 {
-                    if (repo.State == TeamRepositoryState.Connected)
+                    if (repo.State == TeamRepositoryState.STATE_LOGGED_IN)
                     {
                         return repo;
                     }
@@ -74,7 +74,7 @@ namespace com.ibm.team.scm.ui.handlers
 
         private static bool DoesMatch(ITeamRepository repo, string url)
         {
-            return repo.State == TeamRepositoryState.Connected && IsWorkspaceUrl(repo, url);
+            return repo.State == TeamRepositoryState.STATE_LOGGED_IN && IsWorkspaceUrl(repo, url);
         }
 
         private static bool IsWorkspaceUrl(ITeamRepository repo, string url)

@@ -7,7 +7,6 @@ using com.ibm.team.scm.ui.handlers;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
-using com.ibm.team.repository.wrappers;
 using com.ibm.team.filesystem.client;
 using com.ibm.team.filesystem.rest.client.sync;
 
@@ -45,14 +44,14 @@ namespace com.ibm.team.scm.ui.menucontributions
             String workspaceUUID = (selection.SelectedElements[0] as FileItemWrapper).WorkspaceId;
             foreach (FileItemWrapper selectedPathWrapper in selection.SelectedElements)
             {
-                if (selectedPathWrapper.ViewHint != WrapperViewContext.Local)
+                if (selectedPathWrapper.ViewHint != WrapperViewContext.PENDING_CHANGES)
                 {
                     // Any non-local or non-change row drops the whole menu item rather than just
                     // that row.
                     return;
                 }
 
-                if(selectedPathWrapper.ContextHint != WrapperContext.Changes && selectedPathWrapper.ContextHint != WrapperContext.Conflicts)
+                if(selectedPathWrapper.ContextHint != WrapperContext.CHANGE_LOCAL && selectedPathWrapper.ContextHint != WrapperContext.CHANGE_CONFLICT)
                 {
                     return;
                 }
@@ -80,7 +79,7 @@ namespace com.ibm.team.scm.ui.menucontributions
             }
 
             ContributedMenuItem ignoreMenuItem = new ContributedMenuItem();
-            ignoreMenuItem.Header = ResourceUtil.IgnoreCommandStr;
+            ignoreMenuItem.Header = ResourceUtil.IgnoreCommand_Menu;
             ignoreMenuItem.MenuGroup = MenuGroup.Edit;
             ignoreMenuItem.Relevance = 9;
             // The item stays visible but greyed, with no command bound, so it cannot run.

@@ -1,10 +1,11 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Windows.Controls;
 
 using com.ibm.team.foundation.ui.registry;
 using com.ibm.team.scm.common.wrappers;
-using com.ibm.team.scm.common.data;
+using com.ibm.team.filesystem.common.wrappers;
 using com.ibm.team.filesystem.ui.util;
 using System.Windows.Input;
 using com.ibm.team.scm.ui.handlers;
@@ -46,9 +47,9 @@ namespace com.ibm.team.scm.ui.menucontributions
             {
                 // Only folders, or resources and pending resources, are considered; anything else
                 // is skipped rather than disabling the menu.
-                if (resource.ViewHint != com.ibm.team.foundation.core.wrappers.WrapperViewContext.FOLDER 
-                    && (resource.ContextHint != com.ibm.team.foundation.core.wrappers.WrapperContext.PENDING_RESOURCE 
-                        && resource.ContextHint != com.ibm.team.foundation.core.wrappers.WrapperContext.RESOURCE))
+                if (resource.ViewHint != com.ibm.team.foundation.core.wrappers.WrapperViewContext.SANDBOX_EXPLORER 
+                    && (resource.ContextHint != com.ibm.team.foundation.core.wrappers.WrapperContext.CHANGE_LOCAL 
+                        && resource.ContextHint != com.ibm.team.foundation.core.wrappers.WrapperContext.Unresolved))
                 {
                     continue;
                 }
@@ -111,12 +112,12 @@ namespace com.ibm.team.scm.ui.menucontributions
             {
                 // The last argument tells the handler whether to ignore (false) or add to the
                 // ignore list (true); both share the same filtered resource list.
-                IgnoreHandler ignoreHandler = new IgnoreHandler(selection.ParentView, resources, false);
+                IgnoreHandler ignoreHandler = new IgnoreHandler(selection.ParentView, resources.OfType<FileItemWrapper>().ToList(), false);
                 CommandBinding ignoreCmd = new CommandBinding(ScmUICommands.Ignore, ignoreHandler.CmdExecuted, ignoreHandler.CmdCanExecute);
                 menuItem.Command = ScmUICommands.Ignore;
                 menuItem.CommandBindings.Add(ignoreCmd);
 
-                IgnoreHandler addToIgnoreHandler = new IgnoreHandler(selection.ParentView, resources, true);
+                IgnoreHandler addToIgnoreHandler = new IgnoreHandler(selection.ParentView, resources.OfType<FileItemWrapper>().ToList(), true);
                 CommandBinding addToIgnoreCmd = new CommandBinding(ScmUICommands.AddToIgnore, addToIgnoreHandler.CmdExecuted, addToIgnoreHandler.CmdCanExecute);
                 addToIgnoreMenuItem.Command = ScmUICommands.AddToIgnore;
                 addToIgnoreMenuItem.CommandBindings.Add(addToIgnoreCmd);

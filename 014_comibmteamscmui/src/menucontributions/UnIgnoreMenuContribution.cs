@@ -4,7 +4,6 @@ using System.Windows.Automation;
 using System.Windows.Input;
 using com.ibm.team.foundation.core.io;
 using com.ibm.team.foundation.core.wrappers;
-using com.ibm.team.foundation.preference.runtime;
 using com.ibm.team.foundation.ui.registry;
 using com.ibm.team.filesystem.client;
 using com.ibm.team.filesystem.ui.util;
@@ -45,7 +44,7 @@ namespace com.ibm.team.scm.ui.menucontributions
             {
                 // Only workspace-view resources that are local changes or unresolved can be
                 // un-ignored.
-                if (!(wrapper.ViewHint == WrapperViewContext.WORKSPACE && (wrapper.ContextHint == WrapperContext.LOCAL_CHANGE || wrapper.ContextHint == WrapperContext.UNRESOLVED)))
+                if (!(wrapper.ViewHint == WrapperViewContext.PENDING_CHANGES && (wrapper.ContextHint == WrapperContext.CHANGE_LOCAL || wrapper.ContextHint == WrapperContext.Unresolved)))
                 {
                     return;
                 }

@@ -1515,5 +1515,11 @@ namespace com.ibm.team.scm.ui.resources {
                 return ResourceManager.GetString("WORKSPACE_LOADED", resourceCulture);
             }
         }
+        
+        internal static string Sync_External_Changes {
+            get {
+                return ResourceManager.GetString("Sync_External_Changes", resourceCulture);
+            }
+        }
     }
 }

@@ -22,7 +22,6 @@ using com.ibm.team.scm.ui.util;
 using com.ibm.team.scm.common;
 using com.ibm.team.filesystem.common;
 using com.ibm.team.filesystem.client.registry;
-using com.ibm.team.filesystem.client.ui;
 using com.ibm.team.scm.ui.teamartifact.component;
 
 namespace com.ibm.team.scm.ui.teamartifact
@@ -268,7 +267,7 @@ namespace com.ibm.team.scm.ui.teamartifact
                         }
                         else if ((scmItem.Handle is WorkspaceWorkingCopy))
                         {
-                            children = data.RepopulateWorkspace(scmItem, new SubProgressMonitor(monitor, 100));
+                            children = MWDataProvider.RepopulateWorkspace(scmItem, new SubProgressMonitor(monitor, 100));
                         }
                         else if (scmItem.Handle is ITeamRepository)
                         {
@@ -285,7 +284,7 @@ namespace com.ibm.team.scm.ui.teamartifact
                             {
                                 if (taItemParent.Handle is ITeamRepository)
                                 {
-                                    children = data.PopulateComponentsForFolder(scmItem, new SubProgressMonitor(monitor, 100));
+                                    children = MWDataProvider.PopulateComponentsForFolder(scmItem, new SubProgressMonitor(monitor, 100));
                                 }
                                 else
                                 {
@@ -444,7 +443,7 @@ namespace com.ibm.team.scm.ui.teamartifact
                 TATreeItem item = (TATreeItem)selectedItem;
                 switch (item.Type)
                 {
-                    case TATreeItemType.MY_WORKSPACES_ROOT:
+                    case TATreeItemType.MYWORKSPACES_ROOT:
                         {
                             MyWorkspacesContextMenu.CreateMyWorkspacesContextMenu(e, ctv);
                             break;
@@ -583,7 +582,7 @@ namespace com.ibm.team.scm.ui.teamartifact
                 {
                     if (MyWorkspaceItem == null)
                     {
-                        MyWorkspaceItem = new TATreeItem(ScmUIResources.MY_WORKSPACES_TITLE, TATreeItemType.MY_WORKSPACES_ROOT,
+                        MyWorkspaceItem = new TATreeItem(ScmUIResources.MY_WORKSPACES_TITLE, TATreeItemType.MYWORKSPACES_ROOT,
                                                             null, myWorkspacesDummHandle);
 
                         // add a placeholder child to allow expansion

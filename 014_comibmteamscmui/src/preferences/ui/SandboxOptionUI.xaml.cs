@@ -5,7 +5,6 @@ using com.ibm.team.foundation.preference.ui;
 using com.ibm.team.scm.common.preferences;
 using com.ibm.team.scm.ui.handlers;
 using com.ibm.team.scm.ui.resources;
-using com.ibm.team.scm.ui.sandbox;
 
 namespace com.ibm.team.scm.ui.preferences.ui
 {
@@ -48,7 +47,7 @@ namespace com.ibm.team.scm.ui.preferences.ui
 		/// <summary>
 		/// This method is called when the user clicked the "Save" button afte having changed the "modified" flag to true
 		/// </summary>
-		public override void OnSave()
+		public override bool OnSave()
 		{
 			// The preference is written only when it changed, which avoids needless stores.
 			if (ScmPreferences.Instance.PromptUserForSolutionOpen
@@ -57,6 +56,7 @@ namespace com.ibm.team.scm.ui.preferences.ui
 				ScmPreferences.Instance.PromptUserForSolutionOpen
 					= _promptUserForSolutionOpenKey;				
 			}
+			return true;
 		}
 
 		/// <summary>

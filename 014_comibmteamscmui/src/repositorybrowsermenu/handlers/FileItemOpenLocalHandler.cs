@@ -161,19 +161,19 @@ namespace com.ibm.team.scm.ui.repositorybrowsermenu.handlers
 
                 switch (context)
                 {
-                    case com.ibm.team.foundation.core.wrappers.WrapperContext.LocalChanges:
+                    case com.ibm.team.foundation.core.wrappers.WrapperContext.CHANGE_LOCAL:
                         // Reads the handler's field, not the fileItem argument; the two are the
                         // same object only when the file-item constructor was used.
                         var localChange = fileItemWrapper.DescribingDTO as com.ibm.team.filesystem.rest.client.sync.LocalChangeSyncDTO;
                         return localChange.Path;
-                    case com.ibm.team.foundation.core.wrappers.WrapperContext.Conflicts:
+                    case com.ibm.team.foundation.core.wrappers.WrapperContext.CHANGE_CONFLICT:
                         var conflict = fileItemWrapper.DescribingDTO as com.ibm.team.filesystem.rest.client.sync.ConflictSyncDTO;
                         return conflict.PathHint;
-                    case com.ibm.team.foundation.core.wrappers.WrapperContext.Changes:
+                    case com.ibm.team.foundation.core.wrappers.WrapperContext.CHANGE_OUTGOING:
                         var fileSyncDTO = fileItemWrapper.DescribingDTO as com.ibm.team.filesystem.rest.client.sync.ChangeSyncDTO;
                         return fileSyncDTO.PathHint;
-                    // Staging and Unresolved share the ChangeSyncDTO path hint.
-                    case com.ibm.team.foundation.core.wrappers.WrapperContext.Staging:
+                    // Incoming and unresolved changes share the ChangeSyncDTO path hint.
+                    case com.ibm.team.foundation.core.wrappers.WrapperContext.CHANGE_INCOMING:
                     case com.ibm.team.foundation.core.wrappers.WrapperContext.Unresolved:
                         var dto = fileItemWrapper.DescribingDTO as com.ibm.team.filesystem.rest.client.sync.ChangeSyncDTO;
                         return dto.PathHint;

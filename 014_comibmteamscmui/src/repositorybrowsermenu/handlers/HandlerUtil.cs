@@ -31,7 +31,7 @@ namespace com.ibm.team.scm.ui.repositorybrowsermenu.handlers
                 }
             }
 
-            return new ParmsRepositoryFileBrowser(teamRepository, workspaceItemId, componentWrapper.ComponentId, RepositoryItemType.Repository, null)
+            return new ParmsRepositoryFileBrowser(teamRepository, workspaceItemId, componentWrapper.ComponentId, RepositoryItemType.COMPONENT, null)
             {
                 Component = componentWrapper,
                 describingDTO = componentWrapper.DescribingDTO
@@ -39,13 +39,13 @@ namespace com.ibm.team.scm.ui.repositorybrowsermenu.handlers
         }
 
         /// <summary>
-        /// A workspace input has no component id and uses RepositoryItemType.None, so the browser
+        /// A workspace input has no component id and uses RepositoryItemType.WORKSPACE, so the browser
         /// starts at the workspace level.
         /// </summary>
         public static ParmsRepositoryFileBrowser ShowFileInputFromWorkspace(WorkspaceWrapper workspaceWrapper)
         {
             var teamRepository = TeamPlatform.GetTeamRepositoryClient().GetTeamRepository(workspaceWrapper.RepositoryURL);
-            return new ParmsRepositoryFileBrowser(teamRepository, workspaceWrapper.ItemId, null, RepositoryItemType.None, null)
+            return new ParmsRepositoryFileBrowser(teamRepository, workspaceWrapper.ItemId, null, RepositoryItemType.WORKSPACE, null)
             {
                 Workspace = workspaceWrapper,
                 describingDTO = workspaceWrapper.DescribingDTO,

@@ -37,8 +37,8 @@ namespace com.ibm.team.scm.ui.repositorybrowsermenu.menucontributions {
                 return;
             }
 
-            // Only the attachment view gets this item; in every other view, nothing is added.
-            if (selectedItem.ViewHint != WrapperViewContext.ATTACHMENT) {
+            // Only the repository file browser gets this item; in every other view, nothing is added.
+            if (selectedItem.ViewHint != WrapperViewContext.REPOSITORY_FILE_BROWSER) {
                 return;
             }
 

@@ -4,10 +4,7 @@ using System.Windows;
 using System.Windows.Automation;
 using System.Windows.Controls;
 
-using com.ibm.team.repository.common.utils;
 
-using ScmUICommands = com.ibm.team.scm.ui.commands.SCMUILibraryCommands;
-using ScmUICommandHandlers = com.ibm.team.scm.ui.commands.SCMUILibraryCommandHandlers;
 using ScmCommon = com.ibm.team.scm.common;
 using com.ibm.team.scm.ui.resources;
 using com.ibm.team.scm.ui.util;
@@ -17,6 +14,9 @@ using com.ibm.team.scm.ui.commands;
 
 namespace com.ibm.team.scm.ui.teamartifact.workspace
 {
+    using ScmUICommands = com.ibm.team.scm.ui.commands.SCMUILibraryCommands;
+    using ScmUICommandHandlers = com.ibm.team.scm.ui.commands.SCMUILibraryCommandHandlers;
+
     public class WorkspaceContextMenu : com.ibm.team.foundation.ui.registry.MenuContribution
     {
         /// <summary>
@@ -44,10 +44,10 @@ namespace com.ibm.team.scm.ui.teamartifact.workspace
                     ScmCommon.WorkspaceWorkingCopy wc = scmTreeItem.Handle as ScmCommon.WorkspaceWorkingCopy;
                     // Assumes every ScmTreeItem handle is a WorkspaceWorkingCopy; any other handle
                     // type fails on wc.Parent.
-                    common.wrappers.WorkspaceWrapper wrapper = new common.wrappers.WorkspaceWrapper(wc.Parent.ConnectionInfo.RepositoryURI, wc.DTO.ItemId, wc.DTO.Name, wc.DTO);
+                    common.wrappers.WorkspaceWrapper wrapper = new common.wrappers.WorkspaceWrapper(wc.Parent.ConnectionInfo.RepositoryURI, wc.DTO.ItemId, wc.DTO.Name, wc.DTO, null, wc.DTO.Stream);
                     // The explorer hint is what AllAreTanWorkspaceObjects checks, so this menu's
                     // own items pass that filter.
-                    wrapper.ViewHint = com.ibm.team.foundation.core.wrappers.WrapperViewContext.EXPLORER_TREE_VIEW;
+                    wrapper.ViewHint = com.ibm.team.foundation.core.wrappers.WrapperViewContext.TEAM_ARTIFACT;
                     wrappers.Add(wrapper);
                 }
             }
@@ -85,7 +85,7 @@ namespace com.ibm.team.scm.ui.teamartifact.workspace
             {
                 // Folds every wrapper into the result; a single stream or another view hint makes
                 // the whole selection false.
-                isTanWorkspaces &= !wrapper.IsStream && wrapper.ViewHint.Equals(com.ibm.team.foundation.core.wrappers.WrapperViewContext.EXPLORER_TREE_VIEW);
+                isTanWorkspaces &= !wrapper.IsStream && wrapper.ViewHint.Equals(com.ibm.team.foundation.core.wrappers.WrapperViewContext.TEAM_ARTIFACT);
             }
             return isTanWorkspaces;
         }
