@@ -1,6 +1,7 @@
 using System.Windows.Input;
 using com.ibm.team.filesystem.ui.util;
 using com.ibm.team.scm.ui.resources;
+using com.ibm.team.scm.ui.util;
 
 namespace com.ibm.team.scm.ui
 {

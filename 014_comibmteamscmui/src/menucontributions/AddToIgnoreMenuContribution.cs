@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using com.ibm.team.filesystem.common.wrappers;
+using com.ibm.team.foundation.core.wrappers;
 using com.ibm.team.filesystem.ui.util;
 using com.ibm.team.foundation.ui.registry;
 using com.ibm.team.scm.ui.handlers;

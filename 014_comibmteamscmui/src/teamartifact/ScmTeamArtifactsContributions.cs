@@ -407,7 +407,7 @@ namespace com.ibm.team.scm.ui.teamartifact
 
                 switch (stItem.Type)
                 {
-                    case SandboxHistoryTreeItemType.SANDBOX:
+                    case SandboxHistoryTreeItemType.SANDBOX_HISTORY_ITEM:
                         {
                             object handle = stItem.Handle;
                             if (handle is SandboxWorkingCopy)

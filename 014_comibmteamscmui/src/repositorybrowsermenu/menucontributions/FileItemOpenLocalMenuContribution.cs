@@ -4,6 +4,7 @@ using System.Windows.Input;
 using com.ibm.team.filesystem.common.wrappers;
 using com.ibm.team.foundation.ui;
 using com.ibm.team.foundation.ui.registry;
+using com.ibm.team.scm.ui.filebrowser;
 using com.ibm.team.scm.ui.filebrowser.commands;
 using com.ibm.team.scm.ui.repositorybrowsermenu.handlers;
 using System.Windows.Automation;
