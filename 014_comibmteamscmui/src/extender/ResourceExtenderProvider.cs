@@ -9,6 +9,7 @@ using System.Runtime.InteropServices;
 using com.ibm.team.filesystem.client;
 using com.ibm.team.foundation.core.io;
 using com.ibm.team.RTC.NET.diagnostic;
+using com.ibm.team.scm.ui.jazzproperties;
 using com.ibm.team.scm.ui.resources;
 
 using Microsoft.VisualStudio.Shell;
@@ -55,6 +56,7 @@ namespace com.ibm.team.scm.ui.extender
             "{0A7F7E5E-5D30-41DD-9065-1A294D736F44}",
         };
         private SccProviderService sccService;
+        private readonly BasicResourceExtenderProvider basicExtenderProvider = new BasicResourceExtenderProvider(false);
 
         // use this to track active extenders. We use this so we can have our extenders notified when the 
         // state of a resource changes. The structure is cleared when the solution is closed.
@@ -127,7 +129,7 @@ namespace com.ibm.team.scm.ui.extender
         public object GetExtender(string ExtenderCATID, string ExtenderName, object ExtendeeObject,
             IExtenderSite ExtenderSite, int Cookie)
         {
-            ResourceExtender extender = null;
+            BasicResourceExtender extender = null;
             if (CanExtend(ExtenderCATID, ExtenderName, ExtendeeObject))
             {
                 // The path is computed again with the same inputs CanExtend used, so it should
@@ -136,7 +138,6 @@ namespace com.ibm.team.scm.ui.extender
 
                 Debug.Assert(!String.IsNullOrEmpty(strFullPath));
                 extender = CreateExtender(strFullPath);
-                extender.Init(ExtenderCATID, ExtendeeObject, ExtenderSite, Cookie, this);
 
                 // Registration is keyed by full path. A later extender for the same path replaces
                 // the earlier one, so only the newest receives MarkDirty.
@@ -146,53 +147,25 @@ namespace com.ibm.team.scm.ui.extender
             return extender;
         }
 
-        public ResourceExtender GetExtender(string strFullPath)
+        public BasicResourceExtender GetExtender(string strFullPath)
         {
-            // An existing tracked extender is reused. Otherwise a fresh one is built and
-            // initialised by path only, and it is not tracked, so it never gets sync
-            // notifications.
+            // An existing tracked extender is reused. Otherwise a fresh one is built for the
+            // path, and it is not tracked, so it never gets sync notifications.
             if (trackedExtenders.Contains(strFullPath))
             {
-                return trackedExtenders[strFullPath] as ResourceExtender;
+                return trackedExtenders[strFullPath] as BasicResourceExtender;
             }
 
-            ResourceExtender e = CreateExtender(strFullPath);
-            e.Init(strFullPath);
-
-            return e;
+            return CreateExtender(strFullPath);
         }
 
-        private ResourceExtender CreateExtender(String strFullPath)
+        /// <summary>
+        /// The extender of the resource's kind: whether the path is an existing file, and whether
+        /// SyncCache marks it ignored (ScmUILibrary's extenders, whose edits apply at once).
+        /// </summary>
+        private BasicResourceExtender CreateExtender(String strFullPath)
         {
-            ResourceExtender e = null;
-            SyncCache.SyncInfo info = SyncCache.Instance.GetSyncStatus(strFullPath);
-            // The extender kind depends on two things: whether the path is an existing file, and
-            // whether SyncCache marks it ignored. A path that is not an existing file, such as the
-            // solution, a project folder or a deleted file, gets the non-file variant.
-            if (File.Exists(strFullPath))
-            {
-                if (info.Ignored)
-                {
-                    e = new IgnoredFileResourceExtender();
-                }
-                else
-                {
-                    e = new FileResourceExtender();
-                }
-            }
-            else
-            {
-                if (info.Ignored)
-                {
-                    e = new IgnoredResourceExtender();
-                }
-                else
-                {
-                    e = new ResourceExtender();
-                }
-            }
-
-            return e;
+            return basicExtenderProvider.CreateExtender(strFullPath, PROPERTIES_EDIT_MODE.IMMEDIATE);
         }
 
         #endregion
@@ -330,7 +303,7 @@ namespace com.ibm.team.scm.ui.extender
                         // matches keys stored in GetExtender even when they differ in case.
                         if (trackedExtenders.ContainsKey(fullPath))
                         {
-                            ResourceExtender extender = trackedExtenders[fullPath] as ResourceExtender;
+                            BasicResourceExtender extender = trackedExtenders[fullPath] as BasicResourceExtender;
                             // Only extenders already handed to the DTE are marked dirty. Paths
                             // with no tracked extender are skipped, and untracked extenders are
                             // left alone.
@@ -341,7 +314,7 @@ namespace com.ibm.team.scm.ui.extender
             }
             
             //Update Solution Explorer's Properties.
-            if (e.pscp2Projects != null || e.resourcePaths != null)
+            if (e.resourcePaths != null)
             {
                 //If Sync actually finds out different SCC resource, refresh explorer properties.
                 IVsUIShell shell = Package.GetGlobalService(typeof(SVsUIShell)) as IVsUIShell;
