@@ -150,14 +150,15 @@ namespace com.ibm.team.scm.ui
             RegisterMenuContributions();
 
             // Team artifacts (my workspaces, streams, components, sandboxes), deliver alerts, SCM
-            // links, the sandbox external-changes preference, the pending changes filter and the
-            // change set explorer's listeners.
+            // links, the sandbox external-changes preference, the team advisor's actions, the
+            // pending changes filter and the change set explorer's listeners.
             new ScmTeamArtifactsContributions();
             NotificationContributions.Contribute();
             OpenUrlListenerRegistry.DefaultInstance.Register(new ScmUrlOpenHandler());
             OpenUrlListenerRegistry.DefaultInstance.Register(new ChangeSetDisplay(this));
             new OpenChangeSetRequestListener(this);
             new SandboxExternalChangesListenerHandle();
+            AdviseActionsEventHandler.StartListening();
             new ExcludeNonSolutionItemsFilter();
 
             RegisterResourceExtenders();
