@@ -1,8 +1,8 @@
 using com.ibm.team.filesystem.changeset.handler;
 using com.ibm.team.filesystem.rest.client.sync;
 using com.ibm.team.foundation.ui;
-using com.ibm.team.foundation.ui.search.data;
-using com.ibm.team.foundation.ui.search.events;
+using com.ibm.team.foundation.search.data;
+using com.ibm.team.foundation.search.events;
 using com.ibm.team.process.ui.events;
 using com.ibm.team.RTC.NET.diagnostic;
 using System;
@@ -31,6 +31,8 @@ namespace com.ibm.team.filesystem.changeset.ui
         public ChangeSetDisplay(IChangeSetExplorerViewProvider changeSetExplorerViewProvider)
         {
             viewProvider = changeSetExplorerViewProvider;
+            WebBrowserEventMediator.DefaultInstance.AddClickListener(WebBrowserChangeSetLinkClicked, new ChangeSetKeyMatcher());
+            SearchResultsEventMediator.DefaultInstance.DoubleClicked += SearchResultMouseDoubleClick;
         }
 
         
@@ -150,7 +152,7 @@ namespace com.ibm.team.filesystem.changeset.ui
 
             bool managed = com.ibm.team.repository.client.TeamPlatform.GetTeamRepositoryClient().DoesArtifactBelongToaManagedRepository(uri, out repo);
 
-            if (managed && repo != null && repo.State == com.ibm.team.repository.common.TeamRepositoryState.CONNECTED)
+            if (managed && repo != null && repo.State == com.ibm.team.repository.common.TeamRepositoryState.STATE_LOGGED_IN)
             {
                 return repo;
             }
@@ -166,7 +168,7 @@ namespace com.ibm.team.filesystem.changeset.ui
             // The URL must begin with the repository root followed by the change set item service
             // path.
             bool match = repo != null &&
-                    url.StartsWith(GetRepoURL(repo, url) + SCM_CS_SERVICE) && repo.State == com.ibm.team.repository.common.TeamRepositoryState.CONNECTED;
+                    url.StartsWith(GetRepoURL(repo, url) + SCM_CS_SERVICE) && repo.State == com.ibm.team.repository.common.TeamRepositoryState.STATE_LOGGED_IN;
 
 
 
