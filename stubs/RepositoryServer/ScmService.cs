@@ -50,6 +50,7 @@ namespace stubs.RepositoryServer
             });
             HandleHistory(server);
             HandleChangeSummary(server);
+            HandleScmUI(server);
         }
 
         /// <summary>
