@@ -24,20 +24,6 @@ namespace com.ibm.team.repository {
             }
         }
 
-        /// <summary>
-        /// The status the server sent with its refusal, whose "-children" are its details (a
-        /// JSONObject); null when the message holds no JSON object.
-        /// </summary>
-        public Object ErrorStatusData {
-            get {
-                try {
-                    return com.ibm.team.foundation.json.JSONObject.ParseAny(new System.IO.StringReader(Message ?? String.Empty)) as com.ibm.team.foundation.json.JSONObject;
-                } catch (Newtonsoft.Json.JsonException) {
-                    return null;
-                }
-            }
-        }
-
         public TeamRepositoryException(String message) : base(message) { }
 
         public TeamRepositoryException(String message, Exception cause) : base(message, cause) { }
@@ -68,14 +54,15 @@ namespace com.ibm.team.repository {
         }
 
         /// <summary>
-        /// The status that the server sent with its refusal under "errorStatusData" (its message
-        /// and its children's, as "-message" and "-children"); null when there is none.
+        /// The status that the server sent with its refusal (its message and its children's, as
+        /// "-message" and "-children"): the message's "errorStatusData" member, or the message
+        /// itself when it is the status; null when the message holds no JSON object.
         /// </summary>
         public Object ErrorStatusData {
             get {
                 try {
                     com.ibm.team.foundation.json.JSONObject answer = com.ibm.team.foundation.json.JSONObject.ParseAny(new System.IO.StringReader(Message ?? String.Empty)) as com.ibm.team.foundation.json.JSONObject;
-                    return answer != null ? answer.Get("errorStatusData") : null;
+                    return answer != null ? (answer.Get("errorStatusData") ?? answer) : null;
                 } catch (Newtonsoft.Json.JsonException) {
                     return null;
                 }
