@@ -344,9 +344,14 @@ namespace com.ibm.team.scm.ui
             return solution != null && ErrorHandler.Succeeded(solution.GetProperty((int)__VSPROPID.VSPROPID_IsSolutionOpen, out open)) && (bool)open;
         }
 
+        /// <summary>
+        /// The view of the pending changes tool window when the window has been made; null
+        /// before, as its callers that only follow the view expect.
+        /// </summary>
         public PendingChangesControl GetPendingChangesView()
         {
-            return ((PendingChangesToolWindow)ShowToolWindow(typeof(PendingChangesToolWindow))).PendingChangesView;
+            PendingChangesToolWindow window = FindToolWindow(typeof(PendingChangesToolWindow), 0, false) as PendingChangesToolWindow;
+            return window != null ? window.PendingChangesView : null;
         }
 
         public ChangeSetExplorerView GetChangeSetExplorerView()
