@@ -97,7 +97,7 @@ namespace com.ibm.team.scm.ui.handlers
                     }
 
                     //show ignore list
-                    IgnoreListWindow ignoreWindow = new IgnoreListWindow(rootFilePath, osFilePaths);
+                    IgnoreListWindow ignoreWindow = new IgnoreListWindow(copyFileArea, rootFilePath, osFilePaths);
                     WPFUtil.ParentToWin32Window(ignoreWindow);
                     ignoreWindow.ShowDialog();
                     

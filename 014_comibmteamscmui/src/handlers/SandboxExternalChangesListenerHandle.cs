@@ -25,7 +25,7 @@ namespace com.ibm.team.scm.ui.handlers
         {
             // Only the external-change detection preference matters here; all other preference
             // changes are ignored.
-            if (e.PreferenceType == ScmPreferenceType.AutoDetectExternalChanges)
+            if (e.PreferenceType == ScmPreferenceType.SYNC_EXTERNAL_CHANGES_AUTOMATICALLY)
             {
                 VsStatusbarProgressViewer viewer = new VsStatusbarProgressViewer(Dispatcher.CurrentDispatcher, ScmUIResources.Sync_External_Changes);
                 OperationRunner<object, object> runner = new OperationRunner<object, object>(viewer);
