@@ -51,6 +51,7 @@ namespace stubs.RepositoryServer
             HandleHistory(server);
             HandleChangeSummary(server);
             HandleScmUI(server);
+            HandleWorkspaceDetails(server);
         }
 
         /// <summary>
