@@ -29,7 +29,6 @@ using com.ibm.team.scm.ui.filebrowser.view;
 using com.ibm.team.scm.ui.handlers;
 using com.ibm.team.scm.ui.historyview;
 using com.ibm.team.scm.ui.historyview.handlers;
-using com.ibm.team.scm.ui.historyview.menucontributions;
 using com.ibm.team.scm.ui.historyview.options;
 using com.ibm.team.scm.ui.historyview.view;
 using com.ibm.team.scm.ui.menucontributions;
@@ -225,7 +224,6 @@ namespace com.ibm.team.scm.ui
             registry.AddContextMenuContribution(typeof(FileItemWrapper), openRemote);
             registry.AddContextMenuContribution(typeof(SandboxItemWrapper), openRemote);
             registry.AddContextMenuContribution(typeof(Wrapper), new RepositoryBrowserMenu.LoadAsMenuContribution(this));
-            registry.AddContextMenuContribution(typeof(SandboxItemWrapper), new SandboxItemHistoryMenuContribution(this));
 
             // Workspaces and components: show their repository files, load, unload, replace.
             registry.AddContextMenuContribution(typeof(WorkspaceWrapper), new FileBrowserMenu.WorkspaceShowFilesMenuContribution(this));
@@ -244,7 +242,6 @@ namespace com.ibm.team.scm.ui
             // Snapshots, change sets, locks, contributors and team areas.
             registry.AddContextMenuContribution(typeof(SnapshotWrapper), new FileSystemMenu.CreateRepositoryObjectsFromSnapshotMenuContribution());
             registry.AddContextMenuContribution(typeof(SnapshotWrapper), new FileSystemMenu.DeleteSnapshotsMenuContribution(this));
-            registry.AddContextMenuContribution(typeof(SnapshotWrapper), new FileSystemMenu.PromoteSnapshotsMenuContribution(this));
             registry.AddContextMenuContribution(typeof(ChangeSetWrapper), new LocateChangeSetMenuContribution(this));
             registry.AddContextMenuContribution(typeof(ChangeSetWrapper), new FileSystemMenu.ReverseChangeSetMenuContribution());
             registry.AddContextMenuContribution(typeof(ChangeSetWrapper), new FileSystemMenu.CopyUrlTextChangeSetMenuContribution());
