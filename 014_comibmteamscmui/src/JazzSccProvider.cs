@@ -155,7 +155,6 @@ namespace com.ibm.team.scm.ui
             NotificationContributions.Contribute();
             OpenUrlListenerRegistry.DefaultInstance.Register(new ScmUrlOpenHandler());
             OpenUrlListenerRegistry.DefaultInstance.Register(new ChangeSetDisplay(this));
-            new OpenChangeSetRequestListener(this);
             new SandboxExternalChangesListenerHandle();
             AdviseActionsEventHandler.StartListening();
             new ExcludeNonSolutionItemsFilter();

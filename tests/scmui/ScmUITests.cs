@@ -1,0 +1,80 @@
+using System;
+using System.Collections.Generic;
+using com.ibm.team.filesystem.client;
+using com.ibm.team.filesystem.rich.rest.dto;
+using com.ibm.team.filesystem.ui.filters;
+using com.ibm.team.repository.client;
+using com.ibm.team.repository.common;
+using com.ibm.team.scm.ui.util;
+using stubs.RepositoryServer;
+using Xunit;
+
+namespace Tests.scmui
+{
+    /// <summary>
+    /// The non-UI classes of the source-control package: the annotation's lines, and the filter
+    /// of the pending changes that hides the items outside the solution.
+    /// </summary>
+    [Collection("repository")]
+    public class ScmUITests : IDisposable
+    {
+        private readonly RepositoryServer server = new RepositoryServer();
+        private readonly AnnotateService annotate;
+        private readonly ITeamRepositoryClient client = TeamPlatform.GetTeamRepositoryClient();
+        private readonly ITeamRepository repository;
+
+        public ScmUITests()
+        {
+            server.AddUser("dana", "pw", "Dana");
+            annotate = new AnnotateService(server);
+            TeamRepositoryConnectionInfo info = new TeamRepositoryConnectionInfo();
+            info.RepositoryURI = server.Url;
+            info.UserName = "dana";
+            info.Password = "pw";
+            repository = client.CreateNewRepositoryConnection(info);
+            repository.Login(null);
+        }
+
+        public void Dispose()
+        {
+            client.RemoveTeamRepository(repository);
+            server.Dispose();
+        }
+
+        [Fact]
+        public void AnnotationGivesSevenColumnsForEachLineOfTheFile()
+        {
+            long date = (long)(new DateTime(2026, 3, 2, 10, 0, 0, DateTimeKind.Utc) - new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc)).TotalMilliseconds;
+            annotate.AddLine("file1", "state2", "cs1", "Dana", date, "first", "12: a task");
+            annotate.AddLine("file1", "state2", null, null, 0, null, null);
+
+            IList<string> lines = AnnotationUtils.ToAnnotationLines(FilesystemClient.DefaultInstance.GetBlame(repository, "ws", "comp", "file1", "state2", null));
+
+            Assert.Equal(2 * AnnotationUtils.NUMBER_OF_PRINT_COLUMNS, lines.Count);
+            Assert.Equal(new[] { "1", "Dana", "cs1" }, new[] { lines[0], lines[1], lines[2] });
+            Assert.Equal("12: a task", lines[4]);
+            Assert.Equal("first", lines[5]);
+            Assert.Equal(new DateTime(2026, 3, 2, 10, 0, 0, DateTimeKind.Utc).ToLocalTime().Ticks, Int64.Parse(lines[6]));
+            // A line that no change set is known for has no change set, so it gets no mark.
+            Assert.Null(lines[7 + 2]);
+        }
+
+        [Fact]
+        public void TheNonSolutionItemsFilterIsSetOnlyForChangeSetsWithTheProjectSubFilter()
+        {
+            new ExcludeNonSolutionItemsFilter();
+            try
+            {
+                FilterSelection.Select(this, BaseFilterType.CHANGE_SET, SubFilterType.PROJECT_FILTER);
+                Assert.True(FilterItem.IsFilterSet(SubFilterType.PROJECT_FILTER));
+
+                FilterSelection.Select(this, BaseFilterType.CHANGE_SET, SubFilterType.NONE);
+                Assert.False(FilterItem.IsFilterSet(SubFilterType.PROJECT_FILTER));
+            }
+            finally
+            {
+                FilterSelection.Select(this, BaseFilterType.CHANGE_SET, SubFilterType.NONE);
+            }
+        }
+    }
+}
