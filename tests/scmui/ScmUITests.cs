@@ -1,10 +1,14 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using com.ibm.team.filesystem.client;
+using com.ibm.team.filesystem.common.wrappers;
 using com.ibm.team.filesystem.rich.rest.dto;
 using com.ibm.team.filesystem.ui.filters;
 using com.ibm.team.repository.client;
 using com.ibm.team.repository.common;
+using com.ibm.team.scm.client;
+using com.ibm.team.scm.common.wrappers;
 using com.ibm.team.scm.ui.util;
 using stubs.RepositoryServer;
 using Xunit;
@@ -20,6 +24,7 @@ namespace Tests.scmui
     {
         private readonly RepositoryServer server = new RepositoryServer();
         private readonly AnnotateService annotate;
+        private readonly ScmService scm;
         private readonly ITeamRepositoryClient client = TeamPlatform.GetTeamRepositoryClient();
         private readonly ITeamRepository repository;
 
@@ -27,6 +32,7 @@ namespace Tests.scmui
         {
             server.AddUser("dana", "pw", "Dana");
             annotate = new AnnotateService(server);
+            scm = new ScmService(server);
             TeamRepositoryConnectionInfo info = new TeamRepositoryConnectionInfo();
             info.RepositoryURI = server.Url;
             info.UserName = "dana";
@@ -57,6 +63,21 @@ namespace Tests.scmui
             Assert.Equal(new DateTime(2026, 3, 2, 10, 0, 0, DateTimeKind.Utc).ToLocalTime().Ticks, Int64.Parse(lines[6]));
             // A line that no change set is known for has no change set, so it gets no mark.
             Assert.Null(lines[7 + 2]);
+        }
+
+        [Fact]
+        public void AnnotationReadsARemoteFileFromTheContentOfItsState()
+        {
+            string workspace = scm.AddWorkspace("Mine", false);
+            string component = scm.AddComponent(workspace, "Core");
+            string file = scm.AddItem(workspace, component, "/src/a.cs", ScmService.FILE, "class A {}");
+            string state = ScmClient.DefaultInstance.GetFileVersionableForId(repository, workspace, component, file, null).Versionable.StateId;
+            FileItemWrapper wrapper = new FileItemWrapper(new ComponentWrapper(server.Url, component, "Core", null), file, "a.cs", state, null);
+
+            string remote = AnnotationUtils.GetFilePath(repository, wrapper, null, true);
+
+            Assert.Equal("a.cs", Path.GetFileName(remote));
+            Assert.Equal("class A {}", File.ReadAllText(remote));
         }
 
         [Fact]
