@@ -29,6 +29,7 @@ using com.ibm.team.scm.ui.filebrowser.view;
 using com.ibm.team.scm.ui.handlers;
 using com.ibm.team.scm.ui.historyview;
 using com.ibm.team.scm.ui.historyview.handlers;
+using com.ibm.team.scm.ui.historyview.menucontributions;
 using com.ibm.team.scm.ui.historyview.options;
 using com.ibm.team.scm.ui.historyview.view;
 using com.ibm.team.scm.ui.menucontributions;
@@ -223,6 +224,7 @@ namespace com.ibm.team.scm.ui
             registry.AddContextMenuContribution(typeof(FileItemWrapper), openRemote);
             registry.AddContextMenuContribution(typeof(SandboxItemWrapper), openRemote);
             registry.AddContextMenuContribution(typeof(Wrapper), new RepositoryBrowserMenu.LoadAsMenuContribution(this));
+            registry.AddContextMenuContribution(typeof(SandboxItemWrapper), new SandboxItemHistoryMenuContribution(this));
 
             // Workspaces and components: show their repository files, load, unload, replace.
             registry.AddContextMenuContribution(typeof(WorkspaceWrapper), new FileBrowserMenu.WorkspaceShowFilesMenuContribution(this));
