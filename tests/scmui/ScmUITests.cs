@@ -9,6 +9,7 @@ using com.ibm.team.repository.client;
 using com.ibm.team.repository.common;
 using com.ibm.team.scm.client;
 using com.ibm.team.scm.common.wrappers;
+using com.ibm.team.scm.ui.handlers;
 using com.ibm.team.scm.ui.util;
 using stubs.RepositoryServer;
 using Xunit;
@@ -78,6 +79,17 @@ namespace Tests.scmui
 
             Assert.Equal("a.cs", Path.GetFileName(remote));
             Assert.Equal("class A {}", File.ReadAllText(remote));
+        }
+
+        [Fact]
+        public void OnlyWorkspaceLinksOfAConnectedRepositoryOpenAsWorkspaces()
+        {
+            ScmUrlOpenHandler handler = new ScmUrlOpenHandler();
+            string root = server.Url.TrimEnd('/') + "/";
+
+            Assert.True(handler.CanOpen(root + "resource/itemOid/com.ibm.team.scm.Workspace/_ws1"));
+            Assert.False(handler.CanOpen(root + "resource/itemName/com.ibm.team.workitem.WorkItem/12"));
+            Assert.False(handler.CanOpen("https://elsewhere.example/jazz/resource/itemOid/com.ibm.team.scm.Workspace/_ws1"));
         }
 
         [Fact]
