@@ -16,11 +16,13 @@ using com.ibm.team.filesystem.client;
 using com.ibm.team.filesystem.client.rest.parameters;
 using com.ibm.team.filesystem.common;
 using com.ibm.team.filesystem.rest.client.core;
+using com.ibm.team.foundation.client.@internal.infrastructure;
 using com.ibm.team.foundation.core.operationrunner;
 using com.ibm.team.foundation.core.wrappers;
 using com.ibm.team.foundation.ui;
 using com.ibm.team.foundation.ui.operationrunner;
 using com.ibm.team.foundation.ui.wizards;
+using com.ibm.team.foundation.ui.wpf;
 using com.ibm.team.process.client.internalimpl;
 using com.ibm.team.process.common;
 using com.ibm.team.process.ui;
@@ -36,6 +38,7 @@ using com.ibm.team.scm.ui;
 using com.ibm.team.scm.ui.handlers;
 using com.ibm.team.scm.ui.wizards.newrepositoryworkspace;
 using com.ibm.team.scm.ui.wizards.newstream;
+using RequestBuild = com.ibm.team.scm.build.ui.RequestBuild;
 
 namespace com.ibm.team.scm.build.commands
 {

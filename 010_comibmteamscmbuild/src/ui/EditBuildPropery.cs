@@ -81,9 +81,9 @@ namespace com.ibm.team.scm.build.ui
                 this.internalPropertyValue = buildPropertyCtrl.propValueText.Text;
             }
             // The result is marked modified even when nothing was changed.
-            return new BuildPropertyData(buildPropertyCtrl.propNameText.Text, buildPropertyCtrl.propValueText.Text, this.internalPropertyValue, buildPropertyCtrl.propDescriptionText.Text)
+            return new BuildPropertyData(buildPropertyCtrl.propNameText.Text, buildPropertyCtrl.propValueText.Text, this.internalPropertyValue, buildPropertyCtrl.propDescriptionText.Text, null, null, null)
             {
-                Status = BuildPropertyStatus.MODIFIED
+                Status = BuildPropertyStatus.MODIFY
             };
         }
     }

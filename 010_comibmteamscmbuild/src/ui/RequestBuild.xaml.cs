@@ -208,7 +208,7 @@ namespace com.ibm.team.scm.build.ui {
                         // Marked New so GetNewModifiedProperties will send it. If several
                         // properties match, only the last one is kept.
                         pvtBuildWorksapceData = new BuildPropertyData(str.Name, str.Value, str.Description, str.Kind, false, true);
-                        pvtBuildWorksapceData.Status = BuildPropertyStatus.New;
+                        pvtBuildWorksapceData.Status = BuildPropertyStatus.ADD;
                     } else if ( shouldDisplayProperty( str ) ) {
                         String displayValue = str.Value;
                         if (!string.IsNullOrEmpty(str.Value)) {
@@ -337,7 +337,7 @@ namespace com.ibm.team.scm.build.ui {
             }
             foreach (BuildPropertyData data in itemsSource) {
                 // Properties that were not changed are left out.
-                if (data.Status == BuildPropertyStatus.New || data.Status == BuildPropertyStatus.Modified) {
+                if (data.Status == BuildPropertyStatus.ADD || data.Status == BuildPropertyStatus.MODIFY) {
                     properties.Add(data);
                 }
             }
@@ -397,7 +397,7 @@ namespace com.ibm.team.scm.build.ui {
                         this.propertyDescriptionlabel.Text = pData.Description = newData.Description;
                         // Set to New after any accepted edit, so the edited property is always
                         // returned by GetNewModifiedProperties.
-                        pData.Status = BuildPropertyStatus.New;
+                        pData.Status = BuildPropertyStatus.ADD;
                     }
                 }
             }

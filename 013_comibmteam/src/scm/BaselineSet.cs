@@ -12,5 +12,9 @@ namespace com.ibm.team.scm
     {
         [DataMember(Name = "itemId")]
         public String ItemId { get; set; }
+
+        /// <summary>The item ids of the snapshot's baselines.</summary>
+        [DataMember(Name = "baselineItemIds")]
+        public String[] BaselineItemIds { get; set; }
     }
 }

@@ -177,5 +177,14 @@ namespace com.ibm.team.scm.ui.wizards.newrepositoryworkspace
                 ScmEventMediator.DefaultInstance.OnWorkspaceCreated(this, data.NewWorkspace);
             }
         }
+
+        /// <summary>
+        /// A workspace holding the components at the baselines of the snapshot (010: a new
+        /// workspace from a build's snapshot).
+        /// </summary>
+        public NewRepositoryWorkspaceWizardController(DependencyObject parent, ITeamRepository repository, com.ibm.team.scm.BaselineSet snapshot)
+            : this(parent, repository, new List<string>(snapshot.BaselineItemIds ?? new string[0]))
+        {
+        }
     }
 }

@@ -119,5 +119,14 @@ namespace com.ibm.team.scm.ui.wizards.newstream
                 monitor.Done();
             }
         }
+
+        /// <summary>
+        /// A stream holding the components at the baselines of the snapshot (010: a new stream
+        /// from a build's snapshot).
+        /// </summary>
+        public NewStreamWizardController(DependencyObject parent, com.ibm.team.scm.BaselineSet snapshot)
+            : this(parent, new List<string>(snapshot.BaselineItemIds ?? new string[0]))
+        {
+        }
     }
 }
