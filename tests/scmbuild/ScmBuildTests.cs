@@ -1,0 +1,73 @@
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using com.ibm.team.build;
+using com.ibm.team.build.client;
+using com.ibm.team.build.client.wrappers;
+using com.ibm.team.build.rest;
+using com.ibm.team.foundation.core.operationrunner;
+using com.ibm.team.scm.build.commands;
+using Tests.build;
+using Xunit;
+
+namespace Tests.scmbuild
+{
+    /// <summary>
+    /// The build actions of 010 as its command handler's workers run them (after the dialogs),
+    /// against the stand-in's build service.
+    /// </summary>
+    [Collection("repository")]
+    public class ScmBuildTests : BuildTestBase
+    {
+        private static T Run<T>(string worker, object argument)
+        {
+            MethodInfo method = typeof(ScmBuildCommandHandler).GetMethod(worker, BindingFlags.NonPublic | BindingFlags.Static);
+            return (T)method.Invoke(null, new[] { argument, new NullProgressMonitor() });
+        }
+
+        [Fact]
+        public void RequestingABuildQueuesAPersonalBuildWithTheChangedProperties()
+        {
+            build.AddDefinition(Definition("_d1", "nightly", "_pa1", Property("target", "all"), Property("extra", "x")));
+            build.AddEngine(Engine("_e1", "_pa1", true));
+            BuildReqDataWrapper request = new BuildReqDataWrapper(new BuildDefinitionWrapper(server.Url, "nightly", "_d1", "_pa1"))
+            {
+                PersonalBuild = true,
+                NewModifiedProperties = new List<BuildPropertyData> { new BuildPropertyData("target", "release", "release", "", null, null, null) { Status = BuildPropertyStatus.MODIFY } },
+                RemovedProperties = new List<BuildPropertyData> { new BuildPropertyData("extra", "x", "") { Status = BuildPropertyStatus.DELETE } }
+            };
+
+            Run<object>("NewBuildRun", request);
+
+            BuildResultWrapper queued = Assert.Single(buildClient.GetBuildQueue(repo, "_pa1"));
+            Assert.True(queued.PersonalBuild);
+            Assert.Equal(new[] { "target=release" }, queued.BuildResultProperties.Select(p => p.Name + "=" + p.Value));
+        }
+
+        [Fact]
+        public void TaggingFetchesTheResultAgainAndTagsIt()
+        {
+            BuildDefinition definition = Definition("_d1", "nightly", "_pa1");
+            build.AddResult(Result("_r1", definition, null, "COMPLETED"));
+            BuildResultWrapper shown = BuildClient.GetBuildResults(repo, "_d1", new[] { "_r1" }, null)[0];
+            TaggingBuildDataWrapper tagging = new TaggingBuildDataWrapper { Wrapper = shown, Tag = "release" };
+
+            Assert.True(Run<bool>("WorkerRunTagBuildResult", tagging));
+
+            Assert.NotSame(shown, tagging.Wrapper);
+            Assert.Equal("release", BuildClient.GetBuildResults(repo, "_d1", new[] { "_r1" }, null)[0].Tags);
+        }
+
+        [Fact]
+        public void AResultThatIsGoneIsNotTagged()
+        {
+            BuildDefinition definition = Definition("_d1", "nightly", "_pa1");
+            build.AddResult(Result("_r1", definition, null, "COMPLETED"));
+            BuildResultWrapper shown = BuildClient.GetBuildResults(repo, "_d1", new[] { "_r1" }, null)[0];
+            buildClient.DeleteBuildResult(repo, "_r1");
+
+            Assert.False(Run<bool>("WorkerRunTagBuildResult", new TaggingBuildDataWrapper { Wrapper = shown, Tag = "release" }));
+            lock (server.Requests) { Assert.DoesNotContain(server.Requests, r => r.Path.Contains("tag")); }
+        }
+    }
+}
