@@ -5,6 +5,12 @@ using com.ibm.team.build;
 using com.ibm.team.build.client;
 using com.ibm.team.build.client.wrappers;
 using com.ibm.team.build.rest;
+using com.ibm.team.filesystem.client;
+using com.ibm.team.filesystem.client.rest.parameters;
+using com.ibm.team.build.service.rest;
+using com.ibm.team.scm;
+using BuildResultContributionType = com.ibm.team.build.client.BuildResultContributionType;
+using stubs.RepositoryServer;
 using com.ibm.team.foundation.core.operationrunner;
 using com.ibm.team.scm.build.commands;
 using Tests.build;
@@ -68,6 +74,45 @@ namespace Tests.scmbuild
 
             Assert.False(Run<bool>("WorkerRunTagBuildResult", new TaggingBuildDataWrapper { Wrapper = shown, Tag = "release" }));
             lock (server.Requests) { Assert.DoesNotContain(server.Requests, r => r.Path.Contains("tag")); }
+        }
+
+        private BuildResultWrapper ResultWithContributions(params BuildResultContribution[] contributions)
+        {
+            BuildResultRecordDTO record = Result("_r1", Definition("_d1", "nightly", "_pa1"), null, "COMPLETED");
+            record.BuildResult.BuildResultContributions = new BuildItemHandle { ItemId = "_c1" };
+            build.AddResult(record);
+            build.AddItem("_c1", new BuildResultContributions { Contributions = contributions });
+            return BuildClient.GetBuildResults(repo, "_d1", new[] { "_r1" }, null)[0];
+        }
+
+        private string Snapshot(string workspace, string name)
+        {
+            ParmsCreateSnapshot parms = new ParmsCreateSnapshot { workspace = new ParmsWorkspace { repositoryUrl = server.Url, workspaceItemId = workspace }, name = name };
+            return FilesystemClient.DefaultInstance.CreateSnapshot(repo, parms, new NullProgressMonitor()).BaselineSet.ItemId;
+        }
+
+        [Fact]
+        public void ANewWorkspaceOrStreamFromABuildStartsFromItsSnapshotAmongThoseOfItsWorkspace()
+        {
+            new PendingChangesService(server);
+            Snapshot("_ws", "before");
+            string taken = Snapshot("_ws", "build 7");
+            BuildResultWrapper result = ResultWithContributions(
+                Contribution(BuildResultContributionType.SNAPSHOT, null, taken), Contribution(BuildResultContributionType.BUILD_WORKSPACE, null, "_ws"));
+
+            BaselineSet snapshot = Run<BaselineSet>("WorkerRunGetBuildSnapshot", result);
+
+            Assert.Equal(taken, snapshot.ItemId);
+        }
+
+        [Fact]
+        public void ABuildWithoutASnapshotGivesNone()
+        {
+            new PendingChangesService(server);
+            BuildResultWrapper result = ResultWithContributions(Contribution(BuildResultContributionType.BUILD_WORKSPACE, null, "_ws"));
+
+            Assert.Null(Run<BaselineSet>("WorkerRunGetBuildSnapshot", result));
+            lock (server.Requests) { Assert.DoesNotContain(server.Requests, r => r.Path.EndsWith("snapshots")); }
         }
     }
 }
