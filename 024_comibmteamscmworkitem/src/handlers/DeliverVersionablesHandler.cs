@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Input;
 using com.ibm.team.filesystem.client;
+using com.ibm.team.filesystem.client.copyfileareas;
 using com.ibm.team.filesystem.client.operations;
 using com.ibm.team.filesystem.ui;
 using com.ibm.team.filesystem.ui.handlers;

@@ -7,6 +7,8 @@ using com.ibm.team.foundation.core.operationrunner;
 using com.ibm.team.foundation.ui;
 using com.ibm.team.foundation.ui.operationrunner;
 using com.ibm.team.process.common;
+using com.ibm.team.process.ui.dialogs.role;
+using com.ibm.team.process.ui.dialogs.roleselection;
 using com.ibm.team.repository.client;
 using com.ibm.team.repository.common;
 using com.ibm.team.scm.ui.util;
