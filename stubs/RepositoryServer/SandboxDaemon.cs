@@ -23,7 +23,7 @@ using Newtonsoft.Json.Linq;
 
 namespace stubs.RepositoryServer
 {
-    public class SandboxDaemon : IDisposable
+    public partial class SandboxDaemon : IDisposable
     {
         public const string DAEMON_PATH = "service/com.ibm.team.filesystem.client.internal.rest.IFilesystemRestClient/";
 
@@ -134,6 +134,7 @@ namespace stubs.RepositoryServer
                 case "GET syncView": return SyncView();
                 case "POST refresh": return null;
                 case "GET ignoredPaths": return new JArray();
+                case "GET changeSets": return GetChangeSets(request);
                 case "POST showItemCompare":
                 case "POST showLocalChangeCompare": return null;
                 case "POST mergePatches":

@@ -49,6 +49,8 @@ namespace stubs.RepositoryServer
                 lock (entries) { return Find(contents, r["itemId"] + "|" + r["stateId"]); }
             });
             HandleHistory(server);
+            HandleChangeSummary(server);
+            HandleScmUI(server);
             HandleWorkspaceDetails(server);
         }
 

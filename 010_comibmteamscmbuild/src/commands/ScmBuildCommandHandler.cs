@@ -22,6 +22,7 @@ using com.ibm.team.foundation.core.wrappers;
 using com.ibm.team.foundation.ui;
 using com.ibm.team.foundation.ui.operationrunner;
 using com.ibm.team.foundation.ui.wizards;
+using com.ibm.team.foundation.ui.wpf;
 using com.ibm.team.process.client.internalimpl;
 using com.ibm.team.process.common;
 using com.ibm.team.process.ui;
@@ -30,17 +31,14 @@ using com.ibm.team.repository.client;
 using com.ibm.team.repository.dtos;
 using com.ibm.team.scm.build.ui;
 using com.ibm.team.scm.client;
-using com.ibm.team.scm.client.wrappers;
 using com.ibm.team.scm.common;
 using com.ibm.team.scm.common.wrappers;
 using com.ibm.team.scm.rest.dto;
 using com.ibm.team.scm.ui;
 using com.ibm.team.scm.ui.handlers;
-using com.ibm.team.scm.ui.helpers;
 using com.ibm.team.scm.ui.wizards.newrepositoryworkspace;
 using com.ibm.team.scm.ui.wizards.newstream;
-using com.ibm.team.scm.ui.wpf;
-using com.ibm.team.vs.@internal.service.dto;
+using RequestBuild = com.ibm.team.scm.build.ui.RequestBuild;
 
 namespace com.ibm.team.scm.build.commands
 {

@@ -14,7 +14,6 @@ using com.ibm.team.foundation.ui.operationrunner;
 using com.ibm.team.foundation.ui.wpf;
 using com.ibm.team.repository.client;
 using com.ibm.team.scm.common;
-using UiUtils.Logging;
 using com.ibm.team.scm.ui.util;
 using com.ibm.team.filesystem.rest.client.sync;
 
@@ -98,7 +97,7 @@ namespace com.ibm.team.scm.ui.handlers
                     }
 
                     //show ignore list
-                    IgnoreListWindow ignoreWindow = new IgnoreListWindow(rootFilePath, osFilePaths);
+                    IgnoreListWindow ignoreWindow = new IgnoreListWindow(copyFileArea, rootFilePath, osFilePaths);
                     WPFUtil.ParentToWin32Window(ignoreWindow);
                     ignoreWindow.ShowDialog();
                     

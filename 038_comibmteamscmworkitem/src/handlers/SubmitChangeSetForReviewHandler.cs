@@ -4,13 +4,11 @@ using System.Windows;
 using System.Windows.Input;
 using com.ibm.team.filesystem.ui.util;
 using com.ibm.team.filesystem.rest.client.changeset;
-using com.ibm.team.filesystem.rest.client.impl.changeset;
 using com.ibm.team.scm.common.wrappers;
 using com.ibm.team.filesystem.rest.client.sync;
 using com.ibm.team.foundation.core.operations;
 using com.ibm.team.foundation.ui.handlers;
 using com.ibm.team.workitem.common.model;
-using com.ibm.team.workitem.ui.attributecontrols;
 using com.ibm.team.workitem.ui.explorer.attributes;
 using com.ibm.team.scm.workitem.commands;
 using com.ibm.team.scm.workitem.operations;
@@ -131,7 +129,7 @@ namespace com.ibm.team.scm.workitem.handlers
                 {
                     return null;
                 }
-                return new SubmitChangeSetForReviewOperation(repositoryUrl, workspaceItemId, changeSetItemIds, workItemIds, data.WorkItemComment, data.ShouldResolveDeliveredOrSuspendReviewed, data.ReviewerItemIds, data.ApprovalSubject);
+                return new SubmitChangeSetForReviewOperation(repositoryUrl, workspaceItemId, changeSetItemIds, workItemIds, data.WorkItemComment, data.ShouldResolveDeliveredOrSuspendReviewed, data.ReviewerItemIds, data.ApprovalSubject, data.IsDueDateSet, data.DueDate);
             }
             // Reached when the wizard was cancelled or closed before finishing.
             return null;

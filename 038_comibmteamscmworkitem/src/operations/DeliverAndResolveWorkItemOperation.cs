@@ -2,6 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Xml.Serialization;
 using com.ibm.team.filesystem.client;
+using com.ibm.team.filesystem.service.rest;
+using com.ibm.team.filesystem.ui.util;
 using com.ibm.team.filesystem.client.operations;
 using com.ibm.team.filesystem.ui;
 using com.ibm.team.filesystem.rest.client.changeset;
@@ -12,8 +14,6 @@ using com.ibm.team.foundation.common;
 using com.ibm.team.foundation.common.util;
 using com.ibm.team.foundation.core.operationrunner;
 using com.ibm.team.foundation.core.operations;
-using com.ibm.team.repository.client.operations;
-using com.ibm.team.scm.client.operations;
 using com.ibm.team.workitem.ui;
 using com.ibm.team.scm.rest.dto;
 
@@ -41,6 +41,8 @@ namespace com.ibm.team.scm.workitem.operations
         /// Public and mutable, and not read by Run.
         /// </summary>
         public Boolean flagDeliverMissingWorkItems = false;
+
+        private readonly long? dueDate;
 
 
         /// <summary>
@@ -70,8 +72,11 @@ namespace com.ibm.team.scm.workitem.operations
                                                   String workItemComment,
                                                   Boolean shouldResolve,
                                                   String[] reviewerItemIds,
-                                                  String approvalSubject)
+                                                  String approvalSubject,
+                                                  bool isDueDateSet = false,
+                                                  long dueDate = 0)
         {
+            this.dueDate = isDueDateSet ? dueDate : (long?)null;
             this.repositoryUrl = repositoryUrl;
             this.targetRepositoryUrl = targetRepositoryUrl;
 
@@ -134,6 +139,7 @@ namespace com.ibm.team.scm.workitem.operations
                     parms.reviewers.repositoryUrl = this.repositoryUrl;
                     parms.reviewers.contributorItemIds = this.reviewerItemIds;
                     parms.approvalSubject = this.approvalSubject;
+                    parms.dueDate = this.dueDate;
                 }
 
                 parms.shouldResolve = this.shouldResolve;

@@ -3,6 +3,7 @@ namespace com.ibm.team.scm.workitem.operations
     using System.Collections.Generic;
 
     using com.ibm.team.filesystem.client;
+    using com.ibm.team.filesystem.ui.util;
     using com.ibm.team.filesystem.client.dilemma;
     using com.ibm.team.filesystem.client.rest.parameters;
     using com.ibm.team.filesystem.client.workitems.rest.parameters;
@@ -32,6 +33,8 @@ namespace com.ibm.team.scm.workitem.operations
         private readonly string[] reviewerItemIds;
         private readonly string approvalSubject;
 
+        private readonly long? dueDate;
+
         public ParmsWorkItemDilemmaHandler WorkItemDilemmaHandler { get; set; }
 
         public PendingChangesDilemma PendingChangesDilemma { get; set; }
@@ -45,8 +48,9 @@ namespace com.ibm.team.scm.workitem.operations
         /// empty set sends no work item links.
         /// </summary>
         public SubmitChangeSetForReviewOperation(string repositoryUrl, string sourceId, string[] changeSetIds, HashSet<string> workItemItemIds, 
-            string workItemComment, bool suspendChangeSets, string[] reviewerItemIds , string approvalSubject)
+            string workItemComment, bool suspendChangeSets, string[] reviewerItemIds , string approvalSubject, bool isDueDateSet = false, long dueDate = 0)
         {
+            this.dueDate = isDueDateSet ? dueDate : (long?)null;
             this.repositoryUrl = repositoryUrl;
             this.sourceId = sourceId;
             this.changeSetIds = changeSetIds;
@@ -98,6 +102,7 @@ namespace com.ibm.team.scm.workitem.operations
                     parms.reviewers.repositoryUrl = repositoryUrl;
                     parms.reviewers.contributorItemIds = reviewerItemIds; 
                     parms.approvalSubject = approvalSubject;
+                    parms.dueDate = dueDate;
                 }
                 parms.suspendChangeSets = suspendChangeSets;
                 // The dilemma instructions are read here, so any change to the handler properties
