@@ -14,6 +14,17 @@ namespace com.ibm.team.workitem.ui.utils
     public class WorkItemWrapperUtil
     {
         /// <summary>
+        /// Fetches the work item with the item id from the repository as a history wrapper.
+        /// </summary>
+        public static WorkItemHistoryWrapper GetWorkItemHistoryWrapper(ITeamRepository repository, String itemId, IProgressMonitor monitor)
+        {
+            WorkItemDTO workItem = WorkItemClient.DefaultInstance.GetWorkItem(itemId, repository, true, false, false, false, monitor);
+            WorkItemHistoryWrapper wrapper = new WorkItemHistoryWrapper(repository.ConnectionInfo.RepositoryURI, itemId, null, 0, null,
+                DateTime.UtcNow.ToBinary().ToString());
+            return GetWorkItemWrapper(workItem, wrapper, repository, monitor);
+        }
+
+        /// <summary>
         /// Fills in the wrapper that is passed in and returns that same object. Keys it does not
         /// recognise are skipped.
         /// </summary>

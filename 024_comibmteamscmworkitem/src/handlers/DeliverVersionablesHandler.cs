@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Input;
 using com.ibm.team.filesystem.client;
-using com.ibm.team.filesystem.client.copyfileareas;
 using com.ibm.team.filesystem.client.operations;
 using com.ibm.team.filesystem.ui;
 using com.ibm.team.filesystem.ui.handlers;
@@ -33,7 +32,7 @@ namespace com.ibm.team.scm.workitem.handlers
         protected readonly List<String> Versionables = new List<String>();
 
         public DeliverVersionablesHandler(string sandbox, IEnumerable<String> versionables, DeliverScmPreferences options)
-            : base(null, FilesystemClientUIEnvironment.CurrentPendingChangesCommandsProvider.DeliverCommand)
+            : base(null, PendingChangesCommands.Deliver)
         {
             Sandbox = sandbox;
             // Replaces the field initializer's list, so the list is always non-null even when
@@ -50,7 +49,7 @@ namespace com.ibm.team.scm.workitem.handlers
         }
 
         protected DeliverVersionablesHandler()
-            : base(null, FilesystemClientUIEnvironment.CurrentPendingChangesCommandsProvider.DeliverCommand)
+            : base(null, PendingChangesCommands.Deliver)
         {
         }
 
@@ -168,7 +167,7 @@ namespace com.ibm.team.scm.workitem.handlers
                 RunOperationWithProgressViewer(deliverOperation);
         }
 
-        protected override void HandleDeliverCancellationOrErrors(AbstractOperation operation, bool result,
+        protected override void RunCompleted(AbstractOperation operation, bool result,
                                                                   bool cancelled, Exception error)
         {
             if (error is TeamRepositoryException)
@@ -184,7 +183,7 @@ namespace com.ibm.team.scm.workitem.handlers
                     string stateString = string.Empty;
                     // Basic mode has no pending-changes view to point to, so it gets its own user
                     // action text.
-                    if(ClientEnvironment.ModeOfOperation.Equals(ModeOfOperation.ScmClientBasic))
+                    if(ClientEnvironment.ModeOfOperation.Equals(ModeOfOperation.Basic))
                     {
                         stateString = FilesystemClientCommonMessages.CONFLICT_STATE_USE_UserAction_BASIC_MODE;
                     }
@@ -207,10 +206,10 @@ namespace com.ibm.team.scm.workitem.handlers
                     return;
                 }
             }
-            base.HandleDeliverCancellationOrErrors(operation, result, cancelled, error);
+            base.RunCompleted(operation, result, cancelled, error);
         }
 
-        protected override string GetFailingComponentName(AbstractDeliverOperation abstractOperation, string componentId)
+        protected string GetFailingComponentName(PendingChangesOperation abstractOperation, string componentId)
         {
             // Any other operation type yields an empty name, not an exception.
             DeliverOperation operation = null;

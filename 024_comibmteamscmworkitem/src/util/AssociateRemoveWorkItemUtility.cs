@@ -7,8 +7,6 @@ using com.ibm.team.foundation.core.operationrunner;
 using com.ibm.team.foundation.ui;
 using com.ibm.team.foundation.ui.operationrunner;
 using com.ibm.team.process.common;
-using com.ibm.team.process.ui.dialogs.role;
-using com.ibm.team.process.ui.dialogs.roleselection;
 using com.ibm.team.repository.client;
 using com.ibm.team.repository.common;
 using com.ibm.team.scm.ui.util;
@@ -17,6 +15,8 @@ using com.ibm.team.workitem.ui.wrappers;
 
 using RTCTrace = com.ibm.team.RTC.NET.diagnostic.RTCTrace;
 using com.ibm.team.workitem.common.wrapper;
+using com.ibm.team.scm.workitem.handlers;
+using WorkItemHistoryWrapper = com.ibm.team.workitem.ui.wrappers.WorkItemHistoryWrapper;
 using com.ibm.team.workitem.ui.utils;
 using com.ibm.team.workitem.ui.explorer.attributes;
 using com.ibm.team.workitem.ui.dialogs.workitemselection;
@@ -450,7 +450,7 @@ namespace com.ibm.team.scm.workitem.util
 							   AddRemoveWorkItemDialog dialog = new AddRemoveWorkItemDialog(null,
 									   outgoingChangeSetInfo.sourceRepositoryURI, commandDescription, false);
 
-							   dialog.ShowWorkItems(outgoingChangeSetInfo.workItemInfos);
+							   dialog.ShowWorkItems(ScmWorkItemUtil.GetWorkItemInfos(outgoingChangeSetInfo));
 						   }
 					   }
 
@@ -528,7 +528,7 @@ namespace com.ibm.team.scm.workitem.util
 							   // The dialog opened with true returns only the items the user chose
 							   // to unlink. An empty result skips the server round trip for that
 							   // changeset.
-							   WorkItemInfo[] removedWorkItems = dialog.GetRemovedWorkItems(outgoingChangeSetInfo.workItemInfos);
+							   WorkitemInfo[] removedWorkItems = dialog.GetRemovedWorkItems(ScmWorkItemUtil.GetWorkItemInfos(outgoingChangeSetInfo));
 
 							   if (removedWorkItems.Length != 0)
 							   {
@@ -549,7 +549,7 @@ namespace com.ibm.team.scm.workitem.util
 		/// This method shows progress during removal of work items.
 		/// 
 		/// </summary>
-		public static void RemoveWorkItemsWithProgress(OutgoingFileSyncInformation outgoingSyncInfo, WorkItemInfo[] removedWorkItems)
+		public static void RemoveWorkItemsWithProgress(OutgoingFileSyncInformation outgoingSyncInfo, WorkitemInfo[] removedWorkItems)
 		{
 			ProgressMonitorDialog progressDialog = new ProgressMonitorDialog(null, ScmWorkItemLibraryResources.RemoveWorkItems);
 			// Unlike the other runners, this one leaves IsBlocking and CanCancel at their
@@ -593,7 +593,7 @@ namespace com.ibm.team.scm.workitem.util
 				   ));
 		}
 
-		public static void RemoveWorkItems(IProgressMonitor monitor, OutgoingFileSyncInformation outgoingSyncInfo, WorkItemInfo[] removedWorkItems)
+		public static void RemoveWorkItems(IProgressMonitor monitor, OutgoingFileSyncInformation outgoingSyncInfo, WorkitemInfo[] removedWorkItems)
 		{
 			monitor = ProgressMonitorUtil.BeginWork(monitor, ScmWorkItemLibraryResources.RemoveWorkItemsInProgress, 100);
 			try
@@ -611,12 +611,12 @@ namespace com.ibm.team.scm.workitem.util
 					}
 				}
 
-				foreach (WorkItemInfo workItemInfo in removedWorkItems)
+				foreach (WorkitemInfo workItemInfo in removedWorkItems)
 				{
 					// Each removal is a separate server call, so work items removed before a
 					// cancellation or error stay removed.
 					FilesystemWorkItemClient.DefaultInstance.RemoveWorkItem(
-							outgoingSyncInfo.sourceRepositoryURI, outgoingSyncInfo.sourceWorkspaceId, outgoingSyncInfo.changesetId, workItemInfo.WorkItemId,
+							outgoingSyncInfo.sourceRepositoryURI, outgoingSyncInfo.sourceWorkspaceId, outgoingSyncInfo.changesetId, workItemInfo.ID,
 							new SubProgressMonitor(monitor, work));
 
 					monitor.Worked(work);

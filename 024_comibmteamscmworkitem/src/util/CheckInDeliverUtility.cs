@@ -8,30 +8,23 @@ using System.Windows.Threading;
 using com.ibm.team.RTC.NET.diagnostic;
 
 using com.ibm.team.repository.common;
-using com.ibm.team.repository.common.query.ast;
-using com.ibm.team.repository.common.query.dto;
 
 using com.ibm.team.workitem.common;
 using com.ibm.team.workitem.common.model;
-using com.ibm.team.workitem.common.model.query.SourceAttributes;
 using com.ibm.team.workitem.common.query;
 
 using com.ibm.team.workitem.client;
 using com.ibm.team.workitem.ui.explorer.attributes;
-using com.ibm.team.workitem.ui.explorer.workspace.attributes;
 
 using com.ibm.team.foundation.ui;
 using com.ibm.team.foundation.ui.dialogs;
-using com.ibm.team.foundation.ui.engine.controlhost;
 using com.ibm.team.foundation.ui.operationrunner;
 using com.ibm.team.foundation.core.operationrunner;
 using com.ibm.team.scm.ui;
 using com.ibm.team.scm.ui.util;
 using com.ibm.team.scm.ui.dialogs;
 using com.ibm.team.scm.ui.operationparms;
-using com.ibm.team.scm.ui.dialogs.util;
 using com.ibm.team.scm.workitem.handlers;
-using com.ibm.team.scm.workitem.data;
 using com.ibm.team.scm.workitem.resources;
 
 using com.ibm.team.filesystem.client;
@@ -98,7 +91,7 @@ namespace com.ibm.team.scm.workitem.util
                         String repoUrl = FilesystemClients.DefaultInstance.GetRepositoryUrl(properties.Share.RepositoryId);
                         // The connection is validated on the current dispatcher because this
                         // callback can show UI, such as a login prompt.
-                        ITeamRepository repo = RepositoryConnectionUtils.ValidateRepositoryConnection(Dispatcher.CurrentDispatcher, repoUrl);
+                        ITeamRepository repo = RepositoryConnectionUtils.ValidateRepositoryConnection((DependencyObject)null, repoUrl);
                         if (RepositoryConnectionUtils.IsRepoLoggedIn(repo))
                         {
                             CheckInAndDeliverWithProgress(sandbox, sharedir, files, checkinOptions, deliverScmOptions, deliverWorkItemOptions);

@@ -9,34 +9,27 @@ using System.Windows.Threading;
 using com.ibm.team.RTC.NET.diagnostic;
 
 using com.ibm.team.repository.common;
-using com.ibm.team.repository.common.query.ast;
-using com.ibm.team.repository.common.query.dto;
 
 using com.ibm.team.workitem.common;
 using com.ibm.team.workitem.common.model;
-using com.ibm.team.workitem.common.model.query.SourceAttributes;
 using com.ibm.team.workitem.common.query;
 
 using com.ibm.team.workitem.client;
-using com.ibm.team.workitem.ui.explorer.workspace.attributes;
 using com.ibm.team.workitem.ui.explorer.attributes;
 
 using com.ibm.team.foundation.core;
 using com.ibm.team.foundation.ui;
 using com.ibm.team.foundation.ui.dialogs;
-using com.ibm.team.foundation.ui.engine.controlhost;
 using com.ibm.team.foundation.core.operationrunner;
 using com.ibm.team.scm.ui;
 using com.ibm.team.filesystem.ui.util;
 using com.ibm.team.scm.ui.util;
 using com.ibm.team.scm.ui.dialogs;
-using com.ibm.team.scm.ui.dialogs.util;
 using com.ibm.team.scm.ui.operationparms;
 
 using com.ibm.team.process.ui.authentication;
 
 using com.ibm.team.scm.workitem.handlers;
-using com.ibm.team.scm.workitem.data;
 using com.ibm.team.scm.workitem.resources;
 
 using com.ibm.team.filesystem.client;

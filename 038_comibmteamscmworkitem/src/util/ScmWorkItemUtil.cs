@@ -164,6 +164,77 @@ namespace com.ibm.team.scm.workitem.util
             }
         }
         /// <summary>
+        /// Adds the work items to history, each under the repository of its project area.
+        /// </summary>
+        public static void AddWorkItemsToHistory(IEnumerable<WorkItemSummary> workItems)
+        {
+            if (workItems == null)
+                return;
+            Dictionary<string, List<WorkItemSummary>> byRepository = new Dictionary<string, List<WorkItemSummary>>();
+            foreach (WorkItemSummary item in workItems)
+            {
+                string repositoryURL = item.ProjectArea.Parent.ConnectionInfo.RepositoryURI;
+                if (!byRepository.ContainsKey(repositoryURL))
+                    byRepository[repositoryURL] = new List<WorkItemSummary>();
+                byRepository[repositoryURL].Add(item);
+            }
+            foreach (KeyValuePair<string, List<WorkItemSummary>> entry in byRepository)
+                AddWorkItemsToHistory(null, entry.Value, entry.Key);
+        }
+
+        /// <summary>
+        /// Adds work items already fetched as history wrappers to history.
+        /// </summary>
+        public static void AddWorkItemsToHistory(IEnumerable<WorkItemHistoryWrapper> workItems)
+        {
+            foreach (WorkItemHistoryWrapper item in workItems)
+                WorkItemEventMediator.DefaultInstance.RaiseOnUpdateWorkItemHistoryEvent(item, new EventArgs());
+        }
+
+        /// <summary>
+        /// The work items linked to an outgoing change set, as its sync view gives them.
+        /// </summary>
+        public static handlers.WorkitemInfo[] GetWorkItemInfos(OutgoingFileSyncInformation outgoing)
+        {
+            List<handlers.WorkitemInfo> infos = new List<handlers.WorkitemInfo>();
+            if (outgoing.changeSetSyncDTO != null && outgoing.changeSetSyncDTO.WorkItems != null)
+            {
+                foreach (WorkItemSyncDTO workItem in outgoing.changeSetSyncDTO.WorkItems)
+                    infos.Add(new handlers.WorkitemInfo(workItem.WorkItemItemId, workItem.Label));
+            }
+            return infos.ToArray();
+        }
+
+        /// <summary>
+        /// True when one of the change sets has no work item linked.
+        /// </summary>
+        public static bool ShouldAskForNewWorkItems(OutgoingFileSyncInformation[] outgoing)
+        {
+            foreach (OutgoingFileSyncInformation info in outgoing)
+            {
+                if (info != null && GetWorkItemInfos(info).Length == 0)
+                    return true;
+            }
+            return false;
+        }
+
+        /// <summary>
+        /// Asks, when the options say so, for the work items to link to the change sets, from the
+        /// repository of the first one. Closing the dialog without a choice cancels; null means
+        /// nothing to link.
+        /// </summary>
+        public static WorkItemSummary[] GetNewWorkItemsForAssociation(OutgoingFileSyncInformation[] outgoing, util.DeliverWorkItemPreferences options, out bool isCancelled)
+        {
+            isCancelled = false;
+            if (options == null || !options.AskForWorkItems || outgoing.Length == 0 || outgoing[0] == null)
+                return null;
+            ITeamRepository repository = TeamPlatform.GetTeamRepositoryClient().GetTeamRepository(outgoing[0].sourceRepositoryURI);
+            List<WorkItemSummary> workItems = com.ibm.team.workitem.ui.dialogs.workitemselection.WorkItemSelectionDialog.GetWorkItems(null, repository);
+            isCancelled = workItems == null;
+            return workItems == null ? null : workItems.ToArray();
+        }
+
+        /// <summary>
         /// Gets the advice problem id for a given xml advice result.
         /// </summary>
         /// <param name="xmlData">XML data.</param>
