@@ -38,15 +38,20 @@ namespace stubs.RepositoryServer
                     {
                         JObject dto = ToJson(w, c, s);
                         dto["componentName"] = c.Name;
-                        dto["changes"] = new JArray(s.Changes.GroupBy(f => Path.GetDirectoryName((string)f["path"]).Replace('\\', '/')).Select(folder => new JObject
-                        {
-                            { "path", folder.Key },
-                            { "changes", new JArray(folder.Select(f => new JObject { { "versionableItemId", f["targetVersionableItemId"] }, { "versionableName", f["name"] },
-                                { "versionableItemType", f["versionableItemType"] }, { "pathHint", f["path"] }, { "modifyType", true } })) }
-                        }));
                         return dto;
                     })))));
             }
+        }
+
+        /// <summary>The changes of the change set by folder, as the sync view and the change sets carry them.</summary>
+        private static JArray Changes(ChangeSet changeSet)
+        {
+            return new JArray(changeSet.Changes.GroupBy(f => Path.GetDirectoryName((string)f["path"]).Replace('\\', '/')).Select(folder => new JObject
+            {
+                { "path", folder.Key },
+                { "changes", new JArray(folder.Select(f => new JObject { { "versionableItemId", f["targetVersionableItemId"] }, { "versionableName", f["name"] },
+                    { "versionableItemType", f["versionableItemType"] }, { "pathHint", f["path"] }, { "modifyType", true } })) }
+            }));
         }
     }
 }

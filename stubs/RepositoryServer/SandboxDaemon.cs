@@ -276,7 +276,7 @@ namespace stubs.RepositoryServer
         private static JObject ToJson(Workspace workspace, Component component, ChangeSet changeSet)
         {
             return new JObject { { "changeSetItemId", changeSet.Id }, { "changeSetComment", changeSet.Comment }, { "repositoryUrl", workspace.RepositoryUrl },
-                { "componentItemId", component.Id }, { "isActive", !component.Complete.Contains(changeSet.Id) } };
+                { "componentItemId", component.Id }, { "isActive", !component.Complete.Contains(changeSet.Id) }, { "changes", Changes(changeSet) } };
         }
 
         /// <summary>
