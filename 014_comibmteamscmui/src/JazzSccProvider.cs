@@ -243,6 +243,7 @@ namespace com.ibm.team.scm.ui
             // Snapshots, change sets, locks, contributors and team areas.
             registry.AddContextMenuContribution(typeof(SnapshotWrapper), new FileSystemMenu.CreateRepositoryObjectsFromSnapshotMenuContribution());
             registry.AddContextMenuContribution(typeof(SnapshotWrapper), new FileSystemMenu.DeleteSnapshotsMenuContribution(this));
+            registry.AddContextMenuContribution(typeof(SnapshotWrapper), new FileSystemMenu.PromoteSnapshotsMenuContribution(this));
             registry.AddContextMenuContribution(typeof(ChangeSetWrapper), new LocateChangeSetMenuContribution(this));
             registry.AddContextMenuContribution(typeof(ChangeSetWrapper), new FileSystemMenu.ReverseChangeSetMenuContribution());
             registry.AddContextMenuContribution(typeof(ChangeSetWrapper), new FileSystemMenu.CopyUrlTextChangeSetMenuContribution());
@@ -255,6 +256,16 @@ namespace com.ibm.team.scm.ui
             registry.AddContextMenuContribution(typeof(LockWrapper), new FileSystemMenu.UnlockLocksMenuContribution());
             registry.AddContextMenuContribution(typeof(ContributorWrapper), new FileSystemMenu.SearchInContributorContextMenuContribution(this));
             registry.AddContextMenuContribution(typeof(TeamAreaWrapper), new FileSystemMenu.SearchTeamAreaStreamsMenuContribution(this));
+
+            // 038 (SCM with work items) references this part, so it is loaded by name from beside
+            // it; the registry then makes its ScmWorkItemMenuContribution, which also starts
+            // UpdateWorkItemChangeSet.
+            string scmWorkItem = Path.Combine(Path.GetDirectoryName(typeof(JazzSccProvider).Assembly.Location), "com.ibm.team.scm.workitem.dll");
+            if (File.Exists(scmWorkItem))
+            {
+                System.Reflection.Assembly.LoadFrom(scmWorkItem);
+            }
+            registry.LoadContributions();
         }
 
         /// <summary>
