@@ -26,7 +26,7 @@ namespace com.ibm.team.scm.ui
             this.wizardInput = wizardInput;
             this.wizardOutput = wizardOutput;
             Button back = new Button { Content = SCMUILibraryResources.ResourceManager.GetString("BACK"), Margin = new Thickness(4), MinWidth = 75 };
-            Button cancel = new Button { Content = SCMUILibraryResources.ResourceManager.GetString("CANCEL"), Margin = new Thickness(4), MinWidth = 75, IsCancel = true };
+            Button cancel = new Button { Content = SCMUILibraryResources.Cancel, Margin = new Thickness(4), MinWidth = 75, IsCancel = true };
             NextButton.Content = SCMUILibraryResources.ResourceManager.GetString("NEXT");
             back.Click += delegate { if (NavigationService != null && NavigationService.CanGoBack) NavigationService.GoBack(); };
             cancel.Click += delegate { OverrideOnReturn(new ReturnEventArgs<WizardReturnEventArgs>(new WizardReturnEventArgs(WizardResult.Canceled, null))); };

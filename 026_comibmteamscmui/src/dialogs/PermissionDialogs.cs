@@ -101,7 +101,7 @@ namespace com.ibm.team.scm.ui.dialogs
             SizeToContent = SizeToContent.WidthAndHeight;
             Button user = new Button { Content = SCMUILibraryResources.ResourceManager.GetString("OWNER_USER"), Margin = new Thickness(4), MinWidth = 160 };
             Button area = new Button { Content = SCMUILibraryResources.ResourceManager.GetString("OWNER_PROCESS_AREA"), Margin = new Thickness(4), MinWidth = 160 };
-            Button cancel = new Button { Content = SCMUILibraryResources.ResourceManager.GetString("CANCEL"), IsCancel = true, Margin = new Thickness(4), MinWidth = 75 };
+            Button cancel = new Button { Content = SCMUILibraryResources.Cancel, IsCancel = true, Margin = new Thickness(4), MinWidth = 75 };
             restrict.Content = SCMUILibraryResources.ResourceManager.GetString("OWNER_RESTRICT_TO_TEAM_AREA");
             user.Click += delegate { PickContributor(); };
             area.Click += delegate { PickProcessArea(); };
