@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using com.ibm.team.foundation.core.client;
+using com.ibm.team.filesystem.changeset.ui;
 using com.ibm.team.foundation.core.preferences;
 using com.ibm.team.scm.common.preferences;
 using Xunit;
@@ -84,6 +85,20 @@ namespace Tests.scm
             string saved = SavedFile();
             Assert.Contains("symbolic.link.with.warning.action", saved);
             Assert.Contains("never_warn_on_broken_link", saved);
+        }
+
+        [Fact]
+        public void ChangeSetWebLinksOpenInTheExplorerOnlyWhileThePreferenceAllowsIt()
+        {
+            // The change set explorer's matcher of web UI clicks (ChangeSetDisplay registers it).
+            ChangeSetKeyMatcher matcher = new ChangeSetKeyMatcher();
+            string link = "#action=com.ibm.team.scm.viewChangeSet&id=_cs1";
+            Assert.True(matcher.Matches("https://localhost:9443/ccm", link));
+            Assert.False(matcher.Matches("https://localhost:9443/ccm", "#action=com.ibm.team.workitem.viewWorkItem&id=1"));
+            Assert.False(matcher.Matches("", link));
+            Prefs.ShowChangeSetFromWebUILinks = false;
+            Assert.False(matcher.Matches("https://localhost:9443/ccm", link));
+            Prefs.ShowChangeSetFromWebUILinks = true;
         }
     }
 }
