@@ -225,6 +225,7 @@ namespace com.ibm.team.scm.ui
             registry.AddContextMenuContribution(typeof(SandboxItemWrapper), openRemote);
             registry.AddContextMenuContribution(typeof(Wrapper), new RepositoryBrowserMenu.LoadAsMenuContribution(this));
             registry.AddContextMenuContribution(typeof(SandboxItemWrapper), new SandboxItemHistoryMenuContribution(this));
+            registry.AddContextMenuContribution(typeof(SandboxItemWrapper), new com.ibm.team.filesystem.ui.sandboxexplorer.contextmenus.SandboxExplorerContextMenu());
 
             // Workspaces and components: show their repository files, load, unload, replace.
             registry.AddContextMenuContribution(typeof(WorkspaceWrapper), new FileBrowserMenu.WorkspaceShowFilesMenuContribution(this));
