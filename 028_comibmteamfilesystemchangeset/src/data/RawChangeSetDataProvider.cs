@@ -6,6 +6,12 @@ using com.ibm.team.filesystem.client;
 using com.ibm.team.filesystem.client.rest.parameters;
 using com.ibm.team.filesystem.rest.client.sync;
 using com.ibm.team.foundation.core.operationrunner;
+using com.ibm.team.repository.client;
+using com.ibm.team.repository.common;
+using com.ibm.team.filesystem.rest.client.core;
+using com.ibm.team.scm;
+using com.ibm.team.scm.client;
+using com.ibm.team.scm.rest.dto;
 
 namespace com.ibm.team.filesystem.changeset.data
 {
@@ -29,6 +35,13 @@ namespace com.ibm.team.filesystem.changeset.data
         public ChangeSetConfigInput Input { get; private set; }
 
         public ChangeSetSyncDTO[] ChangeSets { get; private set; }
+
+        /// <summary>
+        /// Compare mode: the ids of the change sets that only context A holds, and only B.
+        /// </summary>
+        public string[] OnlyInA { get; private set; }
+
+        public string[] OnlyInB { get; private set; }
 
         public string RepositoryURL
         {
@@ -58,6 +71,10 @@ namespace com.ibm.team.filesystem.changeset.data
             monitor = ProgressMonitorUtil.BeginWork(monitor, ChangeSetExplorerResources.FetchingChangeSets, 1);
             try
             {
+                if (input.Mode == ChangeSetConfigInput.COMPAREMODE)
+                {
+                    return LoadCompare(input, monitor);
+                }
                 if (input.ChangeSetIDs == null || input.ChangeSetIDs.Length == 0)
                 {
                     return new RawChangeSetDataProvider(input, null);
@@ -88,13 +105,110 @@ namespace com.ibm.team.filesystem.changeset.data
         }
 
         /// <summary>
+        /// Compare mode: the change sets that only one of the two contexts holds, each side's
+        /// resolved in the workspace or stream that owns its components.
+        /// </summary>
+        private static RawChangeSetDataProvider LoadCompare(ChangeSetConfigInput input, IProgressMonitor monitor)
+        {
+            ITeamRepository repository = TeamPlatform.GetTeamRepositoryClient().GetTeamRepository(input.RepositoryURL);
+            Dictionary<string, string> a = ChangeSetsOf(repository, input.ContextA, input.ComponentContainerItemIdA, monitor);
+            Dictionary<string, string> b = ChangeSetsOf(repository, input.ContextB, input.ComponentContainerItemIdB, monitor);
+            string[] onlyInA = a.Keys.Where(id => !b.ContainsKey(id)).ToArray();
+            string[] onlyInB = b.Keys.Where(id => !a.ContainsKey(id)).ToArray();
+            List<ChangeSetSyncDTO> changeSets = new List<ChangeSetSyncDTO>();
+            changeSets.AddRange(ResolveChangeSets(input.RepositoryURL, onlyInA, a, ContainerOf(input.ContextA, input.ComponentContainerItemIdA), monitor));
+            changeSets.AddRange(ResolveChangeSets(input.RepositoryURL, onlyInB, b, ContainerOf(input.ContextB, input.ComponentContainerItemIdB), monitor));
+            return new RawChangeSetDataProvider(input, changeSets.ToArray()) { OnlyInA = onlyInA, OnlyInB = onlyInB };
+        }
+
+        /// <summary>
+        /// The change sets that the context holds, by id, each with its component: for a workspace
+        /// or stream, the change set histories of its components; for a snapshot, those of the
+        /// components of its baselines in the workspace that owns it, up to each baseline's
+        /// creation.
+        /// </summary>
+        private static Dictionary<string, string> ChangeSetsOf(ITeamRepository repository, ParmsContext context, string containerItemId, IProgressMonitor monitor)
+        {
+            Dictionary<string, string> changeSets = new Dictionary<string, string>();
+            if ("baselineset".Equals(context.type))
+            {
+                BaselineSet snapshot = ScmClient.DefaultInstance.GetBaselines(repository, containerItemId, monitor).FirstOrDefault(s => s.ItemId == context.itemId);
+                if (snapshot == null)
+                {
+                    throw new ArgumentException(String.Format("No snapshot {0} in {1}", context.itemId, containerItemId));
+                }
+                foreach (BaselineDTO baseline in FilesystemClient.DefaultInstance.GetBaselines(repository, snapshot.BaselineItemIds.ToList(), monitor).BaselinesInRepository)
+                {
+                    Add(changeSets, ScmClient.DefaultInstance.GetComponentHistory(repository, containerItemId, baseline.ComponentItemId, monitor),
+                        cs => cs.LastChangeDate <= baseline.CreationDate);
+                }
+            }
+            else
+            {
+                foreach (string componentItemId in ScmClient.DefaultInstance.GetComponentIdsByWorkspace(repository, context.itemId, monitor))
+                {
+                    Add(changeSets, ScmClient.DefaultInstance.GetComponentHistory(repository, context.itemId, componentItemId, monitor), cs => true);
+                }
+            }
+            return changeSets;
+        }
+
+        private static void Add(Dictionary<string, string> changeSets, HistoryDTO history, Func<ChangeSetDTO, bool> held)
+        {
+            foreach (ChangeSetDTO changeSet in (history.ChangeSets ?? new ChangeSetDTO[0]).Where(held))
+            {
+                changeSets[changeSet.ItemId] = history.Component.ItemId;
+            }
+        }
+
+        private static string ContainerOf(ParmsContext context, string containerItemId)
+        {
+            return "baselineset".Equals(context.type) ? containerItemId : context.itemId;
+        }
+
+        /// <summary>
+        /// The change sets with their changes, resolved in the workspace; each keeps the component
+        /// its context holds it in.
+        /// </summary>
+        private static IEnumerable<ChangeSetSyncDTO> ResolveChangeSets(string repositoryUrl, string[] ids, Dictionary<string, string> components,
+            string workspaceItemId, IProgressMonitor monitor)
+        {
+            if (ids.Length == 0)
+            {
+                return new ChangeSetSyncDTO[0];
+            }
+            ParmsGetChangeSets parms = new ParmsGetChangeSets
+            {
+                repositoryUrl = repositoryUrl,
+                changeSetItemIds = ids,
+                settings = new ParmsResolveChangeSet
+                {
+                    context = new ParmsContext { repositoryUrl = repositoryUrl, itemId = workspaceItemId, type = "workspace" },
+                    includeChanges = true,
+                    includeFoldersInChangeLists = true
+                }
+            };
+            ChangeSetSyncDTO[] changeSets = FilesystemClient.DefaultInstance.GetChangeSetDTOs(parms, monitor) ?? new ChangeSetSyncDTO[0];
+            foreach (ChangeSetSyncDTO changeSet in changeSets.Where(cs => cs.ComponentItemId == null))
+            {
+                changeSet.ComponentItemId = components[changeSet.ChangeSetItemId];
+            }
+            return changeSets;
+        }
+
+        /// <summary>
         /// The components of the change sets, by id, with their names, in the order they first
         /// appear.
         /// </summary>
         public IList<KeyValuePair<string, string>> GetComponents()
         {
+            return GetComponents(ChangeSets);
+        }
+
+        private static IList<KeyValuePair<string, string>> GetComponents(ChangeSetSyncDTO[] changeSets)
+        {
             List<KeyValuePair<string, string>> components = new List<KeyValuePair<string, string>>();
-            foreach (ChangeSetSyncDTO changeSet in ChangeSets)
+            foreach (ChangeSetSyncDTO changeSet in changeSets)
             {
                 if (!components.Any(c => c.Key == changeSet.ComponentItemId))
                 {
@@ -140,11 +254,33 @@ namespace com.ibm.team.filesystem.changeset.data
         /// </summary>
         public List<ChangesetTreeItem> CreateChangesTree()
         {
+            if (Input.Mode != ChangeSetConfigInput.COMPAREMODE)
+            {
+                return CreateChangesTree(null, ChangeSets);
+            }
+            // Compare mode: a group for each context, holding the change sets that only it holds.
+            List<ChangesetTreeItem> groups = new List<ChangesetTreeItem>();
+            foreach (KeyValuePair<string, string[]> side in new[] { new KeyValuePair<string, string[]>(Input.OnlyInGroupNameA, OnlyInA),
+                new KeyValuePair<string, string[]>(Input.OnlyInGroupNameB, OnlyInB) })
+            {
+                ChangesetTreeItem group = new ChangesetTreeItem(side.Key, null, ChangesetTreeItemType.GROUP, side.Value);
+                foreach (ChangesetTreeItem componentItem in CreateChangesTree(group, ChangeSets.Where(cs => side.Value.Contains(cs.ChangeSetItemId)).ToArray()))
+                {
+                    group.Add(componentItem);
+                }
+                groups.Add(group);
+            }
+            return groups;
+        }
+
+        private List<ChangesetTreeItem> CreateChangesTree(ChangesetTreeItem parent, ChangeSetSyncDTO[] changeSets)
+        {
             List<ChangesetTreeItem> roots = new List<ChangesetTreeItem>();
-            foreach (KeyValuePair<string, string> component in GetComponents())
+            foreach (KeyValuePair<string, string> component in GetComponents(changeSets))
             {
                 ChangesetTreeItem componentItem = CreateComponentItem(component);
-                foreach (ChangeSetSyncDTO changeSet in GetChangeSets(component.Key))
+                componentItem.Parent = parent;
+                foreach (ChangeSetSyncDTO changeSet in changeSets.Where(cs => cs.ComponentItemId == component.Key))
                 {
                     ChangesetTreeItem changeSetItem = new ChangesetTreeItem(Comment(changeSet), componentItem, ChangesetTreeItemType.CHANGESET, changeSet,
                         changeSet.ChangeSetItemId, component.Key)
