@@ -7,6 +7,9 @@
 // change set, deliver takes outgoing change sets to the flow target, suspend, resume, discard,
 // complete, set current and comment change the component's change sets, accepting and accepting as a patch
 // record what the sandbox took in, and merging a pending patch takes it out of the pending ones.
+// Checking in by path, resolving conflicts, undoing checked-in changes, unloading, replacing,
+// the ignored paths, the hunks of patches and the locks of the flow targets are in
+// SandboxDaemon.Updates.cs.
 // The compares that the history view asks for are not shown (the request is kept); its other paths
 // (a workspace's change sets with their changes, where a file is in the sandbox, loading a file
 // state into the sandbox, deleting stored content) are answered from the SCM store of ScmService,
@@ -34,14 +37,17 @@ namespace stubs.RepositoryServer
             public readonly List<JObject> LocalChanges = new List<JObject>();
             public readonly List<ChangeSet> Outgoing = new List<ChangeSet>(), Suspended = new List<ChangeSet>();
             public readonly HashSet<string> Complete = new HashSet<string>();
+            public readonly List<JObject> Conflicts = new List<JObject>();
+            public bool Loaded = true;
         }
-        private class Workspace { public string RepositoryUrl, Id, Name, TargetId; public readonly List<Component> Components = new List<Component>(); }
+        private class Workspace { public string RepositoryUrl, Id, Name, TargetId; public bool LoggedIn = true; public readonly List<Component> Components = new List<Component>(); }
 
         private readonly HttpListener listener = new HttpListener();
         /// <summary>The paths answered from data held elsewhere, by "method path below DAEMON_PATH".</summary>
         private readonly Dictionary<string, StandInHandler> handlers = new Dictionary<string, StandInHandler>();
         private readonly List<Workspace> workspaces = new List<Workspace>();
         private readonly string descriptor;
+        private readonly string sandbox;
 
         /// <summary>Every request received, in order.</summary>
         public readonly List<StandInRequest> Requests = new List<StandInRequest>();
@@ -63,6 +69,7 @@ namespace stubs.RepositoryServer
             probe.Stop();
             listener.Prefixes.Add("http://localhost:" + port + "/");
             listener.Start();
+            this.sandbox = sandbox;
             descriptor = Path.Combine(Path.Combine(sandbox, ".jazz5"), ".descriptors.dat");
             Directory.CreateDirectory(Path.GetDirectoryName(descriptor));
             File.WriteAllText(descriptor, "Port: " + port + Environment.NewLine + "Key: " + Guid.NewGuid().ToString("N") + Environment.NewLine);
@@ -133,7 +140,7 @@ namespace stubs.RepositoryServer
             {
                 case "GET syncView": return SyncView();
                 case "POST refresh": return null;
-                case "GET ignoredPaths": return new JArray();
+                case "GET ignoredPaths": return IgnoredPaths();
                 case "GET changeSets": return GetChangeSets(request);
                 case "POST showItemCompare":
                 case "POST showLocalChangeCompare": return null;
@@ -143,13 +150,20 @@ namespace stubs.RepositoryServer
                     {
                         throw new StandInException(HttpStatusCode.NotFound, "No pending patch " + String.Join(",", merged));
                     }
-                    foreach (string id in merged) Patches.Remove(id);
-                    return new JObject { { "someHunksFailed", false }, { "someHunksMatched", true } };
+                    return MergePatches(merged);
                 case "POST createChangeSet":
                     return new JObject { { "changeSetItemId", NewChangeSet(Find(request["workspaceItemId"], request["componentItemId"]), request["comment"]).Id } };
                 case "POST checkInChanges": return CheckIn(request.Json);
+                case "POST checkIn": return CheckInPaths(request.Json);
+                case "POST autoResolve": return Resolve(request.Json, "auto");
+                case "POST resolveAsMerged": return Resolve(request.Json, "merged");
+                case "POST evaluateResolveWithProposed": return EvaluateResolveWithProposed(request.Json);
+                case "POST resolveWithProposed": return Resolve(request.Json, "proposed");
+                case "POST undoCheckedInChanges": return UndoCheckedIn(request.Json);
+                case "POST unload": return Unload(request.Json);
+                case "GET lockedResources": return LockedResources();
                 case "POST suspendChangeSets": return ChangeSets(request.Json, (c, s) => { c.Outgoing.Remove(s); c.Suspended.Add(s); });
-                case "POST discardChangeSets": return ChangeSets(request.Json, (c, s) => c.Outgoing.Remove(s));
+                case "POST discardChangeSets": return ChangeSets(request.Json, (c, s) => { c.Outgoing.Remove(s); c.Suspended.Remove(s); });
                 case "POST completeChangeSets": return ChangeSets(request.Json, (c, s) => c.Complete.Add(s.Id));
                 case "POST currentChangeSet": return ChangeSets(request.Json, (c, s) => c.Current = s.Id);
                 case "POST changeSetComments":
@@ -171,6 +185,7 @@ namespace stubs.RepositoryServer
                         Accepted.AddRange(Array(accept["changeSetItemIds"]).Select(id => accept["workspace"]["workspaceItemId"] + "|" + id));
                     }
                     ChangeSets(new JObject { { "changeSets", request.Json["resume"] } }, (c, s) => { c.Suspended.Remove(s); c.Outgoing.Add(s); });
+                    Replace(request.Json);
                     return new JObject { { "cancelled", false } };
                 case "POST undoLocalChanges":
                     foreach (JToken undo in Array(request.Json["undoRequests"]))
@@ -238,15 +253,16 @@ namespace stubs.RepositoryServer
             {
                 { "workspaces", new JArray(workspaces.Select(w => new JObject
                 {
-                    { "workspaceItemId", w.Id }, { "workspaceName", w.Name }, { "repositoryUrl", w.RepositoryUrl }, { "repositoryLoggedIn", true },
+                    { "workspaceItemId", w.Id }, { "workspaceName", w.Name }, { "repositoryUrl", w.RepositoryUrl }, { "repositoryLoggedIn", w.LoggedIn },
                     { "targetWorkspaceItemId", w.TargetId },
                     { "components", new JArray(w.Components.Select(c => new JObject
                     {
-                        { "componentItemId", c.Id }, { "componentName", c.Name }, { "loaded", true }, { "targetWorkspaceItemId", w.TargetId },
+                        { "componentItemId", c.Id }, { "componentName", c.Name }, { "loaded", c.Loaded }, { "targetWorkspaceItemId", w.TargetId },
                         { "currentOutgoingChangeSetItemId", c.Current },
                         { "outgoingChangeSetsAfterBasis", new JArray(c.Outgoing.Select(s => ToJson(w, c, s))) },
                         { "suspended", new JArray(c.Suspended.Select(s => ToJson(w, c, s))) },
-                        { "unresolved", c.LocalChanges.Count == 0 ? null : new JArray(new JObject { { "path", "/" }, { "localChanges", new JArray(c.LocalChanges) } }) }
+                        { "unresolved", c.LocalChanges.Count + c.Conflicts.Count == 0 ? null
+                            : new JArray(new JObject { { "path", "/" }, { "localChanges", new JArray(c.LocalChanges) }, { "conflicts", new JArray(c.Conflicts) } }) }
                     })) }
                 })) }
             };
@@ -295,17 +311,26 @@ namespace stubs.RepositoryServer
                 {
                     continue;
                 }
-                string target = (string)request["changeSetItemId"] ?? ((bool?)request["newChangeSet"] == true ? null : component.Current);
-                ChangeSet changeSet = target == null ? NewChangeSet(component, (string)request["comment"]) : component.Outgoing.FirstOrDefault(c => c.Id == target);
-                if (changeSet == null)
-                {
-                    throw new StandInException(HttpStatusCode.NotFound, "No outgoing change set " + target);
-                }
-                changeSet.Changes.AddRange(changes);
-                changes.ForEach(l => component.LocalChanges.Remove(l));
-                committed.Add(changeSet.Id);
+                committed.Add(CheckIn(component, changes, (string)request["changeSetItemId"], (bool?)request["newChangeSet"] == true, (string)request["comment"]));
             }
             return new JObject { { "cancelled", false }, { "changeSetsCommitted", new JArray(committed.Distinct()) } };
+        }
+
+        /// <summary>
+        /// Checks the local changes of the component in to the change set given, a new one, or
+        /// the current one; returns the change set's id.
+        /// </summary>
+        private static string CheckIn(Component component, List<JObject> changes, string changeSetItemId, bool newChangeSet, string comment)
+        {
+            string target = changeSetItemId ?? (newChangeSet ? null : component.Current);
+            ChangeSet changeSet = target == null ? NewChangeSet(component, comment) : component.Outgoing.FirstOrDefault(c => c.Id == target);
+            if (changeSet == null)
+            {
+                throw new StandInException(HttpStatusCode.NotFound, "No outgoing change set " + target);
+            }
+            changeSet.Changes.AddRange(changes);
+            changes.ForEach(l => component.LocalChanges.Remove(l));
+            return changeSet.Id;
         }
 
         /// <summary>

@@ -51,7 +51,11 @@ namespace Tests.filesystem.pendingchanges
         public void GapsAreAcceptedAsPatchesInTheWorkspaceAndMerged()
         {
             SyncCache.Instance.SetCurrentCopyFileArea(sandbox, new NullProgressMonitor());
-            ContentAcceptAsPatchOperation accept = new ContentAcceptAsPatchOperation(null, new[] { new GapChangeSetsDTO { RepositoryURL = REPOSITORY, ChangeSetItemIds = new[] { "_g1", "_g2" } } });
+            // The hunks of the gap are the changes of its change set, matched with the sandbox's files.
+            string gap = daemon.CheckInToNewChangeSet("_ws", "_core", "gap");
+            Directory.CreateDirectory(Path.Combine(sandbox, "Core"));
+            File.WriteAllText(Path.Combine(sandbox, "Core", "a.cs"), "a");
+            ContentAcceptAsPatchOperation accept = new ContentAcceptAsPatchOperation(null, new[] { new GapChangeSetsDTO { RepositoryURL = REPOSITORY, ChangeSetItemIds = new[] { gap } } });
 
             MergePatchDTO merged = accept.RunWithProgress(new AcceptAsPatchContext(AcceptAsPatchContextEnum.Workspace, "_ws"), null);
 
