@@ -4,7 +4,8 @@ using System.IO;
 using com.ibm.team.filesystem.client;
 using com.ibm.team.filesystem.common.wrappers;
 using com.ibm.team.filesystem.rich.rest.dto;
-using com.ibm.team.filesystem.ui.filters;
+using com.ibm.team.filesystem.changeset.ui;
+using com.ibm.team.foundation.ui.annotation.handler;
 using com.ibm.team.repository.client;
 using com.ibm.team.repository.common;
 using com.ibm.team.scm.client;
@@ -17,10 +18,18 @@ using Xunit;
 namespace Tests.scmui
 {
     /// <summary>
-    /// The non-UI classes of the source-control package: the annotation's lines, and the filter
-    /// of the pending changes that hides the items outside the solution.
+    /// Runs alone: the annotator's colours go to one shared cache that the annotation tests read.
     /// </summary>
-    [Collection("repository")]
+    [CollectionDefinition("annotation markers", DisableParallelization = true)]
+    public class AnnotationMarkersCollection
+    {
+    }
+
+    /// <summary>
+    /// The non-UI classes of the source-control package: the annotation's lines as the annotator
+    /// marks them, SCM links, and change set links.
+    /// </summary>
+    [Collection("annotation markers")]
     public class ScmUITests : IDisposable
     {
         private readonly RepositoryServer server = new RepositoryServer();
@@ -49,21 +58,36 @@ namespace Tests.scmui
         }
 
         [Fact]
-        public void AnnotationGivesSevenColumnsForEachLineOfTheFile()
+        public void AnnotationLinesGiveTheAnnotatorOneMarkPerChangeSet()
         {
             long date = (long)(new DateTime(2026, 3, 2, 10, 0, 0, DateTimeKind.Utc) - new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc)).TotalMilliseconds;
             annotate.AddLine("file1", "state2", "cs1", "Dana", date, "first", "12: a task");
             annotate.AddLine("file1", "state2", null, null, 0, null, null);
-
+            annotate.AddLine("file1", "state2", "cs1", "Dana", date, "first", "12: a task");
             IList<string> lines = AnnotationUtils.ToAnnotationLines(FilesystemClient.DefaultInstance.GetBlame(repository, "ws", "comp", "file1", "state2", null));
+            FileAnnotator.AnnotationHelper annotator = new FileAnnotator.AnnotationHelper(null, null, lines, null);
 
-            Assert.Equal(2 * AnnotationUtils.NUMBER_OF_PRINT_COLUMNS, lines.Count);
-            Assert.Equal(new[] { "1", "Dana", "cs1" }, new[] { lines[0], lines[1], lines[2] });
-            Assert.Equal("12: a task", lines[4]);
-            Assert.Equal("first", lines[5]);
-            Assert.Equal(new DateTime(2026, 3, 2, 10, 0, 0, DateTimeKind.Utc).ToLocalTime().Ticks, Int64.Parse(lines[6]));
-            // A line that no change set is known for has no change set, so it gets no mark.
-            Assert.Null(lines[7 + 2]);
+            annotator.PrepareMarkers(lines, null);
+
+            // A line that no change set is known for gets no mark.
+            Assert.Equal(3, annotator.markers.Length);
+            Assert.Same(annotator.markers[0], annotator.markers[2]);
+            Assert.Null(annotator.markers[1]);
+            string[] tip = new string[1];
+            annotator.markers[0].GetTipText(null, tip);
+            Assert.Equal("Author: Dana\nLast Modified: " + new DateTime(2026, 3, 2, 10, 0, 0, DateTimeKind.Utc).ToLocalTime().ToString("g") + "\nComment: first\nReason for change: 12: a task", tip[0]);
+        }
+
+        [Fact]
+        public void AChangeSetLinkGivesItsChangeSetAndTheWorkspaceOfItsQuery()
+        {
+            string changeSet, workspace;
+            string link = server.Url.TrimEnd('/') + "/resource/itemOid/com.ibm.team.scm.ChangeSet/_cs1";
+
+            ChangeSetDisplay.GetParametersFromURL(link + "?workspace=_ws1&other=1", out changeSet, out workspace);
+            Assert.Equal(new[] { "_cs1", "_ws1" }, new[] { changeSet, workspace });
+            ChangeSetDisplay.GetParametersFromURL(link, out changeSet, out workspace);
+            Assert.Equal(new[] { "_cs1", null }, new[] { changeSet, workspace });
         }
 
         [Fact]
@@ -90,24 +114,6 @@ namespace Tests.scmui
             Assert.True(handler.CanOpen(root + "resource/itemOid/com.ibm.team.scm.Workspace/_ws1"));
             Assert.False(handler.CanOpen(root + "resource/itemName/com.ibm.team.workitem.WorkItem/12"));
             Assert.False(handler.CanOpen("https://elsewhere.example/jazz/resource/itemOid/com.ibm.team.scm.Workspace/_ws1"));
-        }
-
-        [Fact]
-        public void TheNonSolutionItemsFilterIsSetOnlyForChangeSetsWithTheProjectSubFilter()
-        {
-            new ExcludeNonSolutionItemsFilter();
-            try
-            {
-                FilterSelection.Select(this, BaseFilterType.CHANGE_SET, SubFilterType.PROJECT_FILTER);
-                Assert.True(FilterItem.IsFilterSet(SubFilterType.PROJECT_FILTER));
-
-                FilterSelection.Select(this, BaseFilterType.CHANGE_SET, SubFilterType.NONE);
-                Assert.False(FilterItem.IsFilterSet(SubFilterType.PROJECT_FILTER));
-            }
-            finally
-            {
-                FilterSelection.Select(this, BaseFilterType.CHANGE_SET, SubFilterType.NONE);
-            }
         }
     }
 }

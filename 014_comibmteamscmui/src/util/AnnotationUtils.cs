@@ -27,12 +27,6 @@ namespace com.ibm.team.scm.ui.util
     /// </summary>
     internal class AnnotationUtils
     {
-        /// <summary>
-        /// The columns of each line that the annotation service reads: line number, author, change
-        /// set id, date, reason, comment, and the date's ticks.
-        /// </summary>
-        internal const int NUMBER_OF_PRINT_COLUMNS = 7;
-
         private static readonly DateTime EPOCH = new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc);
 
         public static readonly AnnotationUtils Instance = new AnnotationUtils();
@@ -63,8 +57,9 @@ namespace com.ibm.team.scm.ui.util
         }
 
         /// <summary>
-        /// The annotation of each line as the annotation service reads it: NUMBER_OF_PRINT_COLUMNS
-        /// entries a line. A line that no change set is known for has no change set id.
+        /// The annotation of each line as the annotation service reads it, eight entries a line: line
+        /// number, author, change set id, date, reason, comment, the date in milliseconds since
+        /// 1970, and a spare one. A line that no change set is known for has no change set id.
         /// </summary>
         internal static IList<string> ToAnnotationLines(IEnumerable<LineBlameDTO> lines)
         {
@@ -78,7 +73,8 @@ namespace com.ibm.team.scm.ui.util
                 result.Add(date.ToString("g", CultureInfo.CurrentCulture));
                 result.Add(line.Reason ?? String.Empty);
                 result.Add(line.Comment ?? String.Empty);
-                result.Add(date.Ticks.ToString(CultureInfo.InvariantCulture));
+                result.Add(line.Date.ToString(CultureInfo.InvariantCulture));
+                result.Add(null);
             }
             return result;
         }

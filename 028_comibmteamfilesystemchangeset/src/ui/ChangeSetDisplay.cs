@@ -239,7 +239,7 @@ namespace com.ibm.team.filesystem.changeset.ui
         /// ".../com.ibm.team.scm.ChangeSet/ID?workspace=W" this gives "ID" and then "W". Without a
         /// query string the rest of the URL is the ID and no workspace is read.
         /// </summary>
-        private static void GetParametersFromURL(String url, out String changeSetID, out String workspaceID)
+        internal static void GetParametersFromURL(String url, out String changeSetID, out String workspaceID)
         {
             changeSetID = null;
             workspaceID = null;
@@ -263,9 +263,8 @@ namespace com.ibm.team.filesystem.changeset.ui
                 return;
             }
 
-            // The first '&' token still contains the path, so a workspace value is taken only from
-            // tokens that begin with "workspace".
-            String[] parameterTokens = url.Split(new Char[] { '&' });
+            // Only the query string is split, so its first parameter is read as well.
+            String[] parameterTokens = url.Substring(paramIndex + 1).Split(new Char[] { '&' });
             foreach (String token in parameterTokens)
             {
                 if (token.StartsWith(SCM_WS_TOKEN) && token.Length > SCM_WS_TOKEN.Length)

@@ -52,15 +52,6 @@ namespace com.ibm.team.filesystem.ui.filters
     public static class FilterSelection
     {
         public static event EventHandler<SubFilterArgs> RegisterFilter;
-
-        public static void Select(object sender, BaseFilterType baseType, SubFilterType subType)
-        {
-            EventHandler<SubFilterArgs> handler = RegisterFilter;
-            if (handler != null)
-            {
-                handler(sender, new SubFilterArgs(baseType, subType));
-            }
-        }
     }
 
     /// <summary>
@@ -92,34 +83,12 @@ namespace com.ibm.team.filesystem.ui.filters
             }
         }
 
-        public static bool IsFilterSet(SubFilterType filter)
-        {
-            lock (sync)
-            {
-                return (activeFilters & filter) == filter && filter != SubFilterType.NONE;
-            }
-        }
-
         /// <summary>
         /// Called by a filter, while it compares an item, to take the item out.
         /// </summary>
         public static void SetItemMatched()
         {
             itemMatched = true;
-        }
-
-        /// <summary>
-        /// Whether a filter that is set takes the item out.
-        /// </summary>
-        public static bool Matches(object item)
-        {
-            itemMatched = false;
-            EventHandler<EventArgs> handler = CompareItem;
-            if (handler != null)
-            {
-                handler(item, EventArgs.Empty);
-            }
-            return itemMatched;
         }
     }
 }
