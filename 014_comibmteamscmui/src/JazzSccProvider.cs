@@ -146,6 +146,7 @@ namespace com.ibm.team.scm.ui
                 return;
             }
 
+            ScmClientUIEnvironment.CurrentFileOpenUtility = new VisualStudioFileOpenUtility(this);
             RegisterCommands();
             RegisterMenuContributions();
 
