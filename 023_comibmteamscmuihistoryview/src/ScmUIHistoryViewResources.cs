@@ -143,12 +143,11 @@ namespace com.ibm.team.scm.ui.historyview {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Baseline &quot;{0}&quot; accepted in component &quot;{1}&quot; as a baseline for item &quot;{2}&quot;..
+        ///   Looks up a localized string similar to {0}: &quot;{1}&quot;.
         /// </summary>
         internal static string BaselineResultInput_entry_comment {
             get {
-                // Has three placeholders, {0} to {2}. String.Format throws FormatException when
-                // fewer than three arguments are passed.
+                // Has two placeholders: the baseline's id and its name.
                 return ResourceManager.GetString("BaselineResultInput_entry_comment", resourceCulture);
             }
         }
@@ -190,12 +189,11 @@ namespace com.ibm.team.scm.ui.historyview {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Change set {0} changed resource  &quot;{1}&quot; with original name &quot;{2}&quot;.
+        ///   Looks up a localized string similar to {0} - {1}.
         /// </summary>
         internal static string ChangeSetResultInput_entry_comment {
             get {
-                // Has two placeholders. The double space before the first quote is part of the
-                // text.
+                // Has two placeholders: the work item, then the change set comment.
                 return ResourceManager.GetString("ChangeSetResultInput_entry_comment", resourceCulture);
             }
         }
