@@ -5,6 +5,7 @@ using System.IO;
 using com.ibm.team.filesystem.ui.sandboxexplorer.events;
 using com.ibm.team.foundation.ui;
 using com.ibm.team.scm.ui;
+using com.ibm.team.scm.ui.itemssources;
 using com.ibm.team.foundation.core.operationrunner;
 using System.Windows.Controls;
 using System.Windows;
@@ -54,10 +55,19 @@ namespace com.ibm.team.filesystem.ui.sandboxexplorer
             // routine that the initial population and the refreshes use.
             SandboxExplorerEventMediator.DefaultInstance.SandboxExplorerNodeExpanded += new PendingChildrenComputer.GetChildrenInBackground(PopulateInBackground);
             SandboxExplorerEventMediator.DefaultInstance.CollapseAllNodes += new EventHandler(CollapseAllNodes);
+            SandboxExplorerEventMediator.DefaultInstance.JazzProperties += new EventHandler<JazzPropertiesEventArgs>(OnJazzProperties);
             SandboxInformatonCache.DefaultInstance.SandboxCacheUpdated += new EventHandler<SandboxCacheEventArgs>(SandboxCacheUpdated);
             ScmEventMediator.DefaultInstance.FoldersDisconnected += new EventHandler<ShareDisconnectFolderEventArgs>(FoldersDisconnected);
             ScmEventMediator.DefaultInstance.FoldersShared += new EventHandler<ShareDisconnectFolderEventArgs>(FoldersShared);
             FilesystemEventMediator.DefaultInstance.LoadedUnloadedElements += new EventHandler<SandboxEventArgs>(ElementsLoadedUnloaded);
+        }
+
+        private void OnJazzProperties(object sender, JazzPropertiesEventArgs e)
+        {
+            foreach (string path in e.pathList)
+            {
+                ResourcePropertyData.ShowJazzPropertiesDialog(path, true);
+            }
         }
 
         private void ElementsLoadedUnloaded(object sender, SandboxEventArgs e)
