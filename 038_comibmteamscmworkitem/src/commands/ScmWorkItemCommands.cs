@@ -14,11 +14,8 @@ namespace com.ibm.team.scm.workitem.commands
                 "AssociateWorkItem",
                 typeof(ScmWorkItemCommands));
 
-        /// <summary>
-        /// This command uses the resolve menu text, so it shows the same label as ResolveWorkItem.
-        /// </summary>
         public static RoutedUICommand RemoveWorkItem = new RoutedUICommand(
-            ResourceUtil.ResolveWorkItemCommand_Menu,
+            ResourceUtil.RemoveWorkItem_Menu,
             "RemoveWorkItem",
             typeof(ScmWorkItemCommands)); 
         

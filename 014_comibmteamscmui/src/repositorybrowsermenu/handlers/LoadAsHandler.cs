@@ -96,7 +96,7 @@ namespace com.ibm.team.scm.ui.repositorybrowsermenu.handlers
         }
 
         /// <summary>
-        /// A cancelled run shows no wizard.
+        /// A cancelled or failed run shows no wizard.
         /// </summary>
         private void VersionableWorkerCompleted(ITeamRepository repository, VersionableDTO result, bool cancelled, Exception error)
         {
@@ -107,6 +107,7 @@ namespace com.ibm.team.scm.ui.repositorybrowsermenu.handlers
             else if (error != null)
             {
                 ExceptionHandler.Handle(RepositoryBrowserResourceProvider.LoadFileAs, RepositoryBrowserResourceProvider.GenericErrorLoadAs, error);
+                return;
             }
             
             LoadAsWizardData wizardData = GetWizardData(repository, result);
