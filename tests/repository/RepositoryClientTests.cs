@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Runtime.Serialization;
+using com.ibm.team.build.service.rest;
 using com.ibm.team.foundation.core;
 using com.ibm.team.foundation.core.operationrunner;
 using com.ibm.team.foundation.core.preferences;
@@ -40,24 +41,6 @@ namespace Tests.repository
     {
         [DataMember(Name = "items")]
         public string[] Items { get; set; }
-    }
-
-    public interface IBuildResultPutService : ITeamModelledRestService
-    {
-        [RestServiceName("resource/virtual/build/result", "buildstate")]
-        void putBuildResult(String resultUUID, String buildState);
-
-        [RestServiceName("resource/virtual/build/result")]
-        void putBuildTag(String resultUUID, String tags, bool deleteAllowed);
-    }
-
-    public interface IBuildSystemRestService : ITeamModelledRestService
-    {
-        [RestServiceName("resource/virtual/build")]
-        string getdefinitions();
-
-        [RestServiceName("resource/virtual/build")]
-        string getengines();
     }
 
     [Collection("repository")]
@@ -212,13 +195,13 @@ namespace Tests.repository
         public void OtherBuildMethodsTakeTheBuildMapping()
         {
             server.Handle("PUT", "resource/virtual/build/result/*", r => null);
-            server.Handle("GET", "resource/virtual/build/engines", r => "e1");
+            server.Handle("GET", "resource/virtual/build/engines", r => new JArray(new JObject(new JProperty("id", "e1"))));
             manager.GetBuildResultPutServiceInterface<IBuildResultPutService>().putBuildTag("_result2", "nightly", false);
             StandInRequest request = server.Requests[server.Requests.Count - 1];
             Assert.Equal("resource/virtual/build/result/_result2", request.Path);
             Assert.Equal("{\"tags\":\"nightly\",\"deleteAllowed\":false}", request.Body);
 
-            Assert.Equal("e1", manager.GetBuildRestServiceInterface<IBuildSystemRestService>().getengines());
+            Assert.Equal("e1", manager.GetBuildRestServiceInterface<IBuildSystemRestService>().getengines().BuildEngines[0].Id);
         }
 
         [Fact]

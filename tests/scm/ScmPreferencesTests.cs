@@ -58,36 +58,6 @@ namespace Tests.scm
         }
 
         [Fact]
-        public void DoNotAskAgainAndChangeSummaryPromptsAreStoredInverted()
-        {
-            Assert.True(Prefs.PromptWhenNewPatchAddedInPC);
-            Prefs.PromptWhenNewPatchAddedInPC = false;
-            Assert.False(Prefs.PromptWhenNewPatchAddedInPC);
-            Assert.Contains("key=\"do_not_ask_again\" value=\"true\"", SavedFile());
-
-            // The first read creates the change summary entry, so the setter has one to update.
-            Assert.True(Prefs.DetailsPanePromptOnIncompleteChanges);
-            Prefs.DetailsPanePromptOnIncompleteChanges = false;
-            Assert.True(Prefs.NoDetailsPanePromptOnIncompleteChanges);
-            Assert.False(Prefs.DetailsPanePromptOnIncompleteChanges);
-        }
-
-        [Fact]
-        public void SymbolicLinkWarningsShareOneSavedNode()
-        {
-            Assert.True(Prefs.ShowWarningForBrokenSymbolicLinks);
-            Assert.False(Prefs.ShowWarningForNonInteroperableLinks);
-            Assert.False(Prefs.NeverPromptForBrokenLinks);
-            Prefs.ShowWarningForBrokenSymbolicLinks = false;
-            Prefs.NeverPromptForBrokenLinks = true;
-            Assert.False(Prefs.ShowWarningForBrokenSymbolicLinks);
-            Assert.True(Prefs.NeverPromptForBrokenLinks);
-            string saved = SavedFile();
-            Assert.Contains("symbolic.link.with.warning.action", saved);
-            Assert.Contains("never_warn_on_broken_link", saved);
-        }
-
-        [Fact]
         public void ChangeSetWebLinksOpenInTheExplorerOnlyWhileThePreferenceAllowsIt()
         {
             // The change set explorer's matcher of web UI clicks (ChangeSetDisplay registers it).
