@@ -2,6 +2,8 @@ using System;
 using System.ComponentModel.Design;
 using System.Runtime.InteropServices;
 using com.ibm.team.feeds;
+using com.ibm.team.foundation.ui.wpf;
+using com.ibm.team.process.ui.dialogs;
 using com.ibm.team.process.ui.teamcentral;
 using com.ibm.team.process.ui.teamcentral.view;
 using com.ibm.team.workitem.ui.teamdashboard.handlers;
@@ -16,9 +18,11 @@ namespace com.ibm.team.process.ui.teamartifacts
     /// tool windows that the view opens, and offers the view to the other parts as the
     /// STeamArtifactUIProvider service. It also registers the team central tool window, whose view
     /// is the team dashboard, and hands that one view out as ITeamCentralPackage and
-    /// ITeamDashboardUIProvider.
+    /// ITeamDashboardUIProvider. Its commands (its command table, TeamArtifactPackage.vsct) open the
+    /// team artifacts view, the team central view and the accept team invitation dialog.
     /// </summary>
     [PackageRegistration(UseManagedResourcesOnly = true)]
+    [ProvideMenuResource(1000, 1)]
     [ProvideToolWindow(typeof(TeamArtifactToolWindow))]
     [ProvideToolWindow(typeof(FeedsToolWindow), MultiInstances = true, Transient = true)]
     [ProvideService(typeof(STeamArtifactUIProvider))]
@@ -36,6 +40,13 @@ namespace com.ibm.team.process.ui.teamartifacts
             ((IServiceContainer)this).AddService(typeof(STeamArtifactUIProvider), this, true);
             ((IServiceContainer)this).AddService(typeof(ITeamCentralPackage), this, true);
             ((IServiceContainer)this).AddService(typeof(ITeamDashboardUIProvider), this, true);
+            OleMenuCommandService commands = GetService(typeof(IMenuCommandService)) as OleMenuCommandService;
+            if (commands != null)
+            {
+                commands.AddCommand(new MenuCommand(delegate { ShowTeamArtifactsToolWindow(); }, new CommandID(GuidList.guidTeamArtifactCmdSet, (int)PkgCmdIDList.cmdidTeamArtifactToolWindow)));
+                commands.AddCommand(new MenuCommand(delegate { ShowToolWindow(typeof(TeamCentralToolWindow)); }, new CommandID(GuidList.guidTeamArtifactCmdSet, (int)PkgCmdIDList.cmdidTeamDashboardToolWindow)));
+                commands.AddCommand(new MenuCommand(delegate { WPFUtil.ShowModalDialog(new AcceptTeamInviteDialog(null)); }, new CommandID(GuidList.guidTeamArtifactCmdSet, (int)PkgCmdIDList.icmdAcceptTeamInvite)));
+            }
         }
 
         /// <summary>
@@ -55,7 +66,16 @@ namespace com.ibm.team.process.ui.teamartifacts
 
         public void ShowTeamArtifactsToolWindow()
         {
-            ToolWindowPane window = FindToolWindow(typeof(TeamArtifactToolWindow), 0, true);
+            ShowToolWindow(typeof(TeamArtifactToolWindow));
+        }
+
+        /// <summary>
+        /// The tool window of the type, created when it is not yet, and shown (the team central
+        /// view loads its sections when it is shown).
+        /// </summary>
+        private void ShowToolWindow(Type toolWindowType)
+        {
+            ToolWindowPane window = FindToolWindow(toolWindowType, 0, true);
             ErrorHandler.ThrowOnFailure(((IVsWindowFrame)window.Frame).Show());
         }
 
