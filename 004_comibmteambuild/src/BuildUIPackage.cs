@@ -20,6 +20,7 @@ namespace com.ibm.team.build
     /// definition menu contributions.
     /// </summary>
     [PackageRegistration(UseManagedResourcesOnly = true)]
+    [ProvideMenuResource(1000, 1)]
     [ProvideToolWindow(typeof(BuildToolWindow))]
     [Guid(GuidList.guidBuildPackagePkgString)]
     public sealed class BuildUIPackage : Package
