@@ -9,6 +9,7 @@ using System.Runtime.InteropServices;
 using com.ibm.team.filesystem.changeset.handler;
 using com.ibm.team.filesystem.changeset.ui;
 using com.ibm.team.filesystem.changesummary.ui;
+using com.ibm.team.filesystem.changesummary.ui.menu;
 using com.ibm.team.filesystem.changesummary.view;
 using com.ibm.team.filesystem.client;
 using com.ibm.team.filesystem.common.wrappers;
@@ -24,6 +25,8 @@ using com.ibm.team.RTC.NET.diagnostic;
 using com.ibm.team.scm.common;
 using com.ibm.team.scm.common.wrappers;
 using com.ibm.team.scm.ui.extender;
+using com.ibm.team.scm.ui.feeds;
+using com.ibm.team.scm.ui.feeds.filters;
 using com.ibm.team.scm.ui.filebrowser;
 using com.ibm.team.scm.ui.filebrowser.view;
 using com.ibm.team.scm.ui.handlers;
@@ -154,6 +157,8 @@ namespace com.ibm.team.scm.ui
             // pending changes filter and the change set explorer's listeners.
             new ScmTeamArtifactsContributions();
             NotificationContributions.Contribute();
+            DeliverNewsListener.InitDeliverNewsListener();
+            ScmFilterProvider.CreateInstance();
             OpenUrlListenerRegistry.DefaultInstance.Register(new ScmUrlOpenHandler());
             OpenUrlListenerRegistry.DefaultInstance.Register(new ChangeSetDisplay(this));
             new SandboxExternalChangesListenerHandle();
@@ -257,6 +262,13 @@ namespace com.ibm.team.scm.ui
             registry.AddContextMenuContribution(typeof(LockWrapper), new FileSystemMenu.UnlockLocksMenuContribution());
             registry.AddContextMenuContribution(typeof(ContributorWrapper), new FileSystemMenu.SearchInContributorContextMenuContribution(this));
             registry.AddContextMenuContribution(typeof(TeamAreaWrapper), new FileSystemMenu.SearchTeamAreaStreamsMenuContribution(this));
+
+            // The history of components and symbolic links; change sets opened (with their related
+            // ones) in the change set explorer, and their change summary.
+            registry.AddContextMenuContribution(typeof(ComponentWrapper), new ComponentHistoryMenuContribution(this));
+            registry.AddContextMenuContribution(typeof(ResourceWrapper), new SymlinkHistoryMenuContribution(this));
+            registry.AddContextMenuContribution(typeof(ChangeSetWrapper), new ChangeSetMenuContribution(this));
+            registry.AddContextMenuContribution(typeof(ChangeSetWrapper), new ChangeSummaryMenuContribution(this));
 
             // 038 (SCM with work items) references this part, so it is loaded by name from beside
             // it; the registry then makes its ScmWorkItemMenuContribution, which also starts

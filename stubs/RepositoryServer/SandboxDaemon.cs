@@ -9,7 +9,7 @@
 // record what the sandbox took in, and merging a pending patch takes it out of the pending ones.
 // The compares that the history view asks for are not shown (the request is kept); its other paths
 // (a workspace's change sets with their changes, where a file is in the sandbox, loading a file
-// state into the sandbox, deleting stored content) are answered from the SCM store of ScmService,
+// state into the sandbox, deleting stored content, the baselines of a component) are answered from the SCM store of ScmService,
 // which adds them when it starts the daemon (ScmService.StartDaemon, at the end of this file).
 using System;
 using System.Collections.Generic;
@@ -471,6 +471,7 @@ namespace stubs.RepositoryServer
                 File.WriteAllBytes(file, content);
                 return new JObject();
             }));
+            daemon.Handle("GET baselines", GetBaselines);
             daemon.Handle("POST deleteContent", r =>
             {
                 DeleteContent(r["itemId"], r["stateId"], null, (long)(DateTime.UtcNow - new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc)).TotalMilliseconds);

@@ -1,7 +1,8 @@
 // Part of the stand-in for the team repository server: the SCM history paths that the history
 // view's clients call (change sets with their authors and reasons, the change sets that changed an
 // item in a workspace, the states of an item inside a change set, whether the content of a state
-// is still stored, the change sets of a component in a workspace), answered from the change sets
+// is still stored, the change sets of a component in a workspace, the baselines of a component in
+// the repository or in a workspace's baseline history), answered from the change sets and baselines
 // that a test stores here, on the workspaces and components of ScmService.cs and the contributor
 // of each user of RepositoryServer.
 using System;
@@ -16,6 +17,12 @@ namespace stubs.RepositoryServer
     {
         private class ChangeSet { public string Author, Comment; public DateTime Date; public string[][] Reasons; }
         private class State { public string ChangeSet, StateId; public int Type; public DateTime Date; }
+        private class Baseline { public string ItemId, Component, Name, Creator; public int Id; public DateTime Date; }
+
+        /// <summary>The baselines of the repository, oldest first.</summary>
+        private readonly List<Baseline> baselines = new List<Baseline>();
+        /// <summary>The baselines each workspace's component has had, oldest first, by "workspace|component".</summary>
+        private readonly Dictionary<string, List<Baseline>> baselineHistory = new Dictionary<string, List<Baseline>>();
 
         private readonly Dictionary<string, ChangeSet> changeSets = new Dictionary<string, ChangeSet>();
         /// <summary>The states of each item, oldest first, by "workspace|component|item".</summary>
@@ -52,6 +59,7 @@ namespace stubs.RepositoryServer
             server.Handle("GET", SCM_PATH + "intermediateHistory", r => Locked(() => new JObject { { "nodes", new JArray(
                 history.Where(h => h.Key.EndsWith("|" + r["versionableItemId"])).SelectMany(h => h.Value).Where(s => s.ChangeSet == r["changeSetItemId"])
                     .Select(s => new JObject { { "changeSetId", s.ChangeSet }, { "stateId", s.StateId }, { "type", s.Type }, { "date", s.Date.ToString("o") } })) } }));
+            server.Handle("GET", FILESYSTEM_PATH + "baselines", GetBaselines);
             server.Handle("GET", FILESYSTEM_PATH + "contentStatus", r => Locked(() =>
             {
                 string[] items = Values(r, "fileItemId"), states = Values(r, "fileItemStateId");
@@ -63,6 +71,68 @@ namespace stubs.RepositoryServer
                         { "deletedByContributorName", deletion != null ? deletion.Item1 : null }, { "deletedOn", deletion != null ? deletion.Item2 : 0 } };
                 }));
             }));
+        }
+
+        /// <summary>
+        /// The baselines of the component (componentItemId): with workspaceItemId, the baseline
+        /// history of the component in that workspace (at most max of them, the latest), else all
+        /// the baselines of the repository; an unknown component or workspace is not found.
+        /// </summary>
+        private object GetBaselines(StandInRequest r)
+        {
+            return Locked(() =>
+            {
+                string componentId = r["componentItemId"];
+                Find(components, componentId);
+                if (String.IsNullOrEmpty(r["workspaceItemId"]))
+                {
+                    return new JObject { { "baselinesInRepository", new JArray(baselines.Where(b => b.Component == componentId).Select(ToJson)) } };
+                }
+                if (!Find(workspaces, r["workspaceItemId"]).Components.Contains(componentId))
+                {
+                    throw new StandInException(HttpStatusCode.NotFound, "component " + componentId + " not in workspace " + r["workspaceItemId"]);
+                }
+                List<Baseline> taken;
+                if (!baselineHistory.TryGetValue(r["workspaceItemId"] + "|" + componentId, out taken))
+                {
+                    taken = new List<Baseline>();
+                }
+                int max = String.IsNullOrEmpty(r["max"]) || r["max"] == "0" ? Int32.MaxValue : Int32.Parse(r["max"]);
+                return new JObject { { "baselineHistoryEntriesInWorkspace", new JArray(taken.Skip(Math.Max(0, taken.Count - max))
+                    .Select(b => new JObject { { "baseline", ToJson(b) } })) } };
+            });
+        }
+
+        /// <summary>
+        /// A new baseline of the component in the workspace, made by the contributor (item id) at
+        /// the date, which the workspace's component then has; its number follows the component's
+        /// other baselines. Returns its item id.
+        /// </summary>
+        public string AddBaseline(string workspaceId, string componentId, string name, string creatorId, DateTime date)
+        {
+            return Locked(() =>
+            {
+                Baseline baseline = new Baseline { ItemId = NewId(), Component = componentId, Name = name, Creator = creatorId, Date = date,
+                    Id = baselines.Count(b => b.Component == componentId) + 1 };
+                baselines.Add(baseline);
+                List<Baseline> taken;
+                if (!baselineHistory.TryGetValue(workspaceId + "|" + componentId, out taken))
+                {
+                    baselineHistory[workspaceId + "|" + componentId] = taken = new List<Baseline>();
+                }
+                taken.Add(baseline);
+                return baseline.ItemId;
+            });
+        }
+
+        private JObject ToJson(Baseline baseline)
+        {
+            return new JObject
+            {
+                { "itemId", baseline.ItemId }, { "id", baseline.Id }, { "name", baseline.Name }, { "componentItemId", baseline.Component },
+                { "creationDate", (long)(baseline.Date.ToUniversalTime() - new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc)).TotalMilliseconds },
+                { "creatorContributorName", Contributor(baseline.Creator)["name"] }, { "repositoryURL", server.Url }
+            };
         }
 
         /// <summary>

@@ -4,7 +4,8 @@ using com.ibm.team.filesystem.changesummary.resources;
 namespace com.ibm.team.filesystem.changesummary.commands
 {
     /// <summary>
-    /// The routed commands of the change summary's context menus.
+    /// The routed commands of the change summary's context menus, and the one that shows the
+    /// summary of change sets from the views that show them.
     /// </summary>
     public static class ChangeSummaryViewCommands
     {
@@ -13,5 +14,8 @@ namespace com.ibm.team.filesystem.changesummary.commands
 
         public static readonly RoutedUICommand ExpandCollapseChildrenCommand =
             new RoutedUICommand(ChangeSummaryViewResources.ExpandChildren, "ExpandCollapseChildren", typeof(ChangeSummaryViewCommands));
+
+        public static readonly RoutedUICommand ShowChangeSummaryCommand =
+            new RoutedUICommand(ChangeSummaryViewResources.ShowChangeSummary, "ShowChangeSummary", typeof(ChangeSummaryViewCommands));
     }
 }

@@ -225,6 +225,15 @@ namespace com.ibm.team.filesystem.changesummary.resources {
         }
         
         /// <summary>
+        ///   Looks up a localized string similar to Show Change Summary.
+        /// </summary>
+        public static string ShowChangeSummary {
+            get {
+                return ResourceManager.GetString("ShowChangeSummary", resourceCulture);
+            }
+        }
+        
+        /// <summary>
         ///   Looks up a localized string similar to &lt;unknown folder {0}&gt;.
         /// </summary>
         public static string UnresolvedParent {

@@ -27,9 +27,8 @@ namespace com.ibm.team.scm.ui.notifications
             // fill the ChangesDelivered text with 4, and an empty list fills it with 0.
             string message = newsItems.Count == 1 ? XMLString.createFromXMLText(newsItems[0].Title).getPlainText() : string.Format(ScmUIResources.NewsListener_ChangesDelivered, newsItems.Count);
 
-            // The title is the resource text followed directly by the workspace name, with no
-            // separator added here.
-            NotificationInfo notificationInfo = new DeliverEventNotificationInfo { Category = "com.ibm.team.scm.eventCategory.delivery", Message = message, Priority = 3, Severity = 2, Title = ScmUIResources.NewsListener_ChangesDeliveredTitle + workspace.Name };
+            // The title is the resource text and the workspace name, a separator between them.
+            NotificationInfo notificationInfo = new DeliverEventNotificationInfo { Category = "com.ibm.team.scm.eventCategory.delivery", Message = message, Priority = 3, Severity = 2, Title = ScmUIResources.NewsListener_ChangesDeliveredTitle + ": " + workspace.Name };
             return notificationInfo;
         }
 

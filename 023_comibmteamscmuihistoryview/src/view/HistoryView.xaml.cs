@@ -73,6 +73,8 @@ namespace com.ibm.team.scm.ui.historyview.view
 			this.historyViewGrid.CommandBindings.Add(new RefreshViewHandler(this).Binding);
 			this.historyViewGrid.CommandBindings.Add(new InCurrentFlowTargetHandler(this).Binding);
 			this.historyViewGrid.CommandBindings.Add(new InputInComponentHandler(this).Binding);
+			this.historyViewGrid.CommandBindings.Add(new AllInRepositoryHandler(this).Binding);
+			this.historyViewGrid.CommandBindings.Add(new ShowBaselinesHandler(this).Binding);
 		}
 
 		public HistoryViewToolBarPage GetToolBarPage()

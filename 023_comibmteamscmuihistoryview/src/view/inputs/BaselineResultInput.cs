@@ -44,6 +44,15 @@ namespace com.ibm.team.scm.ui.historyview.view.inputs
         #region Properties
 
         public string Description { get; set; }
+
+        /// <summary>
+        /// The component whose baselines are listed.
+        /// </summary>
+        public ComponentWrapper ComponentWrapper
+        {
+            get { return componentWrapper; }
+        }
+
         /// <summary>
         /// Baselines carry no merge history, so this is always null.
         /// </summary>

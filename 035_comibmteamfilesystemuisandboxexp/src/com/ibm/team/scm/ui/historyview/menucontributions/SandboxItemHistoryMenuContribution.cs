@@ -49,7 +49,9 @@ namespace com.ibm.team.scm.ui.historyview.menucontributions
 
             if (fileItemWrapper != null) {
 
-                FileHistoryHandler sandboxItemHistoryHandler = new FileHistoryHandler(historyViewPackage, fileItemWrapper);
+                // A symbolic link shows the history of the link.
+                FileHistoryHandler sandboxItemHistoryHandler = wrapper.IsSymLink ? new ChangeSetSymlinkHandler(historyViewPackage, fileItemWrapper)
+                    : new FileHistoryHandler(historyViewPackage, fileItemWrapper);
                 return new ContributedMenuItem()
                  {
                     
