@@ -143,7 +143,7 @@ namespace stubs.RepositoryServer
 
         /// <summary>
         /// Answers the method on the paths that match the pattern; "*" matches any one segment.
-        /// Only a logged-in session reaches a handler.
+        /// Only a logged-in session reaches a handler (but that of the server information).
         /// </summary>
         public void Handle(string method, string pathPattern, StandInHandler handler)
         {
@@ -236,7 +236,9 @@ namespace stubs.RepositoryServer
                 Write(context.Response, HttpStatusCode.OK, new byte[0]);
                 return;
             }
-            if (request.UserId == null)
+            // The server information (the repository's id and URI) is answered without a session
+            // too: the SCM daemon, which holds none, asks it for the repository of a share.
+            if (request.UserId == null && !(request.Method == "GET" && request.Path == REPOSITORY_SERVICE + "serverInformation"))
             {
                 throw new StandInException(HttpStatusCode.Unauthorized, "authrequired");
             }
