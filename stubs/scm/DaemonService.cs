@@ -1,15 +1,22 @@
 // The REST calls of the stand-in SCM daemon (see Program.cs), answered over HTTP on the daemon's
 // port: what the sandbox explorer and the sync cache ask of a sandbox. Its state is in the
 // sandbox's metadata folder: ".jazz5/shares.txt" holds one line a shared folder (path TAB
-// repository TAB workspace id TAB workspace name TAB component id TAB component name), and
-// ".jazz5/states.txt" one line a shared file or folder as it was shared (path TAB item id TAB
-// size TAB last write time), against which the local changes are found. Ignore rules are read
-// from the ".jazzignore" files of the sandbox ("core.ignore" for the folder's own entries,
-// "core.ignore.recursive" for all below it, each pattern in braces).
+// repository TAB workspace id TAB workspace name TAB component id TAB component name TAB the
+// repository's id, as its server information gives it at the share TAB the workspace's flow
+// target: the seed it was created from, or that of an earlier share of the workspace; its name is
+// not known here, the sync view gives it empty), and ".jazz5/states.txt" one line a shared file
+// or folder as it was shared or last checked in (path TAB item id TAB size TAB last write time,
+// and for a checked-in change TAB its outgoing change set TAB add, modify or delete), against
+// which the local changes are found; ".jazz5/content/" holds each file's content in that state,
+// which undo puts back. Ignore rules are read from and written to the ".jazzignore" files of the
+// sandbox ("core.ignore" for the folder's own entries, "core.ignore.recursive" for all below it,
+// each pattern in braces). The locks are on the repository, which answers no search for them
+// here, so the daemon knows none.
 using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Net;
 using System.Net.Sockets;
 using System.Text;
 using System.Text.RegularExpressions;
@@ -31,6 +38,11 @@ namespace stubs.scm
 
         private string SharesFile { get { return Path.Combine(sandbox, ".jazz5", "shares.txt"); } }
         private string StatesFile { get { return Path.Combine(sandbox, ".jazz5", "states.txt"); } }
+
+        private string ContentFile(string itemId)
+        {
+            return Path.Combine(sandbox, ".jazz5", "content", itemId);
+        }
 
         /// <summary>Reads the request that starts with the line and writes its answer.</summary>
         public void Answer(string requestLine, StreamReader reader, NetworkStream stream)
@@ -90,6 +102,26 @@ namespace stubs.scm
                         break;
                     case "POST refresh":
                         break;
+                    case "POST checkIn":
+                        answer = CheckIn(Strings(posted, "paths"), Strings(posted, "versionableItemIds"), Value(posted, "changeSetItemId"));
+                        break;
+                    case "POST undoLocalChanges":
+                        UndoLocalChanges(posted);
+                        answer = new Dictionary<string, object> { { "cancelled", false } };
+                        break;
+                    case "POST addIgnoreRules":
+                        IgnoreRules(posted, true);
+                        break;
+                    case "POST removeIgnoreRules":
+                        IgnoreRules(posted, false);
+                        break;
+                    case "POST moveInRepository":
+                        MoveInRepository(posted);
+                        answer = new Dictionary<string, object>();
+                        break;
+                    case "POST deleteShares":
+                        DeleteShares(Strings(posted, "paths"));
+                        break;
                     default:
                         status = 404;
                         break;
@@ -136,6 +168,24 @@ namespace stubs.scm
             return posted.TryGetValue(name, out value) ? value as string : null;
         }
 
+        private static IEnumerable<Dictionary<string, object>> Objects(Dictionary<string, object> posted, string name)
+        {
+            object value;
+            return posted.TryGetValue(name, out value) && value is System.Collections.IEnumerable
+                ? ((System.Collections.IEnumerable)value).OfType<Dictionary<string, object>>() : new Dictionary<string, object>[0];
+        }
+
+        /// <summary>The column of a line of the state files; empty where an older line has none.</summary>
+        private static string Column(string[] line, int index)
+        {
+            return index < line.Length ? line[index] : "";
+        }
+
+        private static bool Below(string path, string root)
+        {
+            return path == root || path.StartsWith(root + "/");
+        }
+
         private string Full(string relative)
         {
             return Path.Combine(sandbox, relative.Replace('/', Path.DirectorySeparatorChar));
@@ -158,7 +208,35 @@ namespace stubs.scm
 
         private string[] ShareOf(string relative)
         {
-            return Shares().FirstOrDefault(s => relative == s[0] || relative.StartsWith(s[0] + "/"));
+            return Shares().FirstOrDefault(s => Below(relative, s[0]));
+        }
+
+        private void WriteShares(IEnumerable<string[]> shares)
+        {
+            File.WriteAllLines(SharesFile, shares.Select(s => string.Join("\t", s)).ToArray());
+        }
+
+        private void WriteStates(IEnumerable<string[]> states)
+        {
+            File.WriteAllLines(StatesFile, states.Select(s => string.Join("\t", s)).ToArray());
+        }
+
+        /// <summary>Keeps the file's content as its item has it now.</summary>
+        private void SaveContent(string relative, string itemId)
+        {
+            Directory.CreateDirectory(Path.GetDirectoryName(ContentFile(itemId)));
+            File.Copy(Full(relative), ContentFile(itemId), true);
+        }
+
+        /// <summary>Whether the file differs from the state recorded for it.</summary>
+        private bool Changed(string relative, string[] state)
+        {
+            return File.Exists(Full(relative)) && !Entry(new FileInfo(Full(relative)), relative, state[1]).SequenceEqual(state.Take(4));
+        }
+
+        private bool Exists(string relative)
+        {
+            return File.Exists(Full(relative)) || Directory.Exists(Full(relative));
         }
 
         /// <summary>The files and folders of the sandbox (relative paths), the metadata left out.</summary>
@@ -168,10 +246,16 @@ namespace stubs.scm
                 .Where(r => !r.StartsWith(".jazz5") && !r.StartsWith(".metadata"));
         }
 
+        /// <summary>The property's entry in the text of a .jazzignore file, continued lines included.</summary>
+        private static Match Property(string text, string property)
+        {
+            return Regex.Match(text, "^" + Regex.Escape(property) + @"\s*=((?:[^\n]*\\\r?\n)*[^\n]*)", RegexOptions.Multiline);
+        }
+
         private static IEnumerable<string> Patterns(string jazzignore, string property)
         {
             if (!File.Exists(jazzignore)) return new string[0];
-            Match match = Regex.Match(File.ReadAllText(jazzignore), "^" + Regex.Escape(property) + @"\s*=((?:[^\n]*\\\r?\n)*[^\n]*)", RegexOptions.Multiline);
+            Match match = Property(File.ReadAllText(jazzignore), property);
             return match.Success ? Regex.Matches(match.Groups[1].Value, @"\{([^}]*)\}").Cast<Match>().Select(m => m.Groups[1].Value) : new string[0];
         }
 
@@ -208,6 +292,7 @@ namespace stubs.scm
         {
             return new Dictionary<string, object> {
                 { "sandboxPath", sandbox }, { "path", new Dictionary<string, object> { { "segments", share[0].Split('/') } } },
+                { "repositoryId", Column(share, 6).Length == 0 ? null : share[6] },
                 { "repositoryURL", share[1] }, { "contextItemId", share[2] }, { "contextName", share[3] }, { "isWorkspaceContext", true },
                 { "componentItemId", share[4] }, { "componentName", share[5] } };
         }
@@ -223,9 +308,9 @@ namespace stubs.scm
             Dictionary<string, object> result = new Dictionary<string, object> {
                 { "path", new Dictionary<string, object> { { "sandboxPath", sandbox }, { "relativePath", new Dictionary<string, object> { { "segments", relative.Split('/') } } } } },
                 { "fullPath", full }, { "shared", share != null && !ignored }, { "ignored", ignored },
-                { "local", isFile || Directory.Exists(full) }, { "remote", state != null },
+                { "local", isFile || Directory.Exists(full) }, { "remote", state != null && Column(state, 5) != "delete" },
                 { "versionableItemType", isFile ? "file" : "folder" },
-                { "dirty", state != null && isFile && !Entry(new FileInfo(full), relative, state[1]).SequenceEqual(state) } };
+                { "dirty", state != null && Changed(relative, state) } };
             if (share != null)
             {
                 result["share"] = ShareDTO(share);
@@ -248,19 +333,28 @@ namespace stubs.scm
             List<string> shares = File.Exists(SharesFile) ? File.ReadAllLines(SharesFile).ToList() : new List<string>();
             List<string> states = File.Exists(StatesFile) ? File.ReadAllLines(StatesFile).ToList() : new List<string>();
             List<object> created = new List<object>();
+            string repositoryUrl = Value(posted, "repositoryUrl");
+            string repositoryId = RepositoryId(repositoryUrl);
+            string[] earlier = Shares().FirstOrDefault(s => s[2] == workspaceId && Column(s, 7).Length > 0);
+            string flowTarget = Value(posted, "seedWorkspaceItemId") ?? (earlier == null ? "" : earlier[7]);
             foreach (string root in Strings(posted, "paths"))
             {
                 if (!Directory.Exists(Full(root)))
                 {
                     throw new DirectoryNotFoundException("No folder " + root + " in the sandbox.");
                 }
-                string[] share = { root, Value(posted, "repositoryUrl"), workspaceId, workspaceName, componentId, componentName };
+                string[] share = { root, repositoryUrl, workspaceId, workspaceName, componentId, componentName, repositoryId, flowTarget };
                 shares.Add(string.Join("\t", share));
                 states.Add(string.Join("\t", Entry(new DirectoryInfo(Full(root)), root, "_" + Guid.NewGuid().ToString("N"))));
                 foreach (string entry in Directory.GetFileSystemEntries(Full(root), "*", SearchOption.AllDirectories))
                 {
                     FileSystemInfo info = File.Exists(entry) ? (FileSystemInfo)new FileInfo(entry) : new DirectoryInfo(entry);
-                    states.Add(string.Join("\t", Entry(info, Relative(entry), "_" + Guid.NewGuid().ToString("N"))));
+                    string itemId = "_" + Guid.NewGuid().ToString("N");
+                    states.Add(string.Join("\t", Entry(info, Relative(entry), itemId)));
+                    if (info is FileInfo)
+                    {
+                        SaveContent(Relative(entry), itemId);
+                    }
                 }
                 created.Add(ShareDTO(share));
             }
@@ -286,8 +380,59 @@ namespace stubs.scm
         }
 
         /// <summary>
-        /// The shares by workspace and component, each with its local changes against the state it
-        /// was shared in: changed, added and deleted files.
+        /// The repository's id, as the server information that it answers gives it; empty when
+        /// the repository does not answer.
+        /// </summary>
+        private string RepositoryId(string repositoryUrl)
+        {
+            if (string.IsNullOrEmpty(repositoryUrl)) return "";
+            try
+            {
+                HttpWebRequest request = (HttpWebRequest)WebRequest.Create(repositoryUrl.TrimEnd('/')
+                    + "/service/com.ibm.team.repository.service.internal.IRepositoryRestService/serverInformation");
+                request.Accept = "application/json";
+                request.Timeout = 5000;
+                using (WebResponse response = request.GetResponse())
+                using (StreamReader reader = new StreamReader(response.GetResponseStream()))
+                {
+                    return Value(json.Deserialize<Dictionary<string, object>>(reader.ReadToEnd()), "repositoryId") ?? "";
+                }
+            }
+            catch (WebException)
+            {
+                return "";
+            }
+        }
+
+        /// <summary>
+        /// The local changes of the share against the recorded states: each changed, added or
+        /// deleted entry with its state (none when added).
+        /// </summary>
+        private List<KeyValuePair<string, string[]>> LocalChanges(string[] share, Dictionary<string, string[]> states)
+        {
+            List<KeyValuePair<string, string[]>> changes = new List<KeyValuePair<string, string[]>>();
+            string root = Full(share[0]);
+            IEnumerable<string> here = Directory.Exists(root) ? Directory.GetFileSystemEntries(root, "*", SearchOption.AllDirectories).Select(Relative) : new string[0];
+            foreach (string relative in here.Where(r => !IsIgnored(r)))
+            {
+                string[] state;
+                if (!states.TryGetValue(relative, out state) || Changed(relative, state))
+                {
+                    changes.Add(new KeyValuePair<string, string[]>(relative, state));
+                }
+            }
+            // A deletion that is checked in is no local change.
+            foreach (string[] state in states.Values.Where(s => s[0].StartsWith(share[0] + "/") && Column(s, 5) != "delete" && !Exists(s[0])))
+            {
+                changes.Add(new KeyValuePair<string, string[]>(state[0], state));
+            }
+            return changes;
+        }
+
+        /// <summary>
+        /// The shares by workspace and component, each with its flow target, its local changes
+        /// against the state it was shared or last checked in in (changed, added and deleted
+        /// files), and its outgoing change set with the changes checked in.
         /// </summary>
         private Dictionary<string, object> SyncView()
         {
@@ -295,41 +440,241 @@ namespace stubs.scm
             List<object> workspaces = new List<object>();
             foreach (IGrouping<string, string[]> workspace in Shares().GroupBy(s => s[2]))
             {
+                string[] any = workspace.First();
+                string target = workspace.Select(s => Column(s, 7)).FirstOrDefault(t => t.Length > 0);
                 List<object> components = new List<object>();
                 foreach (IGrouping<string, string[]> component in workspace.GroupBy(s => s[4]))
                 {
                     List<object> unresolved = new List<object>();
                     foreach (string[] share in component)
                     {
-                        List<object> changes = new List<object>();
-                        string root = Full(share[0]);
-                        IEnumerable<string> here = Directory.Exists(root) ? Directory.GetFileSystemEntries(root, "*", SearchOption.AllDirectories).Select(Relative) : new string[0];
-                        foreach (string relative in here.Where(r => !IsIgnored(r)))
-                        {
-                            string[] state;
-                            bool known = states.TryGetValue(relative, out state);
-                            bool isFile = File.Exists(Full(relative));
-                            if (!known || (isFile && !Entry(new FileInfo(Full(relative)), relative, state[1]).SequenceEqual(state)))
-                            {
-                                changes.Add(LocalChange(relative, known ? state[1] : null, isFile, !known, false));
-                            }
-                        }
-                        foreach (string[] state in states.Values.Where(s => s[0].StartsWith(share[0] + "/") && !File.Exists(Full(s[0])) && !Directory.Exists(Full(s[0]))))
-                        {
-                            changes.Add(LocalChange(state[0], state[1], state[2].Length > 0, false, true));
-                        }
+                        List<object> changes = LocalChanges(share, states).Select(c => (object)LocalChange(c.Key, c.Value == null ? null : c.Value[1],
+                            Exists(c.Key) ? File.Exists(Full(c.Key)) : c.Value[2].Length > 0, c.Value == null, !Exists(c.Key))).ToList();
                         if (changes.Count > 0)
                         {
                             unresolved.Add(new Dictionary<string, object> { { "path", share[0] }, { "localChanges", changes } });
                         }
                     }
                     string[] first = component.First();
-                    components.Add(new Dictionary<string, object> { { "componentItemId", first[4] }, { "componentName", first[5] }, { "loaded", true }, { "unresolved", unresolved } });
+                    List<object> outgoing = states.Values.Where(s => Column(s, 4).Length > 0 && component.Any(share => Below(s[0], share[0])))
+                        .GroupBy(s => s[4]).Select(changeSet => (object)OutgoingChangeSet(first, changeSet)).ToList();
+                    components.Add(new Dictionary<string, object> { { "componentItemId", first[4] }, { "componentName", first[5] }, { "loaded", true },
+                        { "targetWorkspaceItemId", target }, { "targetWorkspaceName", target == null ? null : "" }, { "targetRepositoryUrl", target == null ? null : any[1] },
+                        { "currentOutgoingChangeSetItemId", outgoing.Count == 0 ? null : ((Dictionary<string, object>)outgoing[0])["changeSetItemId"] },
+                        { "outgoingChangeSetsAfterBasis", outgoing }, { "unresolved", unresolved } });
                 }
-                string[] any = workspace.First();
-                workspaces.Add(new Dictionary<string, object> { { "workspaceItemId", any[2] }, { "workspaceName", any[3] }, { "repositoryUrl", any[1] }, { "components", components } });
+                workspaces.Add(new Dictionary<string, object> { { "workspaceItemId", any[2] }, { "workspaceName", any[3] }, { "repositoryUrl", any[1] },
+                    { "targetWorkspaceItemId", target }, { "targetWorkspaceName", target == null ? null : "" }, { "targetRepositoryUrl", target == null ? null : any[1] },
+                    { "components", components } });
             }
             return new Dictionary<string, object> { { "workspaces", workspaces } };
+        }
+
+        /// <summary>The change set with its checked-in changes, by folder.</summary>
+        private static Dictionary<string, object> OutgoingChangeSet(string[] share, IGrouping<string, string[]> changeSet)
+        {
+            return new Dictionary<string, object> {
+                { "changeSetItemId", changeSet.Key }, { "repositoryUrl", share[1] }, { "componentItemId", share[4] }, { "componentName", share[5] }, { "isActive", true },
+                { "changes", changeSet.GroupBy(s => s[0].Substring(0, Math.Max(s[0].LastIndexOf('/'), 0))).Select(folder => new Dictionary<string, object> {
+                    { "path", folder.Key },
+                    { "changes", folder.Select(s => new Dictionary<string, object> {
+                        { "versionableItemId", s[1] }, { "versionableName", s[0].Substring(s[0].LastIndexOf('/') + 1) },
+                        { "versionableItemType", s[2].Length > 0 ? "file" : "folder" }, { "pathHint", s[0] }, { "afterStateId", s[3] },
+                        { "addType", s[5] == "add" }, { "deleteType", s[5] == "delete" }, { "modifyType", s[5] == "modify" } }).ToArray() } }).ToArray() } };
+        }
+
+        /// <summary>
+        /// Checks in the local changes at or below the paths (only those of the versionables, when
+        /// any are named): each takes its new state into its component's outgoing change set (the
+        /// one named, else the one the component has, else a new one).
+        /// </summary>
+        private Dictionary<string, object> CheckIn(string[] paths, string[] versionableItemIds, string changeSetItemId)
+        {
+            Dictionary<string, string[]> states = States();
+            List<string[]> shares = Shares();
+            if (changeSetItemId != null && !states.Values.Any(s => Column(s, 4) == changeSetItemId))
+            {
+                throw new InvalidOperationException("No outgoing change set " + changeSetItemId + " in the sandbox.");
+            }
+            HashSet<string> committed = new HashSet<string>();
+            foreach (string path in paths)
+            {
+                string[] share = shares.FirstOrDefault(s => Below(path, s[0]));
+                if (share == null)
+                {
+                    throw new InvalidOperationException(path + " is not shared.");
+                }
+                string[] roots = shares.Where(s => s[2] == share[2] && s[4] == share[4]).Select(s => s[0]).ToArray();
+                string changeSet = changeSetItemId
+                    ?? states.Values.Where(s => roots.Any(root => Below(s[0], root))).Select(s => Column(s, 4)).FirstOrDefault(c => c.Length > 0)
+                    ?? "_" + Guid.NewGuid().ToString("N");
+                foreach (KeyValuePair<string, string[]> change in LocalChanges(share, states).Where(c => Below(c.Key, path)))
+                {
+                    string[] state = change.Value;
+                    if (versionableItemIds.Length > 0 && (state == null || !versionableItemIds.Contains(state[1])))
+                    {
+                        continue;
+                    }
+                    string itemId = state == null ? "_" + Guid.NewGuid().ToString("N") : state[1];
+                    string kind = state == null ? "add" : !Exists(change.Key) ? "delete" : Column(state, 5) == "add" ? "add" : "modify";
+                    FileSystemInfo info = File.Exists(Full(change.Key)) ? (FileSystemInfo)new FileInfo(Full(change.Key)) : new DirectoryInfo(Full(change.Key));
+                    string[] entry = kind == "delete" ? state.Take(4).ToArray() : Entry(info, change.Key, itemId);
+                    states[change.Key] = entry.Concat(new[] { changeSet, kind }).ToArray();
+                    if (info is FileInfo && info.Exists)
+                    {
+                        SaveContent(change.Key, itemId);
+                    }
+                    committed.Add(changeSet);
+                }
+            }
+            WriteStates(states.Values);
+            return new Dictionary<string, object> { { "cancelled", false }, { "changeSetsCommitted", committed.ToArray() } };
+        }
+
+        /// <summary>
+        /// Puts back the content that each versionable of the requests (each changed one of the
+        /// component, when none are named) had when it was shared or last checked in.
+        /// </summary>
+        private void UndoLocalChanges(Dictionary<string, object> posted)
+        {
+            Dictionary<string, string[]> states = States();
+            List<string[]> undone = new List<string[]>();
+            foreach (Dictionary<string, object> request in Objects(posted, "undoRequests"))
+            {
+                object workspace;
+                string workspaceItemId = request.TryGetValue("workspace", out workspace) && workspace is Dictionary<string, object>
+                    ? Value((Dictionary<string, object>)workspace, "workspaceItemId") : null;
+                string componentItemId = Value(request, "componentItemId");
+                string[][] shares = Shares().Where(s => s[2] == workspaceItemId && s[4] == componentItemId).ToArray();
+                if (shares.Length == 0)
+                {
+                    throw new InvalidOperationException("No component " + componentItemId + " of workspace " + workspaceItemId + " is shared in the sandbox.");
+                }
+                string[] ids = Strings(request, "versionableItemIds");
+                if (ids.Length == 0)
+                {
+                    undone.AddRange(shares.SelectMany(share => LocalChanges(share, states)).Where(c => c.Value != null).Select(c => c.Value));
+                }
+                foreach (string id in ids)
+                {
+                    string[] state = states.Values.FirstOrDefault(s => s[1] == id && shares.Any(share => Below(s[0], share[0])));
+                    if (state == null)
+                    {
+                        throw new InvalidOperationException("No item " + id + " in component " + componentItemId + ".");
+                    }
+                    undone.Add(state);
+                }
+            }
+            foreach (string[] state in undone.Where(s => Column(s, 5) != "delete"))
+            {
+                string full = Full(state[0]);
+                if (state[2].Length == 0)
+                {
+                    Directory.CreateDirectory(full);
+                    continue;
+                }
+                Directory.CreateDirectory(Path.GetDirectoryName(full));
+                File.Copy(ContentFile(state[1]), full, true);
+                // The file system may keep the time less finely than it was recorded: the state
+                // takes the time the put-back file has.
+                states[state[0]] = Entry(new FileInfo(full), state[0], state[1]).Concat(state.Skip(4)).ToArray();
+            }
+            WriteStates(states.Values);
+        }
+
+        /// <summary>
+        /// Adds (or removes) the pattern of each rule in the .jazzignore of the rule's folder:
+        /// under core.ignore for a rule of the folder's own entries, core.ignore.recursive for the
+        /// others. A rule to remove that the file does not hold is an error.
+        /// </summary>
+        private void IgnoreRules(Dictionary<string, object> posted, bool add)
+        {
+            foreach (Dictionary<string, object> rule in Objects(posted, "rules"))
+            {
+                string directory = Value(rule, "directoryPath") ?? "";
+                directory = Path.IsPathRooted(directory) && directory.StartsWith(sandbox) && directory.Length > sandbox.TrimEnd(Path.DirectorySeparatorChar).Length
+                    ? Relative(directory) : directory.Replace('\\', '/').Trim('/');
+                string folder = directory.Length == 0 ? sandbox : Full(directory);
+                if (!Directory.Exists(folder))
+                {
+                    throw new DirectoryNotFoundException("No folder " + directory + " in the sandbox.");
+                }
+                string property = Value(rule, "scope") == "directory-local" ? "core.ignore" : "core.ignore.recursive";
+                string pattern = Value(rule, "pattern");
+                string jazzignore = Path.Combine(folder, ".jazzignore");
+                List<string> patterns = Patterns(jazzignore, property).ToList();
+                if (add && patterns.Contains(pattern))
+                {
+                    continue;
+                }
+                if (add)
+                {
+                    patterns.Add(pattern);
+                }
+                else if (!patterns.Remove(pattern))
+                {
+                    throw new InvalidOperationException("No rule " + pattern + " in " + property + " of " + (directory.Length == 0 ? "the sandbox" : directory) + ".");
+                }
+                string text = File.Exists(jazzignore) ? File.ReadAllText(jazzignore) : "";
+                string value = property + "=" + string.Concat(patterns.Select(p => " \\\n\t{" + p + "}")) + " ";
+                Match match = Property(text, property);
+                text = match.Success ? text.Substring(0, match.Index) + value + text.Substring(match.Index + match.Length)
+                    : text + (text.Length == 0 || text.EndsWith("\n") ? "" : "\n") + value + "\n";
+                File.WriteAllText(jazzignore, text);
+            }
+        }
+
+        /// <summary>
+        /// Moves a versionable under a folder (both by item id) in the workspace and the sandbox;
+        /// or, given the path of a share instead, the share into the target component.
+        /// </summary>
+        private void MoveInRepository(Dictionary<string, object> posted)
+        {
+            string itemId = Value(posted, "versionableItemId");
+            string targetComponent = Value(posted, "targetComponentItemId");
+            if (itemId == null)
+            {
+                string path = (Value(posted, "path") ?? "").Replace('\\', '/');
+                List<string[]> shares = Shares();
+                string[] share = shares.FirstOrDefault(s => s[0] == path);
+                if (share == null)
+                {
+                    throw new InvalidOperationException("No share " + path + " in the sandbox.");
+                }
+                string[] other = shares.FirstOrDefault(s => s[4] == targetComponent);
+                share[4] = targetComponent;
+                share[5] = other != null ? other[5] : Value(posted, "targetComponentName") ?? targetComponent;
+                WriteShares(shares);
+                return;
+            }
+            Dictionary<string, string[]> states = States();
+            string folderId = Value(posted, "targetFolderItemId");
+            string[] source = states.Values.FirstOrDefault(s => s[1] == itemId);
+            string[] folder = states.Values.FirstOrDefault(s => s[1] == folderId && s[2].Length == 0);
+            if (source == null || folder == null)
+            {
+                throw new InvalidOperationException("No " + (source == null ? "item " + itemId : "folder " + folderId) + " in the sandbox.");
+            }
+            string from = source[0];
+            string to = folder[0] + "/" + from.Substring(from.LastIndexOf('/') + 1);
+            Move(from, to);
+            WriteStates(states.Values.Select(s => Below(s[0], from) ? new[] { to + s[0].Substring(from.Length) }.Concat(s.Skip(1)).ToArray() : s).ToList());
+        }
+
+        /// <summary>Deletes the shared folders from their components and from the sandbox.</summary>
+        private void DeleteShares(string[] roots)
+        {
+            List<string[]> shares = Shares();
+            string unknown = roots.FirstOrDefault(root => !shares.Any(s => s[0] == root));
+            if (unknown != null)
+            {
+                throw new InvalidOperationException("No share " + unknown + " in the sandbox.");
+            }
+            foreach (string root in roots.Where(root => Directory.Exists(Full(root))))
+            {
+                Directory.Delete(Full(root), true);
+            }
+            Disconnect(roots);
         }
 
         private static Dictionary<string, object> LocalChange(string relative, string itemId, bool isFile, bool added, bool deleted)
