@@ -2,7 +2,8 @@
 // sandbox's components (resolved automatically, as merged or with the proposed versions),
 // undoing checked-in changes, unloading components, the replacements of workspace updates, the
 // paths that the sandbox's .jazzignore files ignore, the hunks of pending patches and the locks
-// on the files of the flow targets (held by the repository's PendingChangesService).
+// on the files of the flow targets (held by the repository's PendingChangesService), the properties
+// of the sandbox's paths with their shares, and the shares out of sync with their workspaces.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -229,6 +230,60 @@ namespace stubs.RepositoryServer
             return component.LocalChanges.Concat(component.Outgoing.Concat(component.Suspended).SelectMany(s => s.Changes));
         }
 
+        /// <summary>The top folders of the sandbox that hold the component's files: its shares.</summary>
+        private static IEnumerable<string> Roots(Component component)
+        {
+            return Files(component).Select(f => (string)f["path"]).Concat(component.Conflicts.Select(c => (string)c["pathHint"]))
+                .Select(p => p.Trim('/').Split('/')[0]).Distinct();
+        }
+
+        /// <summary>
+        /// The component's workspace changed in the repository beyond what the sandbox holds (as
+        /// the work of another sandbox does): its shares are out of sync.
+        /// </summary>
+        public void ChangeInRepository(string workspaceItemId, string componentItemId)
+        {
+            lock (workspaces) { Find(workspaceItemId, componentItemId).OutOfSync = true; }
+        }
+
+        /// <summary>
+        /// The shares of the loaded components chosen: a share a top folder of their files. The
+        /// repository's id is known once the daemon has logged in to it.
+        /// </summary>
+        private IEnumerable<JObject> Shares(Func<Component, bool> chosen)
+        {
+            return workspaces.SelectMany(w => w.Components.Where(c => c.Loaded && chosen(c)).SelectMany(c => Roots(c).Select(root => new JObject
+            {
+                { "sandboxPath", sandbox }, { "path", new JObject { { "segments", new JArray(root) } } },
+                { "repositoryId", server != null && SameUrl(w.RepositoryUrl, server.Url) ? server.RepositoryId : null }, { "repositoryURL", w.RepositoryUrl },
+                { "contextItemId", w.Id }, { "contextName", w.Name }, { "isWorkspaceContext", true }, { "componentItemId", c.Id }, { "componentName", c.Name }
+            })));
+        }
+
+        /// <summary>
+        /// The properties of the path (relative to the sandbox): its share, and the item and its
+        /// local change where the sandbox knows them. A path neither on disk nor known is not found.
+        /// </summary>
+        private JObject ResourceProperties(string path)
+        {
+            string relative = path.Trim('/');
+            string full = Path.Combine(sandbox, relative);
+            JObject share = Shares(c => true).FirstOrDefault(s => (string)s["path"]["segments"][0] == relative.Split('/')[0]);
+            JObject file = workspaces.SelectMany(w => w.Components).Where(c => c.Loaded).SelectMany(Files).FirstOrDefault(f => ((string)f["path"]).Trim('/') == relative);
+            if (file == null && !File.Exists(full) && !Directory.Exists(full))
+            {
+                throw new StandInException(HttpStatusCode.NotFound, "No resource " + path + " in the sandbox");
+            }
+            return new JObject
+            {
+                { "path", new JObject { { "sandboxPath", sandbox }, { "relativePath", new JObject { { "segments", new JArray(relative.Split('/')) } } } } },
+                { "fullPath", full }, { "shared", share != null }, { "share", share }, { "itemId", file == null ? null : file["targetVersionableItemId"] },
+                { "versionableItemType", file != null ? file["versionableItemType"] : File.Exists(full) ? "file" : "folder" },
+                { "ignored", relative.Length > 0 && IsIgnored(relative) }, { "local", File.Exists(full) || Directory.Exists(full) },
+                { "dirty", workspaces.SelectMany(w => w.Components).SelectMany(c => c.LocalChanges).Any(l => ((string)l["path"]).Trim('/') == relative) }
+            };
+        }
+
         /// <summary>
         /// Unloads the components of the workspace (all when none are named): the sandbox no
         /// longer tracks their changes, and their folders are deleted when asked.
@@ -241,8 +296,7 @@ namespace stubs.RepositoryServer
             {
                 if ((bool?)parms["deleteContent"] == true)
                 {
-                    foreach (string root in Files(component).Select(f => (string)f["path"]).Concat(component.Conflicts.Select(c => (string)c["pathHint"]))
-                        .Select(p => p.Trim('/').Split('/')[0]).Distinct())
+                    foreach (string root in Roots(component))
                     {
                         string folder = Path.Combine(sandbox, root);
                         if (Directory.Exists(folder)) Directory.Delete(folder, true);

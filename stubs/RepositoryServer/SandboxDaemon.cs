@@ -9,7 +9,8 @@
 // record what the sandbox took in, and merging a pending patch takes it out of the pending ones.
 // Checking in by path, resolving conflicts, undoing checked-in changes, unloading, replacing,
 // the ignored paths, the hunks of patches and the locks of the flow targets are in
-// SandboxDaemon.Updates.cs.
+// SandboxDaemon.Updates.cs, as are the properties of the sandbox's paths with the shares (the top
+// folders of each loaded component's files) they are in, and the shares that are out of sync.
 // The compares that the history view asks for are not shown (the request is kept); its other paths
 // (a workspace's change sets with their changes, where a file is in the sandbox, loading a file
 // state into the sandbox, deleting stored content) are answered from the SCM store of ScmService,
@@ -38,7 +39,7 @@ namespace stubs.RepositoryServer
             public readonly List<ChangeSet> Outgoing = new List<ChangeSet>(), Suspended = new List<ChangeSet>();
             public readonly HashSet<string> Complete = new HashSet<string>();
             public readonly List<JObject> Conflicts = new List<JObject>();
-            public bool Loaded = true;
+            public bool Loaded = true, OutOfSync;
         }
         private class Workspace { public string RepositoryUrl, Id, Name, TargetId; public bool LoggedIn = true; public readonly List<Component> Components = new List<Component>(); }
 
@@ -141,6 +142,8 @@ namespace stubs.RepositoryServer
                 case "GET syncView": return SyncView();
                 case "POST refresh": return null;
                 case "GET ignoredPaths": return IgnoredPaths();
+                case "GET resourceProperties": return new JArray((request.Query.GetValues("paths") ?? new string[0]).Select(ResourceProperties));
+                case "GET outOfSyncShares": return new JArray(Shares(c => c.OutOfSync));
                 case "GET changeSets": return GetChangeSets(request);
                 case "POST showItemCompare":
                 case "POST showLocalChangeCompare": return null;

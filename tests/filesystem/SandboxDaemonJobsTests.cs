@@ -5,6 +5,7 @@ using System.Linq;
 using com.ibm.team.filesystem.client;
 using com.ibm.team.filesystem.client.operations;
 using com.ibm.team.filesystem.client.rest.parameters;
+using com.ibm.team.filesystem.common.exceptions;
 using com.ibm.team.filesystem.rest.client.changeset;
 using com.ibm.team.filesystem.rest.client.sync;
 using com.ibm.team.filesystem.ui;
@@ -23,9 +24,9 @@ namespace Tests.filesystem.pendingchanges
     /// <summary>
     /// The source control jobs that go to the daemon of the sandbox (the stand-in of
     /// stubs/RepositoryServer/SandboxDaemon.cs) through their own operations and clients:
-    /// checking in by path, resolving conflicts, undoing checked-in changes, unloading,
-    /// replacing, discarding suspended change sets, the ignored paths, merging patches and the
-    /// locks of the flow targets. The daemon's workspace is on the stand-in server.
+    /// checking in by path and to a new change set, resolving conflicts, undoing checked-in
+    /// changes, unloading, replacing, discarding suspended change sets, the ignored paths, merging
+    /// patches and the locks of the flow targets. The daemon's workspace is on the stand-in server.
     /// </summary>
     [Collection("repository")]
     public class SandboxDaemonJobsTests : IDisposable
@@ -118,6 +119,24 @@ namespace Tests.filesystem.pendingchanges
             daemon.AddLocalChange("_ws", "_core", "_c", "/Core/c.cs");
             Assert.ThrowsAny<Exception>(() => FilesystemUtil.CheckInChangesToChangeset(server.Url, sandbox, new[] { Path.Combine(sandbox, "Core", "c.cs") }, "_gone", null, null));
             Assert.Equal("/Core/c.cs", Component().component.Unresolved.Single().LocalChanges.Single().Path);
+        }
+
+        [Fact]
+        public void CheckingInFilesToANewChangeSetMakesItInTheirComponentUnlessItsShareIsOutOfSync()
+        {
+            SyncCache.Instance.SetCurrentCopyFileArea(sandbox, new NullProgressMonitor());
+            daemon.LogIn(server, service, "dana");
+            File.WriteAllText(Path.Combine(sandbox, "Core", "same.cs"), "unchanged");
+            string[] files = { Path.Combine(sandbox, "Core", "a.cs"), Path.Combine(sandbox, "Core", "b.cs"), Path.Combine(sandbox, "Core", "same.cs") };
+
+            CheckInResultDTO result = FilesystemUtil.CheckInChangesToNewChangeset(sandbox, files, "Fix the parser", null);
+            Assert.Equal(new[] { "Fix the parser:/Core/a.cs,/Core/b.cs" }, daemon.Outgoing("_ws", "_core"));
+            Assert.Equal(Component().component.CurrentOutgoingChangeSetItemId, result.ChangeSetsCommitted.Single());
+
+            daemon.AddLocalChange("_ws", "_core", "_c", "/Core/c.cs");
+            daemon.ChangeInRepository("_ws", "_core");
+            Assert.Throws<WorkspaceOutofSyncException>(() => FilesystemUtil.CheckInChangesToNewChangeset(sandbox, new[] { Path.Combine(sandbox, "Core", "c.cs") }, null, null));
+            Assert.Single(daemon.Outgoing("_ws", "_core"));
         }
 
         [Fact]
