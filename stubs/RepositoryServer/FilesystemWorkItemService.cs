@@ -1,11 +1,14 @@
 // Part of the stand-in for the team repository server: the file system's work item service that
 // 038 calls through FilesystemWorkItemClient. It links work items to change sets and unlinks them,
 // delivers change sets with their work items (resolving those when asked) and submits change sets
-// for review, in memory; the work items are those of the WorkItemService given. A work item that
-// it does not know is unreachable: with the "cancel" instruction the request is cancelled.
+// for review, in memory; the work items are those of the WorkItemService given, resolved to the
+// resolved state of their type's workflow there. A work item that it does not know is
+// unreachable: a link to it is refused, and with the "cancel" instruction a deliver or submit is
+// cancelled.
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Net;
 using Newtonsoft.Json.Linq;
 
 namespace stubs.RepositoryServer
@@ -29,7 +32,15 @@ namespace stubs.RepositoryServer
         public FilesystemWorkItemService(RepositoryServer server, WorkItemService workItems)
         {
             this.workItems = workItems;
-            server.Handle("POST", PATH + "addWorkItem", r => Locked(() => { Links.Add(r["changeSetId"] + "|" + r["workItemItemId"]); return null; }));
+            server.Handle("POST", PATH + "addWorkItem", r => Locked(() =>
+            {
+                if (workItems.FindByItemId(r["workItemItemId"]) == null)
+                {
+                    throw new StandInException(HttpStatusCode.NotFound, "No such work item");
+                }
+                Links.Add(r["changeSetId"] + "|" + r["workItemItemId"]);
+                return null;
+            }));
             server.Handle("POST", PATH + "removeWorkItem", r => Locked(() => { Links.Remove(r["changeSetId"] + "|" + r["workItemItemId"]); return null; }));
             server.Handle("POST", PATH + "deliverAndResolve", r => Locked(() => DeliverAndResolve(r.Json)));
             server.Handle("POST", PATH + "submitForReview", r => Locked(() => SubmitForReview(r.Json)));
@@ -56,7 +67,7 @@ namespace stubs.RepositoryServer
             {
                 foreach (WorkItemService.WorkItem item in WorkItems(parms).Where(w => w != null))
                 {
-                    item.State = "3"; item.StateName = "Resolved"; item.StateGroup = "closed"; item.Version++;
+                    workItems.Resolve(item);
                 }
             }
             return result;

@@ -1,7 +1,7 @@
 // Part of the stand-in for the team repository server: the work item and query REST paths that
-// the work item client calls (a work item, a new work item, saving one, the result set of a stored
-// query or of conditions, the queries of a project area, deleting a query, work item summaries),
-// answered from the work items and queries a test stores here.
+// the work item client calls (a work item, a new work item, saving one with its links, the result
+// set of a stored query or of conditions, the queries of a project area, deleting a query, work
+// item summaries), answered from the work items, queries and workflows a test stores here.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -23,6 +23,8 @@ namespace stubs.RepositoryServer
             public string State = "1", StateName = "New", StateGroup = "open", Resolution, ResolutionName;
             public string Owner, Creator, Target;
             public int Version;
+            /// <summary>The links saved on the work item, each as the client's addLink command gave it.</summary>
+            public readonly List<JObject> Links = new List<JObject>();
 
             public string StateId
             {
@@ -45,6 +47,12 @@ namespace stubs.RepositoryServer
 
         /// <summary>The iteration the variable "currentIteration" stands for.</summary>
         public string CurrentIteration;
+
+        /// <summary>
+        /// The resolved state of each work item type's workflow (by type id): state id, name and
+        /// state group; the resolve action puts a work item of the type there.
+        /// </summary>
+        public readonly Dictionary<string, string[]> ResolvedStates = new Dictionary<string, string[]> { { "task", new[] { "3", "Resolved", "closed" } } };
 
         public WorkItemService(RepositoryServer server)
         {
@@ -168,6 +176,14 @@ namespace stubs.RepositoryServer
             if (w.Creator != null) attributes.Add(Entry("creator", Contributor(w.Creator)));
             if (w.Target != null) attributes.Add(Entry("target", Item(w.Target, w.Target)));
             if (w.Resolution != null) attributes.Add(Entry("internalResolution", Item(w.Resolution, w.ResolutionName)));
+            foreach (IGrouping<string, JObject> links in w.Links.GroupBy(l => (string)l["type"] + ":" + (string)l["end"]))
+            {
+                attributes.Add(Entry(links.Key, new JObject { { "items", new JArray(links.Select(l => new JObject
+                {
+                    { "label", l["name"] }, { "comment", (string)l["comment"] ?? (string)l["name"] },
+                    { "url", (string)l["uri"] ?? server.Url + "resource/itemOid/" + (string)l["itemId"] }
+                })) } }));
+            }
             return new JObject { { "id", w.Id }, { "itemId", w.ItemId }, { "stateId", w.StateId }, { "attributes", attributes } };
         }
 
@@ -204,6 +220,10 @@ namespace stubs.RepositoryServer
                 {
                     return Report(4, "The work item was changed by someone else", null);
                 }
+                if (r["action"] == "resolve" && !ResolvedStates.ContainsKey(item.Type))
+                {
+                    return Report(4, "The workflow of " + item.TypeName + " has no resolved state", null);
+                }
                 JArray names = r.Json["attributes"] as JArray ?? new JArray();
                 JArray values = r.Json["values"] as JArray ?? new JArray();
                 for (int i = 0; i < names.Count && i < values.Count; i++)
@@ -220,8 +240,18 @@ namespace stubs.RepositoryServer
                 }
                 switch (r["action"])
                 {
-                    case "resolve": item.State = "3"; item.StateName = "Resolved"; item.StateGroup = "closed"; break;
+                    case "resolve": ToResolvedState(item); break;
                     case "start": item.State = "2"; item.StateName = "In Progress"; item.StateGroup = "inProgress"; break;
+                }
+                foreach (JToken text in r.Json["links"] as JArray ?? new JArray())
+                {
+                    JObject link = JObject.Parse((string)text);
+                    item.Links.RemoveAll(l => (string)l["type"] == (string)link["type"] && (string)l["end"] == (string)link["end"]
+                        && (string)l["itemId"] == (string)link["itemId"] && (string)l["uri"] == (string)link["uri"]);
+                    if ((string)link["cmd"] != "removeLink")
+                    {
+                        item.Links.Add(link);
+                    }
                 }
                 item.Version++;
                 return Report(0, "", ToDTO(item));
@@ -430,6 +460,29 @@ namespace stubs.RepositoryServer
                         })) }
                 };
             }
+        }
+
+        /// <summary>
+        /// Puts the work item in the resolved state of its type's workflow; a type whose workflow
+        /// has none cannot be resolved.
+        /// </summary>
+        public void Resolve(WorkItem item)
+        {
+            lock (sync)
+            {
+                ToResolvedState(item);
+                item.Version++;
+            }
+        }
+
+        private void ToResolvedState(WorkItem item)
+        {
+            string[] state;
+            if (!ResolvedStates.TryGetValue(item.Type, out state))
+            {
+                throw new StandInException(HttpStatusCode.Conflict, "The workflow of " + item.TypeName + " has no resolved state");
+            }
+            item.State = state[0]; item.StateName = state[1]; item.StateGroup = state[2];
         }
 
         /// <summary>The work item with the item id, or null.</summary>

@@ -136,6 +136,8 @@ namespace Tests.scmworkitem.deliver
             server.AddUser("dev", "pw", "Developer");
             WorkItemService workItems = new WorkItemService(server);
             new FilesystemWorkItemService(server, workItems);
+            workItems.AddWorkItem(new WorkItemService.WorkItem { Id = 1, ItemId = "_wi1", ProjectAreaId = "_pa1", Summary = "One" });
+            workItems.AddWorkItem(new WorkItemService.WorkItem { Id = 2, ItemId = "_wi2", ProjectAreaId = "_pa1", Summary = "Two" });
             repo = client.CreateNewRepositoryConnection(new TeamRepositoryConnectionInfo { RepositoryURI = server.Url, UserName = "dev", Password = "pw" });
             repo.Login(null);
         }
