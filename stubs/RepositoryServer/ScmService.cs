@@ -25,7 +25,7 @@ namespace stubs.RepositoryServer
         public const string SYMBOLIC_LINK = "com.ibm.team.filesystem.SymbolicLink";
 
         private class Workspace { public string Name, OwnerId, OwnerType; public bool Stream; public readonly List<string> Components = new List<string>(); }
-        private class Component { public string Name, OwnerId, OwnerType; }
+        private class Component { public string Name, OwnerId, OwnerType, Visibility, ProjectAreaId; }
         private class Entry { public string Path, ItemId, StateId, Type, Name; }
 
         private readonly RepositoryServer server;

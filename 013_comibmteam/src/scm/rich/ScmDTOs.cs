@@ -7,10 +7,10 @@ namespace com.ibm.team.scm.rich.rest.dto
 {
     /// <summary>
     /// A reference to an item by its id and the name of its item type ("ProjectArea",
-    /// "TeamArea", "Contributor").
+    /// "TeamArea", "Contributor", or a versionable's, as the lock search reads its files).
     /// </summary>
     [DataContract(Namespace = "com.ibm.team.scm.rich.rest.dto")]
-    public class ScmHandle : Value
+    public class ScmHandle : Value, com.ibm.team.scm.IVersionableHandle
     {
         [DataMember(Name = "itemId", Order = 1)]
         public String ItemId { get; set; }
