@@ -63,7 +63,7 @@ namespace stubs.RepositoryServer
             {
                 return;
             }
-            server.Handle("POST", path + "createBaselines", r => scm.CreateBaselines(r, (string)server.Contributor(r.UserId)["name"]));
+            server.Handle("POST", path + "createBaselines", r => scm.CreateBaselines(r, (string)server.Contributor(r.UserId)["itemId"]));
             server.Handle("POST", path + "promoteSnapshot", r =>
             {
                 lock (snapshots)
@@ -145,15 +145,12 @@ namespace stubs.RepositoryServer
     /// </summary>
     public partial class ScmService
     {
-        private class Baseline { public string Name, Comment, Workspace, Component, Creator; public int Number; public long Date; }
-
-        private readonly Dictionary<string, Baseline> baselines = new Dictionary<string, Baseline>();
-
         /// <summary>
-        /// A baseline of each requested component of its workspace (numbered within the component),
-        /// by the user; nothing is made when a workspace or component is unknown.
+        /// A baseline of each requested component of its workspace (numbered within the component,
+        /// in the baselines of ScmHistoryService.cs), by the user; nothing is made when a workspace
+        /// or component is unknown.
         /// </summary>
-        internal object CreateBaselines(StandInRequest r, string creatorName)
+        internal object CreateBaselines(StandInRequest r, string creatorId)
         {
             return Locked(() =>
             {
@@ -167,19 +164,8 @@ namespace stubs.RepositoryServer
                 }
                 return new JObject { { "baselines", new JArray(requests.Select(request =>
                 {
-                    string component = (string)request["componentItemId"];
-                    Baseline baseline = new Baseline
-                    {
-                        Name = (string)request["name"], Comment = (string)request["comment"], Workspace = (string)request["workspace"]["workspaceItemId"],
-                        Component = component, Creator = creatorName, Number = baselines.Values.Count(b => b.Component == component) + 1,
-                        Date = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds()
-                    };
-                    string id = Add(baselines, baseline);
-                    return new JObject
-                    {
-                        { "itemId", id }, { "id", baseline.Number }, { "name", baseline.Name }, { "componentItemId", component },
-                        { "creationDate", baseline.Date }, { "creatorContributorName", creatorName }, { "repositoryURL", server.Url }
-                    };
+                    string id = AddBaseline((string)request["workspace"]["workspaceItemId"], (string)request["componentItemId"], (string)request["name"], creatorId, DateTime.UtcNow);
+                    return ToJson(baselines.Single(b => b.ItemId == id));
                 })) } };
             });
         }

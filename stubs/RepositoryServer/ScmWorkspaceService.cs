@@ -140,7 +140,10 @@ namespace stubs.RepositoryServer
             Find(components, component);
             if ((string)seed["itemTypeId"] == "baseline")
             {
-                Find(baselines, (string)seed["itemId"]);
+                if (!baselines.Any(b => b.ItemId == (string)seed["itemId"]))
+                {
+                    throw new StandInException(HttpStatusCode.NotFound, "no baseline " + seed["itemId"]);
+                }
             }
             Workspace workspace = workspaces[id];
             if (workspace.Components.Contains(component))
