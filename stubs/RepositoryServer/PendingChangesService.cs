@@ -2,7 +2,8 @@
 // changes view and its searches (the snapshots of a workspace or stream: made, listed, deleted;
 // the links of change sets to change requests: added, removed; the locks on files of streams:
 // taken, released), answered from what the client stores here.
-// Given the SCM store (ScmService), also the baselines of components of workspaces (made),
+// Given the SCM store (ScmService), also the baselines of components of workspaces (made, and
+// made for each component of a workspace that a snapshot is taken of),
 // promoting a snapshot to a workspace or stream, and the searches of change sets (from the
 // history store), of locks (with the paths of the locked files and the component names) and of
 // workspaces and streams by name; the ScmService part below reads that store. An unknown id
@@ -88,7 +89,8 @@ namespace stubs.RepositoryServer
         }
 
         /// <summary>
-        /// A snapshot of the workspace made by the user of the request, now.
+        /// A snapshot of the workspace made by the user of the request, now; given the SCM store, with a
+        /// new baseline of each of the workspace's components.
         /// </summary>
         private object CreateSnapshot(StandInRequest request)
         {
@@ -102,6 +104,11 @@ namespace stubs.RepositoryServer
                 { "itemId", "_" + Guid.NewGuid().ToString("N") }, { "name", request["name"] }, { "comment", request["description"] },
                 { "creationDate", DateTimeOffset.UtcNow.ToUnixTimeMilliseconds() }, { "creatorContributorItemId", server.Contributor(request.UserId)["itemId"] }
             };
+            if (scm != null)
+            {
+                snapshot["baselineItemIds"] = new JArray(scm.SnapshotBaselines((string)workspace["workspaceItemId"], request["name"], (string)snapshot["creatorContributorItemId"],
+                    (request.Json["excludedComponentItemIds"] as JArray ?? new JArray()).Select(c => (string)c)));
+            }
             lock (snapshots) { snapshots.Add(new JObject { { "workspace", workspace["workspaceItemId"] }, { "snapshot", snapshot } }); }
             return new JObject { { "baselineSet", snapshot } };
         }
@@ -168,6 +175,16 @@ namespace stubs.RepositoryServer
                     return ToJson(baselines.Single(b => b.ItemId == id));
                 })) } };
             });
+        }
+
+        /// <summary>
+        /// A new baseline of each component of the workspace but the excluded, for a snapshot of
+        /// it; their ids.
+        /// </summary>
+        internal string[] SnapshotBaselines(string workspaceItemId, string name, string creatorId, IEnumerable<string> excluded)
+        {
+            return Locked(() => Find(workspaces, workspaceItemId).Components.Except(excluded).ToList()
+                .Select(component => AddBaseline(workspaceItemId, component, name, creatorId, DateTime.UtcNow)).ToArray());
         }
 
         internal JObject WorkspaceJson(string workspaceItemId)

@@ -473,9 +473,11 @@ namespace stubs.RepositoryServer
                         { "beforeStateId", first > 0 ? h.Value[first - 1].StateId : null }, { "afterStateId", h.Value.Last(s => s.ChangeSet == id).StateId },
                     };
                 }));
+                string componentId = history.Where(h => h.Key.StartsWith(workspaceId + "|") && h.Value.Any(s => s.ChangeSet == id)).Select(h => h.Key.Split('|')[1]).FirstOrDefault();
                 return new JObject
                 {
                     { "changeSetItemId", id }, { "changeSetComment", changeSet.Comment }, { "authorContributorItemId", changeSet.Author },
+                    { "componentItemId", componentId }, { "componentName", componentId == null ? null : components[componentId].Name },
                     { "changes", new JArray(new JObject { { "path", "/" }, { "changes", changes } }) },
                     { "workItems", changeSet.Reasons.Length == 0 ? null : new JArray(changeSet.Reasons.Select(reason => new JObject { { "label", reason[0] } })) },
                 };

@@ -74,7 +74,8 @@ namespace stubs.RepositoryServer
         }
 
         /// <summary>
-        /// The baselines of the component (componentItemId): with workspaceItemId, the baseline
+        /// The baselines with the ids (baselineItemIds; each must be known, and of the component when
+        /// one is named); else those of the component (componentItemId): with workspaceItemId, the baseline
         /// history of the component in that workspace (at most max of them, the latest), else all
         /// the baselines of the repository; an unknown component or workspace is not found.
         /// </summary>
@@ -83,6 +84,12 @@ namespace stubs.RepositoryServer
             return Locked(() =>
             {
                 string componentId = r["componentItemId"];
+                string[] ids = Values(r, "baselineItemIds");
+                if (ids.Length > 0)
+                {
+                    return new JObject { { "baselinesInRepository", new JArray(ids.Select(id => baselines.FirstOrDefault(b => b.ItemId == id && (componentId == null || b.Component == componentId)))
+                        .Select(b => b == null ? Fail("no baseline among " + String.Join(", ", ids)) : ToJson(b))) } };
+                }
                 Find(components, componentId);
                 if (String.IsNullOrEmpty(r["workspaceItemId"]))
                 {
@@ -101,6 +108,11 @@ namespace stubs.RepositoryServer
                 return new JObject { { "baselineHistoryEntriesInWorkspace", new JArray(taken.Skip(Math.Max(0, taken.Count - max))
                     .Select(b => new JObject { { "baseline", ToJson(b) } })) } };
             });
+        }
+
+        private static JObject Fail(string message)
+        {
+            throw new StandInException(HttpStatusCode.NotFound, message);
         }
 
         /// <summary>

@@ -111,25 +111,25 @@ namespace com.ibm.team.filesystem.changeset.data
         private static RawChangeSetDataProvider LoadCompare(ChangeSetConfigInput input, IProgressMonitor monitor)
         {
             ITeamRepository repository = TeamPlatform.GetTeamRepositoryClient().GetTeamRepository(input.RepositoryURL);
-            Dictionary<string, string> a = ChangeSetsOf(repository, input.ContextA, input.ComponentContainerItemIdA, monitor);
-            Dictionary<string, string> b = ChangeSetsOf(repository, input.ContextB, input.ComponentContainerItemIdB, monitor);
-            string[] onlyInA = a.Keys.Where(id => !b.ContainsKey(id)).ToArray();
-            string[] onlyInB = b.Keys.Where(id => !a.ContainsKey(id)).ToArray();
+            HashSet<string> a = ChangeSetsOf(repository, input.ContextA, input.ComponentContainerItemIdA, monitor);
+            HashSet<string> b = ChangeSetsOf(repository, input.ContextB, input.ComponentContainerItemIdB, monitor);
+            string[] onlyInA = a.Where(id => !b.Contains(id)).ToArray();
+            string[] onlyInB = b.Where(id => !a.Contains(id)).ToArray();
             List<ChangeSetSyncDTO> changeSets = new List<ChangeSetSyncDTO>();
-            changeSets.AddRange(ResolveChangeSets(input.RepositoryURL, onlyInA, a, ContainerOf(input.ContextA, input.ComponentContainerItemIdA), monitor));
-            changeSets.AddRange(ResolveChangeSets(input.RepositoryURL, onlyInB, b, ContainerOf(input.ContextB, input.ComponentContainerItemIdB), monitor));
+            changeSets.AddRange(ResolveChangeSets(input.RepositoryURL, onlyInA, ContainerOf(input.ContextA, input.ComponentContainerItemIdA), monitor));
+            changeSets.AddRange(ResolveChangeSets(input.RepositoryURL, onlyInB, ContainerOf(input.ContextB, input.ComponentContainerItemIdB), monitor));
             return new RawChangeSetDataProvider(input, changeSets.ToArray()) { OnlyInA = onlyInA, OnlyInB = onlyInB };
         }
 
         /// <summary>
-        /// The change sets that the context holds, by id, each with its component: for a workspace
+        /// The ids of the change sets that the context holds: for a workspace
         /// or stream, the change set histories of its components; for a snapshot, those of the
         /// components of its baselines in the workspace that owns it, up to each baseline's
         /// creation.
         /// </summary>
-        private static Dictionary<string, string> ChangeSetsOf(ITeamRepository repository, ParmsContext context, string containerItemId, IProgressMonitor monitor)
+        private static HashSet<string> ChangeSetsOf(ITeamRepository repository, ParmsContext context, string containerItemId, IProgressMonitor monitor)
         {
-            Dictionary<string, string> changeSets = new Dictionary<string, string>();
+            HashSet<string> changeSets = new HashSet<string>();
             if ("baselineset".Equals(context.type))
             {
                 BaselineSet snapshot = ScmClient.DefaultInstance.GetBaselines(repository, containerItemId, monitor).FirstOrDefault(s => s.ItemId == context.itemId);
@@ -153,12 +153,9 @@ namespace com.ibm.team.filesystem.changeset.data
             return changeSets;
         }
 
-        private static void Add(Dictionary<string, string> changeSets, HistoryDTO history, Func<ChangeSetDTO, bool> held)
+        private static void Add(HashSet<string> changeSets, HistoryDTO history, Func<ChangeSetDTO, bool> held)
         {
-            foreach (ChangeSetDTO changeSet in (history.ChangeSets ?? new ChangeSetDTO[0]).Where(held))
-            {
-                changeSets[changeSet.ItemId] = history.Component.ItemId;
-            }
+            changeSets.UnionWith((history.ChangeSets ?? new ChangeSetDTO[0]).Where(held).Select(changeSet => changeSet.ItemId));
         }
 
         private static string ContainerOf(ParmsContext context, string containerItemId)
@@ -167,11 +164,9 @@ namespace com.ibm.team.filesystem.changeset.data
         }
 
         /// <summary>
-        /// The change sets with their changes, resolved in the workspace; each keeps the component
-        /// its context holds it in.
+        /// The change sets with their changes, resolved in the workspace.
         /// </summary>
-        private static IEnumerable<ChangeSetSyncDTO> ResolveChangeSets(string repositoryUrl, string[] ids, Dictionary<string, string> components,
-            string workspaceItemId, IProgressMonitor monitor)
+        private static IEnumerable<ChangeSetSyncDTO> ResolveChangeSets(string repositoryUrl, string[] ids, string workspaceItemId, IProgressMonitor monitor)
         {
             if (ids.Length == 0)
             {
@@ -188,12 +183,7 @@ namespace com.ibm.team.filesystem.changeset.data
                     includeFoldersInChangeLists = true
                 }
             };
-            ChangeSetSyncDTO[] changeSets = FilesystemClient.DefaultInstance.GetChangeSetDTOs(parms, monitor) ?? new ChangeSetSyncDTO[0];
-            foreach (ChangeSetSyncDTO changeSet in changeSets.Where(cs => cs.ComponentItemId == null))
-            {
-                changeSet.ComponentItemId = components[changeSet.ChangeSetItemId];
-            }
-            return changeSets;
+            return FilesystemClient.DefaultInstance.GetChangeSetDTOs(parms, monitor) ?? new ChangeSetSyncDTO[0];
         }
 
         /// <summary>
