@@ -152,16 +152,17 @@ namespace com.ibm.team.scm.ui.filebrowser{
                         {
                             return _fileItemWrapper;
                         }
-                        // Made at the state of the file this node shows.
+                        // Sent as a FileItem. A versionable of some other type becomes null
+                        // through the "as" cast instead of throwing.
                         _fileItemWrapper = new FileItemWrapper(GetComponentWrapper(), ItemId,
-                                 Name, StateId, null);
-                        _fileItemWrapper.ViewHint = (WrapperViewContext)WrapperViewContext.REPOSITORY_FILE_BROWSER;
+                                 Name, _versionableItem as com.ibm.team.filesystem.FileItem, null);
+                        _fileItemWrapper.ViewHint = (WrapperViewContext)WrapperViewContext.Wide;
                         return _fileItemWrapper;
                     case RepositoryItemType.SYM_LINK:
                         return _symlinkWrapper = new SymbolicLinkItemWrapper(GetComponentWrapper(), ItemId,
                                 Name, _versionableItem as com.ibm.team.filesystem.SymbolicLink, null)
                         {
-                            ViewHint = (WrapperViewContext)WrapperViewContext.REPOSITORY_FILE_BROWSER
+                            ViewHint = (WrapperViewContext)WrapperViewContext.Wide
                         };
                     default:
                         return null;
@@ -183,7 +184,7 @@ namespace com.ibm.team.scm.ui.filebrowser{
         private FolderWrapper GetFolderWrapper()
         {
             FolderWrapper folderWrapper = new FolderWrapper(GetComponentWrapper(), ItemId, _versionableItem as Folder, null);
-            folderWrapper.ViewHint = (WrapperViewContext)WrapperViewContext.REPOSITORY_FILE_BROWSER;
+            folderWrapper.ViewHint = (WrapperViewContext)WrapperViewContext.Wide;
             return folderWrapper;
         }
 
@@ -330,7 +331,7 @@ namespace com.ibm.team.scm.ui.filebrowser{
         {
             List<TreeItemViewModel> viewModelChildren = new List<TreeItemViewModel>();
             bool isContentLoaded = false;
-            if (input.ContextHint != null && input.ContextHint == (WrapperViewContext)WrapperViewContext.EDITOR)
+            if (input.ContextHint != null && input.ContextHint == (WrapperViewContext)WrapperViewContext.Document)
             {
                 isContentLoaded = true;
             }

@@ -734,7 +734,7 @@ namespace com.ibm.team.filesystem.ui
                     if (FilesystemClient.IsFile(localChangeDTO))
                     {
                         wrapper = new FileItemWrapper(componentWrapper, 
-                            localChangeDTO.TargetVersionableItemId, localChangeDTO.Name, null, localChangeDTO);                       
+                            localChangeDTO.TargetVersionableItemId, localChangeDTO.Name, (String)null, localChangeDTO);                       
                     }
                     else
                     {
@@ -748,7 +748,7 @@ namespace com.ibm.team.filesystem.ui
 		     if (FilesystemClient.IsFile(conflictDTO))
                      {
                          wrapper = new FileItemWrapper(componentWrapper,
-                            conflictDTO.VersionableItemId, conflictDTO.Name, null, conflictDTO);
+                            conflictDTO.VersionableItemId, conflictDTO.Name, (String)null, conflictDTO);
                      }
                      else
                      {
@@ -762,7 +762,7 @@ namespace com.ibm.team.filesystem.ui
 		     if(FilesystemClient.IsFile(changeDTO))
                      {
                              wrapper = new FileItemWrapper(componentWrapper, changeDTO.VersionableItemId, 
-                                changeDTO.VersionableName, null, changeDTO);
+                                changeDTO.VersionableName, (String)null, changeDTO);
                      }
                      else
                      {                

@@ -89,7 +89,7 @@ namespace Tests.filesystem.pendingchanges
         {
             WorkspaceWrapper workspace = new WorkspaceWrapper(server.Url, "_ws", "Dana's workspace", null, null, false);
             ComponentWrapper core = new ComponentWrapper(workspace, "_core", "Core", new ComponentSyncDTO { ComponentItemId = "_core", TargetWorkspaceItemId = "_stream" });
-            List<FileItemWrapper> files = new List<FileItemWrapper> { new FileItemWrapper(core, "_a", "a.cs", null, null), new FileItemWrapper(core, "_b", "b.cs", null, null) };
+            List<FileItemWrapper> files = new List<FileItemWrapper> { new FileItemWrapper(core, "_a", "a.cs", (string)null, null), new FileItemWrapper(core, "_b", "b.cs", (string)null, null) };
 
             Assert.True(new LockResourcesOperation(files).Run(null));
             Assert.Equal(new[] { "_stream|_core|_a", "_stream|_core|_b" }, service.Locks.Keys.OrderBy(k => k).ToArray());

@@ -138,6 +138,7 @@ namespace com.ibm.team.scm.ui.extender
 
                 Debug.Assert(!String.IsNullOrEmpty(strFullPath));
                 extender = CreateExtender(strFullPath);
+                extender.Init(ExtenderCATID, ExtendeeObject, ExtenderSite, Cookie, this);
 
                 // Registration is keyed by full path. A later extender for the same path replaces
                 // the earlier one, so only the newest receives MarkDirty.
@@ -149,14 +150,18 @@ namespace com.ibm.team.scm.ui.extender
 
         public BasicResourceExtender GetExtender(string strFullPath)
         {
-            // An existing tracked extender is reused. Otherwise a fresh one is built for the
-            // path, and it is not tracked, so it never gets sync notifications.
+            // An existing tracked extender is reused. Otherwise a fresh one is built and
+            // initialised by path only, and it is not tracked, so it never gets sync
+            // notifications.
             if (trackedExtenders.Contains(strFullPath))
             {
                 return trackedExtenders[strFullPath] as BasicResourceExtender;
             }
 
-            return CreateExtender(strFullPath);
+            BasicResourceExtender e = CreateExtender(strFullPath);
+            e.Init(strFullPath);
+
+            return e;
         }
 
         /// <summary>
@@ -314,7 +319,7 @@ namespace com.ibm.team.scm.ui.extender
             }
             
             //Update Solution Explorer's Properties.
-            if (e.resourcePaths != null)
+            if (e.pscp2Projects != null || e.resourcePaths != null)
             {
                 //If Sync actually finds out different SCC resource, refresh explorer properties.
                 IVsUIShell shell = Package.GetGlobalService(typeof(SVsUIShell)) as IVsUIShell;

@@ -45,7 +45,7 @@ namespace com.ibm.team.scm.ui.menucontributions
             String workspaceUUID = (selection.SelectedElements[0] as FileItemWrapper).WorkspaceId;
             foreach (FileItemWrapper selectedPathWrapper in selection.SelectedElements)
             {
-                if (selectedPathWrapper.ViewHint != WrapperViewContext.PENDING_CHANGES)
+                if (selectedPathWrapper.ViewHint != WrapperViewContext.Local)
                 {
                     // Any non-local or non-change row drops the whole menu item rather than just
                     // that row.

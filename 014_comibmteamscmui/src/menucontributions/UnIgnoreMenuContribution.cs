@@ -44,7 +44,7 @@ namespace com.ibm.team.scm.ui.menucontributions
             {
                 // Only workspace-view resources that are local changes or unresolved can be
                 // un-ignored.
-                if (!(wrapper.ViewHint == WrapperViewContext.PENDING_CHANGES && (wrapper.ContextHint == WrapperContext.CHANGE_LOCAL || wrapper.ContextHint == WrapperContext.Unresolved)))
+                if (!(wrapper.ViewHint == WrapperViewContext.WORKSPACE && (wrapper.ContextHint == WrapperContext.LOCAL_CHANGE || wrapper.ContextHint == WrapperContext.UNRESOLVED)))
                 {
                     return;
                 }

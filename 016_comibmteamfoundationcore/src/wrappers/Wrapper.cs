@@ -149,22 +149,36 @@ namespace com.ibm.team.foundation.core.wrappers
         /// UNDEFINED is last here, unlike WrapperViewContext where it is the default value 0.
         /// </summary>
         UNDEFINED,
-        // The contexts the pending changes and search views give their wrappers.
+        // The contexts the pending changes and search views give their wrappers: ChangeSet is the
+        // one a change set is made with, WorkItem that of the change set of a work item node.
         ChangeSet,
-        Conflict,
-        Incoming,
-        Outgoing,
-        Suspended,
-        Unresolved,
         WorkItem,
-        IncomingChangeSet,
-        OutgoingChangeSet,
-        SuspendedChangeSet,
-        INCOMING,
         BASELINE_CHANGESET,
         COLLAPSED,
         FFWD,
-        STATE3
+        STATE3,
+        /// <summary>
+        /// An unresolved change that a merge may have touched (its last merge state).
+        /// </summary>
+        UNRESOLVED,
+        // The same contexts under the names other parts give them: the pending changes view
+        // (027), whose local changes are its unresolved items, and the SCM UI's handlers (014).
+        Unresolved = CHANGE_LOCAL,
+        LOCAL_CHANGE = CHANGE_LOCAL,
+        LocalChanges = CHANGE_LOCAL,
+        Conflict = CHANGE_CONFLICT,
+        CONFLICT = CHANGE_CONFLICT,
+        Conflicts = CHANGE_CONFLICT,
+        Outgoing = CHANGE_OUTGOING,
+        OUTGOING = CHANGE_OUTGOING,
+        Changes = CHANGE_OUTGOING,
+        Incoming = CHANGE_INCOMING,
+        INCOMING = CHANGE_INCOMING,
+        Staging = CHANGE_INCOMING,
+        Suspended = CHANGE_SUSPENDED,
+        IncomingChangeSet = CHANGESET_INCOMING,
+        OutgoingChangeSet = CHANGESET_OUTGOING,
+        SuspendedChangeSet = CHANGESET_SUSPENDED
     };
     
 
@@ -190,7 +204,6 @@ namespace com.ibm.team.foundation.core.wrappers
         REPOSITORY_FILE_BROWSER,
         TEAM_ADVISOR,
         // The views of the pending changes and search parts.
-        AdvancedCheckout,
         OUTGOING_CHANGES,
         COMPONENT_TREE,
         SEARCH_RESULT_CONTEXT,
@@ -215,7 +228,17 @@ namespace com.ibm.team.foundation.core.wrappers
         ICON,
         // The work item navigator: removing work items from a change set there asks once for
         // confirmation instead of showing the selection dialog (038).
-        Navigator
+        Navigator,
+        // The same views under the names other parts give them: the pending changes view (027;
+        // 014's ignore menus), the repository file browser and its editor (011; 014's load as),
+        // and the team artifacts view (014's workspace menu).
+        AdvancedCheckout = PENDING_CHANGES,
+        Local = PENDING_CHANGES,
+        WORKSPACE = PENDING_CHANGES,
+        Wide = REPOSITORY_FILE_BROWSER,
+        ATTACHMENT = REPOSITORY_FILE_BROWSER,
+        Document = EDITOR,
+        EXPLORER_TREE_VIEW = TEAM_ARTIFACT
     }
  
 }

@@ -56,6 +56,8 @@ namespace com.ibm.team.filesystem.client
             public bool updateLocks;
             /// <summary>The folders (full paths) holding resources whose ignored state changed.</summary>
             public List<String> ignoredResources;
+            /// <summary>The IDE's projects whose state changed as a whole (null when only the resources did).</summary>
+            public List<Object> pscp2Projects;
         }
 
         /// <summary>

@@ -31,6 +31,7 @@ namespace com.ibm.team.scm.ui.jazzproperties
         private string extenderCATID = null;
         private object extendeeObject = null;
         private int siteCookie = 0;
+        private EnvDTE.IExtenderSite extenderSite = null;
 
         /// <summary>
         /// Every browsable property reads through this cache, so it is null for extenders built
@@ -87,6 +88,40 @@ namespace com.ibm.team.scm.ui.jazzproperties
             this.siteCookie = ExtenderCookie;
             this.extenderProvider = extenderProvider;
             RTC.NET.diagnostic.RTCTrace.Msg(System.Diagnostics.TraceLevel.Verbose, "Leaving " + CMETHNAME);
+        }
+
+        /// <summary>
+        /// Stores the site of the IDE's properties window that asked an extender provider for this
+        /// extender; the site is told when the extender goes.
+        /// </summary>
+        public void Init(string extenderCATID, object extendeeObject, EnvDTE.IExtenderSite ExtenderSite, int ExtenderCookie, EnvDTE.IExtenderProvider extenderProvider)
+        {
+            this.extenderCATID = extenderCATID;
+            this.extendeeObject = extendeeObject;
+            this.extenderSite = ExtenderSite;
+            this.siteCookie = ExtenderCookie;
+        }
+
+        /// <summary>
+        /// An extender made for a path alone, outside the properties window: the path is what it
+        /// extends, and no site is told when it goes.
+        /// </summary>
+        public void Init(string strFullPath)
+        {
+            this.extendeeObject = strFullPath;
+        }
+
+        ~BasicResourceExtender()
+        {
+            // A zero cookie means no properties window site made this extender.
+            try
+            {
+                if (extenderSite != null && siteCookie != 0)
+                {
+                    extenderSite.NotifyDelete(siteCookie);
+                }
+            }
+            catch { }
         }
 
         /// <summary>

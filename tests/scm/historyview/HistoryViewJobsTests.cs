@@ -62,7 +62,7 @@ namespace Tests.scm.historyview
             fileId = scm.AddItem(workspace, core, "/src/a.txt", ScmService.FILE, "a");
             importSet = scm.AddChangeSet(dana, "import", new DateTime(2020, 1, 6, 9, 0, 0), new[] { "42: Crash on save", "resource/itemName/WorkItem/42" });
             fixSet = scm.AddChangeSet(dana, "fix", new DateTime(2020, 2, 3, 9, 0, 0));
-            file = new FileItemWrapper(new ComponentWrapper(server.Url, core, "Core", workspace, null), fileId, "a.txt", null, null);
+            file = new FileItemWrapper(new ComponentWrapper(server.Url, core, "Core", workspace, null), fileId, "a.txt", (string)null, null);
         }
 
         public void Dispose()

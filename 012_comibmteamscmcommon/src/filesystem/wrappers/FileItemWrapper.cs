@@ -14,6 +14,7 @@ namespace com.ibm.team.filesystem.common.wrappers
         private readonly String fileItemId;
         private readonly String name;
         private readonly String fileItemStateId;
+        private readonly FileItem fileItem;
         private readonly Value describingDTO;
 
         /// <summary>
@@ -30,6 +31,16 @@ namespace com.ibm.team.filesystem.common.wrappers
             this.name = name;
             this.fileItemStateId = fileItemStateId;
             this.describingDTO = describingDTO;
+        }
+
+        /// <summary>
+        /// The file at the state of the file item (the repository file browser's node); the item
+        /// and the DTO are optional.
+        /// </summary>
+        public FileItemWrapper(ComponentWrapper componentWrapper, String fileItemId, String name, FileItem fileItem, Value describingDTO)
+            : this(componentWrapper, fileItemId, name, fileItem != null ? fileItem.StateId : null, describingDTO)
+        {
+            this.fileItem = fileItem;
         }
 
         public override String RepositoryURL
@@ -65,6 +76,11 @@ namespace com.ibm.team.filesystem.common.wrappers
         public String FileItemStateId
         {
             get { return fileItemStateId; }
+        }
+
+        public FileItem FileItem
+        {
+            get { return fileItem; }
         }
 
         public Value DescribingDTO

@@ -66,8 +66,9 @@ namespace com.ibm.team.scm.ui.filemenu.handlers
 		}
 
 	    /// <summary>
-	    /// Builds the fetch arguments from the wrapper. The state is the wrapper's stored state, or
-	    /// else a state chosen by the sync context.
+	    /// Builds the fetch arguments from the wrapper. The state is taken in a fixed order of
+	    /// preference: the file item's own state, then the wrapper's stored state, then a state
+	    /// chosen by the sync context.
 	    /// </summary>
 	    private Arguments GetRemoteFileArgument()
 	    {
@@ -77,7 +78,11 @@ namespace com.ibm.team.scm.ui.filemenu.handlers
             arg.componentID = fileItemWrapper.ComponentWrapper.ComponentId;
             arg.fileItemID = fileItemWrapper.FileItemId;
             arg.fileName = fileItemWrapper.Name;
-            if (fileItemWrapper.FileItemStateId != null)
+            if (fileItemWrapper.FileItem != null && fileItemWrapper.FileItem.StateId != null)
+            {
+                arg.stateID = fileItemWrapper.FileItem.StateId;
+            }
+            else if (fileItemWrapper.FileItemStateId != null)
             {
                 arg.stateID = fileItemWrapper.FileItemStateId;
             }
@@ -88,18 +93,18 @@ namespace com.ibm.team.scm.ui.filemenu.handlers
                 switch (fileItemWrapper.ContextHint)
                 {
                     // For a local change, the target state is opened.
-                    case WrapperContext.CHANGE_LOCAL:
+                    case WrapperContext.LOCAL_CHANGE:
                         LocalChangeSyncDTO local = fileItemWrapper.DescribingDTO as LocalChangeSyncDTO;
                         arg.stateID = local.TargetVersionableStateId;
                         break;
                     // For a conflict, the version proposed by the contributor is opened.
-                    case WrapperContext.CHANGE_CONFLICT:
+                    case WrapperContext.CONFLICT:
                         ConflictSyncDTO conflict = fileItemWrapper.DescribingDTO as ConflictSyncDTO;
                         arg.stateID = conflict.ProposedContributorVersionableStateId;
                         break;
                     // For an unresolved change, the last merge state is preferred, and the before
                     // state is used when no merge has happened yet.
-                    case WrapperContext.Unresolved:
+                    case WrapperContext.UNRESOLVED:
                         ChangeSyncDTO syncDTO = fileItemWrapper.DescribingDTO as ChangeSyncDTO;
                         if (syncDTO.LastMergeState == null)
                         {
@@ -111,7 +116,7 @@ namespace com.ibm.team.scm.ui.filemenu.handlers
                         }
                         break;
                     // Incoming and outgoing changes both open the after state.
-                    case WrapperContext.CHANGE_OUTGOING:
+                    case WrapperContext.OUTGOING:
                     case WrapperContext.INCOMING:
                         ChangeSyncDTO changeSyncDTO = fileItemWrapper.DescribingDTO as ChangeSyncDTO;
                         arg.stateID = changeSyncDTO.AfterStateId;

@@ -161,20 +161,20 @@ namespace com.ibm.team.scm.ui.repositorybrowsermenu.handlers
 
                 switch (context)
                 {
-                    case com.ibm.team.foundation.core.wrappers.WrapperContext.CHANGE_LOCAL:
+                    case com.ibm.team.foundation.core.wrappers.WrapperContext.LocalChanges:
                         // Reads the handler's field, not the fileItem argument; the two are the
                         // same object only when the file-item constructor was used.
                         var localChange = fileItemWrapper.DescribingDTO as com.ibm.team.filesystem.rest.client.sync.LocalChangeSyncDTO;
                         return localChange.Path;
-                    case com.ibm.team.foundation.core.wrappers.WrapperContext.CHANGE_CONFLICT:
+                    case com.ibm.team.foundation.core.wrappers.WrapperContext.Conflicts:
                         var conflict = fileItemWrapper.DescribingDTO as com.ibm.team.filesystem.rest.client.sync.ConflictSyncDTO;
                         return conflict.PathHint;
-                    case com.ibm.team.foundation.core.wrappers.WrapperContext.CHANGE_OUTGOING:
+                    case com.ibm.team.foundation.core.wrappers.WrapperContext.Changes:
                         var fileSyncDTO = fileItemWrapper.DescribingDTO as com.ibm.team.filesystem.rest.client.sync.ChangeSyncDTO;
                         return fileSyncDTO.PathHint;
-                    // Incoming and unresolved changes share the ChangeSyncDTO path hint.
-                    case com.ibm.team.foundation.core.wrappers.WrapperContext.CHANGE_INCOMING:
-                    case com.ibm.team.foundation.core.wrappers.WrapperContext.Unresolved:
+                    // Staging and Unresolved share the ChangeSyncDTO path hint.
+                    case com.ibm.team.foundation.core.wrappers.WrapperContext.Staging:
+                    case com.ibm.team.foundation.core.wrappers.WrapperContext.UNRESOLVED:
                         var dto = fileItemWrapper.DescribingDTO as com.ibm.team.filesystem.rest.client.sync.ChangeSyncDTO;
                         return dto.PathHint;
                 }

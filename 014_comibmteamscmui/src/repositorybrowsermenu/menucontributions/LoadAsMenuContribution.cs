@@ -38,7 +38,7 @@ namespace com.ibm.team.scm.ui.repositorybrowsermenu.menucontributions {
             }
 
             // Only the repository file browser gets this item; in every other view, nothing is added.
-            if (selectedItem.ViewHint != WrapperViewContext.REPOSITORY_FILE_BROWSER) {
+            if (selectedItem.ViewHint != WrapperViewContext.ATTACHMENT) {
                 return;
             }
 

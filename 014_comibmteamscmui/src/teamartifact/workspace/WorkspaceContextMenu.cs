@@ -47,7 +47,7 @@ namespace com.ibm.team.scm.ui.teamartifact.workspace
                     common.wrappers.WorkspaceWrapper wrapper = new common.wrappers.WorkspaceWrapper(wc.Parent.ConnectionInfo.RepositoryURI, wc.DTO.ItemId, wc.DTO.Name, wc.DTO, null, wc.DTO.Stream);
                     // The explorer hint is what AllAreTanWorkspaceObjects checks, so this menu's
                     // own items pass that filter.
-                    wrapper.ViewHint = com.ibm.team.foundation.core.wrappers.WrapperViewContext.TEAM_ARTIFACT;
+                    wrapper.ViewHint = com.ibm.team.foundation.core.wrappers.WrapperViewContext.EXPLORER_TREE_VIEW;
                     wrappers.Add(wrapper);
                 }
             }
@@ -85,7 +85,7 @@ namespace com.ibm.team.scm.ui.teamartifact.workspace
             {
                 // Folds every wrapper into the result; a single stream or another view hint makes
                 // the whole selection false.
-                isTanWorkspaces &= !wrapper.IsStream && wrapper.ViewHint.Equals(com.ibm.team.foundation.core.wrappers.WrapperViewContext.TEAM_ARTIFACT);
+                isTanWorkspaces &= !wrapper.IsStream && wrapper.ViewHint.Equals(com.ibm.team.foundation.core.wrappers.WrapperViewContext.EXPLORER_TREE_VIEW);
             }
             return isTanWorkspaces;
         }
