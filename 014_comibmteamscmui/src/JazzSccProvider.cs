@@ -226,8 +226,10 @@ namespace com.ibm.team.scm.ui
             registry.AddContextMenuContribution(typeof(Wrapper), new RepositoryBrowserMenu.LoadAsMenuContribution(this));
             registry.AddContextMenuContribution(typeof(SandboxItemWrapper), new SandboxItemHistoryMenuContribution(this));
             registry.AddContextMenuContribution(typeof(SandboxItemWrapper), new com.ibm.team.filesystem.ui.sandboxexplorer.contextmenus.SandboxExplorerContextMenu());
+            registry.AddContextMenuContribution(typeof(com.ibm.team.filesystem.common.SandboxWorkingCopy), new com.ibm.team.filesystem.ui.sandboxexplorer.teamartifact.SandboxContextMenu());
 
             // Workspaces and components: show their repository files, load, unload, replace.
+            registry.AddContextMenuContribution(typeof(WorkspaceWrapper), new com.ibm.team.scm.ui.teamartifact.workspace.WorkspaceContextMenu());
             registry.AddContextMenuContribution(typeof(WorkspaceWrapper), new FileBrowserMenu.WorkspaceShowFilesMenuContribution(this));
             registry.AddContextMenuContribution(typeof(ComponentWrapper), new FileBrowserMenu.ComponentShowFilesMenuContribution(this));
             registry.AddContextMenuContribution(typeof(WorkspaceWrapper), new FileSystemMenu.LoadMenuContribution());

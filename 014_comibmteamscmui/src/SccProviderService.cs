@@ -179,18 +179,25 @@ namespace com.ibm.team.scm.ui
         }
 
         /// <summary>
-        /// A file of the sandbox that the file system client knows is shown as checked in, a file
-        /// that it does not know as not controlled.
+        /// Each file's glyph from its state in the sync cache, as the sandbox explorer's overlays:
+        /// an ignored file is excluded, a shared file with a local or outgoing change or a conflict
+        /// is checked out, another shared file checked in, and a file that the sandbox does not
+        /// share has no glyph.
         /// </summary>
         public int GetSccGlyph(int cFiles, string[] rgpszFullPaths, VsStateIcon[] rgsiGlyphs, uint[] rgdwSccStatus)
         {
             for (int i = 0; i < cFiles; i++)
             {
-                bool controlled = active && IsInSandbox(rgpszFullPaths[i]);
-                rgsiGlyphs[i] = controlled ? VsStateIcon.STATEICON_CHECKEDIN : VsStateIcon.STATEICON_NOSTATEICON;
+                SyncCache.SyncInfo info = active ? SyncCache.Instance.GetSyncStatus(rgpszFullPaths[i]) : new SyncCache.SyncInfo();
+                bool controlled = !info.Ignored && info.Shared;
+                bool changed = controlled && (info.Outgoing || info.Conflict);
+                rgsiGlyphs[i] = info.Ignored ? VsStateIcon.STATEICON_EXCLUDEDFROMSCC
+                    : changed ? VsStateIcon.STATEICON_CHECKEDOUT
+                    : controlled ? VsStateIcon.STATEICON_CHECKEDIN : VsStateIcon.STATEICON_NOSTATEICON;
                 if (rgdwSccStatus != null)
                 {
-                    rgdwSccStatus[i] = (uint)(controlled ? __SccStatus.SCC_STATUS_CONTROLLED : __SccStatus.SCC_STATUS_NOTCONTROLLED);
+                    rgdwSccStatus[i] = (uint)(changed ? __SccStatus.SCC_STATUS_CONTROLLED | __SccStatus.SCC_STATUS_CHECKEDOUT
+                        : controlled ? __SccStatus.SCC_STATUS_CONTROLLED : __SccStatus.SCC_STATUS_NOTCONTROLLED);
                 }
             }
             return VSConstants.S_OK;
@@ -198,7 +205,8 @@ namespace com.ibm.team.scm.ui
 
         public int GetSccGlyphFromStatus(uint dwSccStatus, VsStateIcon[] psiGlyph)
         {
-            psiGlyph[0] = (dwSccStatus & (uint)__SccStatus.SCC_STATUS_CONTROLLED) != 0 ? VsStateIcon.STATEICON_CHECKEDIN : VsStateIcon.STATEICON_NOSTATEICON;
+            psiGlyph[0] = (dwSccStatus & (uint)__SccStatus.SCC_STATUS_CHECKEDOUT) != 0 ? VsStateIcon.STATEICON_CHECKEDOUT
+                : (dwSccStatus & (uint)__SccStatus.SCC_STATUS_CONTROLLED) != 0 ? VsStateIcon.STATEICON_CHECKEDIN : VsStateIcon.STATEICON_NOSTATEICON;
             return VSConstants.S_OK;
         }
 
@@ -218,17 +226,6 @@ namespace com.ibm.team.scm.ui
         public int CancelAfterBrowseForProject()
         {
             return VSConstants.E_NOTIMPL;
-        }
-
-        private static bool IsInSandbox(string path)
-        {
-            string copyFileArea = SyncCache.Instance.GetCopyFileArea();
-            if (String.IsNullOrEmpty(path) || String.IsNullOrEmpty(copyFileArea))
-            {
-                return false;
-            }
-            string root = copyFileArea.TrimEnd(Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar) + Path.DirectorySeparatorChar;
-            return path.StartsWith(root, StringComparison.OrdinalIgnoreCase) && !SyncCache.Instance.IsIgnored(path.Substring(root.Length));
         }
 
         #endregion

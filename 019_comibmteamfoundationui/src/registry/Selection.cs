@@ -52,7 +52,7 @@ namespace com.ibm.team.foundation.ui.registry
         /// </summary>
         public static Selection Create<T>(DependencyObject parentView, IEnumerable<T> elements)
         {
-            List<object> list = new List<object>();
+            List<T> list = new List<T>();
             if (elements != null)
             {
                 foreach (T element in elements)
@@ -63,7 +63,9 @@ namespace com.ibm.team.foundation.ui.registry
                     }
                 }
             }
-            return new Selection(parentView, list.ToArray());
+            // An array of T, so that a contribution can take the elements as T[].
+            T[] array = list.ToArray();
+            return new Selection(parentView, (object)array as object[] ?? Array.ConvertAll(array, element => (object)element));
         }
 
         /// <summary>

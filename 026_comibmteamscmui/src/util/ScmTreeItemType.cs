@@ -14,7 +14,9 @@ namespace com.ibm.team.scm.ui.util
         STREAMS,
         STREAM,
         STREAM_NOT_CONNECTED,
-        COMPONENT_ACTIONS_ROOT,
-        STREAMS_ROOT
+        // The streams node and the repository node of the my workspaces tree, under the names
+        // the team artifacts view's menus (014) give them.
+        COMPONENT_ACTIONS_ROOT = WORKSPACE_GROUP,
+        STREAMS_ROOT = STREAMS
     }
 }
