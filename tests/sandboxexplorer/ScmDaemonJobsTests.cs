@@ -174,9 +174,9 @@ namespace Tests.sandboxexplorer
             Dictionary<string, LocalChangeSyncDTO> changes = Synced().Unresolved.SelectMany(f => f.LocalChanges).ToDictionary(c => c.Name);
             List<FileItemWrapper> rows = new List<FileItemWrapper>
             {
-                new FileItemWrapper(component, changes["a.cs"].TargetVersionableItemId, "a.cs", null, changes["a.cs"]),
-                new FileItemWrapper(component, changes["b.cs"].TargetVersionableItemId, "b.cs", null, changes["b.cs"]),
-                new FileItemWrapper(component, changes["c.cs"].TargetVersionableItemId, "c.cs", null, null)
+                new FileItemWrapper(component, changes["a.cs"].TargetVersionableItemId, "a.cs", (string)null, changes["a.cs"]),
+                new FileItemWrapper(component, changes["b.cs"].TargetVersionableItemId, "b.cs", (string)null, changes["b.cs"]),
+                new FileItemWrapper(component, changes["c.cs"].TargetVersionableItemId, "c.cs", (string)null, null)
             };
 
             typeof(AddToIgnoreHandler).GetMethod("AddToIgnore", BindingFlags.NonPublic | BindingFlags.Instance)

@@ -72,7 +72,7 @@ namespace com.ibm.team.scm.ui.historyview.menucontributions
             {
                 return null;
             }
-            return new FileItemWrapper(folder.ComponentWrapper, folder.FolderId, name, null, folder.DescribingDTO);
+            return new FileItemWrapper(folder.ComponentWrapper, folder.FolderId, name, (string)null, folder.DescribingDTO);
         }
     }
 }
