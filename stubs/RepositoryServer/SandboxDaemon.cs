@@ -12,7 +12,8 @@
 // SandboxDaemon.Updates.cs, as are the properties of the sandbox's paths with the shares (the top
 // folders of each loaded component's files) they are in, and the shares that are out of sync.
 // The compares that the history view asks for are not shown (the request is kept); its other paths
-// (a workspace's change sets with their changes, where a file is in the sandbox, loading a file
+// (a workspace's change sets with their changes, or without a workspace those of the workspace that
+// holds each change set, where a file is in the sandbox, loading a file
 // state into the sandbox, deleting stored content, the baselines of a component) are answered from the SCM store of ScmService,
 // which adds them when it starts the daemon (ScmService.StartDaemon, at the end of this file).
 using System;
@@ -456,12 +457,15 @@ namespace stubs.RepositoryServer
         public SandboxDaemon StartDaemon(string sandbox)
         {
             SandboxDaemon daemon = new SandboxDaemon(sandbox);
-            // The change sets with the changes they made to the items of the workspace: each item's
-            // state before the change set and the last state it made.
+            // The change sets with the changes they made to the items of the workspace (without a
+            // context, of the workspace that holds the change set): each item's state before the
+            // change set and the last state it made.
             daemon.Handle("GET changeSets", r => Locked(() => new JArray(Values(r, "changeSetItemIds").Select(id =>
             {
-                string workspaceId = (string)JObject.Parse(r["settings"])["context"]["itemId"];
+                JObject context = JObject.Parse(r["settings"] ?? "{}")["context"] as JObject;
                 ChangeSet changeSet = Find(changeSets, id);
+                string workspaceId = context != null ? (string)context["itemId"]
+                    : history.Where(h => h.Value.Any(s => s.ChangeSet == id)).Select(h => h.Key.Split('|')[0]).FirstOrDefault();
                 JArray changes = new JArray(history.Where(h => h.Key.StartsWith(workspaceId + "|") && h.Value.Any(s => s.ChangeSet == id)).Select(h =>
                 {
                     string itemId = h.Key.Split('|')[2];

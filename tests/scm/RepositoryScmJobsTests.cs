@@ -1,11 +1,13 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using com.ibm.team.filesystem.client;
 using com.ibm.team.filesystem.client.operations;
 using com.ibm.team.filesystem.rest.client.core;
 using com.ibm.team.filesystem.rest.client.sync;
 using com.ibm.team.filesystem.ui.searchdata;
+using com.ibm.team.foundation.core.client;
 using com.ibm.team.foundation.core.operationrunner;
 using com.ibm.team.repository.client;
 using com.ibm.team.repository.common;
@@ -20,7 +22,7 @@ namespace Tests.scm.repositoryjobs
     /// <summary>
     /// The source-control jobs that go to the repository (the stand-in server with its SCM store
     /// and pending changes paths): baselines, promoting a snapshot, the lock and workspace
-    /// searches, and the workspace and component calls of the SCM UI library.
+    /// and change set searches, and the workspace and component calls of the SCM UI library.
     /// </summary>
     [Collection("repository")]
     public class RepositoryScmJobsTests : IDisposable
@@ -133,6 +135,53 @@ namespace Tests.scm.repositoryjobs
             Assert.Equal(new[] { "Main", "Core", "Dana" }, new[] { info.Keys[stream], info.Keys[core], info.Keys[dana] });
         }
 
+        /// <summary>
+        /// The change set search (ChangeSetSearchData, as the search command computes it) finds the
+        /// change sets of the component in the repository and reads them from the sandbox's daemon,
+        /// which gets no workspace context for them; a criterion that matches none finds nothing.
+        /// </summary>
+        [Fact]
+        public void TheChangeSetSearchShowsTheChangeSetsItFinds()
+        {
+            string root = Path.Combine(Path.GetTempPath(), "changesetsearch-" + Guid.NewGuid().ToString("N"));
+            string sandbox = Path.Combine(root, "sandbox");
+            string eclipse = Path.Combine(root, "3rd Party", "scmtools", "eclipse");
+            Directory.CreateDirectory(sandbox);
+            Directory.CreateDirectory(eclipse);
+            File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "scm.exe"), Path.Combine(eclipse, "scm.exe"));
+            IInstallRegistryProvider previousRegistry = ClientEnvironment.CurrentApplicationInstallRegistry;
+            ClientEnvironment.CurrentApplicationInstallRegistry = new InstallRegistry(Path.Combine(root, "3rd Party"));
+            SandboxDaemon daemon = scm.StartDaemon(sandbox);
+            try
+            {
+                SyncCache.Instance.SetCurrentCopyFileArea(sandbox, new NullProgressMonitor());
+                string a = scm.AddItem(stream, core, "/src/a.cs", ScmService.FILE, "a");
+                string readme = scm.AddItem(stream, docs, "/readme.txt", ScmService.FILE, "r");
+                string first = scm.AddChangeSet(dana, "Add a", new DateTime(2020, 1, 6, 9, 0, 0));
+                string second = scm.AddChangeSet(dana, "Fix a", new DateTime(2020, 2, 3, 9, 0, 0));
+                string other = scm.AddChangeSet(dana, "Docs", new DateTime(2020, 3, 2, 9, 0, 0));
+                scm.AddState(stream, core, a, first);
+                scm.AddState(stream, core, a, second);
+                scm.AddState(stream, docs, readme, other);
+                ChangeSetSearchData found = new ChangeSetSearchData("core", new ParmsChangeSetSearchCriteria { componentItemId = core }, repository, null);
+                ChangeSetSearchData none = new ChangeSetSearchData("none", new ParmsChangeSetSearchCriteria { componentItemId = core, authorContributorItemId = "_nobody" }, repository, null);
+
+                found.Compute(new NullProgressMonitor());
+                none.Compute(new NullProgressMonitor());
+
+                Assert.Equal(new[] { "Fix a", "Add a" }, found.SearchEntries.Select(e => ((ChangesetViewObject)e).Comment));
+                Assert.Empty(none.SearchEntries);
+            }
+            finally
+            {
+                SyncCache.Instance.SetCurrentCopyFileArea(null, new NullProgressMonitor());
+                FilesystemClient.DefaultInstance.StopDaemon(sandbox, null);
+                daemon.Dispose();
+                ClientEnvironment.CurrentApplicationInstallRegistry = previousRegistry;
+                Directory.Delete(root, true);
+            }
+        }
+
         [Fact]
         public void ComponentsAreAddedFromAStreamCreatedRenamedGivenOwnerAndAccessAndRemoved()
         {
@@ -179,6 +228,17 @@ namespace Tests.scm.repositoryjobs
 
             Assert.ThrowsAny<Exception>(() => Details(workspace));
             Assert.ThrowsAny<Exception>(() => Details(stream));
+        }
+
+        private class InstallRegistry : IInstallRegistryProvider
+        {
+            public InstallRegistry(string thirdPartyFolder) { ThirdPartyFolderPath = thirdPartyFolder; }
+            public string InstallRegKey { get { return null; } }
+            public string InstallPath { get { return null; } }
+            public string ThirdPartyFolderPath { get; private set; }
+            public string InstallBinPath { get { return null; } }
+            public string JREBinPath { get { return null; } }
+            public string HelpPath { get { return null; } }
         }
     }
 }
