@@ -10,8 +10,8 @@
 // which the local changes are found; ".jazz5/content/" holds each file's content in that state,
 // which undo puts back. Ignore rules are read from and written to the ".jazzignore" files of the
 // sandbox ("core.ignore" for the folder's own entries, "core.ignore.recursive" for all below it,
-// each pattern in braces). The locks are on the repository, which answers no search for them
-// here, so the daemon knows none.
+// each pattern in braces). The locks are on the repository: the daemon logs in there with the
+// login that "scm login" keeps (Program.cs) and asks for those of the shares' flow targets.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -88,8 +88,7 @@ namespace stubs.scm
                         answer = AllEntries().Where(IsIgnored).ToArray();
                         break;
                     case "GET lockedResources":
-                        // Locks are held by the repository, which this stand-in does not ask: none.
-                        answer = new Dictionary<string, object> { { "lockedShareables", new object[0] } };
+                        answer = new Dictionary<string, object> { { "lockedShareables", LockedResources() } };
                         break;
                     case "POST share":
                         answer = Share(posted);
@@ -402,6 +401,74 @@ namespace stubs.scm
             {
                 return "";
             }
+        }
+
+        /// <summary>
+        /// The answer of the repository to the request (a form is posted) in the session, read as JSON.
+        /// </summary>
+        private object Ask(string url, CookieContainer session, string form = null)
+        {
+            HttpWebRequest request = (HttpWebRequest)WebRequest.Create(url);
+            request.CookieContainer = session;
+            request.Accept = "application/json";
+            request.Timeout = 5000;
+            if (form != null)
+            {
+                byte[] bytes = Encoding.UTF8.GetBytes(form);
+                request.Method = "POST";
+                request.ContentType = "application/x-www-form-urlencoded";
+                using (Stream body = request.GetRequestStream()) body.Write(bytes, 0, bytes.Length);
+            }
+            using (WebResponse response = request.GetResponse())
+            using (StreamReader reader = new StreamReader(response.GetResponseStream()))
+            {
+                string text = reader.ReadToEnd();
+                return text.Length == 0 ? null : json.DeserializeObject(text);
+            }
+        }
+
+        /// <summary>
+        /// The locks on files of the flow targets of the shares, as the repository of each holds
+        /// them: the daemon logs in with the login that "scm login" keeps for the repository (one
+        /// without a kept login is not asked) and asks for the locks in the flow targets; a file
+        /// that the sandbox holds is named and placed in the sandbox.
+        /// </summary>
+        private List<object> LockedResources()
+        {
+            Dictionary<string, string[]> states = States();
+            List<object> found = new List<object>();
+            foreach (IGrouping<string, string[]> shares in Shares().Where(s => Column(s, 7).Length > 0).GroupBy(s => s[1]))
+            {
+                string[] login = Program.KeptLogin(shares.Key);
+                if (login == null) continue;
+                string url = shares.Key.TrimEnd('/') + "/service/";
+                CookieContainer session = new CookieContainer();
+                Ask(shares.Key.TrimEnd('/') + "/j_security_check", session, "j_username=" + Uri.EscapeDataString(login[1]) + "&j_password=" + Uri.EscapeDataString(login[2]));
+                string user = Value((Dictionary<string, object>)Ask(url + "com.ibm.team.repository.service.internal.IRepositoryRestService/currentContributor", session), "itemId");
+                object[] streams = (object[])Ask(url + "com.ibm.team.scm.common.internal.rest2.IScmRestService/findLocks?"
+                    + string.Join("&", shares.Select(s => "streamItemIds=" + Uri.EscapeDataString(s[7])).Distinct().ToArray()), session);
+                var locks = (from Dictionary<string, object> stream in streams
+                             from Dictionary<string, object> component in (object[])stream["componentLocks"]
+                             from Dictionary<string, object> holder in (object[])component["contributorLocks"]
+                             from Dictionary<string, object> file in (object[])holder["versionables"]
+                             select new { Stream = (Dictionary<string, object>)stream["workspace"], Component = (Dictionary<string, object>)component["component"],
+                                 Holder = (Dictionary<string, object>)holder["contributor"], File = file }).ToList();
+                object[] names = locks.Count == 0 ? new object[0] : (object[])((Dictionary<string, object>)Ask(url + "com.ibm.team.scm.common.internal.rest.IScmRichClientRestService/contributors?"
+                    + string.Join("&", locks.Select(l => "contributorItemIds=" + Uri.EscapeDataString((string)l.Holder["itemId"])).Distinct().ToArray()), session))["contributors"];
+                foreach (var held in locks)
+                {
+                    string streamId = (string)held.Stream["itemId"], componentId = (string)held.Component["itemId"], fileId = (string)held.File["itemId"];
+                    string[][] of = shares.Where(s => s[7] == streamId && s[4] == componentId).ToArray();
+                    string[] state = states.Values.FirstOrDefault(s => s[1] == fileId && of.Any(share => Below(s[0], share[0])));
+                    Dictionary<string, object> holder = names.Cast<Dictionary<string, object>>().First(n => Value(n, "itemId") == (string)held.Holder["itemId"]);
+                    found.Add(new Dictionary<string, object> {
+                        { "lockedShareable", state == null ? null : new Dictionary<string, object> { { "sandboxPath", sandbox }, { "relativePath", new Dictionary<string, object> { { "segments", state[0].Split('/') } } } } },
+                        { "fileItemId", fileId }, { "fileName", state == null ? null : state[0].Substring(state[0].LastIndexOf('/') + 1) },
+                        { "componentItemId", componentId }, { "componentName", of.Length == 0 ? null : of[0][5] }, { "streamItemId", streamId },
+                        { "contributorItemId", holder["itemId"] }, { "contributorName", holder["name"] }, { "userLock", Value(holder, "itemId") == user } });
+                }
+            }
+            return found;
         }
 
         /// <summary>

@@ -1,6 +1,6 @@
 // Stand-in for the SCM command-line tool (scm.exe) that
 // 025_comibmteamfilesystemservice/src/fsdaemon/FilesystemDaemon.cs starts. It is not the real tool:
-// it knows only the two commands that class builds.
+// it knows only the two commands that class builds, and the login that its daemon uses.
 //
 //   scm [-nl <lang>] daemon start [<sandbox>] [-c <ms>] [-i <ms>] [-vmargs ...]
 //       Listens on a free local port, writes "Port: <n>" and "Key: <key>" to the descriptor file
@@ -10,10 +10,15 @@
 //   scm daemon stop <sandbox>
 //       Reads the sandbox's descriptor and asks that daemon to stop ("stop <key>"); the daemon
 //       removes the descriptor and exits.
+//   scm login -r <repository URI> -u <user> -P <password>
+//       Keeps the login for the repository (replacing one kept before) in ".jazz-scm/logins.txt"
+//       beside the tool, one line a repository (URI TAB user TAB password); the client hands the
+//       daemon no credentials, so the daemon logs in to a share's repository with the kept one.
 //   While it runs, the daemon answers the sandbox's REST calls over HTTP on the same port
 //   (DaemonService.cs).
 using System;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Text.RegularExpressions;
@@ -32,9 +37,13 @@ namespace stubs.scm
             {
                 i += 2;
             }
+            if (i < args.Length && args[i] == "login")
+            {
+                return Login(args.Skip(i + 1).ToArray());
+            }
             if (i + 1 >= args.Length || args[i] != "daemon")
             {
-                Console.Error.WriteLine("Usage: scm [-nl <lang>] daemon start [<sandbox>] | daemon stop <sandbox>");
+                Console.Error.WriteLine("Usage: scm [-nl <lang>] daemon start [<sandbox>] | daemon stop <sandbox> | login -r <uri> -u <user> -P <password>");
                 return 3;
             }
             string command = args[i + 1];
@@ -49,6 +58,34 @@ namespace stubs.scm
             }
             Console.Error.WriteLine("Unknown daemon command: " + command);
             return 3;
+        }
+
+        static string LoginsPath
+        {
+            get { return Path.Combine(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, ".jazz-scm"), "logins.txt"); }
+        }
+
+        /// <summary>Keeps the login of "-r uri -u user -P password" for the repository.</summary>
+        static int Login(string[] options)
+        {
+            string[] login = new[] { "-r", "-u", "-P" }.Select(o => Array.IndexOf(options, o)).Select(n => n >= 0 && n + 1 < options.Length ? options[n + 1] : null).ToArray();
+            if (login.Contains(null))
+            {
+                Console.Error.WriteLine("Usage: scm login -r <uri> -u <user> -P <password>");
+                return 3;
+            }
+            Directory.CreateDirectory(Path.GetDirectoryName(LoginsPath));
+            string[] kept = File.Exists(LoginsPath) ? File.ReadAllLines(LoginsPath) : new string[0];
+            File.WriteAllLines(LoginsPath, kept.Where(l => l.Split('\t')[0].TrimEnd('/') != login[0].TrimEnd('/')).Concat(new[] { string.Join("\t", login) }).ToArray());
+            Console.Out.WriteLine("Kept the login for " + login[0]);
+            return 0;
+        }
+
+        /// <summary>The kept login (URI, user, password) for the repository, or null.</summary>
+        internal static string[] KeptLogin(string repositoryUrl)
+        {
+            return File.Exists(LoginsPath) ? File.ReadAllLines(LoginsPath).Select(l => l.Split('\t'))
+                .FirstOrDefault(l => l[0].TrimEnd('/') == repositoryUrl.TrimEnd('/')) : null;
         }
 
         static string DescriptorPath(string sandbox)

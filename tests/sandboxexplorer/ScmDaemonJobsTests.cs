@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -31,8 +32,8 @@ namespace Tests.sandboxexplorer
     /// <summary>
     /// The jobs that the stand-in SCM daemon (stubs/scm) answers from the sandbox's own state:
     /// check-in, undo, ignoring, moving a share, and those that find the share's repository and
-    /// flow target, run as their handlers, utilities and operations run them. The repository
-    /// stand-in is the share's repository.
+    /// flow target or the locks there, run as their handlers, utilities and operations run them.
+    /// The repository stand-in (with its SCM store) is the share's repository.
     /// </summary>
     [Collection("sandbox explorer")]
     public class ScmDaemonJobsTests : IDisposable
@@ -41,6 +42,7 @@ namespace Tests.sandboxexplorer
         private readonly string sandbox;
         private readonly IInstallRegistryProvider previousRegistry = ClientEnvironment.CurrentApplicationInstallRegistry;
         private readonly RepositoryServer server = new RepositoryServer();
+        private readonly ScmService scm;
         private readonly PendingChangesService pendingChanges;
         private readonly ITeamRepositoryClient client = TeamPlatform.GetTeamRepositoryClient();
         private readonly ITeamRepository repository;
@@ -60,7 +62,8 @@ namespace Tests.sandboxexplorer
             File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "scm.exe"), Path.Combine(eclipse, "scm.exe"));
             ClientEnvironment.CurrentApplicationInstallRegistry = new InstallRegistry(Path.Combine(root, "3rd Party"));
             server.AddUser("dana", "pw", "Dana");
-            pendingChanges = new PendingChangesService(server);
+            scm = new ScmService(server);
+            pendingChanges = new PendingChangesService(server, scm);
             repository = client.CreateNewRepositoryConnection(new TeamRepositoryConnectionInfo { RepositoryURI = server.Url, UserName = "dana", Password = "pw" });
             repository.Login(null);
         }
@@ -80,8 +83,8 @@ namespace Tests.sandboxexplorer
             return Path.Combine(sandbox, "project", "src", name);
         }
 
-        /// <summary>Shares the project folder in a new workspace (from the stream "_stream") and component.</summary>
-        private ShareResultDTO ShareProject()
+        /// <summary>Shares the project folder in a new workspace (from the stream, "_stream" when none is named) and component.</summary>
+        private ShareResultDTO ShareProject(string stream = "_stream")
         {
             bool newComponent, newWorkspace;
             WorkspaceWorkingCopy workspace;
@@ -90,7 +93,7 @@ namespace Tests.sandboxexplorer
                 Repository = repository,
                 Component = new Component { ItemId = ShareDisconnectUtility.NEW_COMPONENT, Name = "comp" },
                 NewWorkspace = "my workspace",
-                SeedWorkspace = new Workspace { ItemId = "_stream" }
+                SeedWorkspace = new Workspace { ItemId = stream }
             };
             ShareArguments args = new ShareArguments { Output = output, Sandbox = sandbox, ShareRoots = new List<string> { Path.Combine(sandbox, "project") } };
             return ShareDisconnectUtility.Share(args, out newComponent, out newWorkspace, out workspace, null);
@@ -219,6 +222,28 @@ namespace Tests.sandboxexplorer
             Assert.Equal(new[] { server.Url + "|_stream" }, streams.Select(s => s.RepositoryURL + "|" + s.ItemId).ToArray());
             Assert.Equal(new[] { resources[0].ItemId, resources[1].ItemId }.Select(id => "_stream|" + share.Component.ItemId + "|" + id).OrderBy(k => k).ToArray(),
                 pendingChanges.Locks.Keys.OrderBy(k => k).ToArray());
+        }
+
+        /// <summary>
+        /// The sandbox explorer's lock overlay (SandboxUtil.IsLocked, as its data provider asks it
+        /// of each file) shows the files locked in the flow target, which the daemon reads from
+        /// the repository with the login that "scm login" kept; a file not locked shows none.
+        /// </summary>
+        [Fact]
+        public void TheLockOverlayShowsTheFilesLockedInTheFlowTarget()
+        {
+            ShareProject(scm.AddWorkspace("Main", true));
+            ResourcePropertiesDTO[] resources = fs.GetResourceProperties(sandbox, new[] { Source("a.cs"), Source("b.cs") }, null);
+            LockResourcesOperation.Run(resources, LockUnlockUtility.GetStreams(resources, fs.GetSyncView(sandbox, null)), null);
+            Assert.False(SandboxUtil.IsLocked(Source("a.cs")));
+            using (Process login = Process.Start(new ProcessStartInfo(Path.Combine(root, "3rd Party", "scmtools", "eclipse", "scm.exe"), "login -r " + server.Url + " -u dana -P pw") { UseShellExecute = false }))
+            {
+                login.WaitForExit();
+            }
+
+            Assert.True(SandboxUtil.IsLocked(Source("a.cs")));
+            Assert.True(SandboxUtil.IsLocked(Source("b.cs")));
+            Assert.False(SandboxUtil.IsLocked(Source("c.cs")));
         }
 
         /// <summary>
