@@ -6,6 +6,7 @@ using System.Runtime.InteropServices;
 using System.Windows.Forms;
 using com.ibm.team.build.client.wrappers;
 using com.ibm.team.build.menucontributions;
+using com.ibm.team.build.teamartifact;
 using com.ibm.team.build.ui;
 using com.ibm.team.foundation.ui.registry;
 using Microsoft.VisualStudio;
@@ -21,6 +22,8 @@ namespace com.ibm.team.build
     /// </summary>
     [PackageRegistration(UseManagedResourcesOnly = true)]
     [ProvideToolWindow(typeof(BuildToolWindow))]
+    [ProvideAutoLoad(UIContextGuids80.NoSolution)]
+    [ProvideAutoLoad(UIContextGuids80.SolutionExists)]
     [Guid(GuidList.guidBuildPackagePkgString)]
     public sealed class BuildUIPackage : Package
     {
@@ -36,6 +39,9 @@ namespace com.ibm.team.build
                 commands.AddCommand(new MenuCommand(delegate { ShowBuildToolWindow(); }, new CommandID(GuidList.guidBuildPackageCmdSet, (int)PkgCmdIDList.cmdidRTCBuilds)));
             }
             MenuContributionRegistry.INSTANCE.AddContextMenuContribution(typeof(BuildDefinitionWrapper), new BuildDefinitionMenuContribution());
+            // The builds of each project area in the team artifacts view, with their menus; the
+            // package loads with the IDE (as the other team artifacts contributors) for that.
+            new BuildTeamArtifactsContributions();
             LoadMenuContributionExtensions();
         }
 

@@ -65,6 +65,13 @@ namespace com.ibm.team.build.resources {
         }
 
         /// <summary>
+        ///   Looks up a localized string similar to Associate Work Item....
+        /// </summary>
+        internal static string AssociateWorkItem {
+            get { return ResourceManager.GetString("AssociateWorkItem", resourceCulture); }
+        }
+
+        /// <summary>
         ///   Looks up a localized string similar to Activities.
         /// </summary>
         internal static string ActivitiesTab {
@@ -90,6 +97,13 @@ namespace com.ibm.team.build.resources {
         /// </summary>
         internal static string BuildEngines {
             get { return ResourceManager.GetString("BuildEngines", resourceCulture); }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Builds.
+        /// </summary>
+        internal static string Builds {
+            get { return ResourceManager.GetString("Builds", resourceCulture); }
         }
 
         /// <summary>
