@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Windows.Controls;
 using com.ibm.team.build.client.wrappers;
+using com.ibm.team.build.menucontributions;
 using com.ibm.team.build.ui;
 using com.ibm.team.build.util;
 using com.ibm.team.foundation.ui.contributionloader;
@@ -19,7 +20,9 @@ namespace com.ibm.team.scm.build.menucontributions
 
         public ScmBuildDefinitionMenuContribution(): base(typeof(BuildDefinitionWrapper))
         {
-
+            // The build UI's own request build (and its editing of workspace properties) asks
+            // this part's provider for the dialog.
+            RequestBuildProvider.BuildProvider = new ScmBuildProvider();
         }
         public override void CreateMenuItems(Selection selection, ICollection<ContributedMenuItem> result)
         {

@@ -25,7 +25,7 @@ namespace com.ibm.team.scm.build.ui {
     /// Class that displays a window to the user that contains the necessary
     /// fields to request a new build on a team artifact.
     /// </summary>
-    public partial class RequestBuild : Window {
+    public partial class RequestBuild : com.ibm.team.build.ui.RequestBuild {
         
         #region Members
 
@@ -319,7 +319,7 @@ namespace com.ibm.team.scm.build.ui {
         /// Returns a value that indicates whether the build is a personal build.
         /// </summary>
         /// <returns></returns>
-        public bool IsPersonalBuild() {
+        public override bool IsPersonalBuild() {
             return personalBuildCheckBox.IsChecked == true;
         }
 
@@ -327,7 +327,7 @@ namespace com.ibm.team.scm.build.ui {
         /// Gets the build properties when new or modified.
         /// </summary>
         /// <returns></returns>
-        public List<BuildPropertyData> GetNewModifiedProperties() {
+        public override List<BuildPropertyData> GetNewModifiedProperties() {
             List<BuildPropertyData> properties = new List<BuildPropertyData>();
             // The workspace property is sent only when all three conditions hold. Both Value and
             // InternalValue become the workspace ItemId.
@@ -348,7 +348,7 @@ namespace com.ibm.team.scm.build.ui {
         /// Returns the removed build properties.
         /// </summary>
         /// <returns></returns>
-        public List<BuildPropertyData> GetRemovedProperties() {
+        public override List<BuildPropertyData> GetRemovedProperties() {
             // This is the live list, not a copy, so later removals also appear in it.
             return removedProperties;
         }
