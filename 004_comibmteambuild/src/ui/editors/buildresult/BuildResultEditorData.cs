@@ -4,6 +4,7 @@ using com.ibm.team.build.client;
 using com.ibm.team.build.client.wrappers;
 using com.ibm.team.build.client.wrappers.tests;
 using com.ibm.team.build.data;
+using com.ibm.team.build.events;
 using com.ibm.team.build.resources;
 using com.ibm.team.foundation.core.operationrunner;
 using com.ibm.team.repository.client;
@@ -104,11 +105,17 @@ namespace com.ibm.team.build.ui.editors.buildresult
         public void SetWorkItemContributionData(Dispatcher dispatcher, BuildResultWrapper result)
         {
             this.result = result;
-            WorkItemIncludedViewObj = new WorkItemViewObject(BuildUIResources.WorkItemsIncluded, WorkItems(IBuildResultContribution.INCLUDED_WORKITEMS));
-            WorkItemReportedViewObj = new WorkItemViewObject(BuildUIResources.WorkItemsReported, WorkItems(IBuildResultContribution.REPORTED_WORKITEMS));
+            WorkItemIncludedViewObj = new WorkItemViewObject(BuildUIResources.WorkItemsIncluded, WorkItems(IBuildResultContribution.INCLUDED_WORKITEMS,
+                obj => BuildsEventMediator.DefaultInstance.RaiseWorkItemsIncludedClickEvent(this, new BuildResultEditorClickEventArgs(this.result))));
+            WorkItemReportedViewObj = new WorkItemViewObject(BuildUIResources.WorkItemsReported, WorkItems(IBuildResultContribution.REPORTED_WORKITEMS,
+                obj => BuildsEventMediator.DefaultInstance.RaiseWorkItemsReportedClickEvent(this, new BuildResultEditorClickEventArgs(this.result))));
         }
 
-        private List<URLItem> WorkItems(string linkType)
+        /// <summary>
+        /// The work item links of the type; a click on one runs the handler (the work item parts
+        /// show the build's work items of that type), not the link's URL.
+        /// </summary>
+        private List<URLItem> WorkItems(string linkType, URLClickHandler handler)
         {
             List<URLItem> items = new List<URLItem>();
             if (result.PresentationBuildResultContributionWrappers != null)
@@ -117,7 +124,7 @@ namespace com.ibm.team.build.ui.editors.buildresult
                 {
                     if (linkType.Equals(link.ContributionTypeId))
                     {
-                        items.Add(new URLItem(link.Label, link.getURLPropVal(), null, URLType.GeneralURI));
+                        items.Add(new URLItem(link.Label, link.getURLPropVal(), handler, URLType.GeneralURI));
                     }
                 }
             }
