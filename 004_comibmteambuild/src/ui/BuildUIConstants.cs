@@ -6,8 +6,9 @@ namespace com.ibm.team.build.ui
     public static class BuildUIConstants
     {
         /// <summary>
-        /// The web client page of a snapshot: {0} the repository URL, {1} the name of the project
-        /// area, {2} the snapshot's item id (in the form of the change set pages' "#action=" links).
+        /// The web client page of a snapshot: {0} the repository URL without its trailing slash,
+        /// {1} the name of the project area, escaped, {2} the snapshot's item id (in the form of
+        /// the change set pages' "#action=" links).
         /// </summary>
         public const string BUILD_SNAPSHOT_WEB_URI = "{0}/web/projects/{1}#action=com.ibm.team.scm.viewSnapshot&id={2}";
     }

@@ -1646,9 +1646,9 @@ namespace com.ibm.team.scm.build.commands
                     {
                         ProjectAreaWorkingCopy projArea = ProcessClient.DefaultInstance.GetProjectAreaByUUID(repo, resultWrapper.OwningProjectAreaUUID, new SubProgressMonitor(monitor, 10));
                         // The address is formatted from BUILD_SNAPSHOT_WEB_URI with the repository
-                        // URL, the project area name and the snapshot item id as arguments 0, 1
-                        // and 2.
-                        return string.Format(BuildUIConstants.BUILD_SNAPSHOT_WEB_URI, resultWrapper.RepositoryURL, projArea.DTO.Name, snapshotWrapper.ItemId);
+                        // URL (without its trailing slash), the project area name (escaped) and the
+                        // snapshot item id as arguments 0, 1 and 2.
+                        return string.Format(BuildUIConstants.BUILD_SNAPSHOT_WEB_URI, resultWrapper.RepositoryURL.TrimEnd('/'), Uri.EscapeDataString(projArea.DTO.Name), snapshotWrapper.ItemId);
                     }
                 }
                 return null;
