@@ -3,15 +3,16 @@
 // sandbox's metadata folder: ".jazz5/shares.txt" holds one line a shared folder (path TAB
 // repository TAB workspace id TAB workspace name TAB component id TAB component name TAB the
 // repository's id, as its server information gives it at the share TAB the workspace's flow
-// target: the seed it was created from, or that of an earlier share of the workspace; its name is
-// not known here, the sync view gives it empty), and ".jazz5/states.txt" one line a shared file
+// target: the seed it was created from, or that of an earlier share of the workspace; its name
+// is asked of the repository, empty without a kept login), and ".jazz5/states.txt" one line a shared file
 // or folder as it was shared or last checked in (path TAB item id TAB size TAB last write time,
 // and for a checked-in change TAB its outgoing change set TAB add, modify or delete), against
 // which the local changes are found; ".jazz5/content/" holds each file's content in that state,
 // which undo puts back. Ignore rules are read from and written to the ".jazzignore" files of the
 // sandbox ("core.ignore" for the folder's own entries, "core.ignore.recursive" for all below it,
 // each pattern in braces). The locks are on the repository: the daemon logs in there with the
-// login that "scm login" keeps (Program.cs) and asks for those of the shares' flow targets.
+// login that "scm login" keeps (Program.cs) and asks for those of the shares' flow targets, and
+// for the flow targets' names.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -102,7 +103,7 @@ namespace stubs.scm
                     case "POST refresh":
                         break;
                     case "POST checkIn":
-                        answer = CheckIn(Strings(posted, "paths"), Strings(posted, "versionableItemIds"), Value(posted, "changeSetItemId"));
+                        answer = CheckIn(Strings(posted, "paths"), Value(posted, "changeSetItemId"));
                         break;
                     case "POST undoLocalChanges":
                         UndoLocalChanges(posted);
@@ -367,9 +368,9 @@ namespace stubs.scm
 
         private void Disconnect(string[] roots)
         {
-            Func<string, bool> below = path => roots.Any(root => path == root || path.StartsWith(root + "/"));
-            File.WriteAllLines(SharesFile, Shares().Where(s => !below(s[0])).Select(s => string.Join("\t", s)).ToArray());
-            File.WriteAllLines(StatesFile, States().Values.Where(s => !below(s[0])).Select(s => string.Join("\t", s)).ToArray());
+            Func<string, bool> below = path => roots.Any(root => Below(path, root));
+            WriteShares(Shares().Where(s => !below(s[0])));
+            WriteStates(States().Values.Where(s => !below(s[0])));
         }
 
         private void Move(string from, string to)
@@ -387,15 +388,8 @@ namespace stubs.scm
             if (string.IsNullOrEmpty(repositoryUrl)) return "";
             try
             {
-                HttpWebRequest request = (HttpWebRequest)WebRequest.Create(repositoryUrl.TrimEnd('/')
-                    + "/service/com.ibm.team.repository.service.internal.IRepositoryRestService/serverInformation");
-                request.Accept = "application/json";
-                request.Timeout = 5000;
-                using (WebResponse response = request.GetResponse())
-                using (StreamReader reader = new StreamReader(response.GetResponseStream()))
-                {
-                    return Value(json.Deserialize<Dictionary<string, object>>(reader.ReadToEnd()), "repositoryId") ?? "";
-                }
+                return Value((Dictionary<string, object>)Ask(repositoryUrl.TrimEnd('/')
+                    + "/service/com.ibm.team.repository.service.internal.IRepositoryRestService/serverInformation", null), "repositoryId") ?? "";
             }
             catch (WebException)
             {
@@ -428,10 +422,41 @@ namespace stubs.scm
         }
 
         /// <summary>
+        /// A session with the repository, logged in with the login that "scm login" keeps for it;
+        /// none without a kept login.
+        /// </summary>
+        private CookieContainer Session(string repositoryUrl)
+        {
+            string[] login = Program.KeptLogin(repositoryUrl);
+            if (login == null) return null;
+            CookieContainer session = new CookieContainer();
+            Ask(repositoryUrl.TrimEnd('/') + "/j_security_check", session, "j_username=" + Uri.EscapeDataString(login[1]) + "&j_password=" + Uri.EscapeDataString(login[2]));
+            return session;
+        }
+
+        /// <summary>
+        /// The name of the workspace or stream, as the repository gives it in a session of the kept
+        /// login; empty without a kept login or an answer.
+        /// </summary>
+        private string WorkspaceName(string repositoryUrl, string itemId)
+        {
+            try
+            {
+                CookieContainer session = Session(repositoryUrl);
+                return session == null ? "" : Value((Dictionary<string, object>)Ask(repositoryUrl.TrimEnd('/')
+                    + "/service/com.ibm.team.scm.common.internal.rest.IScmRichClientRestService/workspace?workspaceItemId=" + Uri.EscapeDataString(itemId), session), "name") ?? "";
+            }
+            catch (WebException)
+            {
+                return "";
+            }
+        }
+
+        /// <summary>
         /// The locks on files of the flow targets of the shares, as the repository of each holds
         /// them: the daemon logs in with the login that "scm login" keeps for the repository (one
-        /// without a kept login is not asked) and asks for the locks in the flow targets; a file
-        /// that the sandbox holds is named and placed in the sandbox.
+        /// without a kept login is not asked) and asks for the locks in the flow targets; those on
+        /// files that the sandbox holds are its locked shareables.
         /// </summary>
         private List<object> LockedResources()
         {
@@ -439,11 +464,9 @@ namespace stubs.scm
             List<object> found = new List<object>();
             foreach (IGrouping<string, string[]> shares in Shares().Where(s => Column(s, 7).Length > 0).GroupBy(s => s[1]))
             {
-                string[] login = Program.KeptLogin(shares.Key);
-                if (login == null) continue;
+                CookieContainer session = Session(shares.Key);
+                if (session == null) continue;
                 string url = shares.Key.TrimEnd('/') + "/service/";
-                CookieContainer session = new CookieContainer();
-                Ask(shares.Key.TrimEnd('/') + "/j_security_check", session, "j_username=" + Uri.EscapeDataString(login[1]) + "&j_password=" + Uri.EscapeDataString(login[2]));
                 string user = Value((Dictionary<string, object>)Ask(url + "com.ibm.team.repository.service.internal.IRepositoryRestService/currentContributor", session), "itemId");
                 object[] streams = (object[])Ask(url + "com.ibm.team.scm.common.internal.rest2.IScmRestService/findLocks?"
                     + string.Join("&", shares.Select(s => "streamItemIds=" + Uri.EscapeDataString(s[7])).Distinct().ToArray()), session);
@@ -455,16 +478,18 @@ namespace stubs.scm
                                  Holder = (Dictionary<string, object>)holder["contributor"], File = file }).ToList();
                 object[] names = locks.Count == 0 ? new object[0] : (object[])((Dictionary<string, object>)Ask(url + "com.ibm.team.scm.common.internal.rest.IScmRichClientRestService/contributors?"
                     + string.Join("&", locks.Select(l => "contributorItemIds=" + Uri.EscapeDataString((string)l.Holder["itemId"])).Distinct().ToArray()), session))["contributors"];
+                Dictionary<string, string> streamNames = locks.Select(l => (string)l.Stream["itemId"]).Distinct().ToDictionary(id => id, id => WorkspaceName(shares.Key, id));
                 foreach (var held in locks)
                 {
                     string streamId = (string)held.Stream["itemId"], componentId = (string)held.Component["itemId"], fileId = (string)held.File["itemId"];
                     string[][] of = shares.Where(s => s[7] == streamId && s[4] == componentId).ToArray();
                     string[] state = states.Values.FirstOrDefault(s => s[1] == fileId && of.Any(share => Below(s[0], share[0])));
+                    if (state == null) continue;
                     Dictionary<string, object> holder = names.Cast<Dictionary<string, object>>().First(n => Value(n, "itemId") == (string)held.Holder["itemId"]);
                     found.Add(new Dictionary<string, object> {
-                        { "lockedShareable", state == null ? null : new Dictionary<string, object> { { "sandboxPath", sandbox }, { "relativePath", new Dictionary<string, object> { { "segments", state[0].Split('/') } } } } },
-                        { "fileItemId", fileId }, { "fileName", state == null ? null : state[0].Substring(state[0].LastIndexOf('/') + 1) },
-                        { "componentItemId", componentId }, { "componentName", of.Length == 0 ? null : of[0][5] }, { "streamItemId", streamId },
+                        { "lockedShareable", new Dictionary<string, object> { { "sandboxPath", sandbox }, { "relativePath", new Dictionary<string, object> { { "segments", state[0].Split('/') } } } } },
+                        { "fileItemId", fileId }, { "fileName", state[0].Substring(state[0].LastIndexOf('/') + 1) },
+                        { "componentItemId", componentId }, { "componentName", of[0][5] }, { "streamItemId", streamId }, { "streamName", streamNames[streamId] },
                         { "contributorItemId", holder["itemId"] }, { "contributorName", holder["name"] }, { "userLock", Value(holder, "itemId") == user } });
                 }
             }
@@ -509,6 +534,7 @@ namespace stubs.scm
             {
                 string[] any = workspace.First();
                 string target = workspace.Select(s => Column(s, 7)).FirstOrDefault(t => t.Length > 0);
+                string targetName = target == null ? null : WorkspaceName(any[1], target);
                 List<object> components = new List<object>();
                 foreach (IGrouping<string, string[]> component in workspace.GroupBy(s => s[4]))
                 {
@@ -526,12 +552,12 @@ namespace stubs.scm
                     List<object> outgoing = states.Values.Where(s => Column(s, 4).Length > 0 && component.Any(share => Below(s[0], share[0])))
                         .GroupBy(s => s[4]).Select(changeSet => (object)OutgoingChangeSet(first, changeSet)).ToList();
                     components.Add(new Dictionary<string, object> { { "componentItemId", first[4] }, { "componentName", first[5] }, { "loaded", true },
-                        { "targetWorkspaceItemId", target }, { "targetWorkspaceName", target == null ? null : "" }, { "targetRepositoryUrl", target == null ? null : any[1] },
+                        { "targetWorkspaceItemId", target }, { "targetWorkspaceName", targetName }, { "targetRepositoryUrl", target == null ? null : any[1] },
                         { "currentOutgoingChangeSetItemId", outgoing.Count == 0 ? null : ((Dictionary<string, object>)outgoing[0])["changeSetItemId"] },
                         { "outgoingChangeSetsAfterBasis", outgoing }, { "unresolved", unresolved } });
                 }
                 workspaces.Add(new Dictionary<string, object> { { "workspaceItemId", any[2] }, { "workspaceName", any[3] }, { "repositoryUrl", any[1] },
-                    { "targetWorkspaceItemId", target }, { "targetWorkspaceName", target == null ? null : "" }, { "targetRepositoryUrl", target == null ? null : any[1] },
+                    { "targetWorkspaceItemId", target }, { "targetWorkspaceName", targetName }, { "targetRepositoryUrl", target == null ? null : any[1] },
                     { "components", components } });
             }
             return new Dictionary<string, object> { { "workspaces", workspaces } };
@@ -551,11 +577,11 @@ namespace stubs.scm
         }
 
         /// <summary>
-        /// Checks in the local changes at or below the paths (only those of the versionables, when
-        /// any are named): each takes its new state into its component's outgoing change set (the
-        /// one named, else the one the component has, else a new one).
+        /// Checks in the local changes at or below the paths: each takes its new state into its
+        /// component's outgoing change set (the one named, else the one the component has, else a
+        /// new one).
         /// </summary>
-        private Dictionary<string, object> CheckIn(string[] paths, string[] versionableItemIds, string changeSetItemId)
+        private Dictionary<string, object> CheckIn(string[] paths, string changeSetItemId)
         {
             Dictionary<string, string[]> states = States();
             List<string[]> shares = Shares();
@@ -578,10 +604,6 @@ namespace stubs.scm
                 foreach (KeyValuePair<string, string[]> change in LocalChanges(share, states).Where(c => Below(c.Key, path)))
                 {
                     string[] state = change.Value;
-                    if (versionableItemIds.Length > 0 && (state == null || !versionableItemIds.Contains(state[1])))
-                    {
-                        continue;
-                    }
                     string itemId = state == null ? "_" + Guid.NewGuid().ToString("N") : state[1];
                     string kind = state == null ? "add" : !Exists(change.Key) ? "delete" : Column(state, 5) == "add" ? "add" : "modify";
                     FileSystemInfo info = File.Exists(Full(change.Key)) ? (FileSystemInfo)new FileInfo(Full(change.Key)) : new DirectoryInfo(Full(change.Key));
@@ -599,8 +621,8 @@ namespace stubs.scm
         }
 
         /// <summary>
-        /// Puts back the content that each versionable of the requests (each changed one of the
-        /// component, when none are named) had when it was shared or last checked in.
+        /// Puts back the content that each versionable of the requests had when it was shared or
+        /// last checked in.
         /// </summary>
         private void UndoLocalChanges(Dictionary<string, object> posted)
         {
@@ -617,12 +639,7 @@ namespace stubs.scm
                 {
                     throw new InvalidOperationException("No component " + componentItemId + " of workspace " + workspaceItemId + " is shared in the sandbox.");
                 }
-                string[] ids = Strings(request, "versionableItemIds");
-                if (ids.Length == 0)
-                {
-                    undone.AddRange(shares.SelectMany(share => LocalChanges(share, states)).Where(c => c.Value != null).Select(c => c.Value));
-                }
-                foreach (string id in ids)
+                foreach (string id in Strings(request, "versionableItemIds"))
                 {
                     string[] state = states.Values.FirstOrDefault(s => s[1] == id && shares.Any(share => Below(s[0], share[0])));
                     if (state == null)
@@ -710,7 +727,7 @@ namespace stubs.scm
                 }
                 string[] other = shares.FirstOrDefault(s => s[4] == targetComponent);
                 share[4] = targetComponent;
-                share[5] = other != null ? other[5] : Value(posted, "targetComponentName") ?? targetComponent;
+                share[5] = other != null ? other[5] : targetComponent;
                 WriteShares(shares);
                 return;
             }

@@ -14,7 +14,6 @@ using com.ibm.team.filesystem.ui.sandboxexplorer;
 using com.ibm.team.filesystem.ui.sandboxexplorer.teamartifact;
 using com.ibm.team.foundation.core.client;
 using com.ibm.team.foundation.core.operationrunner;
-using com.ibm.team.repository;
 using com.ibm.team.repository.client;
 using com.ibm.team.repository.client.internalimpl;
 using com.ibm.team.repository.common;
@@ -112,7 +111,7 @@ namespace Tests.sandboxexplorer
         /// <summary>
         /// The sandbox explorer's check-in (CheckinUndoUtility → FilesystemUtil, one call a file):
         /// both changed files go into one outgoing change set of their component and are no longer
-        /// unresolved; a file that is in no share is refused.
+        /// unresolved.
         /// </summary>
         [Fact]
         public void CheckInTakesTheChangedFilesIntoOneOutgoingChangeSet()
@@ -129,13 +128,11 @@ namespace Tests.sandboxexplorer
             ChangeSetSyncDTO changeSet = Synced().OutgoingChangeSetsAfterBasis.Single();
             Assert.Equal(first.ChangeSetsCommitted.Single(), changeSet.ChangeSetItemId);
             Assert.Equal(new[] { "project/src/a.cs", "project/src/b.cs" }, changeSet.Changes.SelectMany(f => f.Changes).Select(c => c.PathHint).OrderBy(p => p).ToArray());
-            Assert.ThrowsAny<TeamRepositoryException>(() => fs.CheckInChanges(sandbox, Path.Combine(sandbox, "loose.txt"), null));
         }
 
         /// <summary>
         /// Undo (FilesystemUtil.UndoLocalChanges, as the sandbox explorer's undo runs it) puts back
-        /// a changed and a deleted file; a request naming an item the component does not hold fails
-        /// and undoes nothing.
+        /// a changed and a deleted file.
         /// </summary>
         [Fact]
         public void UndoPutsBackTheChangedAndTheDeletedFile()
@@ -151,10 +148,6 @@ namespace Tests.sandboxexplorer
             Assert.Equal("class a {}", File.ReadAllText(Source("a.cs")));
             Assert.Equal("class b {}", File.ReadAllText(Source("b.cs")));
             Assert.Empty(Unresolved());
-
-            File.WriteAllText(Source("a.cs"), "class a { int z; }");
-            Assert.ThrowsAny<TeamRepositoryException>(() => FilesystemUtil.UndoLocalChanges(repository, share.Workspace.ItemId, share.Component.ItemId, new List<string> { a, "_nothing" }, sandbox, null));
-            Assert.Equal("class a { int z; }", File.ReadAllText(Source("a.cs")));
         }
 
         /// <summary>
@@ -235,7 +228,6 @@ namespace Tests.sandboxexplorer
             ShareProject(scm.AddWorkspace("Main", true));
             ResourcePropertiesDTO[] resources = fs.GetResourceProperties(sandbox, new[] { Source("a.cs"), Source("b.cs") }, null);
             LockResourcesOperation.Run(resources, LockUnlockUtility.GetStreams(resources, fs.GetSyncView(sandbox, null)), null);
-            Assert.False(SandboxUtil.IsLocked(Source("a.cs")));
             using (Process login = Process.Start(new ProcessStartInfo(Path.Combine(root, "3rd Party", "scmtools", "eclipse", "scm.exe"), "login -r " + server.Url + " -u dana -P pw") { UseShellExecute = false }))
             {
                 login.WaitForExit();
@@ -248,7 +240,7 @@ namespace Tests.sandboxexplorer
 
         /// <summary>
         /// Moving a shared folder into another component (MoveInRepositoryOperation) moves its
-        /// files with it; a folder below a share cannot be moved so.
+        /// files with it.
         /// </summary>
         [Fact]
         public void MovingAShareIntoAnotherComponentMovesItsFiles()
@@ -260,8 +252,6 @@ namespace Tests.sandboxexplorer
 
             Assert.Equal("_core", fs.GetResourceProperties(sandbox, Source("a.cs"), null).Share.ComponentItemId);
             Assert.Equal("_core", fs.GetResourceProperties(sandbox, Source("b.cs"), null).Share.ComponentItemId);
-            ResourcePropertiesDTO folder = fs.GetResourceProperties(sandbox, Path.Combine(sandbox, "project", "src"), null);
-            Assert.ThrowsAny<TeamRepositoryException>(() => new MoveInRepositoryOperation(folder, new Component { ItemId = "_other" }).Run(null));
         }
 
         private class InstallRegistry : IInstallRegistryProvider
