@@ -1,10 +1,8 @@
 using System.Windows;
 using com.ibm.team.build.client.wrappers;
 using com.ibm.team.build.menucontributions;
-using com.ibm.team.foundation.ui.wpf;
 using com.ibm.team.repository.common;
-using com.ibm.team.scm.ui.dialogs;
-using com.ibm.team.scm.ui.usercontrols.workspacestreampicker;
+using com.ibm.team.scm.common;
 
 namespace com.ibm.team.scm.build
 {
@@ -26,15 +24,9 @@ namespace com.ibm.team.scm.build
         /// </summary>
         public void GetPropertyFromUser(DependencyObject parent, ITeamRepository repository, out string internalValue, out string displayValue)
         {
-            internalValue = null;
-            displayValue = null;
-            WorkspaceStreamPickerDialog dialog = new WorkspaceStreamPickerDialog(parent, new WorkspaceStreamPickerDataContext(repository, false));
-            WPFUtil.ShowModalDialog(dialog);
-            if (dialog.DialogResult == true && dialog.SelectedWorkspace != null)
-            {
-                internalValue = dialog.SelectedWorkspace.ItemId;
-                displayValue = dialog.SelectedWorkspace.Name;
-            }
+            BasicWorkspaceDetails workspace = Util.GetSelectedWorkspaceOrStream(parent, repository.ConnectionInfo.RepositoryURI, false, com.ibm.team.scm.SelectionType.COMMON);
+            internalValue = workspace == null ? null : workspace.ItemId;
+            displayValue = workspace == null ? null : workspace.Name;
         }
 
         public com.ibm.team.build.ui.RequestBuild GetRequestBuild(DependencyObject parent, BuildDefinitionWrapper wrapper)

@@ -27,7 +27,7 @@ namespace com.ibm.team.scm.build
         /// The workspace or stream chosen (only streams or only workspaces when the selection says
         /// so), or null when the user cancels.
         /// </summary>
-        private static BasicWorkspaceDetails GetSelectedWorkspaceOrStream(DependencyObject parent, string repositoryUrl, bool showRepositoryPicker, com.ibm.team.scm.SelectionType selection)
+        internal static BasicWorkspaceDetails GetSelectedWorkspaceOrStream(DependencyObject parent, string repositoryUrl, bool showRepositoryPicker, com.ibm.team.scm.SelectionType selection)
         {
             ITeamRepository repository = TeamPlatform.GetTeamRepositoryClient().GetTeamRepository(repositoryUrl);
             WorkspaceStreamPickerDialog dialog = new WorkspaceStreamPickerDialog(parent, new WorkspaceStreamPickerDataContext(repository, showRepositoryPicker,

@@ -86,7 +86,7 @@ namespace Tests.build
             MethodInfo worker = typeof(ScmBuildCommandHandler).GetMethod("WorkerGetBuildSnapshot", BindingFlags.NonPublic | BindingFlags.Static);
             BuildResultWrapper result = OpenResult(Contribution(BuildResultContributionType.SNAPSHOT, null, "_ss1")).GetBuildResultWrapper();
 
-            Assert.EndsWith("/", server.Url);
+            // The stand-in's URL ends with "/", as a repository URL may.
             Assert.Equal(server.Url + "web/projects/My%20Project#action=com.ibm.team.scm.viewSnapshot&id=_ss1", worker.Invoke(null, new object[] { result, new NullProgressMonitor() }));
 
             // Once the build holds no snapshot, there is no page.

@@ -41,12 +41,12 @@ namespace com.ibm.team.build.teamartifact
             ProcessUIEventMediator.DefaultInstance.ContextMenuOpening += TeamArtifacts_ContextMenuOpening;
             ProcessEventMediator.DefaultInstance.ProjectAreaDisconnected += ProjectArea_Removed;
             ProcessEventMediator.DefaultInstance.ProjectAreaLoggedOut += ProjectArea_Removed;
-            ProcessEventMediator.DefaultInstance.ProjectAreasRefreshed += ProjectArea_Refreshed;
         }
 
         /// <summary>
         /// The builds folder of the expanded project area, while its repository is logged in; the
-        /// same node is given again on later expansions until the project area is refreshed.
+        /// same node is given again on later expansions until the project area is disconnected
+        /// or logged out.
         /// </summary>
         private List<TreeItem> TeamArtifacts_ProjectAreaNodeExpanded(TreeItem parent, IProgressMonitor monitor)
         {
@@ -101,21 +101,6 @@ namespace com.ibm.team.build.teamartifact
                 foreach (ProjectAreaWorkingCopy projectArea in e.GetProjectAreas() ?? new List<ProjectAreaWorkingCopy>())
                 {
                     buildDataProviders.Remove(projectArea);
-                }
-            }
-        }
-
-        private void ProjectArea_Refreshed(object sender, ProjectAreaOperationEventArgs e)
-        {
-            lock (buildDataProviders)
-            {
-                foreach (ProjectAreaWorkingCopy projectArea in e.GetProjectAreas() ?? new List<ProjectAreaWorkingCopy>())
-                {
-                    BuildTreeViewDataProvider provider;
-                    if (buildDataProviders.TryGetValue(projectArea, out provider))
-                    {
-                        provider.ClearData();
-                    }
                 }
             }
         }

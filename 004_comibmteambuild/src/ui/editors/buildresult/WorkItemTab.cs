@@ -183,8 +183,8 @@ namespace com.ibm.team.build.ui.editors.buildresult
         }
         
         /// <summary>
-        /// Rebuilds both lists from BeData; the reported list always ends with the link that
-        /// associates a work item, so the tab is always shown.
+        /// Rebuilds both lists from BeData; the tab is hidden only when both the reported list and
+        /// the included list are empty.
         /// </summary>
         public override void Initialize()
         {
@@ -192,7 +192,7 @@ namespace com.ibm.team.build.ui.editors.buildresult
             {
                 //disable the tab incase we have to turn it off in the middle of things
                 DisableTab();
-                // Set first; the reported group with its associate link keeps it on.
+                // Set first so that only finding no work items at all turns the tab off.
                 _displayTab = true;
 
                 //Clear old data. Refresh is used because of VSSBM::00023423
@@ -222,15 +222,16 @@ namespace com.ibm.team.build.ui.editors.buildresult
                     includedControlUsed = true;
                 }
 
-                // The reported work items end with a link that associates another work item with
-                // the build, so that group (and the tab) shows even while none is reported.
-                WorkItemsReportedCtrl.UrlItems.Add(new URLItem(BuildsUIResources.AssociateWorkItem, null, AssociateWorkItemClickHandler, URLType.GeneralURI));
-                WorkItemsReportedGroupBox.Visibility = Visibility.Visible;
-                reportedControlUsed = true;
-
                 if (!includedControlUsed && !reportedControlUsed)
                 {
                     _displayTab = false;
+                }
+                else
+                {
+                    // The reported work items end with the link that associates another work item
+                    // with the build (AssociateWorkItemClickHandler).
+                    WorkItemsReportedCtrl.UrlItems.Add(new URLItem(BuildsUIResources.AssociateWorkItem, null, AssociateWorkItemClickHandler, URLType.GeneralURI));
+                    WorkItemsReportedGroupBox.Visibility = Visibility.Visible;
                 }
 
                 // Assigned every time even when unused, so the group box always holds the control.
