@@ -14,18 +14,7 @@ namespace com.ibm.team.scm.client
         /// </summary>
         public VersionableDTO GetFolderVersionableForId(ITeamRepository repository, String workspaceItemId, String componentItemId, String folderItemId, IProgressMonitor monitor)
         {
-            ParmsGetVersionableChildren parms = new ParmsGetVersionableChildren()
-            {
-                contextItemNamespace = WORKSPACE_NAMESPACE,
-                contextItemType = WORKSPACE_TYPE,
-                contextItemId = workspaceItemId,
-                componentItemId = componentItemId,
-                versionableItemNamespaces = new String[] { "com.ibm.team.filesystem" },
-                versionableItemTypes = new String[] { "Folder" },
-                versionableItemIds = new String[] { folderItemId }
-            };
-            VersionableDTO[] folders = GetScmRichClientRestService(repository).getVersionableChildren(parms, monitor);
-            return folders != null && folders.Length > 0 ? folders[0] : null;
+            return GetVersionableForId(repository, workspaceItemId, componentItemId, "Folder", folderItemId, monitor);
         }
     }
 }

@@ -14,6 +14,15 @@ namespace com.ibm.team.scm.client
         /// </summary>
         public VersionableDTO GetFileVersionableForId(ITeamRepository repository, String workspaceItemId, String componentItemId, String fileItemId, IProgressMonitor monitor)
         {
+            return GetVersionableForId(repository, workspaceItemId, componentItemId, FILE_ITEM_TYPE, fileItemId, monitor);
+        }
+
+        /// <summary>
+        /// The versionable of the file system type ("FileItem", "Folder") with the id in the
+        /// component of the workspace or stream; null when it is not there.
+        /// </summary>
+        private VersionableDTO GetVersionableForId(ITeamRepository repository, String workspaceItemId, String componentItemId, String versionableItemType, String versionableItemId, IProgressMonitor monitor)
+        {
             ParmsGetVersionableChildren parms = new ParmsGetVersionableChildren()
             {
                 contextItemNamespace = WORKSPACE_NAMESPACE,
@@ -21,8 +30,8 @@ namespace com.ibm.team.scm.client
                 contextItemId = workspaceItemId,
                 componentItemId = componentItemId,
                 versionableItemNamespaces = new String[] { FILE_ITEM_NAMESPACE },
-                versionableItemTypes = new String[] { FILE_ITEM_TYPE },
-                versionableItemIds = new String[] { fileItemId }
+                versionableItemTypes = new String[] { versionableItemType },
+                versionableItemIds = new String[] { versionableItemId }
             };
             VersionableDTO[] versionables = GetScmRichClientRestService(repository).getVersionableChildren(parms, monitor);
             return versionables != null && versionables.Length > 0 ? versionables[0] : null;

@@ -1,3 +1,4 @@
+using com.ibm.team.foundation.ui.handlers;
 using com.ibm.team.foundation.ui.registry;
 using com.ibm.team.scm.common.wrappers;
 using com.ibm.team.scm.ui.historyview.commands;
@@ -25,7 +26,14 @@ namespace com.ibm.team.scm.ui.historyview.menucontributions
             {
                 return null;
             }
-            ComponentHistoryHandler handler = new ComponentHistoryHandler(historyViewPackage, component);
+            return CreateHistoryMenuItem(new ComponentHistoryHandler(historyViewPackage, component));
+        }
+
+        /// <summary>
+        /// The show-in-history entry bound to the handler (a component's or a symbolic link's).
+        /// </summary>
+        internal static ContributedMenuItem CreateHistoryMenuItem(CommandHandler handler)
+        {
             ContributedMenuItem item = new ContributedMenuItem
             {
                 Command = HistoryCommands.ShowInHistoryView,

@@ -3,7 +3,6 @@ using com.ibm.team.filesystem.common.wrappers;
 using com.ibm.team.filesystem.rest.client.sync;
 using com.ibm.team.foundation.ui.registry;
 using com.ibm.team.scm.common.wrappers;
-using com.ibm.team.scm.ui.historyview.commands;
 using com.ibm.team.scm.ui.historyview.handlers;
 
 namespace com.ibm.team.scm.ui.historyview.menucontributions
@@ -29,16 +28,7 @@ namespace com.ibm.team.scm.ui.historyview.menucontributions
             {
                 return null;
             }
-            ChangeSetSymlinkHandler handler = new ChangeSetSymlinkHandler(historyViewPackage, link);
-            ContributedMenuItem item = new ContributedMenuItem
-            {
-                Command = HistoryCommands.ShowInHistoryView,
-                Header = HistoryCommands.ShowInHistoryView.Text,
-                MenuGroup = MenuGroup.Primary,
-                Relevance = 9
-            };
-            item.CommandBindings.Add(handler.Binding);
-            return item;
+            return ComponentHistoryMenuContribution.CreateHistoryMenuItem(new ChangeSetSymlinkHandler(historyViewPackage, link));
         }
 
         /// <summary>

@@ -35,7 +35,6 @@ namespace com.ibm.team.scm.ui.historyview.view
             refreshBtnImage.Source = ImagePool.GetImageSource("refresh.gif", "EnabledIcons/");
             inCurrentFlowTargetImage.Source = ImagePool.GetImageSource("stream.gif", "EnabledIcons/");
             isComponentImage.Source = ImagePool.GetImageSource("histstream.gif", "EnabledIcons/");
-            showBaselinesImage.Source = ImagePool.GetImageSource(ImagePool.BASELINE, ImagePool.OBJS);
 
             // The menu bindings for CanShowChangeSetHistory and the tick icon resolve against this
             // object, not the page.
@@ -50,7 +49,8 @@ namespace com.ibm.team.scm.ui.historyview.view
             inCurrentFlowTarget.Command = HistoryCommands.InCurrentFlowTarget;
             isComponentBtn.Command = HistoryCommands.InComponent;
             allInRepositoryBtn.Command = HistoryCommands.AllInRepository;
-            showBaselinesBtn.Command = HistoryCommands.ShowBaselines;
+            showBaselinesMenuItem.Command = HistoryCommands.ShowBaselines;
+            showBaselinesMenuItem.Header = ScmUIHistoryViewResources.ShowBaselines_Menu;
         }
 
         private void helpButton_Click(object sender, RoutedEventArgs e)

@@ -27,7 +27,6 @@ namespace com.ibm.team.scm.ui.commands
         public static readonly RoutedUICommand NewRepositoryWorkspace = Command(SCMUILibraryResources.SCMUIConstants_new_repo_label, "NewRepositoryWorkspace");
         public static readonly RoutedUICommand NewStream = Command(SCMUILibraryResources.SCMUIConstants_new_stream_label, "NewStream");
         public static readonly RoutedUICommand OpenWorkspace = Command(SCMUILibraryResources.SCMUIConstants_open_workspace_label, "OpenWorkspace");
-        public static readonly RoutedUICommand OpenComponent = Command(SCMUILibraryResources.SCMUIConstants_open_component_label, "OpenComponent");
         public static readonly RoutedUICommand RefreshStream = Command(SCMUILibraryResources.SCMUIConstants_refresh_stream_label, "RefreshStream");
         public static readonly RoutedUICommand RefreshStreams = Command(SCMUILibraryResources.SCMUIConstants_refresh_streams_label, "RefreshStreams");
         public static readonly RoutedUICommand RefreshWorkspace = Command(SCMUILibraryResources.SCMUIConstants_refresh_workspace_label, "RefreshWorkspace");

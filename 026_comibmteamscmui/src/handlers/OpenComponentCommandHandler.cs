@@ -6,7 +6,6 @@ using com.ibm.team.foundation.ui.handlers;
 using com.ibm.team.repository.client;
 using com.ibm.team.repository.client.internalimpl;
 using com.ibm.team.scm.common.wrappers;
-using com.ibm.team.scm.ui.commands;
 using com.ibm.team.scm.ui.editors.component;
 using com.ibm.team.scm.ui.resources;
 using com.ibm.team.scm.ui.util;
@@ -24,7 +23,7 @@ namespace com.ibm.team.scm.ui.handlers
         private readonly DependencyObject parent;
 
         public OpenComponentCommandHandler(ComponentWrapper componentWrapper, DependencyObject parent)
-            : base(parent, SCMUILibraryCommands.OpenComponent)
+            : base(parent, ApplicationCommands.Open)
         {
             this.componentWrapper = componentWrapper;
             this.parent = parent;
@@ -32,7 +31,7 @@ namespace com.ibm.team.scm.ui.handlers
 
         public override string ActionTitle
         {
-            get { return SCMUILibraryResources.SCMUIConstants_open_component_label; }
+            get { return ApplicationCommands.Open.Text; }
         }
 
         protected override string ErrorMessage

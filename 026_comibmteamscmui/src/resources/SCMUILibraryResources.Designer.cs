@@ -2873,15 +2873,6 @@ namespace com.ibm.team.scm.ui.resources {
             }
         }
         
-        /// <summary>
-        ///   Looks up a localized string similar to Open Component.
-        /// </summary>
-        internal static string SCMUIConstants_open_component_label {
-            get {
-                return ResourceManager.GetString("SCMUIConstants_open_component_label", resourceCulture);
-            }
-        }
-        
         internal static string SCMUIConstants_refresh_stream_label {
             get {
                 return ResourceManager.GetString("SCMUIConstants_refresh_stream_label", resourceCulture);
