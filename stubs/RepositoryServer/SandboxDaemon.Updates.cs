@@ -1,7 +1,8 @@
 // Part of the stand-in SCM daemon (SandboxDaemon.cs): checking in by path, the conflicts of the
 // sandbox's components (resolved automatically, as merged or with the proposed versions),
 // undoing checked-in changes, unloading components, the replacements of workspace updates, the
-// paths that the sandbox's .jazzignore files ignore, the hunks of pending patches and the locks
+// paths that the sandbox's .jazzignore files ignore (read as scm.exe's stand-in reads them,
+// stubs/scm/JazzIgnore.cs), the hunks of pending patches and the locks
 // on the files of the flow targets (held by the repository's PendingChangesService), the properties
 // of the sandbox's paths with their shares, and the shares out of sync with their workspaces.
 using System;
@@ -9,7 +10,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Net;
-using System.Text.RegularExpressions;
 using Newtonsoft.Json.Linq;
 
 namespace stubs.RepositoryServer
@@ -279,7 +279,7 @@ namespace stubs.RepositoryServer
                 { "path", new JObject { { "sandboxPath", sandbox }, { "relativePath", new JObject { { "segments", new JArray(relative.Split('/')) } } } } },
                 { "fullPath", full }, { "shared", share != null }, { "share", share }, { "itemId", file == null ? null : file["targetVersionableItemId"] },
                 { "versionableItemType", file != null ? file["versionableItemType"] : File.Exists(full) ? "file" : "folder" },
-                { "ignored", relative.Length > 0 && IsIgnored(relative) }, { "local", File.Exists(full) || Directory.Exists(full) },
+                { "ignored", relative.Length > 0 && stubs.scm.JazzIgnore.IsIgnored(sandbox, relative) }, { "local", File.Exists(full) || Directory.Exists(full) },
                 { "dirty", workspaces.SelectMany(w => w.Components).SelectMany(c => c.LocalChanges).Any(l => ((string)l["path"]).Trim('/') == relative) }
             };
         }
@@ -423,47 +423,6 @@ namespace stubs.RepositoryServer
                 }
             }
             return new JObject { { "lockedShareables", found } };
-        }
-
-        /// <summary>The files and folders of the sandbox (relative paths) that its .jazzignore files keep out.</summary>
-        private JArray IgnoredPaths()
-        {
-            return new JArray(Directory.GetFileSystemEntries(sandbox, "*", SearchOption.AllDirectories)
-                .Select(f => f.Substring(sandbox.TrimEnd(Path.DirectorySeparatorChar).Length + 1).Replace(Path.DirectorySeparatorChar, '/'))
-                .Where(r => !r.StartsWith(".jazz5") && !r.StartsWith(".metadata") && IsIgnored(r)));
-        }
-
-        /// <summary>
-        /// Whether a .jazzignore file of the entry's folder ("core.ignore") or of a folder above
-        /// it ("core.ignore.recursive") has a pattern, in braces, that its name matches.
-        /// </summary>
-        private bool IsIgnored(string relative)
-        {
-            string[] segments = relative.Split('/');
-            string folder = sandbox;
-            for (int i = 0; i < segments.Length; i++)
-            {
-                string jazzignore = Path.Combine(folder, ".jazzignore");
-                if (Patterns(jazzignore, "core.ignore.recursive").Any(p => NameMatches(segments[i], p))
-                    || (i == segments.Length - 1 && Patterns(jazzignore, "core.ignore").Any(p => NameMatches(segments[i], p))))
-                {
-                    return true;
-                }
-                folder = Path.Combine(folder, segments[i]);
-            }
-            return false;
-        }
-
-        private static IEnumerable<string> Patterns(string jazzignore, string property)
-        {
-            if (!File.Exists(jazzignore)) return new string[0];
-            Match match = Regex.Match(File.ReadAllText(jazzignore), "^" + Regex.Escape(property) + @"\s*=((?:[^\n]*\\\r?\n)*[^\n]*)", RegexOptions.Multiline);
-            return match.Success ? Regex.Matches(match.Groups[1].Value, @"\{([^}]*)\}").Cast<Match>().Select(m => m.Groups[1].Value) : new string[0];
-        }
-
-        private static bool NameMatches(string name, string pattern)
-        {
-            return Regex.IsMatch(name, "^" + Regex.Escape(pattern).Replace(@"\*", ".*").Replace(@"\?", ".") + "$");
         }
     }
 }

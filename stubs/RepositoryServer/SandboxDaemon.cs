@@ -142,7 +142,7 @@ namespace stubs.RepositoryServer
             {
                 case "GET syncView": return SyncView();
                 case "POST refresh": return null;
-                case "GET ignoredPaths": return IgnoredPaths();
+                case "GET ignoredPaths": return new JArray(stubs.scm.JazzIgnore.IgnoredPaths(sandbox));
                 case "GET resourceProperties": return new JArray((request.Query.GetValues("paths") ?? new string[0]).Select(ResourceProperties));
                 case "GET outOfSyncShares": return new JArray(Shares(c => c.OutOfSync));
                 case "GET changeSets": return GetChangeSets(request);
@@ -508,7 +508,7 @@ namespace stubs.RepositoryServer
             daemon.Handle("GET baselines", GetBaselines);
             daemon.Handle("POST deleteContent", r =>
             {
-                DeleteContent(r["itemId"], r["stateId"], null, (long)(DateTime.UtcNow - new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc)).TotalMilliseconds);
+                DeleteContent(r["itemId"], r["stateId"], null, Millis(DateTime.UtcNow));
                 return null;
             });
             return daemon;

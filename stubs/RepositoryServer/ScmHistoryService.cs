@@ -40,7 +40,7 @@ namespace stubs.RepositoryServer
                     .SelectMany(h => h.Value).Select(s => s.ChangeSet).Distinct().OrderByDescending(id => changeSets[id].Date).Select(id =>
                     {
                         JObject dto = ToJson(id, changeSets[id]);
-                        dto["lastChangeDate"] = (long)(changeSets[id].Date.ToUniversalTime() - new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc)).TotalMilliseconds;
+                        dto["lastChangeDate"] = Millis(changeSets[id].Date);
                         dto["author"] = new JObject { { "itemId", changeSets[id].Author }, { "name", Contributor(changeSets[id].Author)["name"] } };
                         return dto;
                     })) }
@@ -142,7 +142,7 @@ namespace stubs.RepositoryServer
             return new JObject
             {
                 { "itemId", baseline.ItemId }, { "id", baseline.Id }, { "name", baseline.Name }, { "componentItemId", baseline.Component },
-                { "creationDate", (long)(baseline.Date.ToUniversalTime() - new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc)).TotalMilliseconds },
+                { "creationDate", Millis(baseline.Date) },
                 { "creatorContributorName", Contributor(baseline.Creator)["name"] }, { "repositoryURL", server.Url }
             };
         }

@@ -10,9 +10,9 @@
 // which the local changes are found; ".jazz5/content/" holds each file's content in that state,
 // which undo puts back. Ignore rules are read from and written to the ".jazzignore" files of the
 // sandbox ("core.ignore" for the folder's own entries, "core.ignore.recursive" for all below it,
-// each pattern in braces). The locks are on the repository: the daemon logs in there with the
-// login that "scm login" keeps (Program.cs) and asks for those of the shares' flow targets, and
-// for the flow targets' names.
+// each pattern in braces; read in JazzIgnore.cs). The locks are on the repository: the daemon
+// logs in there with the login that "scm login" keeps (Program.cs) and asks for those of the
+// shares' flow targets, and for the flow targets' names.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -86,7 +86,7 @@ namespace stubs.scm
                         answer = SyncView();
                         break;
                     case "GET ignoredPaths":
-                        answer = AllEntries().Where(IsIgnored).ToArray();
+                        answer = JazzIgnore.IgnoredPaths(sandbox);
                         break;
                     case "GET lockedResources":
                         answer = new Dictionary<string, object> { { "lockedShareables", LockedResources() } };
@@ -239,47 +239,9 @@ namespace stubs.scm
             return File.Exists(Full(relative)) || Directory.Exists(Full(relative));
         }
 
-        /// <summary>The files and folders of the sandbox (relative paths), the metadata left out.</summary>
-        private IEnumerable<string> AllEntries()
-        {
-            return Directory.GetFileSystemEntries(sandbox, "*", SearchOption.AllDirectories).Select(Relative)
-                .Where(r => !r.StartsWith(".jazz5") && !r.StartsWith(".metadata"));
-        }
-
-        /// <summary>The property's entry in the text of a .jazzignore file, continued lines included.</summary>
-        private static Match Property(string text, string property)
-        {
-            return Regex.Match(text, "^" + Regex.Escape(property) + @"\s*=((?:[^\n]*\\\r?\n)*[^\n]*)", RegexOptions.Multiline);
-        }
-
-        private static IEnumerable<string> Patterns(string jazzignore, string property)
-        {
-            if (!File.Exists(jazzignore)) return new string[0];
-            Match match = Property(File.ReadAllText(jazzignore), property);
-            return match.Success ? Regex.Matches(match.Groups[1].Value, @"\{([^}]*)\}").Cast<Match>().Select(m => m.Groups[1].Value) : new string[0];
-        }
-
-        private static bool Matches(string name, string pattern)
-        {
-            return Regex.IsMatch(name, "^" + Regex.Escape(pattern).Replace(@"\*", ".*").Replace(@"\?", ".") + "$");
-        }
-
-        /// <summary>Whether a .jazzignore file of the entry's folder or a folder above it keeps the entry out.</summary>
         private bool IsIgnored(string relative)
         {
-            string[] segments = relative.Split('/');
-            string folder = sandbox;
-            for (int i = 0; i < segments.Length; i++)
-            {
-                string jazzignore = Path.Combine(folder, ".jazzignore");
-                if (Patterns(jazzignore, "core.ignore.recursive").Any(p => Matches(segments[i], p))
-                    || (i == segments.Length - 1 && Patterns(jazzignore, "core.ignore").Any(p => Matches(segments[i], p))))
-                {
-                    return true;
-                }
-                folder = Path.Combine(folder, segments[i]);
-            }
-            return false;
+            return JazzIgnore.IsIgnored(sandbox, relative);
         }
 
         private static string[] Entry(FileSystemInfo info, string relative, string itemId)
@@ -686,7 +648,7 @@ namespace stubs.scm
                 string property = Value(rule, "scope") == "directory-local" ? "core.ignore" : "core.ignore.recursive";
                 string pattern = Value(rule, "pattern");
                 string jazzignore = Path.Combine(folder, ".jazzignore");
-                List<string> patterns = Patterns(jazzignore, property).ToList();
+                List<string> patterns = JazzIgnore.Patterns(jazzignore, property).ToList();
                 if (add && patterns.Contains(pattern))
                 {
                     continue;
@@ -701,7 +663,7 @@ namespace stubs.scm
                 }
                 string text = File.Exists(jazzignore) ? File.ReadAllText(jazzignore) : "";
                 string value = property + "=" + string.Concat(patterns.Select(p => " \\\n\t{" + p + "}")) + " ";
-                Match match = Property(text, property);
+                Match match = JazzIgnore.Property(text, property);
                 text = match.Success ? text.Substring(0, match.Index) + value + text.Substring(match.Index + match.Length)
                     : text + (text.Length == 0 || text.EndsWith("\n") ? "" : "\n") + value + "\n";
                 File.WriteAllText(jazzignore, text);
