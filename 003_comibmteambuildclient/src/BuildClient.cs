@@ -2,6 +2,7 @@ namespace com.ibm.team.build.client
 {
     using System;
     using System.Collections.Generic;
+    using System.Linq;
     using System.Text;
 
     using com.ibm.team.build.client.wrappers;
@@ -348,9 +349,17 @@ namespace com.ibm.team.build.client
             return build_resultList;
         }
 
+        /// <summary>
+        /// Each result's previous build is the next older completed result of the definition.
+        /// </summary>
         private static List<BuildResultWrapper> GetBuildResultsRecordeForDefinition(ITeamRepository repository, String definitionUUID, String profileType)
         {
-            return GetBuildResults(repository, definitionUUID, null, profileType); 
+            List<BuildResultWrapper> results = GetBuildResults(repository, definitionUUID, null, profileType);
+            foreach (BuildResultWrapper result in results ?? new List<BuildResultWrapper>())
+            {
+                result.PreviousBuild = results.Where(r => BuildResultWrapper.IsCompleted(r) && r.StartTime < result.StartTime).OrderBy(r => r.StartTime).Select(r => r.ItemId).LastOrDefault();
+            }
+            return results;
         }
 
         /// <summary>

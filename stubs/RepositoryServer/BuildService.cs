@@ -2,6 +2,8 @@
 // paths that the build client calls. A test stores build definitions, engines, result records,
 // other build items by their id (result contributions, activities, test and compile data,
 // snapshots) and contents; the paths answer from what is stored and change it as the client asks.
+// Given the WorkItemService (WorkItems), a result's presentation also lists the work items that
+// have since been associated with it (a reported work items link saved on the work item).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -16,6 +18,8 @@ namespace stubs.RepositoryServer
     {
         public const string JUNIT = "com.ibm.team.build.common.model.IJUnitTestSuiteContribution";
         public const string COMPILE = "com.ibm.team.build.common.model.ICompileContribution";
+        public const string REPORTED_WORKITEMS = "com.ibm.team.build.linktype.reportedWorkItems";
+        public const string URL = "com.ibm.team.build.common.model.IBuildResultContribution.url";
 
         private static readonly JsonSerializer serializer = JsonSerializer.Create(new JsonSerializerSettings { NullValueHandling = NullValueHandling.Ignore });
 
@@ -26,6 +30,12 @@ namespace stubs.RepositoryServer
         private readonly List<JObject> records = new List<JObject>();
         private readonly Dictionary<string, JObject> items = new Dictionary<string, JObject>();
         private readonly Dictionary<string, byte[]> contents = new Dictionary<string, byte[]>();
+
+        /// <summary>
+        /// The work items whose reported work items links (saved on them, the result at the
+        /// source end) a result's presentation lists; none when not set.
+        /// </summary>
+        public WorkItemService WorkItems { get; set; }
 
         public BuildService(RepositoryServer server)
         {
@@ -39,8 +49,10 @@ namespace stubs.RepositoryServer
                     { "buildEngine", e },
                     { "inProgressBuilds", new JArray(records.Where(x => Id(x, "buildEngine") == (string)e["itemId"] && State(x) == "IN_PROGRESS").Select(x => x["buildResult"])) } })) } });
             Handle("GET", "resource/virtual/build/results", r => new JArray(Filter(r).Select(x => x["buildResult"])));
+            // Results asked for by id come in the order of the ids.
             Handle("GET", "resource/virtual/build/resultrecords", r => new JArray(Filter(r)
-                .Where(x => r.Query.GetValues("uuid") == null || r.Query.GetValues("uuid").Contains(Id(x, "buildResult"))).Select(Record)));
+                .Where(x => r.Query.GetValues("uuid") == null || r.Query.GetValues("uuid").Contains(Id(x, "buildResult")))
+                .OrderBy(x => r.Query.GetValues("uuid") == null ? 0 : Array.IndexOf(r.Query.GetValues("uuid"), Id(x, "buildResult"))).Select(Record)));
             Handle("GET", "resource/virtual/build/queue", r => new JArray(Filter(r)
                 .Where(x => State(x) == "NOT_STARTED" || State(x) == "IN_PROGRESS").Select(Record)));
             Handle("POST", "resource/virtual/build/requests", Request);
@@ -262,6 +274,14 @@ namespace stubs.RepositoryServer
                 { "contribution", c },
                 { "contentUri", c["extendedContributionData"] != null ? "resource/content/" + c["extendedContributionData"]["contentId"] : null },
             }));
+            foreach (WorkItemService.WorkItem w in WorkItems != null ? WorkItems.LinkedTo(REPORTED_WORKITEMS, "source", r["buildResultUUID"]) : new List<WorkItemService.WorkItem>())
+            {
+                ((JArray)answer["contributions"]).Add(new JObject { { "contribution", new JObject
+                {
+                    { "extendedContributionTypeId", REPORTED_WORKITEMS }, { "label", w.Id + ": " + w.Summary },
+                    { "extendedContributionProperties", new JArray(new JObject { { "name", URL }, { "value", server.Url + "resource/itemName/com.ibm.team.workitem.WorkItem/" + w.Id } }) },
+                } } });
+            }
             return answer;
         }
 

@@ -485,6 +485,15 @@ namespace stubs.RepositoryServer
             item.State = state[0]; item.StateName = state[1]; item.StateGroup = state[2];
         }
 
+        /// <summary>The work items that hold a saved link of the type to the item at the end, by number.</summary>
+        internal List<WorkItem> LinkedTo(string type, string end, string itemId)
+        {
+            lock (sync)
+            {
+                return workItems.Where(w => w.Links.Any(l => (string)l["type"] == type && (string)l["end"] == end && (string)l["itemId"] == itemId)).OrderBy(w => w.Id).ToList();
+            }
+        }
+
         /// <summary>The work item with the item id, or null.</summary>
         public WorkItem FindByItemId(string itemId)
         {

@@ -8,6 +8,8 @@ using com.ibm.team.build.rest;
 using com.ibm.team.filesystem.client;
 using com.ibm.team.filesystem.client.rest.parameters;
 using com.ibm.team.build.service.rest;
+using com.ibm.team.build.data;
+using com.ibm.team.filesystem.changeset.data;
 using com.ibm.team.scm;
 using BuildResultContributionType = com.ibm.team.build.client.BuildResultContributionType;
 using stubs.RepositoryServer;
@@ -103,6 +105,32 @@ namespace Tests.scmbuild
             BaselineSet snapshot = Run<BaselineSet>("WorkerRunGetBuildSnapshot", result);
 
             Assert.Equal(taken, snapshot.ItemId);
+        }
+
+        [Fact]
+        public void ShowChangesOfABuildComparesItsSnapshotWithThatOfTheDefinitionsPreviousCompletedBuild()
+        {
+            new PendingChangesService(server);
+            BuildDefinition nightly = Definition("_d1", "nightly", "_pa1");
+            Dictionary<string, string> snapshots = new Dictionary<string, string>();
+            // The builds in order, an abandoned one between the two completed ones.
+            foreach (string[] b in new[] { new[] { "_r1", "10", "COMPLETED" }, new[] { "_r2", "20", "INCOMPLETE" }, new[] { "_r3", "30", "COMPLETED" } })
+            {
+                BuildResultRecordDTO record = Result(b[0], nightly, null, b[2]);
+                record.BuildResult.BuildStartTime = long.Parse(b[1]);
+                record.BuildResult.BuildResultContributions = new BuildItemHandle { ItemId = "_c" + b[0] };
+                build.AddResult(record);
+                snapshots[b[0]] = Snapshot("_ws", "build " + b[0]);
+                build.AddItem("_c" + b[0], new BuildResultContributions { Contributions = new[] {
+                    Contribution(BuildResultContributionType.SNAPSHOT, null, snapshots[b[0]]), Contribution(BuildResultContributionType.BUILD_WORKSPACE, null, "_ws") } });
+            }
+            // As the results view lists them, the latest first.
+            List<BuildResultWrapper> shown = BuildResultViewObject.GetResults(new BuildDefinitionWrapper(server.Url, "nightly", "_d1", "_pa1"), null, null).Select(r => r.Wrapper).ToList();
+            Assert.Equal(new[] { "_r1", "_r1", null }, shown.Select(r => r.PreviousBuild));
+
+            ChangeSetConfigInput changes = Run<ChangeSetConfigInput>("WorkerRunShowChanges", shown[0]);
+
+            Assert.Equal(new[] { snapshots["_r3"], snapshots["_r1"], "_ws" }, new[] { changes.ContextA.itemId, changes.ContextB.itemId, changes.WorkspaceStreamContextID });
         }
 
         [Fact]

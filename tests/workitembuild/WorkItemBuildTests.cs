@@ -5,8 +5,10 @@ using com.ibm.team.build.client.wrappers;
 using com.ibm.team.build.common.model;
 using com.ibm.team.build.rest;
 using com.ibm.team.build.service.rest;
+using com.ibm.team.build.ui.editors.buildresult;
+using com.ibm.team.foundation.core.operationrunner;
 using com.ibm.team.workitem.build.commands;
-using Newtonsoft.Json.Linq;
+using com.ibm.team.workitem.ui.web.handler;
 using stubs.RepositoryServer;
 using Tests.build;
 using Xunit;
@@ -62,18 +64,23 @@ namespace Tests.workitembuild
         }
 
         [Fact]
-        public void AssociatingSavesOnTheWorkItemALinkFromTheResult()
+        public void WorkItemsAssociatedWithTheResultAreListedWhenTheEditorReadsItAgain()
         {
-            BuildResultWrapper result = OpenResult();
+            build.WorkItems = workItems;
+            BuildResultEditorData editor = new BuildResultEditorData(null, OpenResult(
+                Contribution(IBuildResultContribution.REPORTED_WORKITEMS, null, null, null, Url(server.Url + "resource/itemName/com.ibm.team.workitem.WorkItem/3"))));
             workItems.AddWorkItem(new WorkItemService.WorkItem { Id = 5, ItemId = "_wi5", ProjectAreaId = "_pa1", Summary = "Broken build" });
+            workItems.AddWorkItem(new WorkItemService.WorkItem { Id = 6, ItemId = "_wi6", ProjectAreaId = "_pa1", Summary = "Flaky test" });
 
-            WorkItemBuildCommandHandler.AssociateWorkItem(result, "_wi5", null);
+            WorkItemBuildCommandHandler.AssociateWorkItem(editor.GetBuildResultWrapper(), "_wi5", null);
+            WorkItemBuildCommandHandler.AssociateWorkItem(editor.GetBuildResultWrapper(), "_wi6", null);
+            // A work item that is gone is not associated (the handler reports the error).
+            Record.Exception(() => WorkItemBuildCommandHandler.AssociateWorkItem(editor.GetBuildResultWrapper(), "_gone", null));
+            // As the work items tab does on the associated event.
+            editor.SetWorkItemContributionData(null, editor.RefetchBuildResultWrapper(new NullProgressMonitor()));
 
-            StandInRequest save = server.Requests.Last(r => r.Path.EndsWith("saveWorkItem"));
-            Assert.Equal("_wi5", save["itemId"]);
-            JObject link = JObject.Parse((string)save.Json["links"].Single());
-            Assert.Equal(new[] { "addLink", IBuildResultContribution.REPORTED_WORKITEMS, "source", "_r1" },
-                new[] { (string)link["cmd"], (string)link["type"], (string)link["end"], (string)link["itemId"] });
+            Assert.Equal(new int?[] { 3, 5, 6 }, editor.WorkItemReportedViewObj.WorkItemsList.Select(w => WorkItemURIUtil.GetId(w.URL)));
+            Assert.Equal(new[] { "3", "5", "6" }, WorkItemBuildCommandHandler.GetWorkItems(editor.GetBuildResultWrapper(), IBuildResultContribution.REPORTED_WORKITEMS, null).Ids);
         }
     }
 }

@@ -234,7 +234,8 @@ namespace com.ibm.team.build.commands
 
         /// <summary>
         /// Fetches the children of an engines or definitions folder again: they are replaced by a
-        /// placeholder, which the tree resolves when the folder is expanded.
+        /// placeholder, whose children are computed at once, as the tree computes them when the
+        /// folder is expanded.
         /// </summary>
         private static void RefreshFolder(BuildTreeViewItem folder)
         {
@@ -253,8 +254,7 @@ namespace com.ibm.team.build.commands
             {
                 provider.AddBuildDefinitionFolderItemChildren(folder);
             }
-            folder.Expanded = false;
-            folder.Expanded = true;
+            new PendingChildrenComputer(Dispatcher.CurrentDispatcher).StartPendingChildrenComputation(folder);
         }
     }
 }
