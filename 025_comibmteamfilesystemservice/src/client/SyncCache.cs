@@ -271,7 +271,8 @@ namespace com.ibm.team.filesystem.client
             String relative = FilesystemClient.DefaultInstance.GetRelativePath(path, sandbox);
             com.ibm.team.filesystem.client.SyncInfo.Fill(info, GetSyncView(), relative);
             info.Ignored = IsIgnored(relative);
-            info.Shared |= !info.Ignored && Components(GetSyncView()).Any(c => c.Value.Loaded);
+            info.Shared |= !info.Ignored && Components(GetSyncView()).Any(c => c.Value.Loaded)
+                && FilesystemClient.DefaultInstance.GetResourceProperties(sandbox, relative, new NullProgressMonitor()).Shared;
             return info;
         }
 
