@@ -1,4 +1,5 @@
 using System;
+using com.ibm.team.repository;
 using com.ibm.team.repository.client;
 using com.ibm.team.repository.common;
 using com.ibm.team.scm.client;
@@ -50,7 +51,7 @@ namespace Tests.scmui
             Assert.Equal("/src/a.cs", found.Path);
             Assert.Equal(file, found.Versionable.ItemId);
             Assert.Equal("a.cs", found.Versionable.Name);
-            Assert.Null(ScmClient.DefaultInstance.GetFileVersionableForId(repository, workspace, component, "unknown", null).Versionable);
+            Assert.Throws<TeamRepositoryException>(() => ScmClient.DefaultInstance.GetFileVersionableForId(repository, workspace, component, "unknown", null));
         }
     }
 }

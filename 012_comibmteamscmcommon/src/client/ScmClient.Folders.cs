@@ -10,7 +10,7 @@ namespace com.ibm.team.scm.client
     {
         /// <summary>
         /// The folder of the component in the workspace or stream, by its item id, with the items
-        /// directly below it; null when there is no such folder.
+        /// directly below it; a TeamRepositoryException when there is no such folder.
         /// </summary>
         public VersionableDTO GetFolderVersionableForId(ITeamRepository repository, String workspaceItemId, String componentItemId, String folderItemId, IProgressMonitor monitor)
         {

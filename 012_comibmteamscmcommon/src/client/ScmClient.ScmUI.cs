@@ -9,8 +9,8 @@ namespace com.ibm.team.scm.client
     public partial class ScmClient
     {
         /// <summary>
-        /// The file with the id in the component of the workspace or stream; null when it is not
-        /// there.
+        /// The file with the id in the component of the workspace or stream; a
+        /// TeamRepositoryException when it is not there.
         /// </summary>
         public VersionableDTO GetFileVersionableForId(ITeamRepository repository, String workspaceItemId, String componentItemId, String fileItemId, IProgressMonitor monitor)
         {
@@ -19,7 +19,9 @@ namespace com.ibm.team.scm.client
 
         /// <summary>
         /// The versionable of the file system type ("FileItem", "Folder") with the id in the
-        /// component of the workspace or stream; null when it is not there.
+        /// component of the workspace or stream. The service answers an entry without a versionable
+        /// for an id the component does not hold: that is a TeamRepositoryException here, as the
+        /// callers (load as, the load wizard's folders) take the versionable as found or failed.
         /// </summary>
         private VersionableDTO GetVersionableForId(ITeamRepository repository, String workspaceItemId, String componentItemId, String versionableItemType, String versionableItemId, IProgressMonitor monitor)
         {
@@ -34,7 +36,11 @@ namespace com.ibm.team.scm.client
                 versionableItemIds = new String[] { versionableItemId }
             };
             VersionableDTO[] versionables = GetScmRichClientRestService(repository).getVersionableChildren(parms, monitor);
-            return versionables != null && versionables.Length > 0 ? versionables[0] : null;
+            if (versionables == null || versionables.Length == 0 || versionables[0].Versionable == null)
+            {
+                throw new com.ibm.team.repository.TeamRepositoryException("No " + versionableItemType + " " + versionableItemId + " in component " + componentItemId);
+            }
+            return versionables[0];
         }
     }
 }
