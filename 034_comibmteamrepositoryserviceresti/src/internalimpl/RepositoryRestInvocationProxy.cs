@@ -213,8 +213,8 @@ namespace com.ibm.team.repository.service.rest.internalimpl
         }
 
         /// <summary>
-        /// The URI of the path with the parameters in its query, or, for POST and PUT, the URI of
-        /// the path and the parameters as a JSON object.
+        /// The URI of the path with the parameters in its query (a null, or a null element of an
+        /// array, left out), or, for POST and PUT, the URI of the path and the parameters as a JSON object.
         /// </summary>
         protected void WithParameters(IMethodMessage mc, string path, IList<KeyValuePair<string, object>> parameters, out string uri, out string body)
         {
@@ -236,6 +236,10 @@ namespace com.ibm.team.repository.service.rest.internalimpl
                 IEnumerable values = parameter.Value is string ? null : parameter.Value as IEnumerable;
                 foreach (object value in values ?? new object[] { parameter.Value })
                 {
+                    if (value == null)
+                    {
+                        continue;
+                    }
                     query.Append(query.Length == 0 ? '?' : '&').Append(Uri.EscapeDataString(parameter.Key))
                         .Append('=').Append(Uri.EscapeDataString(ToQueryValue(value)));
                 }
