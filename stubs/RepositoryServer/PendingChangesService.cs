@@ -6,8 +6,8 @@
 // made for each component of a workspace that a snapshot is taken of),
 // promoting a snapshot to a workspace or stream, and the searches of change sets (from the
 // history store), of locks (with the paths of the locked files and the component names) and of
-// workspaces and streams by name; the ScmService part below reads that store. An unknown id
-// answers 404.
+// workspaces and streams by name, and the names of the streams that the daemon's locks are on; the
+// ScmService part below reads that store. An unknown id answers 404.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -135,6 +135,12 @@ namespace stubs.RepositoryServer
             return null;
         }
 
+        /// <summary>The name of the stream with the id, given the SCM store; null when it holds none.</summary>
+        internal string StreamName(string streamItemId)
+        {
+            return scm == null ? null : scm.WorkspaceName(streamItemId);
+        }
+
         private JObject Snapshot(string itemId)
         {
             JObject snapshot = snapshots.FirstOrDefault(s => (string)s["snapshot"]["itemId"] == itemId);
@@ -185,6 +191,11 @@ namespace stubs.RepositoryServer
         {
             return Locked(() => Find(workspaces, workspaceItemId).Components.Except(excluded).ToList()
                 .Select(component => AddBaseline(workspaceItemId, component, name, creatorId, DateTime.UtcNow)).ToArray());
+        }
+
+        internal string WorkspaceName(string workspaceItemId)
+        {
+            return Locked(() => workspaces.ContainsKey(workspaceItemId) ? workspaces[workspaceItemId].Name : null);
         }
 
         internal JObject WorkspaceJson(string workspaceItemId)

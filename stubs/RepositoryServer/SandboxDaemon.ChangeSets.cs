@@ -30,16 +30,21 @@ namespace stubs.RepositoryServer
         /// </summary>
         private JArray GetChangeSets(StandInRequest request)
         {
-            string[] ids = request.Query.GetValues("changeSetItemIds") ?? new string[0];
+            return new JArray((request.Query.GetValues("changeSetItemIds") ?? new string[0]).Select(OwnChangeSet).Where(c => c != null));
+        }
+
+        /// <summary>The outgoing or suspended change set of the sandbox with the id, as GetChangeSets answers it; null when the sandbox holds none.</summary>
+        internal JObject OwnChangeSet(string id)
+        {
             lock (workspaces)
             {
-                return new JArray(ids.SelectMany(id => workspaces.SelectMany(w => w.Components.SelectMany(c => c.Outgoing.Concat(c.Suspended)
+                return workspaces.SelectMany(w => w.Components.SelectMany(c => c.Outgoing.Concat(c.Suspended)
                     .Where(s => s.Id == id).Select(s =>
                     {
                         JObject dto = ToJson(w, c, s);
                         dto["componentName"] = c.Name;
                         return dto;
-                    })))));
+                    }))).FirstOrDefault();
             }
         }
 

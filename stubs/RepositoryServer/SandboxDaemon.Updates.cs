@@ -2,8 +2,9 @@
 // sandbox's components (resolved automatically, as merged or with the proposed versions),
 // undoing checked-in changes, unloading components, the replacements of workspace updates, the
 // paths that the sandbox's .jazzignore files ignore (read as scm.exe's stand-in reads them,
-// stubs/scm/JazzIgnore.cs), the hunks of pending patches and the locks
-// on the files of the flow targets (held by the repository's PendingChangesService), the properties
+// stubs/scm/JazzIgnore.cs), the pending patches and their hunks and the locks
+// on the files of the flow targets (held by the repository's PendingChangesService, with their
+// streams' names from its SCM store), the properties
 // of the sandbox's paths with their shares, and the shares out of sync with their workspaces.
 using System;
 using System.Collections.Generic;
@@ -327,6 +328,10 @@ namespace stubs.RepositoryServer
             {
                 Workspace workspace = FindWorkspace((string)replace["workspace"]["workspaceItemId"]);
                 string source = (string)replace["sourceWorkspace"]["workspaceItemId"];
+                if (!SameUrl((string)replace["sourceWorkspace"]["repositoryUrl"], workspace.RepositoryUrl))
+                {
+                    throw new StandInException(HttpStatusCode.NotFound, "No workspace " + source + " in repository " + replace["sourceWorkspace"]["repositoryUrl"]);
+                }
                 foreach (string id in Strings(replace["componentItemIds"]))
                 {
                     Component component = Find(workspace.Id, id);
@@ -358,6 +363,28 @@ namespace stubs.RepositoryServer
                     component.Current = null;
                     Replaced.Add(workspace.TargetId + "|" + id + "|" + workspace.Id);
                 }
+            }
+        }
+
+        /// <summary>
+        /// The pending patches accepted from the repository (not merged yet), each as a change set
+        /// named by the comments of its change sets, with the changes of those the sandbox holds.
+        /// </summary>
+        private IEnumerable<JObject> PendingPatches(string repositoryUrl)
+        {
+            foreach (KeyValuePair<string, string> patch in Patches.Where(p => SameUrl(patchRepositories[p.Key], repositoryUrl)))
+            {
+                string[] ids = patch.Value.Replace(" reversed", "").Split(',');
+                ChangeSet all = new ChangeSet();
+                List<string> comments = new List<string>();
+                foreach (string id in ids)
+                {
+                    ChangeSet changeSet = workspaces.SelectMany(w => w.Components).SelectMany(c => c.Outgoing.Concat(c.Suspended)).FirstOrDefault(c => c.Id == id);
+                    comments.Add(changeSet == null ? id : changeSet.Comment);
+                    all.Changes.AddRange(changeSet == null ? new List<JObject>() : changeSet.Changes);
+                }
+                yield return new JObject { { "changeSetItemId", patch.Key }, { "changeSetComment", String.Join(", ", comments) }, { "repositoryUrl", repositoryUrl },
+                    { "changes", Changes(all) } };
             }
         }
 
@@ -416,7 +443,7 @@ namespace stubs.RepositoryServer
                             { "lockedShareable", path != null && File.Exists(Path.Combine(sandbox, path))
                                 ? new JObject { { "sandboxPath", sandbox }, { "relativePath", new JObject { { "segments", new JArray(path.Split('/')) } } } } : null },
                             { "fileItemId", key[2] }, { "fileName", file == null ? null : file["name"] }, { "componentItemId", key[1] },
-                            { "componentName", component == null ? null : component.Name }, { "streamItemId", key[0] },
+                            { "componentName", component == null ? null : component.Name }, { "streamItemId", key[0] }, { "streamName", repository.StreamName(key[0]) },
                             { "contributorItemId", holder["itemId"] }, { "contributorName", holder["name"] }, { "userLock", held.Value == user }
                         });
                     }

@@ -6,16 +6,20 @@
 // moves local changes into a change set (and undo drops them), moving changes takes them to another
 // change set, deliver takes outgoing change sets to the flow target, suspend, resume, discard,
 // complete, set current and comment change the component's change sets, accepting and accepting as a patch
-// record what the sandbox took in, and merging a pending patch takes it out of the pending ones.
+// record what the sandbox took in, the pending patches (of a repository) are listed until merging
+// takes them out of the pending ones. The sync view's workspaces and components carry their flow
+// target's repository URL.
 // Checking in by path, resolving conflicts, undoing checked-in changes, unloading, replacing,
 // the ignored paths, the hunks of patches and the locks of the flow targets are in
 // SandboxDaemon.Updates.cs, as are the properties of the sandbox's paths with the shares (the top
 // folders of each loaded component's files) they are in, and the shares that are out of sync.
 // The compares that the history view asks for are not shown (the request is kept); its other paths
-// (a workspace's change sets with their changes, or without a workspace those of the workspace that
-// holds each change set, where a file is in the sandbox, loading a file
-// state into the sandbox, deleting stored content, the baselines of a component) are answered from the SCM store of ScmService,
-// which adds them when it starts the daemon (ScmService.StartDaemon, at the end of this file).
+// (a workspace's change sets with their changes by folder and their authors' names, or without a
+// workspace those of the workspace that holds each change set, beside the sandbox's own change
+// sets; where a file is in the sandbox, loading a file state into the sandbox, deleting stored
+// content that the store holds, the baselines of a component) are answered from the SCM store of
+// ScmService, which adds them when it starts the daemon (ScmService.StartDaemon, at the end of this
+// file); a local change of such a daemon is made on the state its item has in the store.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -62,6 +66,11 @@ namespace stubs.RepositoryServer
 
         /// <summary>The pending patches, by id: their change sets, reversed when asked.</summary>
         public readonly Dictionary<string, string> Patches = new Dictionary<string, string>();
+        /// <summary>The repository of each pending patch, by id.</summary>
+        private readonly Dictionary<string, string> patchRepositories = new Dictionary<string, string>();
+
+        /// <summary>The state of an item in a workspace's component, where the repository is known (ScmService.StartDaemon).</summary>
+        internal Func<string, string, string, string> StateOf;
 
         public SandboxDaemon(string sandbox)
         {
@@ -100,6 +109,7 @@ namespace stubs.RepositoryServer
             lock (workspaces)
             {
                 Find(workspaceItemId, componentItemId).LocalChanges.Add(new JObject { { "targetVersionableItemId", fileItemId }, { "path", path }, { "name", Path.GetFileName(path) },
+                    { "targetVersionableStateId", StateOf == null ? null : StateOf(workspaceItemId, componentItemId, fileItemId) },
                     { "versionableItemType", "file" }, { "contentType", true } });
             }
         }
@@ -146,6 +156,7 @@ namespace stubs.RepositoryServer
                 case "GET resourceProperties": return new JArray((request.Query.GetValues("paths") ?? new string[0]).Select(ResourceProperties));
                 case "GET outOfSyncShares": return new JArray(Shares(c => c.OutOfSync));
                 case "GET changeSets": return GetChangeSets(request);
+                case "GET pendingPatches": return new JObject { { "patches", new JArray(PendingPatches(request["repositoryUrl"])) } };
                 case "POST showItemCompare":
                 case "POST showLocalChangeCompare": return null;
                 case "POST mergePatches":
@@ -203,6 +214,7 @@ namespace stubs.RepositoryServer
                 case "POST acceptAsPatch":
                     string patch = "_patch" + (Patches.Count + 1);
                     Patches[patch] = String.Join(",", Array(request.Json["changeSetItemIds"])) + ((bool?)request.Json["reverse"] == true ? " reversed" : "");
+                    patchRepositories[patch] = (string)request.Json["repositoryUrl"];
                     return new JObject { { "pendingPatchIds", new JArray(patch) } };
             }
             throw new StandInException(HttpStatusCode.NotFound, "No daemon path " + request.Path);
@@ -258,10 +270,11 @@ namespace stubs.RepositoryServer
                 { "workspaces", new JArray(workspaces.Select(w => new JObject
                 {
                     { "workspaceItemId", w.Id }, { "workspaceName", w.Name }, { "repositoryUrl", w.RepositoryUrl }, { "repositoryLoggedIn", w.LoggedIn },
-                    { "targetWorkspaceItemId", w.TargetId },
+                    { "targetWorkspaceItemId", w.TargetId }, { "targetRepositoryUrl", w.TargetId == null ? null : w.RepositoryUrl },
                     { "components", new JArray(w.Components.Select(c => new JObject
                     {
                         { "componentItemId", c.Id }, { "componentName", c.Name }, { "loaded", c.Loaded }, { "targetWorkspaceItemId", w.TargetId },
+                        { "targetRepositoryUrl", w.TargetId == null ? null : w.RepositoryUrl },
                         { "currentOutgoingChangeSetItemId", c.Current },
                         { "outgoingChangeSetsAfterBasis", new JArray(c.Outgoing.Select(s => ToJson(w, c, s))) },
                         { "suspended", new JArray(c.Suspended.Select(s => ToJson(w, c, s))) },
@@ -459,14 +472,17 @@ namespace stubs.RepositoryServer
             SandboxDaemon daemon = new SandboxDaemon(sandbox);
             // The change sets with the changes they made to the items of the workspace (without a
             // context, of the workspace that holds the change set): each item's state before the
-            // change set and the last state it made.
-            daemon.Handle("GET changeSets", r => Locked(() => new JArray(Values(r, "changeSetItemIds").Select(id =>
+            // change set and the last state it made, by folder; the sandbox's own outgoing and
+            // suspended change sets as the daemon holds them.
+            daemon.StateOf = (workspaceId, componentId, itemId) => Locked(() => entries.Where(e => e.Key.StartsWith(workspaceId + "|" + componentId + "|"))
+                .Select(e => e.Value).Where(e => e.ItemId == itemId).Select(e => e.StateId).FirstOrDefault());
+            daemon.Handle("GET changeSets", r => Locked(() => new JArray(Values(r, "changeSetItemIds").Select(id => daemon.OwnChangeSet(id) ?? Locked(() =>
             {
                 JObject context = JObject.Parse(r["settings"] ?? "{}")["context"] as JObject;
                 ChangeSet changeSet = Find(changeSets, id);
                 string workspaceId = context != null ? (string)context["itemId"]
                     : history.Where(h => h.Value.Any(s => s.ChangeSet == id)).Select(h => h.Key.Split('|')[0]).FirstOrDefault();
-                JArray changes = new JArray(history.Where(h => h.Key.StartsWith(workspaceId + "|") && h.Value.Any(s => s.ChangeSet == id)).Select(h =>
+                JObject[] changes = history.Where(h => h.Key.StartsWith(workspaceId + "|") && h.Value.Any(s => s.ChangeSet == id)).Select(h =>
                 {
                     string itemId = h.Key.Split('|')[2];
                     int first = h.Value.FindIndex(s => s.ChangeSet == id);
@@ -474,18 +490,20 @@ namespace stubs.RepositoryServer
                     return new JObject
                     {
                         { "versionableItemId", itemId }, { "versionableItemType", "file" }, { "pathHint", entry != null ? entry.Path : itemId },
+                        { "versionableName", entry != null ? entry.Name : null },
                         { "beforeStateId", first > 0 ? h.Value[first - 1].StateId : null }, { "afterStateId", h.Value.Last(s => s.ChangeSet == id).StateId },
                     };
-                }));
+                }).ToArray();
                 string componentId = history.Where(h => h.Key.StartsWith(workspaceId + "|") && h.Value.Any(s => s.ChangeSet == id)).Select(h => h.Key.Split('|')[1]).FirstOrDefault();
                 return new JObject
                 {
                     { "changeSetItemId", id }, { "changeSetComment", changeSet.Comment }, { "authorContributorItemId", changeSet.Author },
+                    { "authorContributorName", OwnerName(changeSet.Author) },
                     { "componentItemId", componentId }, { "componentName", componentId == null ? null : components[componentId].Name },
-                    { "changes", new JArray(new JObject { { "path", "/" }, { "changes", changes } }) },
+                    { "changes", new JArray(changes.GroupBy(c => Folder((string)c["pathHint"])).Select(folder => new JObject { { "path", folder.Key }, { "changes", new JArray(folder) } })) },
                     { "workItems", changeSet.Reasons.Length == 0 ? null : new JArray(changeSet.Reasons.Select(reason => new JObject { { "label", reason[0] } })) },
                 };
-            }))));
+            })))));
             daemon.Handle("GET shareablePath", r => Locked(() =>
             {
                 Entry entry = entries.Where(e => e.Key.StartsWith(r["workspaceItemId"] + "|" + r["componentItemId"] + "|")).Select(e => e.Value)
@@ -508,10 +526,22 @@ namespace stubs.RepositoryServer
             daemon.Handle("GET baselines", GetBaselines);
             daemon.Handle("POST deleteContent", r =>
             {
+                if (!Locked(() => contents.ContainsKey(r["itemId"] + "|" + r["stateId"]) || entries.Values.Any(e => e.ItemId == r["itemId"] && e.StateId == r["stateId"])
+                    || history.Any(h => h.Key.EndsWith("|" + r["itemId"]) && h.Value.Any(s => s.StateId == r["stateId"]))))
+                {
+                    throw new StandInException(HttpStatusCode.NotFound, "no state " + r["stateId"] + " of item " + r["itemId"]);
+                }
                 DeleteContent(r["itemId"], r["stateId"], null, Millis(DateTime.UtcNow));
                 return null;
             });
             return daemon;
+        }
+
+        /// <summary>The folder of a path ("/src/a.cs": "/src"; "/a.cs": "/").</summary>
+        private static string Folder(string path)
+        {
+            int slash = path.LastIndexOf('/');
+            return slash <= 0 ? "/" : path.Substring(0, slash);
         }
 
         /// <summary>
