@@ -8,11 +8,15 @@
 // or folder as it was shared or last checked in (path TAB item id TAB size TAB last write time,
 // and for a checked-in change TAB its outgoing change set TAB add, modify or delete), against
 // which the local changes are found; ".jazz5/content/" holds each file's content in that state,
-// which undo puts back. Ignore rules are read from and written to the ".jazzignore" files of the
-// sandbox ("core.ignore" for the folder's own entries, "core.ignore.recursive" for all below it,
-// each pattern in braces; read in JazzIgnore.cs). The locks are on the repository: the daemon
-// logs in there with the login that "scm login" keeps (Program.cs) and asks for those of the
-// shares' flow targets, and for the flow targets' names.
+// which undo puts back (the last write time is the state's id; an entry added and not checked in
+// has an item id made from its path, which its check-in keeps). Ignore rules are read from and
+// written to the ".jazzignore" files of the sandbox ("core.ignore" for the folder's own entries,
+// "core.ignore.recursive" for all below it, each pattern in braces; read in JazzIgnore.cs); an
+// ignored file inside a share is still shared. The locks are on the repository: the daemon logs in
+// there with the login that "scm login" keeps (Program.cs) and asks for those of the shares' flow
+// targets, and for the flow targets' names; with that login a share into a new workspace or
+// component creates it there, and a share whose component its workspace there no longer holds is
+// out of sync. The daemon takes no change set in as a patch, so it has no pending patches.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -88,6 +92,14 @@ namespace stubs.scm
                     case "GET ignoredPaths":
                         answer = JazzIgnore.IgnoredPaths(sandbox);
                         break;
+                    case "GET outOfSyncShares":
+                        answer = OutOfSyncShares();
+                        break;
+                    case "GET pendingPatches":
+                        // This daemon takes no change set in as a patch (it answers no accept as
+                        // patch), so it holds none waiting to be merged.
+                        answer = new Dictionary<string, object> { { "patches", new object[0] } };
+                        break;
                     case "GET lockedResources":
                         answer = new Dictionary<string, object> { { "lockedShareables", LockedResources() } };
                         break;
@@ -96,6 +108,9 @@ namespace stubs.scm
                         break;
                     case "POST disconnect":
                         Disconnect(Strings(posted, "paths"));
+                        break;
+                    case "POST renameShare":
+                        RenameShare(posted);
                         break;
                     case "POST move":
                         Move((string)posted["path"], (string)posted["newPath"]);
@@ -269,7 +284,7 @@ namespace stubs.scm
             bool ignored = IsIgnored(relative);
             Dictionary<string, object> result = new Dictionary<string, object> {
                 { "path", new Dictionary<string, object> { { "sandboxPath", sandbox }, { "relativePath", new Dictionary<string, object> { { "segments", relative.Split('/') } } } } },
-                { "fullPath", full }, { "shared", share != null && !ignored }, { "ignored", ignored },
+                { "fullPath", full }, { "shared", share != null }, { "ignored", ignored },
                 { "local", isFile || Directory.Exists(full) }, { "remote", state != null && Column(state, 5) != "delete" },
                 { "versionableItemType", isFile ? "file" : "folder" },
                 { "dirty", state != null && Changed(relative, state) } };
@@ -285,13 +300,30 @@ namespace stubs.scm
             return result;
         }
 
-        /// <summary>Shares the folders: records the share and the state of each entry below them.</summary>
+        /// <summary>
+        /// Shares the folders: records the share and the state of each entry below them that no
+        /// ignore rule covers (those stay out of the workspace). A new
+        /// workspace (flowing to the seed) or component is created in the repository with the kept
+        /// login; without one, only the sandbox knows it.
+        /// </summary>
         private Dictionary<string, object> Share(Dictionary<string, object> posted)
         {
-            string workspaceId = Value(posted, "workspaceItemId") ?? "_" + Guid.NewGuid().ToString("N");
+            string workspaceId = Value(posted, "workspaceItemId");
             string workspaceName = Value(posted, "newWorkspaceName") ?? workspaceId;
-            string componentId = Value(posted, "componentItemId") ?? "_" + Guid.NewGuid().ToString("N");
+            string componentId = Value(posted, "componentItemId");
             string componentName = Value(posted, "newComponentName") ?? componentId;
+            CookieContainer session = workspaceId != null && componentId != null ? null : Session(Value(posted, "repositoryUrl") ?? "");
+            if (session != null)
+            {
+                Dictionary<string, object> details = CreateInRepository(Value(posted, "repositoryUrl"), session, workspaceId, workspaceName,
+                    Value(posted, "seedWorkspaceItemId"), componentId, componentName);
+                workspaceId = (string)details["itemId"];
+                componentId = componentId ?? ((object[])details["components"]).Cast<Dictionary<string, object>>().Last(c => Value(c, "name") == componentName)["itemId"] as string;
+            }
+            workspaceId = workspaceId ?? "_" + Guid.NewGuid().ToString("N");
+            componentId = componentId ?? "_" + Guid.NewGuid().ToString("N");
+            workspaceName = workspaceName ?? workspaceId;
+            componentName = componentName ?? componentId;
             List<string> shares = File.Exists(SharesFile) ? File.ReadAllLines(SharesFile).ToList() : new List<string>();
             List<string> states = File.Exists(StatesFile) ? File.ReadAllLines(StatesFile).ToList() : new List<string>();
             List<object> created = new List<object>();
@@ -308,7 +340,7 @@ namespace stubs.scm
                 string[] share = { root, repositoryUrl, workspaceId, workspaceName, componentId, componentName, repositoryId, flowTarget };
                 shares.Add(string.Join("\t", share));
                 states.Add(string.Join("\t", Entry(new DirectoryInfo(Full(root)), root, "_" + Guid.NewGuid().ToString("N"))));
-                foreach (string entry in Directory.GetFileSystemEntries(Full(root), "*", SearchOption.AllDirectories))
+                foreach (string entry in Directory.GetFileSystemEntries(Full(root), "*", SearchOption.AllDirectories).Where(e => !IsIgnored(Relative(e))))
                 {
                     FileSystemInfo info = File.Exists(entry) ? (FileSystemInfo)new FileInfo(entry) : new DirectoryInfo(entry);
                     string itemId = "_" + Guid.NewGuid().ToString("N");
@@ -326,6 +358,88 @@ namespace stubs.scm
                 { "Workspace", new Dictionary<string, object> { { "itemId", workspaceId }, { "name", workspaceName } } },
                 { "Component", new Dictionary<string, object> { { "itemId", componentId }, { "name", componentName } } },
                 { "Shares", created } };
+        }
+
+        /// <summary>
+        /// Creates the new workspace (with the new component, or the component as the seed holds
+        /// it, and the seed as its flow target) or the new component of the workspace in the
+        /// repository, as the file system service creates them; answers the workspace's details.
+        /// </summary>
+        private Dictionary<string, object> CreateInRepository(string repositoryUrl, CookieContainer session, string workspaceId, string workspaceName,
+            string seed, string componentId, string componentName)
+        {
+            string service = repositoryUrl.TrimEnd('/') + "/service/com.ibm.team.filesystem.service.internal.rest.IFilesystemRestService/";
+            if (workspaceId != null)
+            {
+                return (Dictionary<string, object>)Ask(service + "createComponents", session,
+                    json.Serialize(new Dictionary<string, object> { { "workspaceItemId", workspaceId }, { "componentNames", new[] { componentName } } }), "application/json");
+            }
+            Dictionary<string, object> save = new Dictionary<string, object> { { "name", workspaceName }, { "stream", false } };
+            if (componentId == null)
+            {
+                save["componentsToCreate"] = new[] { componentName };
+            }
+            else
+            {
+                save["componentsToAdd"] = new[] { new Dictionary<string, object> {
+                    { "repositoryUrl", repositoryUrl }, { "itemId", seed }, { "itemTypeId", "workspace" }, { "componentItemId", componentId } } };
+            }
+            if (seed != null)
+            {
+                save["flowTargets"] = new[] { new Dictionary<string, object> {
+                    { "repositoryUrl", repositoryUrl }, { "workspaceItemId", seed }, { "defaultFlow", true }, { "currentFlow", true } } };
+            }
+            return (Dictionary<string, object>)Ask(service + "saveWorkspace", session, json.Serialize(save), "application/json");
+        }
+
+        /// <summary>
+        /// Renames the root folder of the share (its item id given) of the component in the
+        /// workspace, in the sandbox and in the state the workspace has.
+        /// </summary>
+        private void RenameShare(Dictionary<string, object> posted)
+        {
+            List<string[]> shares = Shares();
+            Dictionary<string, string[]> states = States();
+            string itemId = Value(posted, "versionableItemId");
+            string[] share = shares.FirstOrDefault(s => s[2] == Value(posted, "workspaceItemId") && s[4] == Value(posted, "componentItemId")
+                && states.ContainsKey(s[0]) && states[s[0]][1] == itemId);
+            if (share == null)
+            {
+                throw new InvalidOperationException("No share with the root folder " + itemId + " in the sandbox.");
+            }
+            string from = share[0];
+            string to = from.Substring(0, from.LastIndexOf('/') + 1) + Value(posted, "newName");
+            Move(from, to);
+            share[0] = to;
+            WriteShares(shares);
+            WriteStates(states.Values.Select(s => Below(s[0], from) ? new[] { to + s[0].Substring(from.Length) }.Concat(s.Skip(1)).ToArray() : s).ToList());
+        }
+
+        /// <summary>
+        /// The shares whose component the workspace no longer holds in the repository, asked with
+        /// the kept login (a repository without one, or a workspace it does not answer, is not asked
+        /// further).
+        /// </summary>
+        private List<object> OutOfSyncShares()
+        {
+            List<object> found = new List<object>();
+            foreach (IGrouping<string, string[]> workspace in Shares().GroupBy(s => s[1] + "\t" + s[2]))
+            {
+                string repositoryUrl = workspace.First()[1];
+                try
+                {
+                    CookieContainer session = Session(repositoryUrl);
+                    if (session == null) continue;
+                    object[] flows = (object[])((Dictionary<string, object>)Ask(repositoryUrl.TrimEnd('/') + "/service/com.ibm.team.scm.common.internal.rest.IScmRichClientRestService/workspace?workspaceItemId="
+                        + Uri.EscapeDataString(workspace.First()[2]), session))["currentComponentFlows"];
+                    string[] held = flows.Cast<Dictionary<string, object>>().Select(f => Value((Dictionary<string, object>)f["component"], "itemId")).ToArray();
+                    found.AddRange(workspace.Where(s => !held.Contains(s[4])).Select(s => (object)ShareDTO(s)));
+                }
+                catch (WebException)
+                {
+                }
+            }
+            return found;
         }
 
         private void Disconnect(string[] roots)
@@ -362,7 +476,7 @@ namespace stubs.scm
         /// <summary>
         /// The answer of the repository to the request (a form is posted) in the session, read as JSON.
         /// </summary>
-        private object Ask(string url, CookieContainer session, string form = null)
+        private object Ask(string url, CookieContainer session, string form = null, string contentType = "application/x-www-form-urlencoded")
         {
             HttpWebRequest request = (HttpWebRequest)WebRequest.Create(url);
             request.CookieContainer = session;
@@ -372,7 +486,7 @@ namespace stubs.scm
             {
                 byte[] bytes = Encoding.UTF8.GetBytes(form);
                 request.Method = "POST";
-                request.ContentType = "application/x-www-form-urlencoded";
+                request.ContentType = contentType;
                 using (Stream body = request.GetRequestStream()) body.Write(bytes, 0, bytes.Length);
             }
             using (WebResponse response = request.GetResponse())
@@ -503,8 +617,8 @@ namespace stubs.scm
                     List<object> unresolved = new List<object>();
                     foreach (string[] share in component)
                     {
-                        List<object> changes = LocalChanges(share, states).Select(c => (object)LocalChange(c.Key, c.Value == null ? null : c.Value[1],
-                            Exists(c.Key) ? File.Exists(Full(c.Key)) : c.Value[2].Length > 0, c.Value == null, !Exists(c.Key))).ToList();
+                        List<object> changes = LocalChanges(share, states).Select(c => (object)LocalChange(c.Key, c.Value,
+                            Exists(c.Key) ? File.Exists(Full(c.Key)) : c.Value[2].Length > 0, !Exists(c.Key))).ToList();
                         if (changes.Count > 0)
                         {
                             unresolved.Add(new Dictionary<string, object> { { "path", share[0] }, { "localChanges", changes } });
@@ -566,7 +680,7 @@ namespace stubs.scm
                 foreach (KeyValuePair<string, string[]> change in LocalChanges(share, states).Where(c => Below(c.Key, path)))
                 {
                     string[] state = change.Value;
-                    string itemId = state == null ? "_" + Guid.NewGuid().ToString("N") : state[1];
+                    string itemId = state == null ? AddedItemId(change.Key) : state[1];
                     string kind = state == null ? "add" : !Exists(change.Key) ? "delete" : Column(state, 5) == "add" ? "add" : "modify";
                     FileSystemInfo info = File.Exists(Full(change.Key)) ? (FileSystemInfo)new FileInfo(Full(change.Key)) : new DirectoryInfo(Full(change.Key));
                     string[] entry = kind == "delete" ? state.Take(4).ToArray() : Entry(info, change.Key, itemId);
@@ -723,10 +837,25 @@ namespace stubs.scm
             Disconnect(roots);
         }
 
-        private static Dictionary<string, object> LocalChange(string relative, string itemId, bool isFile, bool added, bool deleted)
+        /// <summary>
+        /// The item id of an entry added in the sandbox and not yet checked in: the same for the
+        /// path until its check-in, which keeps it.
+        /// </summary>
+        private static string AddedItemId(string relative)
         {
+            using (System.Security.Cryptography.MD5 md5 = System.Security.Cryptography.MD5.Create())
+            {
+                return "_" + string.Concat(md5.ComputeHash(Encoding.UTF8.GetBytes(relative)).Select(b => b.ToString("x2")).ToArray());
+            }
+        }
+
+        /// <summary>The local change of the entry, made on its recorded state (none when added).</summary>
+        private static Dictionary<string, object> LocalChange(string relative, string[] state, bool isFile, bool deleted)
+        {
+            bool added = state == null;
             return new Dictionary<string, object> {
-                { "name", relative.Substring(relative.LastIndexOf('/') + 1) }, { "path", relative }, { "targetVersionableItemId", itemId },
+                { "name", relative.Substring(relative.LastIndexOf('/') + 1) }, { "path", relative },
+                { "targetVersionableItemId", added ? AddedItemId(relative) : state[1] }, { "targetVersionableStateId", added ? null : state[3] },
                 { "versionableItemType", isFile ? "file" : "folder" }, { "additionType", added }, { "deletionType", deleted },
                 { "contentType", !added && !deleted } };
         }
