@@ -110,20 +110,20 @@ namespace Tests.sandboxexplorer
         }
 
         /// <summary>
-        /// Sharing into a new workspace from a stream, in a component of the stream, makes the
-        /// workspace in the repository: the sandbox explorer's Properties (with the repository's
-        /// lookups) finds it flowing to the stream, and the file there.
+        /// Sharing into a new workspace from a stream, in a new component, makes both in the
+        /// repository: the sandbox explorer's Properties (with the repository's lookups) finds the
+        /// workspace flowing to the stream, which doesn't hold the file.
         /// </summary>
         [Fact]
         public void SharingIntoANewWorkspaceMakesItInTheRepository()
         {
             KeepLogin();
             string stream = scm.AddWorkspace("Main", true);
-            Share("project", new Component { ItemId = scm.AddComponent(stream, "comp"), Name = "comp" }, null, stream);
+            Share("project", new Component { Name = "comp" }, null, stream);
 
             ResourcePropertyData properties = ResourcePropertyData.GetResourceProperties(Source("a.cs"), sandbox, true, null);
 
-            Assert.Equal("my workspace|" + stream + "|False", fs.GetWorkspaceDetails(repository, properties.WorkspaceId, false, false, null).Name + "|" + properties.TargetWorkspaceId + "|" + properties.IsDeleted);
+            Assert.Equal("my workspace|" + stream + "|True", fs.GetWorkspaceDetails(repository, properties.WorkspaceId, false, false, null).Name + "|" + properties.TargetWorkspaceId + "|" + properties.IsDeleted);
         }
 
         /// <summary>
