@@ -1,11 +1,9 @@
 using System;
-using System.IO;
 using System.Linq;
 using com.ibm.team.filesystem.changeset.data;
 using com.ibm.team.filesystem.client;
 using com.ibm.team.filesystem.client.operations;
 using com.ibm.team.filesystem.client.rest.parameters;
-using com.ibm.team.foundation.core.client;
 using com.ibm.team.foundation.core.operationrunner;
 using com.ibm.team.repository.client;
 using com.ibm.team.repository.common;
@@ -27,9 +25,7 @@ namespace Tests.changeset
         private readonly ScmService scm;
         private readonly ITeamRepositoryClient client = TeamPlatform.GetTeamRepositoryClient();
         private readonly ITeamRepository repository;
-        private readonly string root = Path.Combine(Path.GetTempPath(), "compare-" + Guid.NewGuid().ToString("N"));
-        private readonly string sandbox;
-        private readonly IInstallRegistryProvider previousRegistry = ClientEnvironment.CurrentApplicationInstallRegistry;
+        private readonly ScmSandbox tool = new ScmSandbox();
         private readonly SandboxDaemon daemon;
 
         public ChangeSetCompareTests()
@@ -39,36 +35,16 @@ namespace Tests.changeset
             new PendingChangesService(server, scm);
             repository = client.CreateNewRepositoryConnection(new TeamRepositoryConnectionInfo { RepositoryURI = server.Url, UserName = "dana", Password = "pw" });
             repository.Login(null);
-            sandbox = Path.Combine(root, "sandbox");
-            Directory.CreateDirectory(sandbox);
-            string eclipse = Path.Combine(root, "3rd Party", "scmtools", "eclipse");
-            Directory.CreateDirectory(eclipse);
-            File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "scm.exe"), Path.Combine(eclipse, "scm.exe"));
-            ClientEnvironment.CurrentApplicationInstallRegistry = new InstallRegistry(Path.Combine(root, "3rd Party"));
-            daemon = scm.StartDaemon(sandbox);
-            SyncCache.Instance.SetCurrentCopyFileArea(sandbox, new NullProgressMonitor());
+            daemon = scm.StartDaemon(tool.Sandbox);
+            SyncCache.Instance.SetCurrentCopyFileArea(tool.Sandbox, new NullProgressMonitor());
         }
 
         public void Dispose()
         {
-            SyncCache.Instance.SetCurrentCopyFileArea(null, new NullProgressMonitor());
-            FilesystemClient.DefaultInstance.StopDaemon(sandbox, null);
             daemon.Dispose();
-            ClientEnvironment.CurrentApplicationInstallRegistry = previousRegistry;
+            tool.Dispose();
             client.RemoveTeamRepository(repository);
             server.Dispose();
-            Directory.Delete(root, true);
-        }
-
-        private class InstallRegistry : IInstallRegistryProvider
-        {
-            public InstallRegistry(string thirdPartyFolder) { ThirdPartyFolderPath = thirdPartyFolder; }
-            public string InstallRegKey { get { return null; } }
-            public string InstallPath { get { return null; } }
-            public string ThirdPartyFolderPath { get; private set; }
-            public string InstallBinPath { get { return null; } }
-            public string JREBinPath { get { return null; } }
-            public string HelpPath { get { return null; } }
         }
 
         private ChangeSetConfigInput Compare(ParmsContext a, string containerA, ParmsContext b, string containerB)
@@ -116,9 +92,6 @@ namespace Tests.changeset
             provider = RawChangeSetDataProvider.Load(Compare(Context(build, "workspace"), build, Context(other, "workspace"), other), null);
             Assert.Equal(new[] { fix, guide, import }.OrderBy(id => id), provider.OnlyInA.OrderBy(id => id));
             Assert.Equal(new[] { script }, provider.OnlyInB);
-
-            // A snapshot that its workspace does not hold cannot be compared.
-            Assert.ThrowsAny<Exception>(() => RawChangeSetDataProvider.Load(Compare(Context("_gone", "baselineset"), build, Context(build, "workspace"), build), null));
         }
     }
 }

@@ -21,27 +21,11 @@ namespace Tests.changeset
     [Collection("repository")]
     public class ChangeSetExplorerTests
     {
-        private class ThirdPartyFolder : IInstallRegistryProvider
-        {
-            public ThirdPartyFolder(string path) { ThirdPartyFolderPath = path; }
-            public string InstallRegKey { get { return null; } }
-            public string InstallPath { get { return null; } }
-            public string ThirdPartyFolderPath { get; private set; }
-            public string InstallBinPath { get { return null; } }
-            public string JREBinPath { get { return null; } }
-            public string HelpPath { get { return null; } }
-        }
-
         [Fact]
         public void LoadsTheChangeSetsWithTheirChangesInTheWorkspace()
         {
-            string root = Path.Combine(Path.GetTempPath(), "cse-" + Guid.NewGuid().ToString("N"));
-            string sandbox = Path.Combine(root, "sandbox");
-            Directory.CreateDirectory(sandbox);
-            string eclipse = Path.Combine(root, "3rd Party", "scmtools", "eclipse");
-            Directory.CreateDirectory(eclipse);
-            File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "scm.exe"), Path.Combine(eclipse, "scm.exe"));
-            ClientEnvironment.CurrentApplicationInstallRegistry = new ThirdPartyFolder(Path.Combine(root, "3rd Party"));
+            ScmSandbox tool = new ScmSandbox();
+            string sandbox = tool.Sandbox;
             SandboxDaemon daemon = new SandboxDaemon(sandbox);
             try
             {
@@ -72,10 +56,8 @@ namespace Tests.changeset
             }
             finally
             {
-                SyncCache.Instance.SetCurrentCopyFileArea(null, new NullProgressMonitor());
-                FilesystemClient.DefaultInstance.StopDaemon(sandbox, null);
                 daemon.Dispose();
-                Directory.Delete(root, true);
+                tool.Dispose();
             }
         }
 

@@ -4,7 +4,6 @@ using System.IO;
 using System.Net.Sockets;
 using com.ibm.team.filesystem.client;
 using com.ibm.team.filesystem.service.fsdaemon;
-using com.ibm.team.foundation.core.client;
 using Xunit;
 
 namespace Tests.filesystem
@@ -13,28 +12,22 @@ namespace Tests.filesystem
     /// Starts, finds and stops the SCM daemon through FilesystemDaemon, with the stand-in scm.exe
     /// (stubs/scm) in a third-party folder under a temp folder that the install registry points at.
     /// </summary>
+    [Collection("repository")]
     public class FilesystemDaemonTests : IDisposable
     {
-        private readonly string root = Path.Combine(Path.GetTempPath(), "fsdaemon-" + Guid.NewGuid().ToString("N"));
-        private readonly string sandbox;
-        private readonly IInstallRegistryProvider previousRegistry = ClientEnvironment.CurrentApplicationInstallRegistry;
+        private readonly ScmSandbox tool = new ScmSandbox("my sandbox");
         private readonly List<FilesystemDaemon> daemons = new List<FilesystemDaemon>();
+        private readonly string sandbox;
 
         public FilesystemDaemonTests()
         {
-            sandbox = Path.Combine(root, "my sandbox");
-            Directory.CreateDirectory(sandbox);
-            string eclipse = Path.Combine(root, "3rd Party", "scmtools", "eclipse");
-            Directory.CreateDirectory(eclipse);
-            File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "scm.exe"), Path.Combine(eclipse, "scm.exe"));
-            ClientEnvironment.CurrentApplicationInstallRegistry = new InstallRegistry(Path.Combine(root, "3rd Party"));
+            sandbox = tool.Sandbox;
         }
 
         public void Dispose()
         {
             daemons.ForEach(d => d.Stop(null));
-            ClientEnvironment.CurrentApplicationInstallRegistry = previousRegistry;
-            Directory.Delete(root, true);
+            tool.Dispose();
         }
 
         private FilesystemDaemon Started(string path)
@@ -97,7 +90,7 @@ namespace Tests.filesystem
         [Fact]
         public void TheClientFindsTheDaemonItStartedRunningAndStopsIt()
         {
-            string other = Path.Combine(root, "other");
+            string other = Path.Combine(tool.Root, "other");
             Directory.CreateDirectory(other);
             FilesystemClient client = FilesystemClient.DefaultInstance;
             try
@@ -125,21 +118,10 @@ namespace Tests.filesystem
         [Fact]
         public void MissingToolFailsNamingItsPath()
         {
-            File.Delete(Path.Combine(root, "3rd Party", "scmtools", "eclipse", "scm.exe"));
+            File.Delete(tool.ScmExe);
 
             FSDaemonConnectionException e = Assert.Throws<FSDaemonConnectionException>(() => new FilesystemDaemon(sandbox));
             Assert.Contains(Path.Combine("scmtools", "eclipse", "scm.exe"), e.Message);
-        }
-
-        private class InstallRegistry : IInstallRegistryProvider
-        {
-            public InstallRegistry(string thirdPartyFolder) { ThirdPartyFolderPath = thirdPartyFolder; }
-            public string InstallRegKey { get { return null; } }
-            public string InstallPath { get { return null; } }
-            public string ThirdPartyFolderPath { get; private set; }
-            public string InstallBinPath { get { return null; } }
-            public string JREBinPath { get { return null; } }
-            public string HelpPath { get { return null; } }
         }
     }
 }

@@ -22,20 +22,15 @@ namespace Tests.filesystem.pendingchanges
     public partial class PendingChangesTests : IDisposable
     {
         private const string REPOSITORY = "https://repository.example/jazz/";
-        private readonly string root = Path.Combine(Path.GetTempPath(), "pc-" + Guid.NewGuid().ToString("N"));
+        private readonly ScmSandbox tool = new ScmSandbox();
         private readonly string sandbox;
         private readonly SandboxDaemon daemon;
 
         public PendingChangesTests()
         {
-            sandbox = Path.Combine(root, "sandbox");
-            Directory.CreateDirectory(sandbox);
+            sandbox = tool.Sandbox;
             // The client needs the tool it would start; the sandbox's descriptor names the
             // stand-in daemon, so it attaches to that one instead.
-            string eclipse = Path.Combine(root, "3rd Party", "scmtools", "eclipse");
-            Directory.CreateDirectory(eclipse);
-            File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "scm.exe"), Path.Combine(eclipse, "scm.exe"));
-            ClientEnvironment.CurrentApplicationInstallRegistry = new ThirdPartyFolder(Path.Combine(root, "3rd Party"));
             daemon = new SandboxDaemon(sandbox);
             daemon.AddWorkspace(REPOSITORY, "_ws", "Dana's workspace", "_stream");
             daemon.AddComponent("_ws", "_core", "Core");
@@ -45,21 +40,8 @@ namespace Tests.filesystem.pendingchanges
 
         public void Dispose()
         {
-            SyncCache.Instance.SetCurrentCopyFileArea(null, new NullProgressMonitor());
-            FilesystemClient.DefaultInstance.StopDaemon(sandbox, null);
             daemon.Dispose();
-            Directory.Delete(root, true);
-        }
-
-        private class ThirdPartyFolder : IInstallRegistryProvider
-        {
-            public ThirdPartyFolder(string path) { ThirdPartyFolderPath = path; }
-            public string InstallRegKey { get { return null; } }
-            public string InstallPath { get { return null; } }
-            public string ThirdPartyFolderPath { get; private set; }
-            public string InstallBinPath { get { return null; } }
-            public string JREBinPath { get { return null; } }
-            public string HelpPath { get { return null; } }
+            tool.Dispose();
         }
 
         private ComponentArtifact Core()

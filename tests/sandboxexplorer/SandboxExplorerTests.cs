@@ -35,32 +35,24 @@ namespace Tests.sandboxexplorer
     [Collection("sandbox explorer")]
     public class SandboxExplorerTests : IDisposable
     {
-        private readonly string root = Path.Combine(Path.GetTempPath(), "sandboxexplorer-" + Guid.NewGuid().ToString("N"));
+        private readonly ScmSandbox tool = new ScmSandbox();
         private readonly string sandbox;
-        private readonly IInstallRegistryProvider previousRegistry = ClientEnvironment.CurrentApplicationInstallRegistry;
         private readonly IApplicationPreferencesStore previousStore = ClientEnvironment.CurrentApplicationPreferencesStore;
 
         public SandboxExplorerTests()
         {
-            sandbox = Path.Combine(root, "sandbox");
+            sandbox = tool.Sandbox;
             Directory.CreateDirectory(Path.Combine(sandbox, "project", "src"));
             File.WriteAllText(Path.Combine(sandbox, "project", "src", "a.cs"), "class A {}");
             File.WriteAllText(Path.Combine(sandbox, "project", "build.log"), "log");
             File.WriteAllText(Path.Combine(sandbox, "project", ".jazzignore"), "core.ignore = {*.log}\n");
-            string eclipse = Path.Combine(root, "3rd Party", "scmtools", "eclipse");
-            Directory.CreateDirectory(eclipse);
-            File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "scm.exe"), Path.Combine(eclipse, "scm.exe"));
-            ClientEnvironment.CurrentApplicationInstallRegistry = new InstallRegistry(Path.Combine(root, "3rd Party"));
-            ClientEnvironment.CurrentApplicationPreferencesStore = new PreferencesStore(Path.Combine(root, "appdata"));
+            ClientEnvironment.CurrentApplicationPreferencesStore = new PreferencesStore(Path.Combine(tool.Root, "appdata"));
         }
 
         public void Dispose()
         {
-            SyncCache.Instance.SetCurrentCopyFileArea(null, new NullProgressMonitor());
-            FilesystemClient.DefaultInstance.StopDaemon(sandbox, null);
-            ClientEnvironment.CurrentApplicationInstallRegistry = previousRegistry;
+            tool.Dispose();
             ClientEnvironment.CurrentApplicationPreferencesStore = previousStore;
-            Directory.Delete(root, true);
         }
 
         private string ProjectFile(params string[] names)
@@ -247,7 +239,7 @@ namespace Tests.sandboxexplorer
         [Fact]
         public void TheSandboxListIsGroupedByDay()
         {
-            string file = Path.Combine(root, "appdata", SandboxHistoryManager.HISTORY_FILE);
+            string file = Path.Combine(tool.Root, "appdata", SandboxHistoryManager.HISTORY_FILE);
             Directory.CreateDirectory(Path.GetDirectoryName(file));
             int[] ages = { 0, 1, 2, 3, 6, 30 };
             File.WriteAllLines(file, ages.Select(days => DateTime.Now.AddDays(-days).ToString("o") + "\tC:\\sandbox" + days)
@@ -286,17 +278,6 @@ namespace Tests.sandboxexplorer
             Assert.Contains("missing", e.Message);
 
             Assert.False(FilesystemClient.DefaultInstance.GetResourceProperties(sandbox, ProjectFile("src", "a.cs"), null).Shared);
-        }
-
-        private class InstallRegistry : IInstallRegistryProvider
-        {
-            public InstallRegistry(string thirdPartyFolder) { ThirdPartyFolderPath = thirdPartyFolder; }
-            public string InstallRegKey { get { return null; } }
-            public string InstallPath { get { return null; } }
-            public string ThirdPartyFolderPath { get; private set; }
-            public string InstallBinPath { get { return null; } }
-            public string JREBinPath { get { return null; } }
-            public string HelpPath { get { return null; } }
         }
 
         private class PreferencesStore : IApplicationPreferencesStore

@@ -12,7 +12,6 @@ using com.ibm.team.filesystem.rest.client.resource;
 using com.ibm.team.filesystem.rest.client.sync;
 using com.ibm.team.filesystem.ui.sandboxexplorer;
 using com.ibm.team.filesystem.ui.sandboxexplorer.teamartifact;
-using com.ibm.team.foundation.core.client;
 using com.ibm.team.foundation.core.operationrunner;
 using com.ibm.team.repository.client;
 using com.ibm.team.repository.client.internalimpl;
@@ -37,9 +36,8 @@ namespace Tests.sandboxexplorer
     [Collection("sandbox explorer")]
     public class ScmDaemonJobsTests : IDisposable
     {
-        private readonly string root = Path.Combine(Path.GetTempPath(), "scmdaemonjobs-" + Guid.NewGuid().ToString("N"));
+        private readonly ScmSandbox tool = new ScmSandbox();
         private readonly string sandbox;
-        private readonly IInstallRegistryProvider previousRegistry = ClientEnvironment.CurrentApplicationInstallRegistry;
         private readonly RepositoryServer server = new RepositoryServer();
         private readonly ScmService scm;
         private readonly PendingChangesService pendingChanges;
@@ -49,17 +47,13 @@ namespace Tests.sandboxexplorer
 
         public ScmDaemonJobsTests()
         {
-            sandbox = Path.Combine(root, "sandbox");
+            sandbox = tool.Sandbox;
             Directory.CreateDirectory(Path.Combine(sandbox, "project", "src"));
             foreach (string name in new[] { "a", "b", "c" })
             {
                 File.WriteAllText(Path.Combine(sandbox, "project", "src", name + ".cs"), "class " + name + " {}");
             }
             File.WriteAllText(Path.Combine(sandbox, "loose.txt"), "not shared");
-            string eclipse = Path.Combine(root, "3rd Party", "scmtools", "eclipse");
-            Directory.CreateDirectory(eclipse);
-            File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "scm.exe"), Path.Combine(eclipse, "scm.exe"));
-            ClientEnvironment.CurrentApplicationInstallRegistry = new InstallRegistry(Path.Combine(root, "3rd Party"));
             server.AddUser("dana", "pw", "Dana");
             scm = new ScmService(server);
             pendingChanges = new PendingChangesService(server, scm);
@@ -69,12 +63,9 @@ namespace Tests.sandboxexplorer
 
         public void Dispose()
         {
-            SyncCache.Instance.SetCurrentCopyFileArea(null, new NullProgressMonitor());
-            fs.StopDaemon(sandbox, null);
+            tool.Dispose();
             client.RemoveTeamRepository(repository);
             server.Dispose();
-            ClientEnvironment.CurrentApplicationInstallRegistry = previousRegistry;
-            Directory.Delete(root, true);
         }
 
         private string Source(string name)
@@ -228,7 +219,7 @@ namespace Tests.sandboxexplorer
             ShareProject(scm.AddWorkspace("Main", true));
             ResourcePropertiesDTO[] resources = fs.GetResourceProperties(sandbox, new[] { Source("a.cs"), Source("b.cs") }, null);
             LockResourcesOperation.Run(resources, LockUnlockUtility.GetStreams(resources, fs.GetSyncView(sandbox, null)), null);
-            using (Process login = Process.Start(new ProcessStartInfo(Path.Combine(root, "3rd Party", "scmtools", "eclipse", "scm.exe"), "login -r " + server.Url + " -u dana -P pw") { UseShellExecute = false }))
+            using (Process login = Process.Start(new ProcessStartInfo(tool.ScmExe, "login -r " + server.Url + " -u dana -P pw") { UseShellExecute = false }))
             {
                 login.WaitForExit();
             }
@@ -252,17 +243,6 @@ namespace Tests.sandboxexplorer
 
             Assert.Equal("_core", fs.GetResourceProperties(sandbox, Source("a.cs"), null).Share.ComponentItemId);
             Assert.Equal("_core", fs.GetResourceProperties(sandbox, Source("b.cs"), null).Share.ComponentItemId);
-        }
-
-        private class InstallRegistry : IInstallRegistryProvider
-        {
-            public InstallRegistry(string thirdPartyFolder) { ThirdPartyFolderPath = thirdPartyFolder; }
-            public string InstallRegKey { get { return null; } }
-            public string InstallPath { get { return null; } }
-            public string ThirdPartyFolderPath { get; private set; }
-            public string InstallBinPath { get { return null; } }
-            public string JREBinPath { get { return null; } }
-            public string HelpPath { get { return null; } }
         }
     }
 }

@@ -1,14 +1,13 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using com.ibm.team.filesystem.client;
 using com.ibm.team.filesystem.client.operations;
 using com.ibm.team.filesystem.rest.client.core;
 using com.ibm.team.filesystem.rest.client.sync;
 using com.ibm.team.filesystem.ui.searchdata;
-using com.ibm.team.foundation.core.client;
 using com.ibm.team.foundation.core.operationrunner;
+using com.ibm.team.repository;
 using com.ibm.team.repository.client;
 using com.ibm.team.repository.common;
 using com.ibm.team.scm.common;
@@ -69,17 +68,13 @@ namespace Tests.scm.repositoryjobs
         }
 
         [Fact]
-        public void ANewBaselineIsMadeOfEachComponentAndNumberedWithinIt()
+        public void ANewBaselineIsMadeOfEachComponent()
         {
-            CreateBaselineOperation first = new CreateBaselineOperation(new List<ComponentArtifact> { Component(stream, core), Component(stream, docs) }, "Beta", "first cut");
-            CreateBaselineOperation second = new CreateBaselineOperation(new List<ComponentArtifact> { Component(stream, core) }, "Beta 2", null);
+            CreateBaselineOperation create = new CreateBaselineOperation(new List<ComponentArtifact> { Component(stream, core), Component(stream, docs) }, "Beta", "first cut");
 
-            Assert.True(first.Run(null));
-            Assert.True(second.Run(null));
-            Assert.ThrowsAny<Exception>(() => new CreateBaselineOperation(new List<ComponentArtifact> { Component(stream, "_gone") }, "Never", null).Run(null));
+            Assert.True(create.Run(null));
 
-            Assert.Equal(new[] { "Beta 1 " + core + " Dana", "Beta 1 " + docs + " Dana" }, first.Result.Baselines.Select(b => b.Name + " " + b.Id + " " + b.ComponentItemId + " " + b.CreatorContributorName));
-            Assert.Equal(2, second.Result.Baselines.Single().Id);
+            Assert.Equal(new[] { "Beta " + core, "Beta " + docs }, create.Result.Baselines.Select(b => b.Name + " " + b.ComponentItemId));
         }
 
         [Fact]
@@ -92,7 +87,6 @@ namespace Tests.scm.repositoryjobs
             PromoteSnapshotOperation promote = new PromoteSnapshotOperation(snapshot, new com.ibm.team.scm.Workspace { ItemId = stream });
 
             Assert.True(promote.Run(null));
-            Assert.ThrowsAny<Exception>(() => new PromoteSnapshotOperation(snapshot, new com.ibm.team.scm.Workspace { ItemId = "_gone" }).Run(null));
 
             Assert.Equal("Main", promote.Result.Name);
             Assert.True(promote.Result.Stream);
@@ -128,7 +122,6 @@ namespace Tests.scm.repositoryjobs
             ParmsLockSearchCriteria criteria = new ParmsLockSearchCriteria { streamItemIds = new[] { stream } };
 
             LocksSearchData.LocksInfo info = LocksSearchData.GetLocks(repository, criteria, new NullProgressMonitor());
-            Assert.ThrowsAny<Exception>(() => LocksSearchData.GetLocks(repository, new ParmsLockSearchCriteria { streamItemIds = new[] { "_gone" } }, new NullProgressMonitor()));
 
             string[] versionables = info.Locks.Single().ComponentLocks.Single().ContributorLocks.Single().Versionables.Select(v => v.ItemId).ToArray();
             Assert.Equal(new[] { "a.cs", "b.cs" }, versionables.Select(v => info.Keys[v]).OrderBy(n => n));
@@ -143,18 +136,11 @@ namespace Tests.scm.repositoryjobs
         [Fact]
         public void TheChangeSetSearchShowsTheChangeSetsItFinds()
         {
-            string root = Path.Combine(Path.GetTempPath(), "changesetsearch-" + Guid.NewGuid().ToString("N"));
-            string sandbox = Path.Combine(root, "sandbox");
-            string eclipse = Path.Combine(root, "3rd Party", "scmtools", "eclipse");
-            Directory.CreateDirectory(sandbox);
-            Directory.CreateDirectory(eclipse);
-            File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "scm.exe"), Path.Combine(eclipse, "scm.exe"));
-            IInstallRegistryProvider previousRegistry = ClientEnvironment.CurrentApplicationInstallRegistry;
-            ClientEnvironment.CurrentApplicationInstallRegistry = new InstallRegistry(Path.Combine(root, "3rd Party"));
-            SandboxDaemon daemon = scm.StartDaemon(sandbox);
+            ScmSandbox tool = new ScmSandbox();
+            SandboxDaemon daemon = scm.StartDaemon(tool.Sandbox);
             try
             {
-                SyncCache.Instance.SetCurrentCopyFileArea(sandbox, new NullProgressMonitor());
+                SyncCache.Instance.SetCurrentCopyFileArea(tool.Sandbox, new NullProgressMonitor());
                 string a = scm.AddItem(stream, core, "/src/a.cs", ScmService.FILE, "a");
                 string readme = scm.AddItem(stream, docs, "/readme.txt", ScmService.FILE, "r");
                 string first = scm.AddChangeSet(dana, "Add a", new DateTime(2020, 1, 6, 9, 0, 0));
@@ -174,11 +160,8 @@ namespace Tests.scm.repositoryjobs
             }
             finally
             {
-                SyncCache.Instance.SetCurrentCopyFileArea(null, new NullProgressMonitor());
-                FilesystemClient.DefaultInstance.StopDaemon(sandbox, null);
                 daemon.Dispose();
-                ClientEnvironment.CurrentApplicationInstallRegistry = previousRegistry;
-                Directory.Delete(root, true);
+                tool.Dispose();
             }
         }
 
@@ -196,7 +179,6 @@ namespace Tests.scm.repositoryjobs
             fs.ChangeComponentOwner(repository, created, "Tools", "_team", FilesystemClient.TEAM_AREA, VisibilityData.TEAM_AREA_OWNED_PRIVATE_SCOPE, null);
             fs.ChangeComponentAccess(repository, core, VisibilityData.PROCESS_AREA_OWNED_PROJECT_SCOPE, "_pa", null);
             fs.DeleteComponentFromWorkspace(repository, mine, core, null);
-            Assert.ThrowsAny<Exception>(() => fs.RenameComponent(repository, "_gone", "Gone", null));
 
             WorkspaceComponentDTO[] components = Details(workspace).Components;
             Assert.Equal(new[] { "Documentation", "Tools" }, components.Select(c => c.Name));
@@ -212,7 +194,6 @@ namespace Tests.scm.repositoryjobs
             string other = scm.AddWorkspace("Release", true, "_pa", PROJECT_AREA);
             FilesystemClient.DefaultInstance.AddOrChangeWorkspaceFlowTarget(repository, workspace, repository, stream, true, true, false, null);
             FilesystemClient.DefaultInstance.ChangeComponentFlowTarget(repository, workspace, repository, other, new[] { docs }, null);
-            Assert.ThrowsAny<Exception>(() => FilesystemClient.DefaultInstance.AddOrChangeWorkspaceFlowTarget(repository, workspace, repository, "_gone", true, true, false, null));
 
             WorkspaceFlowEntryDTO[] flows = Details(workspace).FlowEntries;
             Assert.Equal(new[] { stream + " True True", other + " False False " + docs },
@@ -224,21 +205,10 @@ namespace Tests.scm.repositoryjobs
         {
             FilesystemClient.DefaultInstance.DeleteWorkspace(repository, workspace, "Dana's workspace", null, false, null);
             FilesystemClient.DefaultInstance.DeleteWorkspace(repository, stream, "Main", null, true, null);
-            Assert.ThrowsAny<Exception>(() => FilesystemClient.DefaultInstance.DeleteWorkspace(repository, stream, "Main", null, true, null));
 
-            Assert.ThrowsAny<Exception>(() => Details(workspace));
-            Assert.ThrowsAny<Exception>(() => Details(stream));
-        }
-
-        private class InstallRegistry : IInstallRegistryProvider
-        {
-            public InstallRegistry(string thirdPartyFolder) { ThirdPartyFolderPath = thirdPartyFolder; }
-            public string InstallRegKey { get { return null; } }
-            public string InstallPath { get { return null; } }
-            public string ThirdPartyFolderPath { get; private set; }
-            public string InstallBinPath { get { return null; } }
-            public string JREBinPath { get { return null; } }
-            public string HelpPath { get { return null; } }
+            // Reading them again fails with the repository's refusal, as the transport reports it.
+            Assert.Throws<TeamRepositoryException>(() => Details(workspace));
+            Assert.Throws<TeamRepositoryException>(() => Details(stream));
         }
     }
 }

@@ -273,18 +273,13 @@ namespace Tests.scm.ScmUILibrary
     public class FilesystemUtilTests : IDisposable
     {
         private const string REPOSITORY = "https://repository.example/jazz/";
-        private readonly string root = Path.Combine(Path.GetTempPath(), "fsu-" + Guid.NewGuid().ToString("N"));
+        private readonly ScmSandbox tool = new ScmSandbox();
         private readonly string sandbox;
         private readonly SandboxDaemon daemon;
 
         public FilesystemUtilTests()
         {
-            sandbox = Path.Combine(root, "sandbox");
-            string eclipse = Path.Combine(root, "3rd Party", "scmtools", "eclipse");
-            Directory.CreateDirectory(sandbox);
-            Directory.CreateDirectory(eclipse);
-            System.IO.File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "scm.exe"), Path.Combine(eclipse, "scm.exe"));
-            com.ibm.team.foundation.core.client.ClientEnvironment.CurrentApplicationInstallRegistry = new ThirdPartyFolder(Path.Combine(root, "3rd Party"));
+            sandbox = tool.Sandbox;
             daemon = new SandboxDaemon(sandbox);
             daemon.AddWorkspace(REPOSITORY, "_ws", "Dana's workspace", "_stream");
             daemon.AddComponent("_ws", "_core", "Core");
@@ -294,20 +289,8 @@ namespace Tests.scm.ScmUILibrary
 
         public void Dispose()
         {
-            FilesystemClient.DefaultInstance.StopDaemon(sandbox, null);
             daemon.Dispose();
-            Directory.Delete(root, true);
-        }
-
-        private class ThirdPartyFolder : com.ibm.team.foundation.core.client.IInstallRegistryProvider
-        {
-            public ThirdPartyFolder(string path) { ThirdPartyFolderPath = path; }
-            public string InstallRegKey { get { return null; } }
-            public string InstallPath { get { return null; } }
-            public string ThirdPartyFolderPath { get; private set; }
-            public string InstallBinPath { get { return null; } }
-            public string JREBinPath { get { return null; } }
-            public string HelpPath { get { return null; } }
+            tool.Dispose();
         }
 
         [Fact]

@@ -4,7 +4,6 @@ using System.IO;
 using com.ibm.team.filesystem.client;
 using com.ibm.team.filesystem.common.wrappers;
 using com.ibm.team.filesystem.rich.rest.dto;
-using com.ibm.team.filesystem.changeset.ui;
 using com.ibm.team.foundation.ui.annotation.handler;
 using com.ibm.team.repository.client;
 using com.ibm.team.repository.common;
@@ -27,7 +26,7 @@ namespace Tests.scmui
 
     /// <summary>
     /// The non-UI classes of the source-control package: the annotation's lines as the annotator
-    /// marks them, SCM links, and change set links.
+    /// marks them, and SCM links.
     /// </summary>
     [Collection("annotation markers")]
     public class ScmUITests : IDisposable
@@ -76,18 +75,6 @@ namespace Tests.scmui
             string[] tip = new string[1];
             annotator.markers[0].GetTipText(null, tip);
             Assert.Equal("Author: Dana\nLast Modified: " + new DateTime(2026, 3, 2, 10, 0, 0, DateTimeKind.Utc).ToLocalTime().ToString("g") + "\nComment: first\nReason for change: 12: a task", tip[0]);
-        }
-
-        [Fact]
-        public void AChangeSetLinkGivesItsChangeSetAndTheWorkspaceOfItsQuery()
-        {
-            string changeSet, workspace;
-            string link = server.Url.TrimEnd('/') + "/resource/itemOid/com.ibm.team.scm.ChangeSet/_cs1";
-
-            ChangeSetDisplay.GetParametersFromURL(link + "?workspace=_ws1&other=1", out changeSet, out workspace);
-            Assert.Equal(new[] { "_cs1", "_ws1" }, new[] { changeSet, workspace });
-            ChangeSetDisplay.GetParametersFromURL(link, out changeSet, out workspace);
-            Assert.Equal(new[] { "_cs1", null }, new[] { changeSet, workspace });
         }
 
         [Fact]

@@ -29,18 +29,13 @@ namespace Tests.scmworkitem.deliver
     public class SandboxDeliverTests : IDisposable
     {
         private const string REPOSITORY = "https://repository.example/jazz/";
-        private readonly string root = Path.Combine(Path.GetTempPath(), "swi-" + Guid.NewGuid().ToString("N"));
+        private readonly ScmSandbox tool = new ScmSandbox();
         private readonly string sandbox;
         private readonly SandboxDaemon daemon;
 
         public SandboxDeliverTests()
         {
-            sandbox = Path.Combine(root, "sandbox");
-            Directory.CreateDirectory(sandbox);
-            string eclipse = Path.Combine(root, "3rd Party", "scmtools", "eclipse");
-            Directory.CreateDirectory(eclipse);
-            File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "scm.exe"), Path.Combine(eclipse, "scm.exe"));
-            ClientEnvironment.CurrentApplicationInstallRegistry = new ThirdPartyFolder(Path.Combine(root, "3rd Party"));
+            sandbox = tool.Sandbox;
             daemon = new SandboxDaemon(sandbox);
             daemon.AddWorkspace(REPOSITORY, "_ws", "Dana's workspace", "_stream");
             daemon.AddComponent("_ws", "_core", "Core");
@@ -53,21 +48,8 @@ namespace Tests.scmworkitem.deliver
 
         public void Dispose()
         {
-            SyncCache.Instance.SetCurrentCopyFileArea(null, new NullProgressMonitor());
-            FilesystemClient.DefaultInstance.StopDaemon(sandbox, null);
             daemon.Dispose();
-            Directory.Delete(root, true);
-        }
-
-        private class ThirdPartyFolder : IInstallRegistryProvider
-        {
-            public ThirdPartyFolder(string path) { ThirdPartyFolderPath = path; }
-            public string InstallRegKey { get { return null; } }
-            public string InstallPath { get { return null; } }
-            public string ThirdPartyFolderPath { get; private set; }
-            public string InstallBinPath { get { return null; } }
-            public string JREBinPath { get { return null; } }
-            public string HelpPath { get { return null; } }
+            tool.Dispose();
         }
 
         private void CheckIn()

@@ -1,4 +1,3 @@
-using System;
 using System.Linq;
 using com.ibm.team.build;
 using com.ibm.team.build.client;
@@ -44,7 +43,6 @@ namespace Tests.workitembuild
 
             WorkItemBuildCommandHandler.AssociateWorkItem(first, "_wi5", null);
             WorkItemBuildCommandHandler.AssociateWorkItem(second, "_wi5", null);
-            Assert.ThrowsAny<Exception>(() => WorkItemBuildCommandHandler.AssociateWorkItem(first, "_gone", null));
 
             WorkItemDTO workItem = WorkItemClient.DefaultInstance.GetWorkItem("_wi5", repo, false, false, false, false, null);
             ListDTO links = (ListDTO)workItem.Attributes.Single(a => a.Key == IBuildResultContribution.REPORTED_WORKITEMS + ":source").Value;

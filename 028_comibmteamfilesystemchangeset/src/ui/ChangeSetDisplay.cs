@@ -239,7 +239,7 @@ namespace com.ibm.team.filesystem.changeset.ui
         /// ".../com.ibm.team.scm.ChangeSet/ID?workspace=W" this gives "ID" and then "W". Without a
         /// query string the rest of the URL is the ID and no workspace is read.
         /// </summary>
-        internal static void GetParametersFromURL(String url, out String changeSetID, out String workspaceID)
+        private static void GetParametersFromURL(String url, out String changeSetID, out String workspaceID)
         {
             changeSetID = null;
             workspaceID = null;

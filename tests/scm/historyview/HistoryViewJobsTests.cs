@@ -28,9 +28,8 @@ namespace Tests.scm.historyview
         private readonly ScmService scm;
         private readonly ITeamRepositoryClient client = TeamPlatform.GetTeamRepositoryClient();
         private readonly ITeamRepository repository;
-        private readonly string root = Path.Combine(Path.GetTempPath(), "history-" + Guid.NewGuid().ToString("N"));
+        private readonly ScmSandbox tool = new ScmSandbox();
         private readonly string sandbox;
-        private readonly IInstallRegistryProvider previousRegistry = ClientEnvironment.CurrentApplicationInstallRegistry;
         private readonly SandboxDaemon daemon;
         private readonly string dana, workspace, core, other, fileId, importSet, fixSet;
         private readonly FileItemWrapper file;
@@ -46,12 +45,7 @@ namespace Tests.scm.historyview
             repository = client.CreateNewRepositoryConnection(info);
             repository.Login(null);
 
-            sandbox = Path.Combine(root, "sandbox");
-            Directory.CreateDirectory(sandbox);
-            string eclipse = Path.Combine(root, "3rd Party", "scmtools", "eclipse");
-            Directory.CreateDirectory(eclipse);
-            File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "scm.exe"), Path.Combine(eclipse, "scm.exe"));
-            ClientEnvironment.CurrentApplicationInstallRegistry = new InstallRegistry(Path.Combine(root, "3rd Party"));
+            sandbox = tool.Sandbox;
             daemon = scm.StartDaemon(sandbox);
             SyncCache.Instance.SetCurrentCopyFileArea(sandbox, new NullProgressMonitor());
 
@@ -67,13 +61,10 @@ namespace Tests.scm.historyview
 
         public void Dispose()
         {
-            SyncCache.Instance.SetCurrentCopyFileArea(null, new NullProgressMonitor());
-            FilesystemClient.DefaultInstance.StopDaemon(sandbox, null);
             daemon.Dispose();
-            ClientEnvironment.CurrentApplicationInstallRegistry = previousRegistry;
+            tool.Dispose();
             client.RemoveTeamRepository(repository);
             server.Dispose();
-            Directory.Delete(root, true);
         }
 
         private JObject Request(string method)
@@ -173,17 +164,6 @@ namespace Tests.scm.historyview
             JObject delete = Request("deleteContent");
             Assert.Equal(new[] { server.Url, fileId, imported, "True" },
                 new[] { (string)delete["repositoryUrl"], (string)delete["itemId"], (string)delete["stateId"], (string)delete["force"] });
-        }
-
-        private class InstallRegistry : IInstallRegistryProvider
-        {
-            public InstallRegistry(string thirdPartyFolder) { ThirdPartyFolderPath = thirdPartyFolder; }
-            public string InstallRegKey { get { return null; } }
-            public string InstallPath { get { return null; } }
-            public string ThirdPartyFolderPath { get; private set; }
-            public string InstallBinPath { get { return null; } }
-            public string JREBinPath { get { return null; } }
-            public string HelpPath { get { return null; } }
         }
     }
 }

@@ -49,9 +49,7 @@ namespace com.ibm.team.scm.ui.historyview.menucontributions
 
             if (fileItemWrapper != null) {
 
-                // A symbolic link shows the history of the link.
-                FileHistoryHandler sandboxItemHistoryHandler = wrapper.IsSymLink ? new ChangeSetSymlinkHandler(historyViewPackage, fileItemWrapper)
-                    : new FileHistoryHandler(historyViewPackage, fileItemWrapper);
+                FileHistoryHandler sandboxItemHistoryHandler = new FileHistoryHandler(historyViewPackage, fileItemWrapper);
                 return new ContributedMenuItem()
                  {
                     
