@@ -159,13 +159,16 @@ namespace stubs.RepositoryServer
         {
             lock (entries)
             {
-                // A component that the workspace doesn't hold has none of the paths.
-                bool held = Find(workspaces, r["contextItemId"]).Components.Contains(r["componentItemId"]);
+                Workspace workspace = Find(workspaces, r["contextItemId"]);
+                if (!workspace.Components.Contains(r["componentItemId"]))
+                {
+                    throw new StandInException(HttpStatusCode.NotFound, "component " + r["componentItemId"]);
+                }
                 string prefix = r["contextItemId"] + "|" + r["componentItemId"] + "|";
                 return new JArray((r.Query.GetValues("paths") ?? new string[0]).Select(path =>
                 {
-                    Entry entry = null;
-                    if (held) entries.TryGetValue(prefix + path, out entry);
+                    Entry entry;
+                    entries.TryGetValue(prefix + path, out entry);
                     JObject dto = new JObject { { "path", path }, { "versionable", entry != null ? ToJson(entry) : null } };
                     if (entry != null && entry.Type == FOLDER)
                     {

@@ -32,7 +32,7 @@ namespace Tests.filesystem.pendingchanges
     [Collection("repository")]
     public class SandboxDaemonRepositoryJobsTests : IDisposable
     {
-        private readonly string root = Path.Combine(Path.GetTempPath(), "sdr-" + Guid.NewGuid().ToString("N"));
+        private readonly ScmSandbox scmSandbox = new ScmSandbox();
         private readonly string sandbox;
         private readonly RepositoryServer server = new RepositoryServer();
         private readonly ScmService scm;
@@ -44,12 +44,8 @@ namespace Tests.filesystem.pendingchanges
 
         public SandboxDaemonRepositoryJobsTests()
         {
-            sandbox = Path.Combine(root, "sandbox");
+            sandbox = scmSandbox.Sandbox;
             Directory.CreateDirectory(Path.Combine(sandbox, "Core"));
-            string eclipse = Path.Combine(root, "3rd Party", "scmtools", "eclipse");
-            Directory.CreateDirectory(eclipse);
-            File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "scm.exe"), Path.Combine(eclipse, "scm.exe"));
-            ClientEnvironment.CurrentApplicationInstallRegistry = new ThirdPartyFolder(Path.Combine(root, "3rd Party"));
             server.AddUser("dana", "pw", "Dana");
             server.AddUser("lee", "pw", "Lee");
             scm = new ScmService(server);
@@ -72,23 +68,10 @@ namespace Tests.filesystem.pendingchanges
         public void Dispose()
         {
             LockedResourcesCache.Instance.Update(null, null);
-            SyncCache.Instance.SetCurrentCopyFileArea(null, new NullProgressMonitor());
-            FilesystemClient.DefaultInstance.StopDaemon(sandbox, null);
             daemon.Dispose();
             client.RemoveTeamRepository(repository);
             server.Dispose();
-            Directory.Delete(root, true);
-        }
-
-        private class ThirdPartyFolder : IInstallRegistryProvider
-        {
-            public ThirdPartyFolder(string path) { ThirdPartyFolderPath = path; }
-            public string InstallRegKey { get { return null; } }
-            public string InstallPath { get { return null; } }
-            public string ThirdPartyFolderPath { get; private set; }
-            public string InstallBinPath { get { return null; } }
-            public string JREBinPath { get { return null; } }
-            public string HelpPath { get { return null; } }
+            scmSandbox.Dispose();
         }
 
         /// <summary>The component of the sync view as the view's tree wraps it (TreeItem.GetComponentWrapper).</summary>

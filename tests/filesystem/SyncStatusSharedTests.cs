@@ -16,18 +16,14 @@ namespace Tests.filesystem.syncstatus
     [Collection("repository")]
     public class SyncStatusSharedTests : IDisposable
     {
-        private readonly string root = Path.Combine(Path.GetTempPath(), "glyph-" + Guid.NewGuid().ToString("N"));
+        private readonly ScmSandbox scmSandbox = new ScmSandbox();
         private readonly string sandbox;
         private readonly SandboxDaemon daemon;
 
         public SyncStatusSharedTests()
         {
-            sandbox = Path.Combine(root, "sandbox");
+            sandbox = scmSandbox.Sandbox;
             Directory.CreateDirectory(Path.Combine(sandbox, "Core"));
-            string eclipse = Path.Combine(root, "3rd Party", "scmtools", "eclipse");
-            Directory.CreateDirectory(eclipse);
-            File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "scm.exe"), Path.Combine(eclipse, "scm.exe"));
-            ClientEnvironment.CurrentApplicationInstallRegistry = new ThirdPartyFolder(Path.Combine(root, "3rd Party"));
             daemon = new SandboxDaemon(sandbox);
             daemon.AddWorkspace("https://repository.example/jazz/", "_ws", "Dana's workspace", "_stream");
             daemon.AddComponent("_ws", "_core", "Core");
@@ -36,27 +32,14 @@ namespace Tests.filesystem.syncstatus
 
         public void Dispose()
         {
-            SyncCache.Instance.SetCurrentCopyFileArea(null, new NullProgressMonitor());
-            FilesystemClient.DefaultInstance.StopDaemon(sandbox, null);
             daemon.Dispose();
-            Directory.Delete(root, true);
-        }
-
-        private class ThirdPartyFolder : IInstallRegistryProvider
-        {
-            public ThirdPartyFolder(string path) { ThirdPartyFolderPath = path; }
-            public string InstallRegKey { get { return null; } }
-            public string InstallPath { get { return null; } }
-            public string ThirdPartyFolderPath { get; private set; }
-            public string InstallBinPath { get { return null; } }
-            public string JREBinPath { get { return null; } }
-            public string HelpPath { get { return null; } }
+            scmSandbox.Dispose();
         }
 
         [Fact]
         public void AFileOutsideEveryShareIsNotSharedBesideTheSharedOnes()
         {
-            string[] paths = { Path.Combine(sandbox, "Core", "a.cs"), Path.Combine(sandbox, "Core", "b.cs"), Path.Combine(sandbox, "App.sln"), Path.Combine(root, "notes.txt") };
+            string[] paths = { Path.Combine(sandbox, "Core", "a.cs"), Path.Combine(sandbox, "Core", "b.cs"), Path.Combine(sandbox, "App.sln"), Path.Combine(scmSandbox.Root, "notes.txt") };
             foreach (string path in paths)
             {
                 File.WriteAllText(path, "text");

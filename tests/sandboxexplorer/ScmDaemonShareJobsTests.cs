@@ -39,9 +39,8 @@ namespace Tests.sandboxexplorer
     [Collection("sandbox explorer")]
     public class ScmDaemonShareJobsTests : IDisposable
     {
-        private readonly string root = Path.Combine(Path.GetTempPath(), "scmdaemonshare-" + Guid.NewGuid().ToString("N"));
+        private readonly ScmSandbox scmSandbox = new ScmSandbox();
         private readonly string sandbox;
-        private readonly IInstallRegistryProvider previousRegistry = ClientEnvironment.CurrentApplicationInstallRegistry;
         private readonly RepositoryServer server = new RepositoryServer();
         private readonly ScmService scm;
         private readonly ITeamRepositoryClient client = TeamPlatform.GetTeamRepositoryClient();
@@ -50,17 +49,13 @@ namespace Tests.sandboxexplorer
 
         public ScmDaemonShareJobsTests()
         {
-            sandbox = Path.Combine(root, "sandbox");
+            sandbox = scmSandbox.Sandbox;
             foreach (string folder in new[] { "project", "lib" })
             {
                 Directory.CreateDirectory(Path.Combine(sandbox, folder, "src"));
                 File.WriteAllText(Path.Combine(sandbox, folder, "src", "a.cs"), "class a {}");
             }
             File.WriteAllText(Source("b.cs"), "class b {}");
-            string eclipse = Path.Combine(root, "3rd Party", "scmtools", "eclipse");
-            Directory.CreateDirectory(eclipse);
-            File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "scm.exe"), Path.Combine(eclipse, "scm.exe"));
-            ClientEnvironment.CurrentApplicationInstallRegistry = new InstallRegistry(Path.Combine(root, "3rd Party"));
             server.AddUser("dana", "pw", "Dana");
             scm = new ScmService(server);
             repository = client.CreateNewRepositoryConnection(new TeamRepositoryConnectionInfo { RepositoryURI = server.Url, UserName = "dana", Password = "pw" });
@@ -70,12 +65,9 @@ namespace Tests.sandboxexplorer
 
         public void Dispose()
         {
-            SyncCache.Instance.SetCurrentCopyFileArea(null, new NullProgressMonitor());
-            fs.StopDaemon(sandbox, null);
             client.RemoveTeamRepository(repository);
             server.Dispose();
-            ClientEnvironment.CurrentApplicationInstallRegistry = previousRegistry;
-            Directory.Delete(root, true);
+            scmSandbox.Dispose();
         }
 
         private string Source(string name)
@@ -86,7 +78,7 @@ namespace Tests.sandboxexplorer
         /// <summary>Keeps the login for the repository, as "scm login" does, for the daemon.</summary>
         private void KeepLogin()
         {
-            using (Process login = Process.Start(new ProcessStartInfo(Path.Combine(root, "3rd Party", "scmtools", "eclipse", "scm.exe"), "login -r " + server.Url + " -u dana -P pw") { UseShellExecute = false }))
+            using (Process login = Process.Start(new ProcessStartInfo(scmSandbox.ScmExe, "login -r " + server.Url + " -u dana -P pw") { UseShellExecute = false }))
             {
                 login.WaitForExit();
             }
@@ -202,17 +194,6 @@ namespace Tests.sandboxexplorer
             }
 
             Assert.Equal(new[] { "project/src/a.cs" }, fs.GetIgnoredPaths(sandbox, null));
-        }
-
-        private class InstallRegistry : IInstallRegistryProvider
-        {
-            public InstallRegistry(string thirdPartyFolder) { ThirdPartyFolderPath = thirdPartyFolder; }
-            public string InstallRegKey { get { return null; } }
-            public string InstallPath { get { return null; } }
-            public string ThirdPartyFolderPath { get; private set; }
-            public string InstallBinPath { get { return null; } }
-            public string JREBinPath { get { return null; } }
-            public string HelpPath { get { return null; } }
         }
     }
 }

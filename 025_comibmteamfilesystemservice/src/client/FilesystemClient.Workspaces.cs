@@ -392,12 +392,17 @@ namespace com.ibm.team.filesystem.client
 
         /// <summary>
         /// The versionable at the remote path of the component in the flow target (else in the
-        /// workspace): null when nothing is there.
+        /// workspace): null when nothing is there, as when that workspace doesn't hold the component.
         /// </summary>
         public VersionableDTO GetRemoteItemInfo(ITeamRepository repository, String resourcePath, String sandboxPath, String workspaceItemId, String targetWorkspaceItemId,
             String targetRepositoryURL, String componentItemId, String remotePath, IProgressMonitor monitor)
         {
             ITeamRepository target = String.IsNullOrEmpty(targetRepositoryURL) ? repository : GetRepository(targetRepositoryURL);
+            WorkspaceDetailsDTO details = GetWorkspaceDetails(target, targetWorkspaceItemId ?? workspaceItemId, true, false, monitor);
+            if (details == null || details.Components == null || !details.Components.Any(c => c.ItemId == componentItemId))
+            {
+                return null;
+            }
             return ScmClient.DefaultInstance.GetVersionableForPath(target, targetWorkspaceItemId ?? workspaceItemId, componentItemId,
                 String.IsNullOrEmpty(remotePath) ? "/" : remotePath.Replace('\\', '/'), monitor);
         }
