@@ -78,7 +78,13 @@ namespace com.ibm.team.foundation.annotation
             IVsShell shellService = GetService(typeof(SVsShell)) as IVsShell;
             // The cookie is kept so the subscription can be removed in OnShellPropertyChange.
             if (shellService != null)
+            {
                 ErrorHandler.ThrowOnFailure(shellService.AdviseShellPropertyChanges(this, out cookie));
+                object zombie;
+                ErrorHandler.ThrowOnFailure(shellService.GetProperty((int)__VSSPROPID.VSSPROPID_Zombie, out zombie));
+                if (zombie is bool && !(bool)zombie)
+                    OnShellPropertyChange((int)__VSSPROPID.VSSPROPID_Zombie, false);
+            }
 
 
 
