@@ -83,6 +83,7 @@ namespace com.ibm.team.foundation.annotation.handler
             private com.ibm.team.scm.common.IMarkerClickCallbackHandler callbackHandler;
             private TextMarkerPackage package;
             private Dictionary<string, AnnotationTextMarker> hash;
+            private List<IVsTextLineMarker> lineMarkers = new List<IVsTextLineMarker>();
             /// <summary>
             /// Set once per helper. Re-annotation after edits reuses the same helper, so the buffer
             /// gets only one listener.
@@ -173,6 +174,11 @@ namespace com.ibm.team.foundation.annotation.handler
                     RTCTrace.Msg(TraceLevel.Verbose, "********Annotation Check point 5 - Prepared markers. number of lines=" + numLines);
                     IVsTextLineMarker marker;
                     int i;
+                    foreach (IVsTextLineMarker oldMarker in lineMarkers)
+                    {
+                        oldMarker.Invalidate();
+                    }
+                    lineMarkers.Clear();
 
                     // markers[i] is null for lines with no changeset. Lines of one changeset share
                     // a single marker object.
@@ -189,7 +195,12 @@ namespace com.ibm.team.foundation.annotation.handler
                             marker.SetVisualStyle(PREVIOUS_LINE_VISUAL_STYLE);
                         }
 
+                        textLineMarkers = new IVsTextLineMarker[1];
                         lines.CreateLineMarker(markerType, i, 0, i, 0, (IVsTextMarkerClient)markers[i], textLineMarkers);
+                        if (textLineMarkers[0] != null)
+                        {
+                            lineMarkers.Add(textLineMarkers[0]);
+                        }
                     }
 
                     IVsTextLineMarker firstMarker;
