@@ -106,33 +106,36 @@ namespace com.ibm.team.foundation.annotation.marker
 
         public int DrawGlyphWithColors( IntPtr hdc, RECT[] pRect, int iMarkerType, IVsTextMarkerColorSet pMarkerColors, uint dwGlyphDrawFlags, int iLineHeight )
         {
-            var graphic = Graphics.FromHdc( hdc );
-
-            // An empty rectangle array gives nothing to paint, so the host gets E_FAIL.
-            if ( pRect.Length < 1 )
+            using ( var graphic = Graphics.FromHdc( hdc ) )
             {
-                return VSConstants.E_FAIL;
-            }
+                // An empty rectangle array gives nothing to paint, so the host gets E_FAIL.
+                if ( pRect.Length < 1 )
+                {
+                    return VSConstants.E_FAIL;
+                }
 
-            var rect = pRect[ 0 ];
-            int x = rect.left;
-            int y = rect.top;
-            int width = rect.right - rect.left;
-            int height = rect.bottom - rect.top;
+                var rect = pRect[ 0 ];
+                int x = rect.left;
+                int y = rect.top;
+                int width = rect.right - rect.left;
+                int height = rect.bottom - rect.top;
 
-            // The colour is looked up from the rectangle's top pixel, not from a line number, so
-            // it depends on the cache being keyed by the same screen coordinates.
-            var annotationColor = LineDataCache.Instance.GetColorFromPosition( y );
+                // The colour is looked up from the rectangle's top pixel, not from a line number, so
+                // it depends on the cache being keyed by the same screen coordinates.
+                var annotationColor = LineDataCache.Instance.GetColorFromPosition( y );
 
-            // don't draw if there is no color for the line
-            if ( annotationColor == Color.Empty )
+                // don't draw if there is no color for the line
+                if ( annotationColor == Color.Empty )
+                    return VSConstants.S_OK;
+
+                // Alpha 128 blends the colour half over the margin so the glyph stays see-through.
+                using ( var brush = new SolidBrush( Color.FromArgb( 128, annotationColor ) ) )
+                {
+                    graphic.FillRectangle( brush, x, y, width, height );
+                }
+
                 return VSConstants.S_OK;
-
-            // Alpha 128 blends the colour half over the margin so the glyph stays see-through.
-            var brush = new SolidBrush( Color.FromArgb( 128, annotationColor ) );
-            graphic.FillRectangle( brush, x, y, width, height );
-
-            return VSConstants.S_OK;
+            }
         }
 
         public int GetDisplayName( out string pbstrDisplayName )
