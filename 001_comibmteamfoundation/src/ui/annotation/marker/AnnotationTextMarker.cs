@@ -165,11 +165,18 @@ namespace com.ibm.team.foundation.ui.annotation.marker
         {
             switch (iItem)
             {
-                // Only item ids 0x0101 and 0x0103 are forwarded to the click handler; all other
+                // Only item ids 0x0101 and 0x0103 are reported as supported and enabled; all other
                 // items are ignored.
                 case 0x0103:
                 case 0x0101:
-                    callbackHandler.HandleCallBack(this);
+                    if (pbstrText != null && pbstrText.Length > 0)
+                    {
+                        pbstrText[0] = tooltip;
+                    }
+                    if (pcmdf != null && pcmdf.Length > 0)
+                    {
+                        pcmdf[0] = (uint)(OLECMDF.OLECMDF_SUPPORTED | OLECMDF.OLECMDF_ENABLED);
+                    }
                     break;
                 default:
                     break;
