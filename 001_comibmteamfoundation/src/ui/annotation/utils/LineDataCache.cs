@@ -54,6 +54,10 @@ namespace com.ibm.team.foundation.ui.annotation.utils
             IVsTextManager2 textManager = (IVsTextManager2)TextMarkerPackage.Instance.GetService(typeof(SVsTextManager));
             IVsTextView textView;
             textManager.GetActiveView2(1, null, (uint)_VIEWFRAMETYPE.vftCodeWindow, out textView);
+            if (textView == null)
+            {
+                return toReturn;
+            }
 
             IntPtr frame = textView.GetWindowHandle();
                 
