@@ -52,9 +52,17 @@ namespace com.ibm.team.foundation.annotation
             IVsShell shell = GetService(typeof(SVsShell)) as IVsShell;
             if (null != shell)
             {
-                // The annotation service is registered only after the shell leaves the zombie
-                // state, via OnShellPropertyChange.
-                ErrorHandler.ThrowOnFailure(shell.AdviseShellPropertyChanges(this, out cookie));
+                // The annotation service is registered once the shell has left the zombie
+                // state, here or via OnShellPropertyChange.
+                object zombie;
+                if (ErrorHandler.Succeeded(shell.GetProperty((int)__VSSPROPID.VSSPROPID_Zombie, out zombie)) && zombie is bool && !(bool)zombie)
+                {
+                    ((IServiceContainer)this).AddService(typeof(IAnnotationServiceProvider), CreateService, true);
+                }
+                else
+                {
+                    ErrorHandler.ThrowOnFailure(shell.AdviseShellPropertyChanges(this, out cookie));
+                }
             }
 
 
