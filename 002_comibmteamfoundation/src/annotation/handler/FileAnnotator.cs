@@ -87,6 +87,9 @@ namespace com.ibm.team.foundation.annotation.handler
              */
             readonly IMarkerClickCallbackHandler callbackHandler;
             IOutliningManager outliningManager;
+            IWpfTextViewHost eventHost;
+            IConnectionPoint textLinesConnectionPoint;
+            uint textLinesCookie;
 
             /* Generates the class to use when extension class contains helper methods */
             public AnnotationHelper(IVsTextView textView, IVsWindowFrame windowFrame, IList<String> blames, IMarkerClickCallbackHandler callbackHandler)
@@ -133,13 +136,21 @@ namespace com.ibm.team.foundation.annotation.handler
                 // view without a WPF host throws here.
                 wpfTextViewHost = (IWpfTextViewHost)objectTextViewHost;
 
+                AnnotationHelper previousHelper;
+                if (wpfTextViewHost.TextView.Properties.TryGetProperty(typeof(AnnotationHelper), out previousHelper))
+                {
+                    previousHelper.Detach();
+                }
+                wpfTextViewHost.TextView.Properties[typeof(AnnotationHelper)] = this;
+
                 wpfTextViewHost.HostControl.MouseLeftButtonUp += new MouseButtonEventHandler(HostControl_MouseLeftButtonUp);
 
                 /* Retrieves margin for drawing visuals on ruler */
                 IWpfTextViewMargin margin = wpfTextViewHost.GetTextViewMargin(TextMarker.MarginName);
-                // Each annotate request adds another LayoutChanged handler; none is ever removed,
-                // so earlier helpers keep redrawing the same margin.
+                // Each annotate request adds a LayoutChanged handler; the previous helper of this
+                // view has its handlers removed above.
                 wpfTextViewHost.TextView.LayoutChanged += new EventHandler<TextViewLayoutChangedEventArgs>(TextView_LayoutChanged);
+                eventHost = wpfTextViewHost;
 
                 if (margin != null)
                 {
@@ -202,6 +213,21 @@ namespace com.ibm.team.foundation.annotation.handler
 
             }
 
+            private void Detach()
+            {
+                if (eventHost != null)
+                {
+                    eventHost.HostControl.MouseLeftButtonUp -= HostControl_MouseLeftButtonUp;
+                    eventHost.TextView.LayoutChanged -= TextView_LayoutChanged;
+                    eventHost = null;
+                }
+                if (textLinesConnectionPoint != null)
+                {
+                    textLinesConnectionPoint.Unadvise(textLinesCookie);
+                    textLinesConnectionPoint = null;
+                }
+            }
+
             private void RegisterTextChangeListener(IVsTextView textView)
             {
                 //Get the IVsTextLines from the IVsTextView
@@ -215,9 +241,11 @@ namespace com.ibm.team.foundation.annotation.handler
                     uint cookie = 0;
                     Guid textLinesEventsGuid = typeof(IVsTextLinesEvents).GUID;
                     cpc.FindConnectionPoint(ref textLinesEventsGuid, out cp);
-                    // The cookie is discarded, so the listener stays advised for the buffer's
-                    // lifetime and keeps this helper alive.
+                    // The cookie is kept so the listener can be unadvised when a later annotate
+                    // request on the view replaces this helper.
                     cp.Advise((object)new TextChangeListener(this), out cookie);
+                    textLinesConnectionPoint = cp;
+                    textLinesCookie = cookie;
                 }
 
             }
@@ -614,7 +642,7 @@ namespace com.ibm.team.foundation.annotation.handler
                          * startLine is not visible to user when arrow key is initiated before successful enter key.
                          * It is also validated from Eclipse implementation
                          */
-                        for (int i = textLineChange.iStartLine + 1; i <= textLineChange.iNewEndLine; i++)
+                        for (int i = textLineChange.iOldEndLine + 1; i <= textLineChange.iNewEndLine; i++)
                         {
                             addedLines.Add(i);
                         }
@@ -629,7 +657,7 @@ namespace com.ibm.team.foundation.annotation.handler
                          * start line and no content, should have a valid non negative value assigned.
                          * This is similar to Eclipse implementation.
                          */
-                        deletedLines.Add(new LineRange(textLineChange.iStartLine + 1, textLineChange.iOldEndLine));
+                        deletedLines.Add(new LineRange(textLineChange.iNewEndLine + 1, textLineChange.iOldEndLine));
                     }
                 }
                 // Perform the actual refresh of operation with negotiated values.
