@@ -65,6 +65,12 @@ namespace com.ibm.team.foundation.ui.annotation
             if (shellService != null)
             {
                 ErrorHandler.ThrowOnFailure(shellService.AdviseShellPropertyChanges(this, out this.cookie));
+
+                object zombie;
+                if (ErrorHandler.Succeeded(shellService.GetProperty((int)__VSSPROPID.VSSPROPID_Zombie, out zombie)) && zombie is bool && false == (bool)zombie)
+                {
+                    this.OnShellPropertyChange((int)__VSSPROPID.VSSPROPID_Zombie, false);
+                }
             }
         }
 
