@@ -18,26 +18,25 @@ namespace com.ibm.team.build.ui.editors.buildresult
         /// <returns></returns>
         public int Compare(DownloadItem x, DownloadItem y)
         {
-            // A null Label on x always sorts x after y, even when both Labels are null, so the
-            // order is not symmetric.
+            // A null Label on x sorts x before y, and two null Labels compare as equal.
             if (x.Label != null)
             {
 				// A null Label on y compares as less, so y sorts first.
 				int result = x.Label.CompareTo(y.Label);
                 if (result == 0)
                 {
-					// With equal Labels, a null Name on x puts x last; a null Name on y sorts y
-					// first.
+					// With equal Labels, a null Name sorts first, and two null Names compare as
+					// equal.
 					if (x.Name == null) 
 					{
-						return 1;
+						return y.Name == null ? 0 : -1;
 					} 
 					return x.Name.CompareTo(y.Name);
                 }
                 else
                     return result;
             }
-            return 1;
+            return y.Label == null ? 0 : -1;
         }
         #endregion
     }
