@@ -55,9 +55,9 @@ namespace com.ibm.team.foundation.ui.editors
             RtcEditViewController controller = null;
             lock (lockControllers)
             {
-                // The name has one-second resolution, so two new editors created in the same
-                // second produce a duplicate key and Add throws.
-                string uniqueFileName = System.DateTime.Now.ToString("yyyyMMdd-HHmmss");
+                // The time stamp has one-second resolution, so the running counter is appended
+                // to keep names of new editors created in the same second distinct.
+                string uniqueFileName = System.DateTime.Now.ToString("yyyyMMdd-HHmmss") + "-" + runningEditorCounter;
                 controller = factory.CreateController(parent, uniqueFileName, runningEditorCounter, true);
                 controllersByFileName.Add(uniqueFileName, controller);
                 controllersById.Add(runningEditorCounter, controller);
