@@ -622,9 +622,10 @@ namespace com.ibm.team.foundation.ui.editors
 
                     result &= ~OLECMDF.OLECMDF_ENABLED;
                     prgCmds[0].cmdf = (uint)result;
+                    return VSConstants.S_OK;
                 }
             }
-            return VSConstants.S_OK;
+            return (int)Microsoft.VisualStudio.OLE.Interop.Constants.OLECMDERR_E_NOTSUPPORTED;
         }
 
         #endregion
