@@ -142,11 +142,10 @@ namespace com.ibm.team.feeds
                 // A cached window without a view is treated as unusable and replaced.
                 if (twindow == null || twindow.GetFeedsView() == null)
                 {
-                    CreateFeedsToolWindow(provider, channel);
+                    twindow = CreateFeedsToolWindow(provider, channel);
                 }
                 
-                // Only a window taken from the cache is shown here; a newly created one is not
-                // shown by this call.
+                // The window taken from the cache or the newly created one is shown here.
                 if( twindow != null && twindow.Frame != null && twindow.Frame is IVsWindowFrame )
                     ((IVsWindowFrame)twindow.Frame).Show();
             }
