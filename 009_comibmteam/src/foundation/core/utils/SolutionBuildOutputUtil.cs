@@ -281,10 +281,10 @@ namespace com.ibm.team.foundation.core.utils
                     {
                         for (int i = 1; i <= count && i <= maxCount; i++)
                         {
-                            if (errorListWindow.ErrorItems.Item(i).ErrorLevel == vsBuildErrorLevel.vsBuildErrorLevelHigh)
+                            if (errorListWindow.ErrorItems.Item(i).ErrorLevel == vsBuildErrorLevel.vsBuildErrorLevelHigh && !string.IsNullOrEmpty(errorListWindow.ErrorItems.Item(i).FileName))
                             {
-                                // Unlike the unlimited branch, an empty FileName is not filtered
-                                // here; GetFullPath throws on it and the whole result is cleared.
+                                // Like the unlimited branch, rows with an empty FileName are
+                                // skipped here.
                                 string filePath = Path.GetFullPath(errorListWindow.ErrorItems.Item(i).FileName);
                                 if (!errorFiles.Contains(filePath))
                                 {
