@@ -762,6 +762,17 @@ namespace com.ibm.team.scm.build.commands
 
         private static void PostNewRequest(BuildReqDataWrapper argument, BuildRequestCheckingResultDTO response, bool iscanceled, Exception exception)
         {
+            if (iscanceled)
+            {
+                return;
+            }
+
+            if (exception != null)
+            {
+                ExceptionHandler.Handle(BuildUIResourceUtil.RequestBuildTitle, BuildUIResourceUtil.ErrorRequestingBuild, exception);
+                return;
+            }
+
             if (CanRequestBuild(response, argument.DefintionID))
             {
                 IProgressViewer viewer = new VsStatusbarProgressViewer(System.Windows.Threading.Dispatcher.CurrentDispatcher, BuildUIResourceUtil.RequestBuildTitle);
@@ -784,7 +795,7 @@ namespace com.ibm.team.scm.build.commands
             {
                 case "ERROR":
                     HandleCheckingError(response, defintionID);
-                    return true;
+                    return false;
                 case "WARNING":
                     return HandleCheckingWarning(response, defintionID);
             }
