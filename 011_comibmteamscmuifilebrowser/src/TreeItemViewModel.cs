@@ -79,7 +79,11 @@ namespace com.ibm.team.scm.ui.filebrowser{
                     {
                         // Children that are already loaded are kept, so expanding again does not
                         // refetch them.
-                        if (HasRealChildren()) return;
+                        if (HasRealChildren())
+                        {
+                            _isExpanded = value;
+                            return;
+                        }
                         if (HasDummyChild())
                         {
                             // Cleared before loading, so the subclass must reset isOpComplete when
