@@ -58,10 +58,12 @@ namespace com.ibm.team.scm.ui.filebrowser.view
 		{
             this.input = input;
 
-            // The static flag is raised while the tree is built and lowered afterwards; an
-            // exception from InitializeTree leaves it set to true.
+            // The static flag is raised while the tree is built and lowered afterwards, even when
+            // InitializeTree throws.
             RepositoryBrowserView.IsOperationRunning = true;
 
+            try
+            {
             repositoryTree = new RepositoryFileTree();
             repositoryTree.InitializeTree(input);
 
@@ -73,8 +75,11 @@ namespace com.ibm.team.scm.ui.filebrowser.view
             {
                 fileBrowserView.SetLabelContent();
             }
-
+            }
+            finally
+            {
             RepositoryBrowserView.IsOperationRunning = false;
+            }
 		}
 
         /// <summary>
