@@ -88,8 +88,10 @@ namespace com.ibm.team.scm.common.wrappers
         /// <summary>
         /// Copy constructor, copies the given wrapper info into this component wrapper including the backing crud object from the given wrapper. 
         /// </summary>
-        public ComponentWrapper(ComponentWrapper wrapper) :this(wrapper.repositoryURL, wrapper.componentId, wrapper.componentName, wrapper.describingDTO, wrapper.scmComp)
+        public ComponentWrapper(ComponentWrapper wrapper) :this(wrapper.repositoryURL, wrapper.componentId, wrapper.componentName, wrapper.workspaceId, wrapper.describingDTO)
         {
+            this.workspaceWrapper = wrapper.workspaceWrapper;
+            this.scmComp = wrapper.scmComp;
 
         }
 
