@@ -74,7 +74,7 @@ namespace com.ibm.team.scm.ui
 
         public override void Unregister(RegistrationContext context)
         {
-            context.RemoveKey(@"SourceControlProviders\" + GuidList.guidSccProviderPkg.ToString("B"));
+            context.RemoveKey(@"SourceControlProviders\" + RegGuid.ToString("B"));
         }
     }
 }
