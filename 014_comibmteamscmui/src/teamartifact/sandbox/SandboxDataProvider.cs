@@ -205,7 +205,7 @@ namespace com.ibm.team.scm.ui.teamartifact.sandbox
 
                 // This only runs when day 3 was not merged above, so days 4 and 5 are never listed
                 // twice.
-                if (numberOfFolders < 3)
+                if (numberOfFolders < 3 || !map.ContainsKey(3))
                 {   // They are a part of the last folder
                     string name = string.Format("Older than {0} days", 3);
                     SandboxHistoryTreeItem item2WeekOlder = new SandboxHistoryTreeItem(name, SandboxHistoryTreeItemType.SANDBOX_HISTORY_FOLDER, rootItem, null);
@@ -389,7 +389,7 @@ namespace com.ibm.team.scm.ui.teamartifact.sandbox
 
                 // Reached only when day 3 kept its own folder or is absent, so days 4 and 5 are
                 // grouped here and nowhere else.
-                if (numberOfFolders < 3)
+                if (numberOfFolders < 3 || !map.ContainsKey(3))
                 {   // They are a part of the last folder
                     string name = string.Format("Older than {0} days", 3);
                     SandboxHistoryTreeItem item2WeekOlder = new SandboxHistoryTreeItem(name, SandboxHistoryTreeItemType.SANDBOX_HISTORY_FOLDER, rootItem, null);
