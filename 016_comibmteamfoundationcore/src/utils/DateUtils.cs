@@ -18,9 +18,9 @@ namespace com.ibm.team.foundation.core.utils
         public static String FormatTimeISO8601(DateTime dateTime)
         {
             CultureInfo en_US = CultureInfo.InvariantCulture;
-            // "Z" is a literal letter. The value is not converted to UTC first, so a local
-            // DateTime comes out with its local clock time marked as UTC.
-            return dateTime.ToString("yyyy-MM-ddTHH:mm:ssZ", en_US);
+            // "Z" is a literal letter. A local DateTime is converted to UTC first, so it comes
+            // out as the matching UTC clock time; any other is written as it is.
+            return (dateTime.Kind == DateTimeKind.Local ? dateTime.ToUniversalTime() : dateTime).ToString("yyyy-MM-ddTHH:mm:ssZ", en_US);
         }
 
         /**
