@@ -44,7 +44,7 @@ namespace com.ibm.team.repository.common {
             ProxyUri = OptionalProxy.GetProxy(new Uri(repositoryURI));
             // GetProxy returns the destination itself when no proxy applies, so a different URI
             // means a proxy is in use, e.g. host proxy, port 8080.
-            if (!repositoryURI.Equals(ProxyUri.AbsoluteUri)) {
+            if (!new Uri(repositoryURI).Equals(ProxyUri)) {
                 IsProxyEnabled = true;
                 ProxyPort = ProxyUri.Port;
                 ProxyHost = ProxyUri.Host;
@@ -188,7 +188,7 @@ namespace com.ibm.team.repository.common {
                 ProxyUri = OptionalProxy.GetProxy(new Uri(repositoryURI));
                 // IsProxyEnabled is only ever set to true here, so moving to a URI that bypasses
                 // the proxy leaves the previous proxy host and port in place.
-                if (!repositoryURI.Equals(ProxyUri.AbsoluteUri)) {
+                if (!new Uri(repositoryURI).Equals(ProxyUri)) {
                     IsProxyEnabled = true;
                     ProxyPort = ProxyUri.Port;
                     ProxyHost = ProxyUri.Host;
