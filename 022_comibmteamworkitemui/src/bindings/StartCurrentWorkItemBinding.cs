@@ -196,6 +196,10 @@ namespace com.ibm.team.workitem.ui.bindings
                         // Validating the connection here may involve the user, which is why the
                         // explorer is passed as the parent.
                         teamRpo = RepositoryConnectionUtils.ValidateRepositoryConnection((DependencyObject)explorer, selectedItem.ProjectArea.Parent.ConnectionInfo.RepositoryURI);
+                        if (teamRpo == null)
+                        {
+                            return;
+                        }
                         wrapper = new WorkItemHistoryWrapper(teamRpo.ConnectionInfo.RepositoryURI, selectedItem.ItemId, selectedItem.Summary, selectedItem.Id, teamRpo);
 						wrapper.ProjectArea = selectedItem.ProjectArea;
 						// The project area item id is read from the DTO cast as a RepoItemDTO, so
