@@ -142,6 +142,8 @@ namespace com.ibm.team.workitem.ui.bindings
 
                         // Validate repository. 
                         repo = RepositoryConnectionUtils.ValidateRepositoryConnection(wie, item.ProjectArea.Parent.ConnectionInfo.RepositoryURI);
+                        if (repo == null)
+                            return;
 
                         // This wrapper is rebuilt from the list row, so project area, type and
                         // state come only from what is copied here.
