@@ -57,6 +57,10 @@ namespace com.ibm.team.workitem.web.location
 		private string GetHostName()
 		{
 			string serverURI = repository.ConnectionInfo.RepositoryURI;
+			if (serverURI == null)
+			{
+				return null;
+			}
 			// Only one trailing separator is removed, so "host//" becomes "host/" and the joined
 			// address still has a doubled slash.
 			if (serverURI.EndsWith(FORWARD_SLASH) || serverURI.EndsWith(BACKWARD_SLASH) ||
