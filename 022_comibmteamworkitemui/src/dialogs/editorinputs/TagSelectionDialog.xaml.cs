@@ -233,14 +233,14 @@ namespace com.ibm.team.workitem.ui.dialogs.editorinputs
                             else
                             {
                                 // In this branch the list is shared with tagsMapforWorkItem, so
-                                // the Remove and Add below act on that same list a second time.
+                                // the Remove below acts on that same list a second time and the Add below is skipped.
                                 List<string> tempTagList = this.tagsMapforWorkItem[workItemId];
                                 tempTagList.Remove(oldTagName);
                                 tempTagList.Add(newTagName);
                                 this.ModifiedtagsMapforWorkItem.Add(workItemId, tempTagList);
                             }
                             this.tagsMapforWorkItem[workItemId].Remove(oldTagName);
-                            this.tagsMapforWorkItem[workItemId].Add(newTagName);
+                            if (!this.tagsMapforWorkItem[workItemId].Contains(newTagName)) this.tagsMapforWorkItem[workItemId].Add(newTagName);
                         }
                     }
                     this.RefreshList();
@@ -300,12 +300,12 @@ namespace com.ibm.team.workitem.ui.dialogs.editorinputs
                             this.tagsMapforWorkItem[workItemId].Add(assignTag);
                             if (this.ModifiedtagsMapforWorkItem.ContainsKey(workItemId))
                             {
-                                this.ModifiedtagsMapforWorkItem[workItemId].Add(assignTag);
+                                if (!this.ModifiedtagsMapforWorkItem[workItemId].Contains(assignTag)) this.ModifiedtagsMapforWorkItem[workItemId].Add(assignTag);
                             }
                             else
                             {
                                  List<string> tempTagList = this.tagsMapforWorkItem[workItemId];
-                                 tempTagList.Add(assignTag);
+                                 if (!tempTagList.Contains(assignTag)) tempTagList.Add(assignTag);
                                  this.ModifiedtagsMapforWorkItem.Add(workItemId, tempTagList);
                             }
                         }
