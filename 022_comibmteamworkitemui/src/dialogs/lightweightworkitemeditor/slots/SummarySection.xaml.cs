@@ -161,9 +161,11 @@ namespace com.ibm.team.workitem.ui.dialogs.lightweightworkitemeditor.slots {
         }
 
         private void stateComboBox_SelectionChanged(object sender, SelectionChangedEventArgs e) {
-            // SelectedItem is null when the items are replaced or cleared, and in that case the
-            // IconUrl access throws.
+            // SelectedItem is null when the items are replaced or cleared, and such a change is
+            // ignored.
             StateAction selectedState = (StateAction)((ComboBox)sender).SelectedItem;
+            if (selectedState == null)
+                return;
             context.State = selectedState;
             stateImageSetter.SetImageSource(selectedState.IconUrl);
             UpdateResolution();
