@@ -595,8 +595,8 @@ namespace com.ibm.team.workitem.ui.dialogs.workitemselection
                 if (history.Count > maxEntriesToDisplay)
                 {
                     int toRemove = history.Count - maxEntriesToDisplay;
-                    // Removes everything past the limit from the end of the sorted list.
-                    history.RemoveRange(maxEntriesToDisplay, toRemove);
+                    // Removes the oldest entries past the limit from the start of the sorted list.
+                    history.RemoveRange(0, toRemove);
                 }
             }
 
