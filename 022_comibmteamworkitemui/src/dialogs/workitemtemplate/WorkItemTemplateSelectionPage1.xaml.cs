@@ -73,8 +73,11 @@ namespace com.ibm.team.workitem.ui.dialogs.workitemtemplate
             ProjectAreaWorkingCopy selectedProjectArea = ProjectAreaSelectionCombo.SelectedItem as ProjectAreaWorkingCopy;
             // A new project area makes the old template choice and its description invalid, so
             // both are cleared before the reload.
+            TemplateListBox.SelectedItem = null;
             data.TemplateDto = null;
             DescriptionTextBox.Text = string.Empty;
+            ButtonPanel.EnableNextButton = false;
+            ButtonPanel.EnableFinishButton = false;
             if (selectedProjectArea != null)
             {
                 GetTemplatesForProjectArea(selectedProjectArea);
