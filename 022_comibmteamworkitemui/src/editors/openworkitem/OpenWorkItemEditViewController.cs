@@ -965,6 +965,13 @@ namespace com.ibm.team.workitem.ui.editors.openworkitem
                         // set the save data to null for recirculation
                         ResetSaveParameters();
                     }
+                    else
+                    {
+                        // save was refused before reaching the server; keep edits and re-enable tabs
+                        editor.Dirty = true;
+                        EnableAllTabs();
+                        return;
+                    }
 
                     editor.Dirty = false;
                 }
