@@ -74,6 +74,10 @@ namespace com.ibm.team.workitem.ui.editors.utils
             try
             {
                 ITeamRepository repository = GetConnectedRepositoryForUri(navUri.ToString());
+                if (repository == null)
+                {
+                    VisualStudioWorkItemWebUIProvider.Instance.OpenWebURL(navUri);
+                }
 
 
                 if (repository != null)
