@@ -110,6 +110,7 @@ namespace com.ibm.team.workitem.ui.editors.utils
             WorkItemEditorPreferenceEventArgs args = (WorkItemEditorPreferenceEventArgs)e;
             // A null value in the event args is stored as false.
             this.SetStoredPreference_Subscribe_Workitem(args.IsSubscribeOnCommentEnabled ?? default(bool));
+            ClientEnvironment.CurrentPreferenceProvider.AutoSubscribeOnComment = args.IsSubscribeOnCommentEnabled ?? default(bool);
         }
     }
 }
