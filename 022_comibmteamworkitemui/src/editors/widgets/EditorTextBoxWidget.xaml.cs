@@ -161,7 +161,7 @@ namespace com.ibm.team.workitem.ui.editors.widgets
                     else if ("com.ibm.team.workitem.shared.common.internal.providers.NumberRangeValidator".Equals(vp.ScriptClass))
                     {
                         // Missing bounds leave the full int range. A bound that is present but
-                        // fails to parse becomes 0, because TryParse writes 0 on failure.
+                        // fails to parse also leaves that end of the range open.
                         int minValue = int.MinValue;
                         int maxValue = int.MaxValue;
                         string message = string.Empty;
@@ -174,12 +174,20 @@ namespace com.ibm.team.workitem.ui.editors.widgets
                             {
                                 if (conf.Contains("min"))
                                 {
-                                    Int32.TryParse(conf.Get("min") as string, out minValue);
+                                    int parsedMin;
+                                    if (Int32.TryParse(conf.Get("min") as string, out parsedMin))
+                                    {
+                                        minValue = parsedMin;
+                                    }
                                 }
 
                                 if (conf.Contains("max"))
                                 {
-                                    Int32.TryParse(conf.Get("max") as string, out maxValue);
+                                    int parsedMax;
+                                    if (Int32.TryParse(conf.Get("max") as string, out parsedMax))
+                                    {
+                                        maxValue = parsedMax;
+                                    }
                                 }
 
                                 if (conf.Contains("message"))
