@@ -375,10 +375,10 @@ namespace com.ibm.team.workitem.ui.editors.widgets
 						}
 					}
 					int timeSpentInHours;
-					// A save happens only when the estimate is strictly greater than the typed
-					// hours. Otherwise IsModified stays true and nothing is written, so the
-					// Math.Max below never reaches 0.
-					if (int.TryParse(timeSpentValue, out timeSpentInHours) && (this.currentEstimateValue > timeSpentInHours))
+					// A save happens only when the estimate is at least the typed hours.
+					// Otherwise IsModified stays true and nothing is written, so the
+					// Math.Max below never goes below 0.
+					if (int.TryParse(timeSpentValue, out timeSpentInHours) && (this.currentEstimateValue >= timeSpentInHours))
 					{
 						EditorTab.UpdateSaveAttributeData(AttributeIdentifier, (Math.Max(0,(this.currentEstimateValue - timeSpentInHours))).ToString(CultureInfo.InvariantCulture));
 						this.IsModified = false;
