@@ -130,11 +130,11 @@ namespace com.ibm.team.workitem.ui.editors.widgets {
                 if (listContext == null) {
                     return;
                 }
-                // An empty or null Items array leaves the previous lists untouched instead of
-                // clearing them, yet the enum values are still fetched below.
+                // An empty or null Items array clears the previous lists; the enum values are
+                // still fetched below.
+                initialValues.Clear();
+                selectedValues.Clear();
                 if (listContext.Items != null && listContext.Items.Length > 0) {
-                    initialValues.Clear();
-                    selectedValues.Clear();                    
                     foreach (UIItemDTO tempItem in listContext.Items.OfType<UIItemDTO>()) {
                         initialValues.Add(tempItem);
                         selectedValues.Add(tempItem.Id);
@@ -242,12 +242,13 @@ namespace com.ibm.team.workitem.ui.editors.widgets {
             }
 
             try {
+                this.Grid_EnumerationList.Children.Clear();
+                this.Grid_EnumerationList.RowDefinitions.Clear();
                 if (result == null || result.Count == 0) {
                     return;
                 }
-                // Rows are appended to whatever RowDefinitions and children the grid already has,
-                // starting at row 0 again; a second completed fetch overlays new controls on the
-                // old rows.
+                // The grid's rows and children are cleared above, so each completed fetch
+                // rebuilds the list starting at row 0.
                 int rowNumber = 0;
                 foreach (CheckBoxUIItem dto in result) {
                     System.Windows.Controls.CheckBox chkBox = new System.Windows.Controls.CheckBox {
