@@ -356,7 +356,7 @@ namespace com.ibm.team.workitem.ui.editors.widgets {
                     buf.Append(changeHeader);
                     buf.Append("</h5>");
 
-                    builder = field.Content;
+                    builder = field.IsHTML == true ? field.Content : System.Net.WebUtility.HtmlEncode(field.Content);
                     buf.Append(builder);
                     buf.Append("<br/>");
                     buf.Append("<hr/>");
