@@ -73,11 +73,11 @@ namespace com.ibm.team.workitem.ui.explorer.attributes
         }
 
         /// <summary>
-        /// The hash is reference based, so it does not follow the display-name equality above.
+        /// The hash is based on the display name, so it follows the display-name equality above.
         /// </summary>
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            return displayName == null ? 0 : displayName.GetHashCode();
         }
 
         /// <summary>
