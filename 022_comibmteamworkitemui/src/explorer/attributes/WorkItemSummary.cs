@@ -42,12 +42,11 @@ namespace com.ibm.team.workitem.ui.explorer.attributes
         }
 
         /// <summary>
-        /// The hash comes from the object reference, not from ItemId, so equal summaries can hash
-        /// differently in dictionaries and sets.
+        /// The hash comes from ItemId, so equal summaries hash alike in dictionaries and sets.
         /// </summary>
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            return ItemId == null ? 0 : ItemId.GetHashCode();
         }
     }
 }
