@@ -339,7 +339,7 @@ namespace  com.ibm.team.workitem.ui.explorer.internalimpl.queries
         /// <returns>   The hash-code value. </returns>
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            return id != null ? id.GetHashCode() : 0;
         }
 
     }
