@@ -498,12 +498,12 @@ namespace com.ibm.team.workitem.ui.explorer.pages
         }
 
         /// <summary>
-        /// While the input is still resolving, the timer re-arms instead of filtering, so the
-        /// search waits for the new rows.
+        /// While the input is still resolving or columns and rows are still loading, the timer
+        /// re-arms instead of filtering, so the search waits for the new rows.
         /// </summary>
         private void delayTimer_Tick(object sender, EventArgs e) {
             delayTimer.Stop();
-            if (isResolveInputRunnerBusy) {
+            if (IsQueryExecutionInProgress()) {
                 delayTimer.Start();
                 return;
             }
