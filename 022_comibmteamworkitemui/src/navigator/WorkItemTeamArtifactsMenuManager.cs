@@ -78,6 +78,8 @@ namespace com.ibm.team.workitem.ui.navigator
 						{
 							WorkItemTreeViewDataProvider workItemDataProvider;
 	
+							lock(workItemDataProviders)
+							{
 							if(!workItemDataProviders.ContainsKey(project))
 							{
 								workItemDataProvider = new WorkItemTreeViewDataProvider(project);
@@ -86,6 +88,7 @@ namespace com.ibm.team.workitem.ui.navigator
 							else
 							{
 								workItemDataProvider = workItemDataProviders[project];
+							}
 							}
 							
 							
@@ -175,12 +178,15 @@ namespace com.ibm.team.workitem.ui.navigator
 			projectAreas = e.GetProjectAreas();
 			if(projectAreas != null && projectAreas.Count > 0)
 			{
+				lock(workItemDataProviders)
+				{
 				foreach (ProjectAreaWorkingCopy projectArea in projectAreas)
 				{
 					if (workItemDataProviders.ContainsKey(projectArea))
 					{
 						workItemDataProviders[projectArea].ClearData();
 					}
+				}
 				}
 			}
 		}
@@ -193,6 +199,8 @@ namespace com.ibm.team.workitem.ui.navigator
 		{
 			if(projectAreas != null && projectAreas.Count > 0)
 			{
+				lock(workItemDataProviders)
+				{
 				foreach (ProjectAreaWorkingCopy projectArea in projectAreas)
 				{
 					if (workItemDataProviders.ContainsKey(projectArea))
@@ -200,6 +208,7 @@ namespace com.ibm.team.workitem.ui.navigator
 						workItemDataProviders[projectArea].ClearData();
 						workItemDataProviders.Remove(projectArea);
 					}
+				}
 				}
 			}
 		}
