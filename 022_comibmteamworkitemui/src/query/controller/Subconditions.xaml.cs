@@ -187,7 +187,7 @@ namespace com.ibm.team.workitem.ui.query.controller
             string valuescurrent = "";
             // Only the first value's Id is passed as the preselection; any further values are not
             // passed to the widget.
-            if(term.AttributeExpressions[count].Values!=null)
+            if(term.AttributeExpressions[count].Values!=null && term.AttributeExpressions[count].Values.Length>0)
             {
                 valuescurrent = term.AttributeExpressions[count].Values[0].Id;
             }
@@ -352,11 +352,11 @@ namespace com.ibm.team.workitem.ui.query.controller
                     foreach (TreeDTO item in items)
                     {
                         AttributeDTO temp = item.Item as AttributeDTO;
-                        // Labels are matched with Contains, and the first tree item whose label
-                        // occurs in the selected name wins. If nothing matches, selectedattrib
+                        // Labels are matched exactly, and the first tree item whose label
+                        // equals the selected name wins. If nothing matches, selectedattrib
                         // stays a new empty AttributeDTO rather than null, so selectwidget still
                         // takes the server path.
-                        if (temp != null && selectedname.Contains(temp.Label))
+                        if (temp != null && selectedname == temp.Label)
                         {
                             selectedattrib = temp;
                             break;
