@@ -114,7 +114,7 @@ namespace com.ibm.team.workitem.ui.query.tabs
             foreach (TreeDTO curitem in data.TreeDto.Children)
             {
                 var curatt = curitem.Item as AttributeDTO;
-                if (columnids.Contains(curatt.Id))
+                if (curatt != null && columnids.Contains(curatt.Id))
                 {
                     rightlistbox.Items.Add(curatt);
                 }
@@ -124,6 +124,10 @@ namespace com.ibm.team.workitem.ui.query.tabs
 
         private void addconditions(object sender, RoutedEventArgs e)
         {
+            if (rightlistbox.Items.Count == 0)
+            {
+                columnids.Clear();
+            }
             foreach (AttributeDTO curitem in leftlistbox.SelectedItems)
             {
                 // An attribute is never listed twice. A duplicate is skipped in both the list box
@@ -189,6 +193,11 @@ namespace com.ibm.team.workitem.ui.query.tabs
 
         private void bottomaddconditions(object sender, RoutedEventArgs e)
         {
+            if (sortlistbox.Items.Count == 0)
+            {
+                sortcolumns.Clear();
+                sortdirections.Clear();
+            }
             foreach (AttributeDTO curselected in bottomleftlistbox.SelectedItems)
             {
                 Grid newsorter = new Grid();
@@ -248,18 +257,17 @@ namespace com.ibm.team.workitem.ui.query.tabs
             }
                     
             // The row's label is mapped back to an id through the attribute list. When labels
-            // repeat, the last match wins. When nothing matches, the id is empty and IndexOf gives
-            // -1.
+            // repeat, the last match wins. When nothing matches, the id is empty.
             foreach (AttributeDTO curitem in leftlistbox.Items)
             {
-                if (curitem.Label == attributelabel)
+                if (curitem != null && curitem.Label == attributelabel)
                 {
                     attributestr = curitem.Id;
                 }
             }
-            // The index into sortcolumns is also the index into sortdirections. Combo index 0
+            // The row's position is the index into sortcolumns and sortdirections. Combo index 0
             // means ascending.
-            int curindex = sortcolumns.IndexOf(attributestr);
+            int curindex = sortlistbox.Items.IndexOf(curgrid);
             if (curcombo.SelectedIndex == 0) 
             {
                 sortdirections[curindex] = "true";
@@ -290,13 +298,13 @@ namespace com.ibm.team.workitem.ui.query.tabs
             string attributestr = "";
             foreach (AttributeDTO curitem in leftlistbox.Items)
             {
-                if (curitem.Label == attributelabel)
+                if (curitem != null && curitem.Label == attributelabel)
                 {
                     attributestr = curitem.Id;
                 }
             }
             // Removing the same index from both lists keeps them aligned.
-            int currentindex =  sortcolumns.IndexOf(attributestr);
+            int currentindex =  sortlistbox.Items.IndexOf(selectedsorter);
             sortcolumns.RemoveAt(currentindex);
             sortdirections.RemoveAt(currentindex);
             sortlistbox.Items.Remove(selectedsorter);
@@ -312,8 +320,8 @@ namespace com.ibm.team.workitem.ui.query.tabs
                 // Move the selected Item if it we have space to do so
                 if (index != 0)
                 {
-                    // Only the list box order changes here; the order in columnids stays as it
-                    // was.
+                    // The list box and columnids change order together.
+                    swapcolumnids(currentatt.Id, (rightlistbox.Items[index - 1] as AttributeDTO).Id);
                     rightlistbox.Items.Remove(currentatt);
                     rightlistbox.Items.Insert(index - 1, currentatt);
                     rightlistbox.SelectedIndex = index - 1;
@@ -330,6 +338,7 @@ namespace com.ibm.team.workitem.ui.query.tabs
                 // Move the selected Item if it we have space to do so
                 if (index != count - 1)
                 {
+                    swapcolumnids((rightlistbox.Items[index + 1] as AttributeDTO).Id, currentatt.Id);
                     rightlistbox.Items.Remove(currentatt);
                     rightlistbox.Items.Insert(index + 1, currentatt);
                     rightlistbox.SelectedIndex = index + 1;
@@ -347,7 +356,8 @@ namespace com.ibm.team.workitem.ui.query.tabs
                 // Move the selected Item if it we have space to do so
                 if (index != 0)
                 {
-                    // Only the rows move; sortcolumns and sortdirections keep their order.
+                    // The rows, sortcolumns and sortdirections move together.
+                    swapsortkeys(index, index - 1);
                     sortlistbox.Items.Remove(curitem);
                     sortlistbox.Items.Insert(index - 1, curitem);
                     sortlistbox.SelectedIndex = index - 1;
@@ -366,9 +376,32 @@ namespace com.ibm.team.workitem.ui.query.tabs
                 {
                     sortlistbox.Items.Remove(curitem);
                     sortlistbox.Items.Insert(index + 1, curitem);
+                    swapsortkeys(index, index + 1);
                     sortlistbox.SelectedIndex = index + 1;
                 }
             }
+        }
+
+        /// <summary>
+        /// Puts first just before second in columnids, as the list box shows them after the move.
+        /// </summary>
+        private void swapcolumnids(string first, string second)
+        {
+            if (first != second && columnids.Contains(first) && columnids.Contains(second))
+            {
+                columnids.Remove(first);
+                columnids.Insert(columnids.IndexOf(second), first);
+            }
+        }
+
+        private void swapsortkeys(int first, int second)
+        {
+            string column = sortcolumns[first];
+            sortcolumns[first] = sortcolumns[second];
+            sortcolumns[second] = column;
+            string direction = sortdirections[first];
+            sortdirections[first] = sortdirections[second];
+            sortdirections[second] = direction;
         }
     }
 }
