@@ -59,8 +59,8 @@ namespace com.ibm.team.workitem.ui.query.webui
 
             webControl.Controller = controller;
             webControl.contextId = QUERY_EDITOR_CONTEXT_ID;
-            // These two subscriptions are removed again in UnregisterEvents when the editor
-            // closes. The QueryDeletedEvent subscription is never removed there.
+            // These subscriptions are removed again in UnregisterEvents when the editor
+            // closes.
             controller.EditorClosedEvent += HandleEditorCloseEvent;
             controller.PageUndirtyEvent += OnPageUndirty;
             WorkItemEventMediator.DefaultInstance.QueryDeletedEvent += OnQueryDeleted;
@@ -70,6 +70,7 @@ namespace com.ibm.team.workitem.ui.query.webui
         {
             controller.EditorClosedEvent -= HandleEditorCloseEvent;
             controller.PageUndirtyEvent -= OnPageUndirty;
+            WorkItemEventMediator.DefaultInstance.QueryDeletedEvent -= OnQueryDeleted;
             Logger.DefaultInstance.LogLevelChanged -= OnLogLevelChanged;
         }
         /// <summary>
@@ -294,13 +295,17 @@ namespace com.ibm.team.workitem.ui.query.webui
                                 // measured against the new one.
                                 bool isTitleChanged = !this.input.Title.Equals(queryDto.Name);
                                 input.QueryDto = queryDto;
-                                // Unlike the other branches, the caption is set here without
-                                // marshalling through the Dispatcher.
-                                controller.SetCaption(GetTitleText());
+                                // As in the other branches, the caption is set through the
+                                // Dispatcher.
+                                this.Dispatcher.Invoke(DispatcherPriority.Input, new ThreadStart(
+                                    delegate ()
+                                    {
+                                        controller.SetCaption(GetTitleText());
+                                    }));
 
                                 if (isTitleChanged)
                                 {
-                                    WorkItemEventMediator.DefaultInstance.RaiseOnQueryTitleChangedEvent(this, new QueryChangeEventArgs(input.ProjectArea, queryDto, Dispatcher.CurrentDispatcher));
+                                    WorkItemEventMediator.DefaultInstance.RaiseOnQueryTitleChangedEvent(this, new QueryChangeEventArgs(input.ProjectArea, queryDto, this.Dispatcher));
                                 }
                             }
                         }
@@ -318,7 +323,7 @@ namespace com.ibm.team.workitem.ui.query.webui
                                     QueryDto = queryDto
                                 };
 
-                                WorkItemEventMediator.DefaultInstance.RaiseOnNewQueryCreatedEvent(this, new QueryChangeEventArgs(input.ProjectArea, queryDto, Dispatcher.CurrentDispatcher));
+                                WorkItemEventMediator.DefaultInstance.RaiseOnNewQueryCreatedEvent(this, new QueryChangeEventArgs(input.ProjectArea, queryDto, this.Dispatcher));
                             }
 
                             // Runs even when the fetch failed, in which case it just reapplies the
