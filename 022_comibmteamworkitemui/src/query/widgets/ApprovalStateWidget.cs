@@ -30,6 +30,7 @@ namespace com.ibm.team.workitem.ui.query.widgets
         private UIItemSetDTO allvalues;
         private PresentationDTO presentation;
         private VariableDTO[] var;
+        private UIItemDTO[] approvalitems;
         private readonly QueryEditorData editordata;
         QueryEditorController controller;
 
@@ -80,6 +81,7 @@ namespace com.ibm.team.workitem.ui.query.widgets
             // The list shows every approval state of the project area, not queryvalues, so the
             // choices come from the server at build time.
             UIItemDTO[] array = WorkItemClient.DefaultInstance.GetApprovalStates(editordata.ProjectArea, null);
+            this.approvalitems = array;
 
             List<ApprovalState> Approvalslist = new List<ApprovalState>();
             if (array != null && array.Length > 0)
@@ -271,13 +273,15 @@ namespace com.ibm.team.workitem.ui.query.widgets
                 var dfg = this.listbox.SelectedItems;
                 if (dfg != null && dfg.Count > 0)
                 {
-                    // Selected items are cast to ContributorDTO while the list is bound to
-                    // ApprovalState objects, and values are matched back to allvalues by label.
-                    foreach (ContributorDTO contributor in dfg)
+                    // Selected ApprovalState objects are mapped to their source items by position,
+                    // and values are matched back to allvalues by label.
+                    List<ApprovalState> states = this.listbox.DataContext as List<ApprovalState>;
+                    foreach (ApprovalState state in dfg)
                     {
+                        int position = states.IndexOf(state);
                         foreach (UIItemDTO uiItem in this.allvalues.UiItems)
                         {
-                            if (uiItem.Label == contributor.Name)
+                            if (uiItem.Label == this.approvalitems[position].Label)
                             {
                                 newd.Values.Add(uiItem.Id);
                             }
