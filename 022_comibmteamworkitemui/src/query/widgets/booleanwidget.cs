@@ -25,15 +25,14 @@ namespace com.ibm.team.workitem.ui.query.widgets
         {
             this.InitializeComponent();
             this.controller = control;
-            // A time-based group name keeps this widget's radio pair from joining the pair of
-            // another boolean widget. The format uses "mm" for minutes in both places, so two
-            // widgets made in the same second share a name.
-            var str = DateTime.Now.ToString("ddmmyyhhmmss");
+            // A unique group name keeps this widget's radio pair from joining the pair of
+            // another boolean widget.
+            var str = Guid.NewGuid().ToString();
             this.TrueRadio1.GroupName = this.FalseRadio1.GroupName = str;
             // The save is enabled on a mouse release over a radio button, so keyboard changes do
             // not trigger it.
-            TrueRadio1.MouseLeftButtonUp += new System.Windows.Input.MouseButtonEventHandler(EnableSave);
-            FalseRadio1.MouseLeftButtonUp += new System.Windows.Input.MouseButtonEventHandler(EnableSave);
+            TrueRadio1.AddHandler(UIElement.MouseLeftButtonUpEvent, new System.Windows.Input.MouseButtonEventHandler(EnableSave), true);
+            FalseRadio1.AddHandler(UIElement.MouseLeftButtonUpEvent, new System.Windows.Input.MouseButtonEventHandler(EnableSave), true);
 
             this.runtimetextbox.Visibility = System.Windows.Visibility.Collapsed;
             this.operatorbox.SelectionChanged += new SelectionChangedEventHandler(operatorbox_SelectionChanged);
