@@ -99,7 +99,7 @@ namespace com.ibm.team.workitem.ui.query.widgets
             }
             else if (selected != "")
             {
-                // Convert.ToInt32 throws on text that is not an integer or lies outside the Int32
+                // Convert.ToInt64 throws on text that is not an integer or lies outside the Int64
                 // range.
                 updatevariablevalues();
             }
@@ -109,14 +109,13 @@ namespace com.ibm.team.workitem.ui.query.widgets
         private void updatevariablevalues()
         {
             // Getting the time 
-            Int32 mSec = Convert.ToInt32(sel);
-            // sel is read as a millisecond count from the zero instant, so the Day, Hour, Minute
-            // and Second fields give the split; the millisecond remainder is dropped.
+            Int64 mSec = Convert.ToInt64(sel);
+            // sel is read as a millisecond count from the zero instant, so the Minute and Second
+            // fields give the split; the millisecond remainder is dropped.
             DateTime date = date0.AddMilliseconds(mSec);
-            // Whole days fold into the hour count, so a duration past 24 hours stays as hours:
-            // 90061000 ms is day 2, hour 1, giving 25h 1m 1s. A month of days would roll into the
-            // Month field, which is not read.
-            int day = date.Hour + (date.Day - 1) * 24;
+            // Whole hours are counted from the milliseconds, so a duration past 24 hours stays as
+            // hours: 90061000 ms gives 25h 1m 1s.
+            Int64 day = mSec / 3600000;
             int min = date.Minute;
             int sec = date.Second;
 
