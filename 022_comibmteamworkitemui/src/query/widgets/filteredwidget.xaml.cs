@@ -50,8 +50,8 @@ namespace com.ibm.team.workitem.ui.query.widgets
         {
             this.label.Text = present.Attribute.Label;
             int index=0;
-            // Index 0 is the default operator when none of the operators has the given Id. Set
-            // before any item is added.
+            // Index 0 is the default operator when none of the operators has the given Id. It is
+            // set again as the first item is added.
             this.operatorbox.SelectedIndex = 0;
             if (present.Operators != null)
             {
@@ -59,7 +59,7 @@ namespace com.ibm.team.workitem.ui.query.widgets
                 {
                     this.operatorbox.Items.Add(s.Label);
                     // When several operators share the Id, the last one found wins.
-                    if (s.Id == op)
+                    if (s.Id == op || index == 0)
                     {
                         this.operatorbox.SelectedIndex = index;
                     }
@@ -214,7 +214,7 @@ namespace com.ibm.team.workitem.ui.query.widgets
         }
         /// <summary>
         /// Switches between run-time mode and value-selection mode. On the way back it adds the
-        /// variable checkboxes again, so every toggle appends another full set of rows.
+        /// variable checkboxes when none are present yet.
         /// </summary>
         private void runtimeselect(object sender, RoutedEventArgs e)
         {
@@ -226,7 +226,10 @@ namespace com.ibm.team.workitem.ui.query.widgets
                 this.runtimegrid.Visibility = Visibility.Visible;
                 return;
             }
-            updatevariablevalues();
+            if (!this.chkboxgrid.Children.OfType<CheckBox>().Any())
+            {
+                updatevariablevalues();
+            }
             this.chkboxgrid.Visibility = Visibility.Visible;
             this.listbox.Visibility = Visibility.Visible;
             this.noofvalues.Visibility = Visibility.Visible;
@@ -272,11 +275,14 @@ namespace com.ibm.team.workitem.ui.query.widgets
             com.ibm.team.workitem.ui.query.controller.JsonExpressionDTO tempjson = new com.ibm.team.workitem.ui.query.controller.JsonExpressionDTO();
             tempjson.Attribute = presentation.Attribute.Id;
             string oper = this.operatorbox.SelectedItem as string;
-            foreach (OperatorDTO i in presentation.Operators)
+            if (presentation.Operators != null)
             {
-                if (i.Label == oper)
+                foreach (OperatorDTO i in presentation.Operators)
                 {
-                    tempjson.Operator = i.Id;
+                    if (i.Label == oper)
+                    {
+                        tempjson.Operator = i.Id;
+                    }
                 }
             }
             // Values is never null here. It is an empty list when nothing is selected.
