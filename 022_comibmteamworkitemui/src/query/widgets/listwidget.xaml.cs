@@ -186,11 +186,18 @@ namespace com.ibm.team.workitem.ui.query.widgets
                 System.Collections.IList temp = this.listbox.SelectedItems;
                 if (temp != null && temp.Count > 0)
                 {
-                    // Values are saved as lowercase labels, not item Ids. For example, "High" is
-                    // saved as "high".
+                    // Values are saved as item Ids, looked up from the selected labels.
                     foreach (var i in temp)
                     {
-                        string newlist = i.ToString().ToLowerInvariant();
+                        string newlist = i.ToString();
+                        foreach (com.ibm.team.workitem.query.rest.dto.UIItemDTO s in allvalues.UiItems)
+                        {
+                            if (s.Label == newlist)
+                            {
+                                newlist = s.Id;
+                                break;
+                            }
+                        }
                         tempjson.Values.Add(newlist);
                     }
                 }
