@@ -144,7 +144,8 @@ namespace com.ibm.team.workitem.ui.query.widgets
             tempjson.Attribute = presentation.Attribute.Id;
             string oper = this.operatorbox.SelectedItem as string;
             // Returns the operator Id whose label matches the selected label. If nothing is
-            // selected, Operator stays unset, and a null Operators list throws here.
+            // selected, or the Operators list is null, Operator stays unset.
+            if (presentation.Operators != null)
             foreach (OperatorDTO i in presentation.Operators)
             {
                 if (i.Label == oper)
