@@ -93,13 +93,13 @@ namespace com.ibm.team.workitem.ui.query.widgets
             Grid grid, UIItemSetDTO queryvals, PresentationDTO present, string selected, string op, UIItemDTO[] attributevals)
         {
             this.label.Text = present.Attribute.Label;
-            // Index of the operator being added, so the one whose label equals op is preselected;
+            // Index of the operator being added, so the one whose Id equals op is preselected;
             // with no match the box is left unselected.
             int z = 0;
             foreach(var x in present.Operators)
             {
                 this.operatorbox.Items.Add(x.Label);
-                if (x.Label == op) this.operatorbox.SelectedIndex = z;
+                if (x.Id == op) this.operatorbox.SelectedIndex = z;
                 ++z;
             }
 
@@ -113,9 +113,8 @@ namespace com.ibm.team.workitem.ui.query.widgets
             }
 
             {
-                // Labels go into Items here, then ItemsSource is set below; WPF throws when
-                // ItemsSource is set while Items is not empty, so this only works when UiItems is
-                // null or empty.
+                // Labels go into Items here; WPF throws when ItemsSource is set while Items is
+                // not empty, so Items is cleared before ItemsSource is set below.
                 int y = 0;
                 if (queryvals.UiItems != null)
                 {
@@ -134,6 +133,7 @@ namespace com.ibm.team.workitem.ui.query.widgets
                 {
                     this.values.Add(x);
                 }
+            this.listbox.Items.Clear();
             this.listbox.ItemsSource = this.values;
 
             {

@@ -103,7 +103,7 @@ namespace com.ibm.team.workitem.ui.query.widgets
                 foreach (var x in present.Operators)
                 {
                     this.operatorbox.Items.Add(x.Label);
-                    // Matches op by Id, where ProcessAreaWidget matches it by label.
+                    // Matches op by Id, as ProcessAreaWidget does.
                     if (x.Id == op) this.operatorbox.SelectedIndex = z;
                     ++z;
                 }
