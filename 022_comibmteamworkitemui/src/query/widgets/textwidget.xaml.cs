@@ -246,6 +246,7 @@ namespace com.ibm.team.workitem.ui.query.widgets
             jsonExpressionDto.Attribute = this.presentation.Attribute.Id;
 
             var optemp = this.operatorbox.SelectedItem as string;
+            if (this.presentation.Operators != null)
             foreach (var j in this.presentation.Operators)
             {
                 if (j.Label == optemp)
