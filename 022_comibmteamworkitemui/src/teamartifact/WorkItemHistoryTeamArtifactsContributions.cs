@@ -365,9 +365,10 @@ namespace com.ibm.team.workitem.ui.teamartifact
                         WorkItemHistoryRoot.Add(new UnresolvedChildrenPlaceholderItem(WorkItemHistoryRoot));
                         items.Add(WorkItemHistoryRoot);
 
-                        // The provider is only made once, so after a reload it still points to the
-                        // first root it was given.
+                        // The provider is only made once, so after a reload it is handed the new
+                        // root that is shown.
                         InitializeWIHistoryTreeDataProvider((TreeItem)WorkItemHistoryRoot);
+                        dataProvider.RootItem = (TreeItem)WorkItemHistoryRoot;
 
                         updater = VisualStudioWorkItemHistoryNodeUpdater.DefaultInstance;
                         updater.SetWorkItemHistoryTreeRoot((TreeItem)WorkItemHistoryRoot);
@@ -401,7 +402,7 @@ namespace com.ibm.team.workitem.ui.teamartifact
         /// <param name="rootNode"></param>
         private void InitializeWIHistoryTreeDataProvider(TreeItem rootNode)
         {
-            // Only the first root passed in is ever used, and later calls do nothing.
+            // Calls made while a provider already exists do nothing.
             if (dataProvider == null)
             {
                 dataProvider = new WIHistoryTreeDataProvider(rootNode);

@@ -24,6 +24,12 @@ namespace com.ibm.team.workitem.ui.workitemhistory.data
 
         private TreeItem rootItem;
 
+        /// <summary>The history root the tree is built under; a reload of the tree hands in its new root.</summary>
+        internal TreeItem RootItem
+        {
+            set { this.rootItem = value; }
+        }
+
         private ITeamRepositoryEventMediator repositoryEventMediator = TeamPlatform.GetTeamRepositoryEventMediator();
 
         /// <summary>
