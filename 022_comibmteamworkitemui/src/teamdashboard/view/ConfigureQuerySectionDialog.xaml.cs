@@ -54,11 +54,16 @@ namespace com.ibm.team.workitem.ui.teamdashboard.view
             // Text that does not parse as an int, such as an empty box, leaves the stored interval
             // unchanged rather than failing.
             var isValidValue = int.TryParse(RefreshIntervalTextBox.Text, out refreshIntervalValue);
-            // IsDirty is set only when the interval really changes; project-area updates below do
-            // not set it.
+            // IsDirty is set only when the interval or the section name really changes;
+            // project-area updates below do not set it.
             if (isValidValue && refreshIntervalValue != this.model.RefreshInterval)
             {
                 this.model.RefreshInterval = refreshIntervalValue;
+                IsDirty = true;
+            }
+            if (SectionNameTextBox.Text != this.expander.Name)
+            {
+                this.expander.Name = SectionNameTextBox.Text;
                 IsDirty = true;
             }
             // Runs on every confirm, even with no check change, so the stored selection is rebuilt
