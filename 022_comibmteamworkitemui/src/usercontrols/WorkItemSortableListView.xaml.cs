@@ -37,15 +37,15 @@ namespace com.ibm.team.workitem.ui.usercontrols
         }
 
         /// <summary>
-        /// Keeps rows whose cell content equals filterValue. A null cell value throws inside the
-        /// predicate.
+        /// Keeps rows whose cell content equals filterValue. A null cell value matches only a null
+        /// filterValue.
         /// </summary>
         protected override void Filter(GridViewColumn filterColumn, object filterValue)
         {
             Predicate<object> predicate = delegate(object target)
             {
                 object sourceValue = CellContentProvider(target, filterColumn);
-                if (sourceValue.Equals(filterValue))
+                if (object.Equals(sourceValue, filterValue))
                 {
                     return true;
                 }
