@@ -10,7 +10,7 @@ namespace com.ibm.team.workitem.ui.utils {
         private static string fontName = "Tahoma";
         private static int height = 8; 
         private static int BOLD = 1;
-        private static int ITALIC = 0;
+        private static int ITALIC = 2;
         
         public static string getDefaultFont() {
             // Style 0 leaves the bold bit clear and skipNormalWeight is false, so the result is "
