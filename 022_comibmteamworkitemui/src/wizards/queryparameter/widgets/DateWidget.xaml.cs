@@ -98,7 +98,7 @@ namespace com.ibm.team.workitem.ui.wizards.queryparameter.widgets
             });
             hoursEntries.Add(new ComboEntry()
             {
-                Label = WorkItemUIResources.Date_Widget_HoursAgo,
+                Label = WorkItemUIResources.Date_Widget_HoursNow,
                 Prefix = "",
                 Suffix = "h"
             });
