@@ -151,9 +151,9 @@ namespace com.ibm.team.workitem.ui.wizards.queryparameter.widgets
             }
 
             String[] contentvalues = content.Split(',');
-            // Entries are split on commas. Blank ones are dropped, but the kept ones are not
-            // trimmed. For example, "a, ,b" yields "a" and "b" with its leading space kept.
-            return contentvalues.Where(content1 => !String.IsNullOrEmpty(content1.Trim())).ToList();
+            // Entries are split on commas and trimmed. Blank ones are dropped. For example,
+            // "a, ,b" yields "a" and "b".
+            return contentvalues.Select(content1 => content1.Trim()).Where(content1 => !String.IsNullOrEmpty(content1)).ToList();
         }
 
         #endregion
