@@ -21,6 +21,7 @@ namespace com.ibm.team.workitem.ui.workitemhistory.data
         /// </summary>
         private string DEFAULT_WORKITEMHISTORY_PREFS = "workitem.prefs";
         private static object lockinstance = new object();
+        private bool replacingHistory;
         private string HISTORYENTRY = "historyentry";
         private string REPOSITORYURI = "repositoryuri"; 
         private string DESCRIPTION = "description" ; 
@@ -71,13 +72,21 @@ namespace com.ibm.team.workitem.ui.workitemhistory.data
 
             workitemHistoryPreferences.ClearPreferences();
 
-            foreach (WorkItemHistoryWrapper entry in historyList)
+            replacingHistory = true;
+            try
             {
-                // Each per-entry store also merges and saves, so a list of n entries writes the
-                // file n + 1 times.
-                StoreWorkItemHistoryEntry(entry);   
+                foreach (WorkItemHistoryWrapper entry in historyList)
+                {
+                    // Each per-entry store also merges and saves, so a list of n entries writes the
+                    // file n + 1 times.
+                    StoreWorkItemHistoryEntry(entry);   
+                }
+                MergeAndSave();
             }
-            MergeAndSave();
+            finally
+            {
+                replacingHistory = false;
+            }
         }
 
         /// <summary>
@@ -137,8 +146,8 @@ namespace com.ibm.team.workitem.ui.workitemhistory.data
         }
 
         /// <summary>
-        /// Entries found only on disk are added. For entries in both copies, the later time stamp
-        /// is kept.
+        /// Entries found only on disk are added, except while a whole history list is being stored.
+        /// For entries in both copies, the later time stamp is kept.
         /// </summary>
         private void MergeAndSave(String prefType)
         {
@@ -149,7 +158,7 @@ namespace com.ibm.team.workitem.ui.workitemhistory.data
 
                 UserPreferences prefsFromDisk = UserPreferences.ReloadCurrentPreferences(fileName);
                 UserPreference[] diskHistory = prefsFromDisk.GetPreferences(prefType);
-                if (diskHistory != null)
+                if (diskHistory != null && !replacingHistory)
                 {
                     foreach (UserPreference diskEntry in diskHistory)
                     {
