@@ -595,10 +595,10 @@ namespace com.ibm.team.workitem.ui.workitemhistory.data
 
                 monitor.Worked(10);
 
-                // A separate "older than 3" folder is built only when fewer than 3 groups were
-                // counted. When the count is 3 or more, the week groups appear only if the merged
-                // folder above included them.
-                if (nodeCount < 3)
+                // A separate "older than 3" folder is built whenever the merged folder above was
+                // not built, that is when fewer than 3 groups were counted or there is no
+                // earlier-days group.
+                if (nodeCount < 3 || !mapOnDays.ContainsKey((int)Day.DaysEarlier))
                 {
                     List<WorkItemHistoryWrapper> olderList;
                     string olderItems = string.Format(WorkItemUIResources.WI_HISTORY_OLDER_THAN, 3);
