@@ -40,7 +40,7 @@ namespace com.ibm.team.workitem.ui.workitemhistory.currentwork
     /// single CurrentWorkItem slot shown to the user. Preferences persist the map entries across
     /// sessions.
     /// </summary>
-    public class CurrentWorkItemManager
+    public class CurrentWorkItemManager : INotifyPropertyChanged
     {
         private static object lockinstance = new object();
         private static CurrentWorkItemManager instance;

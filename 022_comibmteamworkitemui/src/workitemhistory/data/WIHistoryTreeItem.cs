@@ -52,7 +52,7 @@ namespace com.ibm.team.workitem.ui.workitemhistory.data
             IsCurrent = GetCurrentStatus(ohandle);
            
             // track changes to the currentworkitem
-            CurrentWorkItemManager.DefaultInstance.PropertyChanged += new PropertyChangedEventHandler(DefaultInstance_PropertyChanged);
+            PropertyChangedEventManager.AddHandler(CurrentWorkItemManager.DefaultInstance, DefaultInstance_PropertyChanged, string.Empty);
         }
 
         /// <summary>
