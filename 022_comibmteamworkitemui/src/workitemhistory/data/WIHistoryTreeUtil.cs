@@ -567,10 +567,10 @@ namespace com.ibm.team.workitem.ui.workitemhistory.data
 
                 if (dayMap.ContainsKey(4) || dayMap.ContainsKey(5))  //4 and 5 days back
                 {
-                    // A separate "older than 3" folder is built only while the count is below 3.
-                    // Once the merged "older than 2" folder exists, the count is at least 3, so
-                    // days 4 and 5 are not added a second time.
-                    if (numberYesterday < 3) //Create a Folder
+                    // A separate "older than 3" folder is built only while the count is below 3
+                    // or day 3 has no entries. Once the merged "older than 2" folder exists, the
+                    // count is at least 3, so days 4 and 5 are not added a second time.
+                    if (numberYesterday < 3 || !dayMap.ContainsKey(3)) //Create a Folder
                     {
                         String label = String.Format(WorkItemUIResources.WI_HISTORY_OLDER_THAN, 3);
                         WIHistoryTreeItem treeFolder = new WIHistoryTreeItem(label, WIHistoryTreeItemType.WORK_ITEM_HISTORY_OBJECT_FOLDER, rootItem);
