@@ -76,13 +76,13 @@ namespace com.ibm.team.scm.ui.historyview.handlers {
 						throw new Exception(ScmUIHistoryViewResources.CompareFileWithOtherOperation_error_no_state_for_second);
 					}
 					
-					// Only the first work item or link is used for the label; a non-null but empty
-					// array would throw here.
-					string label1 = GetLabel(changeSets[0].WorkItems != null ? changeSets[0].WorkItems[0] : null,
-							                 changeSets[0].OslcLinks != null ? changeSets[0].OslcLinks[0] : null,
+					// Only the first work item or link is used for the label; an empty array is
+					// treated as absent.
+					string label1 = GetLabel(changeSets[0].WorkItems != null && changeSets[0].WorkItems.Length > 0 ? changeSets[0].WorkItems[0] : null,
+							                 changeSets[0].OslcLinks != null && changeSets[0].OslcLinks.Length > 0 ? changeSets[0].OslcLinks[0] : null,
 							                 changeSets[0].ChangeSetComment);
-					string label2 = GetLabel(changeSets2[0].WorkItems != null ? changeSets2[0].WorkItems[0] : null,
-							                 changeSets2[0].OslcLinks != null ? changeSets2[0].OslcLinks[0] : null,
+					string label2 = GetLabel(changeSets2[0].WorkItems != null && changeSets2[0].WorkItems.Length > 0 ? changeSets2[0].WorkItems[0] : null,
+							                 changeSets2[0].OslcLinks != null && changeSets2[0].OslcLinks.Length > 0 ? changeSets2[0].OslcLinks[0] : null,
 							                 changeSets2[0].ChangeSetComment);
 					
 					OpenCompareEditor.OpenOnRawChange(repoURL, copyFileArea, fileItem.FileItemId, change.AfterStateId, change.PathHint, change2.AfterStateId, change2.PathHint, label1, label2, new SubProgressMonitor(monitor, 6));
