@@ -255,10 +255,11 @@ namespace com.ibm.team.scm.ui.historyview.view.inputs
         // Copy creation data from a ScmChangeSet with its ScmContributor to the HistoryViewItem
         public static void UpdateItem(HistoryViewItem item, ScmChangeSet entry, ScmContributor contributor, ComponentWrapper componentWrapper)
         {
-            // The contributor must not be null, since its Name is read here and again below.
+            // A null contributor yields an empty author name, here and again below.
+            string contributorName = contributor != null ? contributor.Name : string.Empty;
             item.CommentImage = GetImageUri(entry.Reasons);
             item.Comment = GetComment(entry.Reasons, entry.Comment, entry.OslcLinks);
-            item.Creator = contributor.Name;
+            item.Creator = contributorName;
             item.CreationTime = DateLabelProvider.GetDateLabel(entry.DateModified);
             item.IsCurrent = false;
 
@@ -276,7 +277,7 @@ namespace com.ibm.team.scm.ui.historyview.view.inputs
             }
 
             item.Wrapper = new ChangeSetWrapper(
-                componentWrapper, entry.ItemId, entry.Comment, entry.AuthorId, contributor.Name, item.CreationTime, null,
+                componentWrapper, entry.ItemId, entry.Comment, entry.AuthorId, contributorName, item.CreationTime, null,
                 WrapperContext.ORDER_BY_NONE, workitems);
             item.Wrapper.ViewHint = WrapperViewContext.CHANGE_SET_WITH_AUTHOR;
             item.ToolTipChanged = true;
