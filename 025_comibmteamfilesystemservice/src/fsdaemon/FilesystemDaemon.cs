@@ -327,6 +327,12 @@ namespace com.ibm.team.filesystem.service.fsdaemon
                         throw new OperationCanceledException();
                     }
 
+                    bool exited = daemonProcess.HasExited;
+                    if (exited)
+                    {
+                        daemonProcess.WaitForExit();
+                    }
+
                     lock (outputBuilder)
                     {
                         // Wait needs the lock on the buffer. ReadHandler pulses this same object,
@@ -356,6 +362,10 @@ namespace com.ibm.team.filesystem.service.fsdaemon
                             connectionInfo = FSDaemonConnectionInfo.CreateFromErrorOutput(errorBuilder.Buffer);
                             ownDaemon = false;
                         }
+                    }
+                    if (exited)
+                    {
+                        break;
                     }
                     --maxTimeInSec;
                 }
