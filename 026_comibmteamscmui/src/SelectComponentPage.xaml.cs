@@ -70,6 +70,7 @@ namespace com.ibm.team.scm.ui
             InitializeComponent();
 
             this.wizardInput = wizardInput;
+            this.wizardOutput = wizardOutput;
             // The TreeView binds to WorkspaceRoot, so the page itself must be the DataContext.
             DataContext = this;
 
@@ -181,7 +182,7 @@ namespace com.ibm.team.scm.ui
                         TreeItem treeItem = new TreeItem(w.Name, workspaceImage, parent, childHandle);
                         // Each workspace gets a placeholder child so it can be expanded; its
                         // components are fetched only on expansion.
-                        treeItem.Add(new UnresolvedChildrenPlaceholderItem(parent));
+                        treeItem.Add(new UnresolvedChildrenPlaceholderItem(treeItem));
                         children.Add(treeItem);
                     }
                 }
