@@ -226,11 +226,10 @@ namespace com.ibm.team.scm.ui.commands
             {
                 TreeView tree = (TreeView)param;
 
-                // Assumes the tree has a selection. With nothing selected, ti is null and reading
-                // Handle throws.
+                // With nothing selected, ti is null and the wizard opens with no stream.
                 TreeItem ti = (TreeItem)tree.SelectedItem;
 
-                if (ti.Handle is com.ibm.team.scm.common.StreamWorkingCopy)
+                if (ti != null && ti.Handle is com.ibm.team.scm.common.StreamWorkingCopy)
                 {
                     StreamWorkingCopy streamWC = ti.Handle as StreamWorkingCopy;
 
