@@ -109,11 +109,11 @@ namespace com.ibm.team.scm.ui.dialogs
                 foreach (Object o in this.ListBox_Components.Items)
                 {
                     ListBox_ComponentDetailItem component = o as ListBox_ComponentDetailItem;
-                    // A row with no generated container is skipped, so it never counts as
-                    // selected.
+                    // Selection is read from the list itself, so rows without a generated
+                    // container still count.
                     ListBoxItem item = this.ListBox_Components.ItemContainerGenerator.ContainerFromItem(o) as ListBoxItem;
 
-                    if (item != null && component != null && Selector.GetIsSelected(item))
+                    if (component != null && this.ListBox_Components.SelectedItems.Contains(o))
                     {
                         SelectedComponents.Add(component.ComponentId);
                     }
@@ -300,6 +300,7 @@ namespace com.ibm.team.scm.ui.dialogs
             FlowAllComponents = true;
             Button_DeSelectAll.IsEnabled = false;
             Button_SelectAll.IsEnabled = false;
+            ButtonPanel.EnableActionButton = true;
         }
         private void OnFlowCheckedComponentsClicked(object sender, RoutedEventArgs e)
         {
@@ -307,6 +308,7 @@ namespace com.ibm.team.scm.ui.dialogs
             FlowAllComponents = false;
             Button_DeSelectAll.IsEnabled = true;
             Button_SelectAll.IsEnabled = true;
+            UpdateSelectionInformation();
         }
 
         /// <summary>
