@@ -53,10 +53,10 @@ namespace com.ibm.team.scm.ui.editors.workspace
 
         public WorkspaceEditOverviewTab()
         {
-            // eventsKey is stamped to the second and is the only filter the three "added in
-            // editor" handlers apply to mediator events. Two overview tabs constructed within the
-            // same second share a key, so each would also apply the other's added components.
-            eventsKey = System.DateTime.Now.ToString("yyyyMMdd-HHmmss");
+            // eventsKey is unique per overview tab and is the only filter the three "added in
+            // editor" handlers apply to mediator events, so each tab applies only the components
+            // added from its own wizard.
+            eventsKey = System.Guid.NewGuid().ToString();
         }
 
         internal void InitializeData(WorkspaceEditorData data)
