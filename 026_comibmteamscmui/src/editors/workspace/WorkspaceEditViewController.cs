@@ -688,7 +688,7 @@ namespace com.ibm.team.scm.ui.editors.workspace
                 // GetWorkspaceOwner reads data.Workspace.Owner.
                 this.SetComponentDetails(new SubProgressMonitor(monitor, 20));
 
-                WorkspaceDTO workspaceWrapper = ScmClient.DefaultInstance.GetWorkspace(this.data.Repository, data.WorkspaceId,
+                WorkspaceDTO workspaceWrapper = ScmClient.DefaultInstance.GetWorkspace(this.data.Repository, data.WorkspaceDetails.ItemId,
                     new SubProgressMonitor(monitor, 20));
 
                 if (null != workspaceWrapper)
@@ -760,6 +760,18 @@ namespace com.ibm.team.scm.ui.editors.workspace
                             ExceptionHandler.Handle(Parent, SCMUILibraryResources.Save_Workspace_Failed_Title,
                                 String.Format(errorMessage, data.WorkspaceName), error);
                         }
+                    }
+                    else
+                    {
+                        this.editor.Dirty = true;
+                        tabControl.EnableEditorTab();
+                        String errorMessage = SCMUILibraryResources.Save_Workspace_Failed_Message;
+                        if (data.IsStream)
+                        {
+                            errorMessage = SCMUILibraryResources.Save_Stream_Failed_Message;
+                        }
+                        ExceptionHandler.Handle(Parent, SCMUILibraryResources.Save_Workspace_Failed_Title,
+                            String.Format(errorMessage, data.WorkspaceName), error);
                     }
                 }
                 else
