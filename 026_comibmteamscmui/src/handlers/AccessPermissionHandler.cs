@@ -418,9 +418,10 @@ namespace com.ibm.team.scm.ui.handlers
                 {
                     ParmsVersionable v = new ParmsVersionable();
                     v.itemId = arg.versionables[i].ItemID;
-                    // Save uses lowercase type names, and only "File" maps to file. "FileItem",
-                    // which the fetch accepts, falls through to folder here.
-                    if (arg.versionables[i].Type.Equals("File", StringComparison.InvariantCultureIgnoreCase))
+                    // Save uses lowercase type names; "File" and "FileItem", as accepted by the
+                    // fetch, map to file.
+                    if (arg.versionables[i].Type.Equals("File", StringComparison.InvariantCultureIgnoreCase) ||
+                        arg.versionables[i].Type.Equals(VERSIONABLE_FILE_ITEM_TYPE, StringComparison.InvariantCultureIgnoreCase))
                         v.versionableItemType = "file";
                     else if (arg.versionables[i].Type.Equals("symbolic_link", StringComparison.InvariantCultureIgnoreCase)||
                             arg.versionables[i].Type.Equals("SYM_LINK", StringComparison.InvariantCultureIgnoreCase) ||
