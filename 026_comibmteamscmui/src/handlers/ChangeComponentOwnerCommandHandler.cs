@@ -101,6 +101,9 @@ namespace com.ibm.team.scm.ui.handlers
                     if (ok.GetValueOrDefault() && ok.HasValue)
                     {
                         this.oldOwnerId = this.component.OwnerId;
+                        this.isContributor = false;
+                        this.teamAreaPrivateVisibility = false;
+                        this.newProjectAreaId = null;
                         // The picker is read in this order: contributor, then team area, otherwise
                         // project area, so a project area is assumed when neither of the first two
                         // is set.
