@@ -132,9 +132,8 @@ namespace com.ibm.team.scm.ui.handlers
                             {
                                 foreach (UnresolvedFolderSyncDTO uns in compSync.Unresolved)
                                 {
-                                    // Any unresolved folder that has a non-null Conflicts counts,
-                                    // even when that collection is empty.
-                                    if (uns.Conflicts != null)
+                                    // Any unresolved folder that has at least one conflict counts.
+                                    if (ContainsElements(uns.Conflicts))
                                     {
                                         return true;
                                     }
