@@ -41,7 +41,7 @@ namespace com.ibm.team.scm.ui.handlers
             {
                 TreeView tree = (TreeView)args;
                 TreeItem item = (TreeItem)tree.SelectedItem;
-                if (!(item.Handle is ComponentWorkingCopy))
+                if (item == null || !(item.Handle is ComponentWorkingCopy))
                 {
                     e.CanExecute = false;
                     return;
@@ -58,6 +58,8 @@ namespace com.ibm.team.scm.ui.handlers
             // Stays true only while no selected component is loaded in its parent workspace; one
             // loaded component switches the flow to the unload-and-delete confirmation.
             bool bAllLoaded = true;
+            numberOfComponentsPendingChanges = 0;
+            numberOfComponentsOutgoingChanges = 0;
 
             if (args is CustomTreeView)
             {
@@ -338,11 +340,13 @@ namespace com.ibm.team.scm.ui.handlers
 		}
 
 		/// <summary>
-		/// isCancelled is not checked here, so a cancelled unload with no error still goes on to
-		/// delete the component.
+		/// A cancelled unload does not go on to delete the component.
 		/// </summary>
 		void UnloadComplete(object input, ComponentWorkingCopy componentWC, bool isCancelled, Exception error)
 		{
+			if (isCancelled)
+				return;
+
 			// When the unload fails, the component is not deleted and it stays in the workspace.
 			if (error != null)
 			{
