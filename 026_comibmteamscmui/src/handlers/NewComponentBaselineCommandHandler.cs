@@ -47,7 +47,7 @@ namespace com.ibm.team.scm.ui.handlers
                 TreeView serviceTree = (TreeView)parameter;
                 TreeItem serviceItem = (TreeItem)serviceTree.SelectedItem;
 
-                if(!(serviceItem.Handle is ComponentWorkingCopy))
+                if(serviceItem == null || !(serviceItem.Handle is ComponentWorkingCopy))
                 {
                     e.CanExecute = false;
                     return;
@@ -78,9 +78,11 @@ namespace com.ibm.team.scm.ui.handlers
                     {
                         ScmTreeItem scmItem = item as ScmTreeItem;
                         ComponentWorkingCopy currentComponentWc = scmItem.Handle as ComponentWorkingCopy;
-                        // The item is added before the null check, so a selected item whose handle
-                        // is not a component adds a null entry to the list.
-                        componentWCs.Add(currentComponentWc);
+                        // Only a selected item whose handle is a component is added to the list.
+                        if (currentComponentWc != null)
+                        {
+                            componentWCs.Add(currentComponentWc);
+                        }
 
                         if (currentComponentWc != null)
                         {
@@ -211,6 +213,11 @@ namespace com.ibm.team.scm.ui.handlers
             {
                 ExceptionHandler.Handle(parent, SCMUILibraryResources.NEW_BASELINE_FAILED_TITLE,
                     SCMUILibraryResources.NEW_BASELINE_FAILED_MESSAGE, error);
+                return;
+            }
+
+            if (isCancelled || result == null)
+            {
                 return;
             }
 
