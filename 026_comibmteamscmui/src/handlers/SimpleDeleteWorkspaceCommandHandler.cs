@@ -40,7 +40,7 @@ namespace com.ibm.team.scm.ui.handlers
 		  if (o is TreeView) {
 		    TreeView tree = (TreeView)o;
 		    TreeItem item = (TreeItem)tree.SelectedItem;
-		    if (item.Handle is WorkspaceWorkingCopy) {
+		    if (item != null && item.Handle is WorkspaceWorkingCopy) {
 		      e.CanExecute = true; 
 		      return;
 		    }
