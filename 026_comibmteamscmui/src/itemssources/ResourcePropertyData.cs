@@ -474,7 +474,7 @@ namespace com.ibm.team.scm.ui.itemssources
                     return true;
                 }
 
-                lockedBy = ret.Contributors[0].ItemId;
+                lockedBy = ret.Contributors[0].Name;
             }
             finally
             {
