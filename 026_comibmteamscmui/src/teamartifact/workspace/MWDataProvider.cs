@@ -739,6 +739,8 @@ namespace com.ibm.team.scm.ui.teamartifact.workspace
         private void WorkspaceGroup_Refreshed(System.Object sender, WorkspaceRepositoryEventArgs e)
         {
             ScmTreeItem workspaceGroupItem = ScmTreeItemUtil.FindWorkspaceGroup(rootItem, e.repository);
+            if (workspaceGroupItem == null)
+                return;
             lock (workspaceGroupItem)
             {
                 // A TreeView sender means the page is showing, so children are recomputed through
@@ -768,8 +770,9 @@ namespace com.ibm.team.scm.ui.teamartifact.workspace
                             monitor = ProgressMonitorUtil.BeginWork(monitor, Resources.SCMUILibraryResources.REFRESHING_WORKSPACES, 100);
                             try
                             {
-                                // This path appends without clearing the group first, so existing
-                                // children stay alongside the new ones.
+                                // Cleared inside the runner so the group is empty only while
+                                // its new children are being fetched.
+                                workspaceGroupItem.Clear();
                                 List<TreeItem> workspaceItems = PopulateInBackground(workspaceGroupItem, new SubProgressMonitor(monitor, 80));
                                 workspaceItems.Sort(new TreeItemComparator());
                                 foreach (TreeItem child in workspaceItems)
