@@ -159,6 +159,10 @@ namespace com.ibm.team.scm.ui.usercontrols
                             TopStackPanel.ClearError();
                             this.ButtonPanel.EnableActionButton = true;
                         }
+                        else
+                        {
+                            this.ButtonPanel.EnableActionButton = false;
+                        }
                     }
 
 
@@ -183,9 +187,11 @@ namespace com.ibm.team.scm.ui.usercontrols
             // The list is cleared before the checks, so an invalid folder ends with an empty combo
             // box and the action disabled.
             AncestorComboBox.Items.Clear();
+            ButtonPanel.EnableActionButton = false;
             try
             {
-                if (!string.IsNullOrEmpty(this.ShareFolder) && Directory.Exists(this.ShareFolder))
+                if (!string.IsNullOrEmpty(this.ShareFolder) && Directory.Exists(this.ShareFolder)
+                    && !SandboxUtil.IsAnExistingSandbox(ResilientPath.GetResilientPath(this.ShareFolder)))
                 {
                     string ancestor = SandboxUtil.FindExistingSandboxInParentHieracrchy(this.ShareFolder);
                     // If an enclosing sandbox exists it is the only offered location; the parent
