@@ -48,15 +48,15 @@ namespace com.ibm.team.scm.ui.usercontrols.workspacepermission
                 // reads the list box selection that this fills in.
                 this.FillInProjectAreas();
 
-                if (permissionData.Visibility.Equals(VisibilityData.PUBLIC_SCOPE))
+                if (object.Equals(permissionData.Visibility, VisibilityData.PUBLIC_SCOPE))
                 {
                     this._Public_Button.IsChecked = true;
                 }
-                else if(permissionData.Visibility.Equals(VisibilityData.PRIVATE_SCOPE))
+                else if(object.Equals(permissionData.Visibility, VisibilityData.PRIVATE_SCOPE))
                 {
                     this._Private_Button.IsChecked = true;
                 }
-                else if (permissionData.Visibility.Equals(VisibilityData.CONTRIBUTOR_OWNED_PROJECT_SCOPE))
+                else if (object.Equals(permissionData.Visibility, VisibilityData.CONTRIBUTOR_OWNED_PROJECT_SCOPE))
                 {
                     // Checking a button raises its Checked handler at once, which writes the
                     // visibility back and raises the complete or incomplete event.
