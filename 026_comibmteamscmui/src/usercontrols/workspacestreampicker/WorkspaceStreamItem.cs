@@ -7,7 +7,7 @@ namespace com.ibm.team.scm.ui.usercontrols.workspacestreampicker
     /// <summary>
     /// Workspace/Stream Encapsulater as WorkspaceStreamItem
     /// </summary>
-    public class WorkspaceStreamItem
+    public class WorkspaceStreamItem : INotifyPropertyChanged
     {
         //The workspace/stream
         private BasicWorkspaceDetails _workspace;
