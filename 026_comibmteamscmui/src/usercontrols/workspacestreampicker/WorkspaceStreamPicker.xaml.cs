@@ -261,6 +261,7 @@ namespace com.ibm.team.scm.ui.usercontrols.workspacestreampicker
             // Reads the radio group again on every click, since currentRadioSelection only changes
             // here and in InitPicker.
             this.GetCurrentRadioSelection();
+            this.CancelSearch();
             
             // do the search 
             if (SearchRepository.SelectedItem == null)
@@ -503,6 +504,7 @@ namespace com.ibm.team.scm.ui.usercontrols.workspacestreampicker
             }
             else
             {
+                this.CancelSearch();
                 repository = TeamPlatform.GetTeamRepositoryClient().GetTeamRepository(result);
                 PerformSearch(TextBox_SearchString.Text, repository, currentRadioSelection);
             }
