@@ -62,8 +62,8 @@ namespace com.ibm.team.scm.ui.util
             if(String.IsNullOrEmpty(sandbox))sandbox = client.GetCopyFileArea(currentFile);
             ProgressMonitorDialog pm = new ProgressMonitorDialog(null, SCMUILibraryResources.CompareWithPrevious);
             OperationRunner<FilesystemUtil.GetResourcePropertiesArgs, ResourcePropertiesDTO> runner = new OperationRunner<FilesystemUtil.GetResourcePropertiesArgs, ResourcePropertiesDTO>(pm);
-            // The callback receives the properties; when an error was reported it is shown first
-            // and execution still falls through to the checks below.
+            // The callback receives the properties; when an error was reported it is shown and
+            // the callback ends there.
             runner.Run(FilesystemUtil.DoGetResourceProperties, new FilesystemUtil.GetResourcePropertiesArgs(sandbox, currentFile, true), delegate(FilesystemUtil.GetResourcePropertiesArgs args, ResourcePropertiesDTO properties, bool isCancelled, Exception error)
             {
                 // A cancelled fetch ends here without any message.
@@ -75,6 +75,7 @@ namespace com.ibm.team.scm.ui.util
                         FilesystemUtil.WarnOutOfSyncWorkspaces(error as WorkspaceOutofSyncException);
                     else
                         ExceptionHandler.Handle(SCMUILibraryResources.CompareWithPrevious, SCMUILibraryResources.ERROR_RESOURCE_PROPERTIES, error);
+                    return;
                 }
                 // Check whether user has access to this file
                 if (properties.PermissionsContext != null && !properties.PermissionsContext.Accessible)
