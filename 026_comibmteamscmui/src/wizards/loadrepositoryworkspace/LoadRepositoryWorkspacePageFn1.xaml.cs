@@ -114,10 +114,15 @@ namespace com.ibm.team.scm.ui.wizards.loadrepositoryworkspace {
 
 		/// <summary>
 		/// Strips surrounding blanks and every trailing separator of either kind, e.g. " D:\a/\ "
-		/// becomes "D:\a".
+		/// becomes "D:\a"; a drive root keeps one separator, e.g. "D:\\" becomes "D:\".
 		/// </summary>
 		private string TrimPath(string path) {
-			return path.Trim().TrimEnd(Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar);
+			string trimmed = path.Trim();
+			string result = trimmed.TrimEnd(Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar);
+			if (result.Length == 2 && result[1] == ':' && trimmed.Length > 2) {
+				return result + Path.DirectorySeparatorChar;
+			}
+			return result;
 		}
 
 		private void UpdateLoadPath(string newPath) {
