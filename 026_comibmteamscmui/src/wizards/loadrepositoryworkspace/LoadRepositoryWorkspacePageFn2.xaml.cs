@@ -188,6 +188,15 @@ namespace com.ibm.team.scm.ui.wizards.loadrepositoryworkspace
             // This subscribes to a static event, so the handler fires for check changes in any
             // tree, not just this page.
             CheckboxTreeItem.CheckStateChanged += OnCheckStateChanged;
+            this.Loaded += delegate
+            {
+                CheckboxTreeItem.CheckStateChanged -= OnCheckStateChanged;
+                CheckboxTreeItem.CheckStateChanged += OnCheckStateChanged;
+            };
+            this.Unloaded += delegate
+            {
+                CheckboxTreeItem.CheckStateChanged -= OnCheckStateChanged;
+            };
         }
 
         private void ChildrenAdded(Object sender, EventArgs e)
