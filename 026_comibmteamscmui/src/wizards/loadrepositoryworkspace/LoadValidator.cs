@@ -91,6 +91,15 @@ namespace com.ibm.team.scm.ui.wizards.loadrepositoryworkspace
 
         protected void ReSyncCompleted(Object arg, VerifyInSyncResultDTO result, bool isCancelled, Exception error)
         {
+            if (error != null)
+            {
+                ExceptionHandler.Handle(data.DialogTitle, error.Message, error);
+                return;
+            }
+            if (isCancelled || result == null)
+            {
+                return;
+            }
             // When nothing is out of sync, loadProblems and FoldersToLoad are left untouched, so a
             // previous list is kept.
             if (result.OutOfSyncShares != null && result.OutOfSyncShares.Length > 0)
