@@ -87,6 +87,7 @@ namespace com.ibm.team.scm.ui.wizards.loadrepositoryworkspace
         public DependencyObject callingParent { get; set; }
         public bool bSingleStep { get; set; }
         public bool closeFileAreasAndSolution;
+        private bool stopReturn;
         public bool AutomaticReload { get; set; }
         /// <summary>
         /// Passes a null load path, so the path comes from the client load helper.
@@ -130,6 +131,7 @@ namespace com.ibm.team.scm.ui.wizards.loadrepositoryworkspace
             // ContinueDisconnect sets it by ref, and the track and load runs read it to decide
             // whether to close file areas first.
             closeFileAreasAndSolution = false;
+            stopReturn = false;
             if (e.Result == WizardResult.Completed)
             {
                 bool bResult = ScmClientUIEnvironment.CurrentClientLoadHelper.ContinueDisconnect(parent, DialogTitle, LoadPath, ref closeFileAreasAndSolution);
@@ -138,6 +140,7 @@ namespace com.ibm.team.scm.ui.wizards.loadrepositoryworkspace
                     return;
                 }
                 HandleLoadOptionsOnReturn(sender, parent);
+                if (stopReturn) return;
             }
             base.OnReturn(sender, e);
         }
@@ -145,8 +148,8 @@ namespace com.ibm.team.scm.ui.wizards.loadrepositoryworkspace
         /// <summary>
         /// Component, load-as and load-rule loads stop if validation fails. A reload validates in
         /// single-step mode and returns a Canceled result to the base class when it runs from the
-        /// resync page or when problems were found. OnReturn still passes the original result on
-        /// afterwards.
+        /// resync page or when problems were found. OnReturn then does not pass the original result
+        /// on.
         /// </summary>
         protected void HandleLoadOptionsOnReturn(object sender, DependencyObject parent)
         {
@@ -155,7 +158,7 @@ namespace com.ibm.team.scm.ui.wizards.loadrepositoryworkspace
                 LoadOperation == LoadRepoOption.LOAD_USING_LOADRULE)
             {
                 bool bResult = ValidateLoad(parent);
-                if (!bResult) return;
+                if (!bResult) { stopReturn = true; return; }
             }
             else if (LoadOperation == LoadRepoOption.RELOAD_OUT_OF_SYNC)
             {
@@ -165,7 +168,10 @@ namespace com.ibm.team.scm.ui.wizards.loadrepositoryworkspace
                 ValidateLoad(parent);
                 if (parent is LoadRepositoryWorkspaceResyncPageFn2
                     || (loadProblems != null && loadProblems.Count > 0))
+                {
                     base.OnReturn(sender, new WizardReturnEventArgs(WizardResult.Canceled, this));
+                    stopReturn = true;
+                }
             }
         }
         private bool ValidateLoad(DependencyObject parent)
