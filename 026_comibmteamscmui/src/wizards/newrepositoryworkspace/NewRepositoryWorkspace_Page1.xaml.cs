@@ -194,7 +194,7 @@ namespace com.ibm.team.scm.ui.wizards.newrepositoryworkspace
 				if (item.Type == NewRepoWSTreeItemType.STREAM)
 				{
 					data.SeedStream = item.Handle as StreamWorkingCopy;
-					EnableNextButton(true);
+					EnableNextButton(data.SeedStream != null);
 					return;
 				}
 				EnableNextButton(false);
@@ -345,7 +345,10 @@ namespace com.ibm.team.scm.ui.wizards.newrepositoryworkspace
 
 		private void ComboBox_Repository_GotFocus(object sender, RoutedEventArgs e)
 		{
-			InitializeStreamTreeView();
+			if (ComboBox_Repository.SelectedItem == null)
+			{
+				InitializeStreamTreeView();
+			}
 		}
 
 		private void OnRepositoryLogin(object sender, RoutedEventArgs e)
@@ -381,7 +384,7 @@ namespace com.ibm.team.scm.ui.wizards.newrepositoryworkspace
 						if (!(data.TargetRepository is DummyTeamRepository) && new RepositoryComparer().Equals(data.TargetRepository, e.repository))
 						{
 							Button_Login.IsEnabled = false;
-							EnableNextButton(true);
+							EnableNextButton(RadioButton_FlowToStream.IsChecked != true || data.SeedStream != null);
 							ObjectDataProvider provider = LayoutRoot.TryFindResource(STREAM_DATA_PROVIDER) as ObjectDataProvider;
 							NewWorkspaceStreamDataProvider streamProvider = provider.ObjectInstance as NewWorkspaceStreamDataProvider;
 							if (streamProvider != null)
@@ -421,6 +424,10 @@ namespace com.ibm.team.scm.ui.wizards.newrepositoryworkspace
 			}
 			TreeView_ProjectArea.IsEnabled = true;
 			ConnectToProjectAreasToFetchStreams();
+			if (RadioButton_BackupWork.IsChecked == true)
+			{
+				return;
+			}
 			// Flow mode always starts with Next disabled until a stream node is selected in the
 			// tree.
 			EnableNextButton(false);
