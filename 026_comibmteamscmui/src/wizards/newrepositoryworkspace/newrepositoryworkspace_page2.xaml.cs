@@ -495,6 +495,7 @@ namespace com.ibm.team.scm.ui.wizards.newrepositoryworkspace
             }
             else
             {
+                data.WorkspaceName = String.Empty;
                 if (data.SeedStream == null)
                 {
                     this.Button_Finish.IsEnabled = false;
