@@ -114,8 +114,9 @@ namespace com.ibm.team.scm.ui.wizards.selectionwizard
                 {
                     if (!wizardData.ReplaceComponent)
                     {
-                        // When adding, every baselined component of the snapshot is appended, so
-                        // running this twice would add duplicates.
+                        // When adding, the list is refilled with every baselined component of the
+                        // snapshot.
+                        wizardData.BaselinedComponentsFromSelectedSnapshot.Clear();
                         wizardData.BaselinedComponentsFromSelectedSnapshot.AddRange(GetBaselinedComponentsFromSnapshot(new SubProgressMonitor(monitor, 40)));
                     }
                     else
