@@ -225,6 +225,9 @@ namespace com.ibm.team.filesystem.ui {
             }
         }
 
+        [DllImport("user32.dll")]
+        private static extern bool DestroyIcon(nint hIcon);
+
         // This unfortunately does not append all other stuff to the bottom like when it is
         //  in a file explorer window.
         public static ImageSource GetNativeFileImage(string path)
@@ -241,8 +244,16 @@ namespace com.ibm.team.filesystem.ui {
                     (uint)(Win32.SHGFI_SMALLICON | Win32.SHGFI_ICON));
                 // If the shell returned no icon handle, the conversion throws and the generic FILE
                 // icon is used instead.
-                return Imaging.CreateBitmapSourceFromHIcon(
-                    fileInfo.hIcon, Int32Rect.Empty, BitmapSizeOptions.FromEmptyOptions());
+                try
+                {
+                    return Imaging.CreateBitmapSourceFromHIcon(
+                        fileInfo.hIcon, Int32Rect.Empty, BitmapSizeOptions.FromEmptyOptions());
+                }
+                finally
+                {
+                    if (fileInfo.hIcon != 0)
+                        DestroyIcon(fileInfo.hIcon);
+                }
             }
             catch (Exception e)
             {
