@@ -188,12 +188,12 @@ namespace com.ibm.team.filesystem.ui
 
             if (solution != null && projectTreeWindow != null)
             {
-                // get the list of loaded projects (loaded projects only, not unloaded projects or miscellaneous files)
+                // get the list of projects in the solution (loaded and unloaded projects, not miscellaneous files)
                 IEnumHierarchies pEnum = null;
                 Guid empty = Guid.Empty;
-                // Only loaded projects are enumerated, so a project that is currently unloaded is
-                // never matched below.
-                solution.GetProjectEnum((uint)(__VSENUMPROJFLAGS.EPF_LOADEDINSOLUTION), ref empty, out pEnum);
+                // Both loaded and unloaded projects are enumerated, so a project that is currently
+                // unloaded can be matched below.
+                solution.GetProjectEnum((uint)(__VSENUMPROJFLAGS.EPF_ALLINSOLUTION), ref empty, out pEnum);
 
                 IVsHierarchy[] hierarchy = new IVsHierarchy[1];
                 uint nextIndex = 0;
@@ -210,9 +210,9 @@ namespace com.ibm.team.filesystem.ui
                         if (ResilientPath.Equals(projectFile, instance.GetProjectFileName(hierarchy[0])))
                         {
                             IVsUIHierarchy hier = hierarchy[0] as IVsUIHierarchy;
-                            // Expanding the matching node in the project tree makes it the target
+                            // Selecting the matching node in the project tree makes it the target
                             // of the reload command that follows.
-                            projectTreeWindow.ExpandItem(hier, VSConstants.VSITEMID_ROOT, EXPANDFLAGS.EXPF_ExpandFolder);
+                            projectTreeWindow.ExpandItem(hier, VSConstants.VSITEMID_ROOT, EXPANDFLAGS.EXPF_SelectItem);
                             // re-enable projects in pending changes view that need to be refreshed
                             pCmdTrgt.Exec(ref pguidCmdGroup, (uint)VSConstants.VSStd97CmdID.ReloadProject, 0, IntPtr.Zero, IntPtr.Zero);
                         }
