@@ -121,16 +121,23 @@ namespace com.ibm.team.filesystem.ui
 					{
 						var dto2 = currentDTO;
 
-						var syncView = SyncCache.Instance.GetSyncView();
+						var matches = new HashSet<Occurrence>();
 
-						var matches = GetOccurrences(syncView, dto2, monitor);
+						try
+						{
+							var syncView = SyncCache.Instance.GetSyncView();
 
-						uiDispatcher.BeginInvoke(
-							System.Windows.Threading.DispatcherPriority.Background,
-							new OnUpdateSameOccurrencesHandler(OnUpdateSameOccurrences),
-							treeItemRoots,
-							dto2,
-							matches);
+							matches = GetOccurrences(syncView, dto2, monitor);
+						}
+						finally
+						{
+							uiDispatcher.BeginInvoke(
+								System.Windows.Threading.DispatcherPriority.Background,
+								new OnUpdateSameOccurrencesHandler(OnUpdateSameOccurrences),
+								treeItemRoots,
+								dto2,
+								matches);
+						}
 
 						return null;
 					};
