@@ -155,8 +155,9 @@ namespace com.ibm.team.filesystem.ui {
 							getExceptionOperationRunner = new OperationRunner<object,object>(stProgressViewer);
 							VerifyInSyncResultDTO inSyncResultDTO = null;
                             getExceptionOperationRunner.IsBlocking = true;
-                            // This call is not wrapped in a try, so a TeamRepositoryException here
-                            // is not routed to dlgt.
+                            // A TeamRepositoryException here is routed to dlgt and ends the run.
+                            try
+                            {
                             getExceptionOperationRunner.Run(delegate(object obj, IProgressMonitor monitor)
                             {
                                 inSyncResultDTO = FilesystemClient.DefaultInstance.GetOutOfSyncItems(workspace.RepositoryUrl,
@@ -165,6 +166,13 @@ namespace com.ibm.team.filesystem.ui {
                                 return null;
                             }, null, null);
                             stProgressViewer.Finish(false);
+                            }
+                            catch (TeamRepositoryException e)
+                            {
+                                if (refreshType != ComputeChanges.AUTOMATIC)
+                                    control.Dispatcher.Invoke(DispatcherPriority.Normal,dlgt, e);
+                                return;
+                            }
 							// The workspace itself is marked even when none of its out-of-sync
 							// components are found in the tree.
 							if( inSyncResultDTO!=null && inSyncResultDTO.OutOfSyncShares!= null)
