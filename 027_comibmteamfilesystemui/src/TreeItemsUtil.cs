@@ -2069,7 +2069,7 @@ namespace com.ibm.team.filesystem.ui
                 if (treeitem.Type == TreeItemType.WORKSPACE)
                 {
                     WorkspaceSyncDTO workspaceDTO = treeitem.Handle as WorkspaceSyncDTO;
-                    if (AreComponentsNotLocal(new List<ComponentSyncDTO>(workspaceDTO.Components)))
+                    if (workspaceDTO.Components != null && AreComponentsNotLocal(new List<ComponentSyncDTO>(workspaceDTO.Components)))
                     {
                         return true;
                     }
