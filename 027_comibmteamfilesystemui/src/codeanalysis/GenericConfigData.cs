@@ -41,7 +41,7 @@ namespace com.ibm.team.filesystem.ui.codeanalysis
         xmlDoc.XmlResolver = null;
         xmlDoc.InnerXml = configXML;
 
-        XPathNavigator navigator = xmlDoc.FirstChild.CreateNavigator();
+        XPathNavigator navigator = xmlDoc.DocumentElement.CreateNavigator();
         this.toolName = navigator.GetAttribute("name",xmlDoc.NamespaceURI);
         this.toolHome = navigator.GetAttribute("home",xmlDoc.NamespaceURI);
         // Comma-separated with empty entries dropped, e.g. "A,,B" gives { "A", "B" }.
