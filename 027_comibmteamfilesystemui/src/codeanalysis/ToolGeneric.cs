@@ -348,9 +348,9 @@ namespace com.ibm.team.filesystem.ui.codeanalysis
          */
         private static String ProcessArguments(string arguments, string name)
         {
-            // Both placeholders get the same project output file name.
+            // All placeholders, including the "$1" form, get the same project output file name.
             arguments = arguments.Replace("${0}", name);
-            return arguments.Replace("${1}", name);
+            return arguments.Replace("${1}", name).Replace("$1", name);
         }
 
         #endregion
