@@ -110,6 +110,7 @@ namespace com.ibm.team.filesystem.ui.core
 			}
 
             // Set color and overlay after checking them in the sync view
+			ClearNodes(treeItemRoots);
 			UpdateNodes(treeItemRoots, componentIds, fileIds);
 
             // Final painting
