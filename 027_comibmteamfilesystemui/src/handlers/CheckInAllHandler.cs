@@ -74,9 +74,12 @@ namespace com.ibm.team.filesystem.ui.handlers
                 List<WorkspaceArtifact> components = new List<WorkspaceArtifact>(items.Count);
                 foreach (TreeItem i in items)
                 {
-                    // Nodes whose artifact is not a WorkspaceArtifact are added as null entries,
-                    // so the count check below does not exclude them.
-                    components.Add(i.ToArtifact() as WorkspaceArtifact);
+                    // Nodes whose artifact is not a WorkspaceArtifact are skipped.
+                    WorkspaceArtifact workspace = i.ToArtifact() as WorkspaceArtifact;
+                    if (workspace != null)
+                    {
+                        components.Add(workspace);
+                    }
                 }
                 if (components.Count == 0)
                 {
