@@ -164,6 +164,10 @@ namespace com.ibm.team.filesystem.ui.handlers
             }
             // Repository and workspace come from the first change; EvaluateCanExecute only checks
             // that everything lies under one component.
+            if (changeList.Count == 0)
+            {
+                return null;
+            }
             ChangeArtifact foldArtifact = changeList[0];
             RelocateOperation relocateOp = new RelocateOperation(foldArtifact.cfa,
                 foldArtifact.changeSetArtifact.componentArtifact.workspaceArtifact.contextWorkspace.RepositoryUrl,
