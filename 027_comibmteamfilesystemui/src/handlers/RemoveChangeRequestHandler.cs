@@ -81,6 +81,7 @@ namespace com.ibm.team.filesystem.ui.handlers
                 return null;
             }
 
+            this.operation = null;
             IProgressViewer progressViewer = new ProgressMonitorDialog(null, FilesystemUIResources.RemoveChangeRequestsCmd);
             OperationRunner<ChangeSetWrapper[], ScmChangeSetList> runner =
                 new OperationRunner<ChangeSetWrapper[], ScmChangeSetList>(progressViewer);
