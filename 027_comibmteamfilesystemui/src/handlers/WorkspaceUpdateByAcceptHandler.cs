@@ -202,7 +202,7 @@ namespace com.ibm.team.filesystem.ui.handlers {
 
             // When the accept failed over a content gap that has not yet been handled, the user
             // may apply the gap as a patch instead.
-            if (!result && !op.flagGap && updateResult.Gap != null) {
+            if (!result && !op.flagGap && updateResult != null && updateResult.Gap != null) {
                 IProgressViewer viewer = new ProgressMonitorDialog(ParentControl, FilesystemUIResources.ApplyingPatch);
                 OperationRunner<AcceptAsPatchContext, MergePatchDTO> runner = new OperationRunner<AcceptAsPatchContext, MergePatchDTO>(viewer);
                 // Blocking, so the patch runs to completion before the base completion handling
@@ -220,7 +220,7 @@ namespace com.ibm.team.filesystem.ui.handlers {
 
             // Change sets already in history count as a failed run even if the operation reported
             // success.
-            if (updateResult.ChangeSetsAlreadyInHistory) {
+            if (updateResult != null && updateResult.ChangeSetsAlreadyInHistory) {
                 result = false;
             }
 
