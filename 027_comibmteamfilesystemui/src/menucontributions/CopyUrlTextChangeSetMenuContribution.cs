@@ -74,9 +74,9 @@ namespace com.ibm.team.filesystem.ui.menucontributions {
                     // Clearing first ensures no earlier clipboard formats remain alongside the new
                     // text.
                     Clipboard.Clear();
-                    // The web URI is HTML-encoded before copying, so characters such as "&" become
-                    // entities in the copied text.
-                    Clipboard.SetDataObject(HttpUtility.HtmlEncode(changeSetWrapper.GetWebURI()));
+                    // The web URI is copied as is, so characters such as "&" stay intact in the
+                    // copied text.
+                    Clipboard.SetDataObject(changeSetWrapper.GetWebURI());
                 }
             }
             catch (Exception ex)
