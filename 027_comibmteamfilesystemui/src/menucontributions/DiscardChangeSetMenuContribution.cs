@@ -43,8 +43,8 @@ namespace com.ibm.team.filesystem.ui.menucontributions
             // The first element sets the repository and workspace every other element must match.
             string repositoryUrl = firstWrapper.RepositoryURL as string;
             string wsItemId = firstWrapper.WorkspaceId;
-            // Sized for the whole selection; skipped elements leave null entries at the end of the
-            // array passed to the handler.
+            // Sized for the whole selection; trimmed to the matched ids before it is passed to the
+            // handler.
             String[] changeSetItemIds = new String[selection.Count];
             int i = 0;
             List<ChangeSetWrapper> wrappers = new List<ChangeSetWrapper>(selection.SelectedElements.Length);
@@ -82,6 +82,7 @@ namespace com.ibm.team.filesystem.ui.menucontributions
             {
                 return; // no wrappers matched, hide the menu item
             }
+            Array.Resize(ref changeSetItemIds, i);
 
             ContributedMenuItem discardChangesMenuItem = new ContributedMenuItem
             {
