@@ -98,10 +98,14 @@ namespace com.ibm.team.filesystem.ui.searchdata {
             if (showFlowTargetLocks) {
                 CreateResultCollection(GetFlowTargetLocks());
             } else {
-                // GetLocks returns null when the SCM REST service is unavailable, and reading
-                // info.Locks then throws.
+                // GetLocks returns null when the SCM REST service is unavailable, and then no
+                // results are shown.
                 LocksInfo info = GetLocks(this.repository, this.searchCriteria, new SubProgressMonitor(monitor, 100));
-                this.CreateResultCollection(info.Locks, info.Keys);
+                if (info != null) {
+                    this.CreateResultCollection(info.Locks, info.Keys);
+                } else {
+                    this.resultCollection.Clear();
+                }
             }
             ProgressMonitorUtil.CheckCancel(monitor);
             monitor.Done();
