@@ -226,7 +226,7 @@ namespace com.ibm.team.filesystem.ui.searchdata
         /// <summary>
         /// An empty or null container ID lists every component in the repository; otherwise only
         /// those of that workspace or stream. The fixed entries added in the constructor are
-        /// removed by the Clear.
+        /// removed by the Clear and restored at the end.
         /// </summary>
         public void FillComponents(IProgressMonitor monitor, string containerItemId)
         {
@@ -263,6 +263,8 @@ namespace com.ibm.team.filesystem.ui.searchdata
                 }
                 finally
                 {
+                    Components.Insert(0, ComponentData.BrowseComponetNode);
+                    Components.Insert(0, ComponentData.AnyComponentNode);
                     monitor.Done();
                 }
             }
