@@ -210,6 +210,7 @@ namespace com.ibm.team.filesystem.ui.searchui {
                     savedRepoSelection = GetRepositoryInfo();
                 }
                 InitializeLocationCombo();
+                InitializeComponentCombo();
                 // The chosen file belongs to the old repository, component or location, so it is
                 // cleared whenever any of these change.
                 ClearModifiesItem();
@@ -319,10 +320,11 @@ namespace com.ibm.team.filesystem.ui.searchui {
 
         private void CheckComponentAndWorksapce() {
             errorText.Content = string.Empty;
-            // Runs only when a real component, a real location and a picked workspace are all
-            // present. If the component is not among the workspace's current component flows,
+            // Runs only when a real component and a real location are present and that location is
+            // the picked workspace. If the component is not among the workspace's current component flows,
             // search and browse are disabled and the error is shown.
-            if(GetComponentID() != null && GetLocationID() != null && selectedLocation != null) {
+            if(GetComponentID() != null && GetLocationID() != null && selectedLocation != null
+                && selectedLocation.ItemId.Equals(GetLocationID())) {
                 string compID = GetComponentID();
                 foreach (ComponentFlow comp in selectedLocation.CurrentComponentFlows) {
                     if (comp.Component.ItemId.Equals(compID)) {
