@@ -336,10 +336,10 @@ namespace com.ibm.team.filesystem.ui.searchui
             string compId = GetComponentID();
             string wrkId = GetLocationID();
 
-            // Checked only when a real component and stream are chosen and a picked stream is
-            // stored. Cached streams that were never picked don't set selectedLocation, so they
+            // Checked only when a real component and stream are chosen and the chosen stream is
+            // the stored picked stream. Cached streams that were never picked don't set selectedLocation, so they
             // aren't checked.
-            if (compId != null && wrkId != null && selectedLocation != null)
+            if (compId != null && wrkId != null && selectedLocation != null && selectedLocation.ItemId.Equals(wrkId))
             {
                 foreach (ComponentFlow f in selectedLocation.CurrentComponentFlows)
                 {
