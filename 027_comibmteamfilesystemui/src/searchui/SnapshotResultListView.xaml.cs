@@ -52,9 +52,10 @@ namespace com.ibm.team.filesystem.ui.searchui
 
             snapshotListView.DataContext = new ObservableCollection<SnapshotViewObject>();
             // Only inputs whose description matches ID are fetched here; any other input returns
-            // right away, and the wait cursor set above stays on.
+            // right away, and the wait cursor set above is cleared.
             if (!input.Description.Equals(ID))
             {
+                searchView.Cursor = null;
                 return;
             }
 
