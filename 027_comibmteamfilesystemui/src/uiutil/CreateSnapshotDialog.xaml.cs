@@ -228,7 +228,14 @@ namespace com.ibm.team.filesystem.ui.uiutil
             StackPanel_Components.Visibility = Visibility.Collapsed;
             Button_Advanced2.Visibility = Visibility.Collapsed;
             Button_Advanced1.Visibility = Visibility.Visible;
-            HideError();
+            if (string.IsNullOrEmpty(TextBox_Name.Text))
+            {
+                ShowError(FilesystemUIResources.NewSnapshot_Error_Name);
+            }
+            else
+            {
+                HideError();
+            }
 
             componentList.Clear();
         }
@@ -280,7 +287,7 @@ namespace com.ibm.team.filesystem.ui.uiutil
         public void FetchComponents()
         {
             // Advanced and OK are disabled during the fetch so neither can run twice;
-            // WorkerCompleted always enables them again.
+            // WorkerCompleted enables Advanced again and OK where a name is given.
             OperationRunner<WorkspaceWrapper, List<WorkspaceComponentDTO>> fetchComponentsRunner = new OperationRunner<WorkspaceWrapper, List<WorkspaceComponentDTO>>(this.ProgressBar);
             Button_Advanced1.IsEnabled = false;
             Button_OK.IsEnabled = false;
@@ -343,9 +350,9 @@ namespace com.ibm.team.filesystem.ui.uiutil
             {
                 ProgressBar.Visibility = Visibility.Collapsed;
                 Button_Advanced1.IsEnabled = true;
-                // This turns OK on even when the name is empty or an error is showing, overriding
-                // the validation state.
-                Button_OK.IsEnabled = true;
+                // OK follows the name: a snapshot needs one, while a failed component fetch
+                // still leaves a snapshot of all components to make.
+                Button_OK.IsEnabled = !string.IsNullOrEmpty(TextBox_Name.Text);
             }
         }
 
