@@ -103,6 +103,8 @@ namespace com.ibm.team.filesystem.ui.uiutil
                         // Picking the folder the resource is already in does not count as a move.
                         if (ResilientPath.Equals(tempPath, data.ParentPath))
                         {
+                            newParent = null;
+                            newParentFolderId = null;
                             if (!String.IsNullOrEmpty(newName) && !newName.Equals(data.Name))
                             {
                                 //if no valid folder is selected, set error message but still keep it as it changed rename 
@@ -176,6 +178,7 @@ namespace com.ibm.team.filesystem.ui.uiutil
                     // rename.
                     if (tempName.Equals(data.Name))
                     {
+                        newName = null;
                         //if the name is unchanged, set a warning message but still keep it as it changed move 
                         if (!String.IsNullOrEmpty(newParent) && !ResilientPath.Equals(newParent, data.ParentPath))
                        {
@@ -210,6 +213,7 @@ namespace com.ibm.team.filesystem.ui.uiutil
                 }
                 else
                 {
+                    newName = null;
                     if (!String.IsNullOrEmpty(newParent) && !ResilientPath.Equals(newParent, data.ParentPath))
                     {
                         //if empty invalid name is entered change to undo rename, set a warning message but still keep it as it changed move 
