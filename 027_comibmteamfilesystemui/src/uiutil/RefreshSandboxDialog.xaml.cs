@@ -97,7 +97,7 @@ namespace com.ibm.team.filesystem.ui.uiutil
                             }
                             // Every folder gets a placeholder so it can be expanded lazily, even
                             // if it turns out to be empty.
-                            child.Add(new UnresolvedChildrenPlaceholderItem(parent));
+                            child.Add(new UnresolvedChildrenPlaceholderItem(child));
                             children.Add(child);
                         }
                     }
