@@ -15,6 +15,11 @@ namespace com.ibm.team.filesystem.ui.uiutil
 
         protected override void OnClick()
         {
+            base.OnClick();
+        }
+
+        protected override void OnToggle()
+        {
             // Indeterminate goes to unchecked, not checked.
             if (IsChecked == true)
                 IsChecked = false;
