@@ -54,7 +54,7 @@ namespace com.ibm.team.filesystem.changeset.handler
             // Disabled while switching is unsafe, while the changes page is already active, or
             // before any data is loaded.
             e.CanExecute = changeSetExplorerView.IsSafeToSwitchOrRefresh() &&
-                                !changeSetExplorerView.GetActivePageID().Equals("com.ibm.team.filesystem.ui.changesetexplorer.changeset") &&
+                                !"com.ibm.team.filesystem.ui.changesetexplorer.changeset".Equals(changeSetExplorerView.GetActivePageID()) &&
                                   changeSetExplorerView.GetCurrentDataProvider() != null;
         }
 
