@@ -428,12 +428,15 @@ namespace com.ibm.team.plans.client
 
             if (searchResults != null && searchResults.Results != null)
             {
-                // Every result is attached, with no check that it belongs to iterItemId.
+                // Only results that belong to iterItemId are attached.
                 foreach (PlanDTO planDTO in searchResults.Results)
                 {
-                    PlanWrapper plan = new PlanWrapper(repourl, planDTO.Label, planDTO.ItemId,
-                            PlanWrapper.GetPlanType(planDTO.PlanType), projectAreaId, iter.ItemID, planDTO.WebURL);
-                    iter.AddChild(plan);
+                    if (String.Equals(iterItemId, planDTO.IterationItemId))
+                    {
+                        PlanWrapper plan = new PlanWrapper(repourl, planDTO.Label, planDTO.ItemId,
+                                PlanWrapper.GetPlanType(planDTO.PlanType), projectAreaId, iter.ItemID, planDTO.WebURL);
+                        iter.AddChild(plan);
+                    }
                 }
             }
 
