@@ -125,9 +125,9 @@ namespace com.ibm.team.process.ui.internalimpl
             this.RepoLoggedIn = loggedIn;
             this.RepoLoginError = loginError;
             this.RepoLoggedOut = loggedOut;
-            // This writes the field, not the property, so RepoLoginCancel raises no change
+            // This writes the property, so RepoLoginCancel raises a change
             // notification here.
-            this.repoLoginCancel = loginCancel;
+            this.RepoLoginCancel = loginCancel;
             
             // update tooltips
             if(!string.IsNullOrEmpty(toolTip))
