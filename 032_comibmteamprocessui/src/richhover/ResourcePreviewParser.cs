@@ -95,12 +95,11 @@ namespace com.ibm.team.process.ui.richhover
             }
 
             bool result = false;
-            // Only the literal string "True" (bool.TrueString) counts; a JSON value of "true"
-            // written in lowercase does not match Equals.
+            // The flag counts as set when its text equals "true", ignoring case.
             if (compactRenderingObj.Contains(OAUTH_ERROR))
             {
                 Object error = compactRenderingObj.Get(OAUTH_ERROR);
-                result = error == null ? false : error.ToString().Equals(bool.TrueString);
+                result = error == null ? false : error.ToString().Equals(bool.TrueString, StringComparison.OrdinalIgnoreCase);
                 token = compactRenderingObj.Get(TOKEN) as String;
             }
             return result;
