@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Data;
+using System.Windows.Threading;
 
 
 using com.ibm.team.foundation.core.operationrunner;
@@ -222,7 +223,8 @@ namespace com.ibm.team.process.ui.usercontrols.processareapicker
                 monitor.Worked(10);
                 // Assigns the provider instance from the XAML resource back to dataProvider, which
                 // is the object added in the constructor.
-                ObjectDataProvider objectDataProvider = this.PickerGrid.TryFindResource(PROCESS_DATA_PROVIDER) as ObjectDataProvider;
+                ObjectDataProvider objectDataProvider = this.Dispatcher.Invoke(DispatcherPriority.Normal,
+                    new Func<object>(() => this.PickerGrid.TryFindResource(PROCESS_DATA_PROVIDER))) as ObjectDataProvider;
                 dataProvider = objectDataProvider.ObjectInstance as ProcessAreaDataProvider;
                 if (parent is ProcessAreaTreeItem)
                 {
