@@ -106,10 +106,13 @@ namespace com.ibm.team.process.ui.utils
         {
             if (repoURL != null)
             {
-                if (contributorMap.ContainsKey(repoURL))
+                lock (lockInstance)
                 {
-                    List<ContributorWrapper> contributors = contributorMap[repoURL];
-                    return contributors.ToArray();
+                    if (contributorMap.ContainsKey(repoURL))
+                    {
+                        List<ContributorWrapper> contributors = contributorMap[repoURL];
+                        return contributors.ToArray();
+                    }
                 }
             }
             return null;
