@@ -101,7 +101,7 @@ namespace com.ibm.team.process.ui.wizards.connecttoprojectarea
 			{
 				TopStackPanel.OnError(e.message);
 			}
-			ButtonPanel.EnableNextButton = true;
+			ButtonPanel.EnableNextButton = false;
 		}
 
 		private void Repository_LoginError(object sender, RepositoryOperationEventArgs e)
