@@ -51,6 +51,11 @@ namespace com.ibm.team.process.ui.wizards.connecttoprojectarea
         /// </summary>
         private int totalNumOfProjectAreas = 0;
 
+        /// <summary>
+        /// Areas whose initial selection has already been set from the connection state.
+        /// </summary>
+        private HashSet<ProjectAreaWorkingCopy> initializedProjectAreas = new HashSet<ProjectAreaWorkingCopy>();
+
         public ConnectProjAreaPageFn2(WizardController controller) : base(controller)
         {
             this.data = controller.WizardData as ConnectToProjectAreaWizardData;
@@ -157,10 +162,8 @@ namespace com.ibm.team.process.ui.wizards.connecttoprojectarea
                 this.ButtonPanel.EnableFinishButton = true;
             }
 
-            // Containers are generated lazily, so preselection waits for the generator; the
-            // handler runs on every status change, which also covers items added later.
-            this.ListBox_ProjectAreas.ItemContainerGenerator.StatusChanged
-                     += new EventHandler(ItemContainerGenerator_StatusChanged);
+            // Selection is set on the items themselves, so no generated containers are needed.
+            UpdateSelectionCheckBoxes();
 
         }
         void ItemContainerGenerator_StatusChanged(object sender, EventArgs e)
@@ -170,19 +173,22 @@ namespace com.ibm.team.process.ui.wizards.connecttoprojectarea
 
         /// <summary>
         /// Marks areas already connected as selected so that deselecting one later means disconnect
-        /// in Finish. Items without a generated container are skipped.
+        /// in Finish. Each area is marked only once, so later user choices are kept.
         /// </summary>
         void UpdateSelectionCheckBoxes()
         {
             foreach (Object projectArea in this.ListBox_ProjectAreas.Items)
             {
                 // if this ProjectArea is added to our data object, select it in the UI.
-                bool isAlreadyConnected = ProcessFactory.GetProcessClient().IsProjectAreaConnected(projectArea as ProjectAreaWorkingCopy);
-                ListBoxItem item = this.ListBox_ProjectAreas.ItemContainerGenerator.ContainerFromItem(projectArea)
-                                        as ListBoxItem;
-                if (item != null)
+                ProjectAreaWorkingCopy pa = projectArea as ProjectAreaWorkingCopy;
+                if (pa == null || !initializedProjectAreas.Add(pa))
                 {
-                    System.Windows.Controls.Primitives.Selector.SetIsSelected(item, isAlreadyConnected);
+                    continue;
+                }
+                bool isAlreadyConnected = ProcessFactory.GetProcessClient().IsProjectAreaConnected(pa);
+                if (isAlreadyConnected && !this.ListBox_ProjectAreas.SelectedItems.Contains(projectArea))
+                {
+                    this.ListBox_ProjectAreas.SelectedItems.Add(projectArea);
                 }
             }
         }
@@ -251,6 +257,8 @@ namespace com.ibm.team.process.ui.wizards.connecttoprojectarea
                 this.ButtonPanel.EnableFinishButton = true;
             }
 
+            UpdateSelectionCheckBoxes();
+
             // Refreshes the count text because the total changed.
             UpdateSelectionInformation();
         }
@@ -264,6 +272,7 @@ namespace com.ibm.team.process.ui.wizards.connecttoprojectarea
                 if (pa.DTO.Archived && sourceProjectAreas.Contains(pa))
                 {
                     sourceProjectAreas.Remove(pa);
+                    initializedProjectAreas.Remove(pa);
 
                 }
             }
@@ -317,12 +326,10 @@ namespace com.ibm.team.process.ui.wizards.connecttoprojectarea
                 {
 
                     ProjectAreaWorkingCopy pa = projectArea as ProjectAreaWorkingCopy;
-                    // Only items with a generated container are examined; an item without one is
-                    // neither connected nor disconnected.
-                    ListBoxItem item = this.ListBox_ProjectAreas.ItemContainerGenerator.ContainerFromItem(projectArea) as ListBoxItem;
-                    if (item != null)
+                    // Selection is read from the list box, so items without a generated container
+                    // are included as well.
                     {
-                        if (System.Windows.Controls.Primitives.Selector.GetIsSelected(item))
+                        if (this.ListBox_ProjectAreas.SelectedItems.Contains(projectArea))
                         {
                             // Only changes are recorded: a selected item that is already
                             // connected, or an unselected one that is not, adds nothing.
