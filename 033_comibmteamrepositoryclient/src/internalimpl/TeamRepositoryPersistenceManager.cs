@@ -201,6 +201,10 @@ namespace com.ibm.team.repository.client.internalimpl
 						pref.Put(PASSWORD, encryption);
 					}
 				}
+				else
+				{
+					pref.Put(PASSWORD, null);
+				}
 				pref.Put(USERNAME, connectionInfo.UserName);
 			}
 			else if (connectionInfo.AuthType == TeamRepositoryConnectionInfo.AuthenticationType.SSL_CERTIFICATE)
