@@ -64,8 +64,8 @@ namespace com.ibm.team.repository.service.rest.internalimpl
             {
                 uri = BuildRestGenerateUri(mc, resultUUID);
                 StringBuilder bodyBuilder = new StringBuilder();
-                // The body is built by plain concatenation, so paramName and paramValue go in
-                // unescaped; a value holding a quote or backslash yields invalid JSON. A null
+                // The body is built by plain concatenation; paramName goes in as is and
+                // paramValue is escaped as a JSON string. A null
                 // value appends nothing, giving "name":"".
                 bodyBuilder.Append('{');    // begin json string
                 bodyBuilder.Append('\"');   // begin name
@@ -73,7 +73,7 @@ namespace com.ibm.team.repository.service.rest.internalimpl
                 bodyBuilder.Append('\"');   // end name
                 bodyBuilder.Append(':');
                 bodyBuilder.Append('\"');   // begin value
-                bodyBuilder.Append(paramValue);
+                bodyBuilder.Append(EscapeJsonString(paramValue));
                 bodyBuilder.Append('\"');   // end value
                 bodyBuilder.Append('}');    // end json string
                 body = bodyBuilder.ToString();
@@ -82,6 +82,42 @@ namespace com.ibm.team.repository.service.rest.internalimpl
             {
                 uri = body = string.Empty;
             }
+        }
+
+        /// <summary>
+        /// Escape a value for use inside a JSON string; null gives an empty string.
+        /// </summary>
+        /// <param name="value">the value to escape</param>
+        /// <returns>the escaped value</returns>
+        private static string EscapeJsonString(string value)
+        {
+            if (value == null)
+            {
+                return string.Empty;
+            }
+            StringBuilder sb = new StringBuilder(value.Length);
+            foreach (char c in value)
+            {
+                switch (c)
+                {
+                    case '\"': sb.Append("\\\""); break;
+                    case '\\': sb.Append("\\\\"); break;
+                    case '\n': sb.Append("\\n"); break;
+                    case '\r': sb.Append("\\r"); break;
+                    case '\t': sb.Append("\\t"); break;
+                    default:
+                        if (c < ' ')
+                        {
+                            sb.Append("\\u").Append(((int)c).ToString("x4"));
+                        }
+                        else
+                        {
+                            sb.Append(c);
+                        }
+                        break;
+                }
+            }
+            return sb.ToString();
         }
 
         /// <summary>
