@@ -117,7 +117,7 @@ namespace com.ibm.team.filesystem.ui.sandboxexplorer
 
         private void RefreshFoldersAffectedByShareOrDisconnect(List<string> affectedFolders)
         {
-            if (affectedFolders.Count == 0)
+            if (affectedFolders.Count == 0 || root == null)
             {
                 return;
             }
