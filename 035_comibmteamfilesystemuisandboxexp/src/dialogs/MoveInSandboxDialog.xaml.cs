@@ -88,7 +88,7 @@ namespace com.ibm.team.filesystem.ui.sandboxexplorer.dialogs
                                     SandboxTreeItem childInfo = new SandboxTreeItem(child.Name, SandboxTreeItemType.FOLDER, parent, childWrapper);
                                     // Every child gets a placeholder whether or not it has
                                     // subfolders, so each shows an expander until opened.
-                                    childInfo.Add(new UnresolvedChildrenPlaceholderItem(parent));
+                                    childInfo.Add(new UnresolvedChildrenPlaceholderItem(childInfo));
                                     childrenResults.Add(childInfo);
                                 }
                             }
