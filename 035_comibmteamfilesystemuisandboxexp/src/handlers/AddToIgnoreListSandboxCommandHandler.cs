@@ -61,8 +61,11 @@ namespace com.ibm.team.filesystem.ui.sandboxexplorer.handlers
 					}
 				}
 				// The share root is taken from the first path only, so every selected path is
-				// assumed to be under that same share; if nothing qualified, pathList is empty and
-				// indexing it throws.
+				// assumed to be under that same share; if nothing qualified, nothing is done.
+				if (pathList.Count == 0)
+				{
+					return;
+				}
 				String shareRoot = SandboxUtil.GetShareRoot(pathList[0]);
 				IgnoreUnignoreUtility.Ignore(sandbox, shareRoot, pathList);
 			}
