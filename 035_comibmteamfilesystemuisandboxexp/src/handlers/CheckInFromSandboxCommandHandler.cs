@@ -84,7 +84,11 @@ namespace com.ibm.team.filesystem.ui.sandboxexplorer.handlers
 
                 
                 // The share root comes from the first selected item only, so all items are assumed
-                // to share it; an empty selection throws here.
+                // to share it; an empty selection does nothing.
+                if (itemList.Count == 0)
+                {
+                    return;
+                }
                 string shareRoot = SandboxUtil.GetShareRoot(itemList[0]);
                 // A plain check-in: the explorer asks for no comment.
                 CheckinUndoUtility.CheckIn(sandbox,shareRoot, itemList.ToArray(), new com.ibm.team.scm.ui.operationparms.ChangeSetCheckinParms(false)); 
