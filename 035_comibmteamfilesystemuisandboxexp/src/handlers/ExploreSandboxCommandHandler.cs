@@ -60,6 +60,8 @@ namespace com.ibm.team.filesystem.ui.sandboxexplorer.handlers
         protected override void PerformExecute(object sender, ExecutedRoutedEventArgs args)
         {
             String currentSandbox = SyncCache.Instance.GetCopyFileArea();
+            needToChangeSandbox = false;
+            closeFileAreasAndSolution = false;
             // Paths are compared ignoring case, as Windows paths are. With no active working copy
             // a change is always needed.
             if ((currentSandbox == null) || (!(String.Equals(currentSandbox, sandbox.DisplayName, StringComparison.OrdinalIgnoreCase))))
