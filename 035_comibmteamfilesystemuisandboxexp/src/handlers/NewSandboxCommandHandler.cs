@@ -151,6 +151,11 @@ namespace com.ibm.team.filesystem.ui.sandboxexplorer.handlers
         /// </summary>
         protected void RunCompleted(object arg, object result, bool isCancelled, System.Exception error)
         {
+            if (error != null && !isCancelled)
+            {
+                ExceptionHandler.Handle(ParentControl, SandboxExplorerResources.SET_SANDBOX_FAILED_TITLE, ErrorMessage, error);
+            }
+
             if (isCancelled || (error != null))
             {
                 return;
