@@ -33,8 +33,7 @@ namespace com.ibm.team.filesystem.ui.sandboxexplorer.handlers
         private string sandbox;
 
         /// <summary>
-        /// Never reset to false, so once the root is refreshed every later run on this handler also
-        /// refreshes the whole sandbox.
+        /// Reset at the start of each run; set when the sandbox root is among the selected items.
         /// </summary>
         private bool isSandboxIncludedInRefresh;
 
@@ -54,6 +53,7 @@ namespace com.ibm.team.filesystem.ui.sandboxexplorer.handlers
         protected override void PerformExecute(object sender, ExecutedRoutedEventArgs e)
         {
             var arg = e.Parameter;
+            isSandboxIncludedInRefresh = false;
 
             List<string> resourcesToRefresh = new List<string>();
         
@@ -96,7 +96,7 @@ namespace com.ibm.team.filesystem.ui.sandboxexplorer.handlers
 
         /// <summary>
         /// Merges a path into the list so no entry is nested in another, by case-insensitive
-        /// substring test. Example: list ["C:\s\a\b"] plus "C:\s\a" gives ["C:\s\a"]; list
+        /// path-prefix test. Example: list ["C:\s\a\b"] plus "C:\s\a" gives ["C:\s\a"]; list
         /// ["C:\s\a"] plus "C:\s\a\b" stays ["C:\s\a"].
         /// </summary>
         private void AddPathToRefreshList(ref List<string> refreshList, string path)
@@ -110,7 +110,7 @@ namespace com.ibm.team.filesystem.ui.sandboxexplorer.handlers
             {               
                 // An existing entry under the new path is replaced by the new path, which is added
                 // once however many entries it covers.
-                if (refreshPath.ToLower().Contains(path.ToLower()))
+                if (IsSameOrNested(refreshPath, path))
                 {
                     if (!isPathAdded)
                     {
@@ -119,7 +119,7 @@ namespace com.ibm.team.filesystem.ui.sandboxexplorer.handlers
 
                     }
                 }                   
-                else if (!path.ToLower().Contains(refreshPath.ToLower())) //Not a case of nested resources being refreshed
+                else if (!IsSameOrNested(path, refreshPath)) //Not a case of nested resources being refreshed
                 {
                     sortedList.Add(refreshPath);
                 }               
@@ -141,6 +141,15 @@ namespace com.ibm.team.filesystem.ui.sandboxexplorer.handlers
 
             refreshList.Clear();
             refreshList.AddRange(sortedList);
+        }
+
+        private static bool IsSameOrNested(string child, string parent)
+        {
+            string trimmed = parent.TrimEnd('\\', '/');
+            return child.Equals(parent, StringComparison.OrdinalIgnoreCase)
+                || child.Equals(trimmed, StringComparison.OrdinalIgnoreCase)
+                || child.StartsWith(trimmed + "\\", StringComparison.OrdinalIgnoreCase)
+                || child.StartsWith(trimmed + "/", StringComparison.OrdinalIgnoreCase);
         }
 
         protected Object RunOperation(string[] resourcesToRefresh, IProgressMonitor monitor)
