@@ -44,6 +44,8 @@ namespace com.ibm.team.filesystem.ui.sandboxexplorer.handlers {
             // The current file area is compared with the sandbox's DisplayName ignoring case, so
             // "C:\Work" and "c:\work" count as the same sandbox and nothing is changed.
             string currentFileArea = SyncCache.Instance.GetCopyFileArea();
+            needToChangeSandbox = false;
+            closeFileAreasAndSolution = false;
             if (currentFileArea == null || !(string.Equals(currentFileArea, sandbox.DisplayName, StringComparison.OrdinalIgnoreCase))) {
                 needToChangeSandbox = true;
             }
