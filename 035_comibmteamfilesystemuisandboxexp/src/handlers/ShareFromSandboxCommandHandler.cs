@@ -59,6 +59,7 @@ namespace com.ibm.team.filesystem.ui.sandboxexplorer.handlers {
                         Object bindingHandle = item.Handle;
                         if (bindingHandle is SandboxItemWrapper) {
                             FileSystemInfo info = (bindingHandle as SandboxItemWrapper).Handle;
+                            fileSystemInfo = info;
                             string bindingPath = info.FullName;
                             fileNames.Add(bindingPath);
                         }
@@ -159,8 +160,8 @@ namespace com.ibm.team.filesystem.ui.sandboxexplorer.handlers {
 
         protected override string ErrorMessage {
             get {
-                // fileSystemInfo is read here but is not assigned anywhere in this class.
-                return String.Format(SandboxExplorerResources.SHARE_IN_REPOSITORY_FAILED_MESSAGE, fileSystemInfo.FullName);
+                // fileSystemInfo holds the last selected item; the sandbox is named when nothing was selected.
+                return String.Format(SandboxExplorerResources.SHARE_IN_REPOSITORY_FAILED_MESSAGE, fileSystemInfo != null ? fileSystemInfo.FullName : sandbox);
             }
         }
 
