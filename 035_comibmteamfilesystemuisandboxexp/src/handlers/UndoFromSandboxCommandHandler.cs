@@ -90,9 +90,13 @@ namespace com.ibm.team.filesystem.ui.sandboxexplorer.handlers
                     }
                 }
 
-                // The share root comes from the first selected item only, which must be a
-                // SandboxTreeItem; an empty selection throws here.
-                var selectedTreeItem = selectedItems[0] as SandboxTreeItem;
+                // The share root comes from the first selected item only; nothing is undone
+                // unless it is a SandboxTreeItem.
+                var selectedTreeItem = selectedItems.Count > 0 ? selectedItems[0] as SandboxTreeItem : null;
+                if (selectedTreeItem == null)
+                {
+                    return;
+                }
                 var handleOnItem = selectedTreeItem.Handle;
 
                  if (handleOnItem  is SandboxItemWrapper)
