@@ -271,7 +271,7 @@ namespace com.ibm.team.filesystem.ui.sandboxexplorer.teamartifact {
 
                 // This runs only when key 3 did not start the merged folder, so keys 4 and 5 are
                 // never placed twice.
-                if (folderCount < 3)             // only 2 days of history
+                if (folderCount < 3 || !map.ContainsKey(3))             // only 2 days of history
                 {
                     string scOlderThanStr = string.Format(SandboxExplorerResources.SANDBOX_HISTORY_OLDER_THAN, 3);
 
@@ -506,7 +506,7 @@ namespace com.ibm.team.filesystem.ui.sandboxexplorer.teamartifact {
 
                 monitor.Worked(10);     // 3 days ago is done
 
-                if (folderCount < 3)             // only 2 days of history
+                if (folderCount < 3 || !map.ContainsKey(3))             // only 2 days of history
                 {
                     string scOlderThanStr = string.Format(SandboxExplorerResources.SANDBOX_HISTORY_OLDER_THAN, 3);
 
