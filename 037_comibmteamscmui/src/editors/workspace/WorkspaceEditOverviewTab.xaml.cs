@@ -598,8 +598,8 @@ namespace com.ibm.team.scm.ui.editors.workspace
                 {
                     List<ContributorWorkingCopy> contributors = dialog.GetSelectedContributors();
                     // Only a single selection counts. When the current owning contributor is null,
-                    // a picked owner is ignored here.
-                    if (contributors.Count == 1 && editorData.OwningContributor != null && !contributors[0].ItemId.Equals(editorData.OwningContributor.ItemId))
+                    // a picked owner is always applied.
+                    if (contributors.Count == 1 && (editorData.OwningContributor == null || !contributors[0].ItemId.Equals(editorData.OwningContributor.ItemId)))
                     {
                         editorData.OwningContributor = contributors[0];
                         controller.RaisePageDirty(sender, e);
