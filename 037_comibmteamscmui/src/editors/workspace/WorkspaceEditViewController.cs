@@ -821,6 +821,20 @@ namespace com.ibm.team.scm.ui.editors.workspace
                                 string.Format(message, this.data.WorkspaceName), error);
                         }
                     }
+                    else
+                    {
+                        // Other errors also mark the editor dirty again and re-enable it so the
+                        // user can retry the save.
+                        editor.Dirty = true;
+                        tabControl.EnableEditorTab();
+                        string message = ScmUILibrary_VSResources.Save_Workspace_Failed_Message;
+                        if (data.IsStream)
+                        {
+                            message = ScmUILibrary_VSResources.Save_Stream_Failed_Message;
+                        }
+                        ExceptionHandler.Handle(this.Parent, ScmUILibrary_VSResources.Save_Workspace_Failed_Title,
+                            string.Format(message, this.data.WorkspaceName), error);
+                    }
                 }
                 else
                 {
