@@ -66,7 +66,7 @@ namespace com.ibm.team.scm.ui.editors.workspace {
                 // Removing and re-adding places the item at the end of the list rather than in its
                 // old position.
                 childList.Remove(toBeRenamed);
-                childList.Add(new ListBox_ComponentDetailItem(newName));
+                childList.Add(toBeRenamed);
             }
         }
     }
