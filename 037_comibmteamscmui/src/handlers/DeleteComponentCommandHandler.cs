@@ -33,7 +33,7 @@ namespace com.ibm.team.scm.ui.handlers
 			if (param is TreeView) {
 				TreeView treeView = (TreeView)param;
 				TreeItem selectedTreeItem = (TreeItem)treeView.SelectedItem;
-				if (selectedTreeItem.Handle is ComponentWorkingCopy) {			
+				if (selectedTreeItem != null && selectedTreeItem.Handle is ComponentWorkingCopy) {			
 				} else {
 					e.CanExecute = false;
 					return;
