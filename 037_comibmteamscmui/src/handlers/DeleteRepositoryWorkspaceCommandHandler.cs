@@ -29,7 +29,7 @@ namespace com.ibm.team.scm.ui.handlers
 			if (param is TreeView) {
 				TreeView treeView = (TreeView)param;
 				TreeItem selectedTreeItem = (TreeItem)treeView.SelectedItem;
-				if (selectedTreeItem.Handle is WorkspaceWorkingCopy) {
+				if (selectedTreeItem != null && selectedTreeItem.Handle is WorkspaceWorkingCopy) {
 					e.CanExecute = true;
 					return;
 				}
