@@ -220,7 +220,7 @@ namespace com.ibm.team.scm.workitem.handlers
                         // The quick-edit dialog is shown only when showRemoveWISelDialog is true;
                         // with a Navigator hint every work item id is taken without a prompt. On
                         // the work-item-list constructor the flag is never set, so it stays false.
-                        List<string> workItemLst = GetWorkItems(changeSetDataList, !showRemoveWISelDialog);
+                        List<string> workItemLst = GetWorkItems(changeSetDataList, showRemoveWISelDialog);
                         List<ProjectAreaWorkingCopy> projWorkingCopyList = ProjectAreaPicker.GetAllConnectedProjectAreas(repo, false);
                         if (projWorkingCopyList != null && projWorkingCopyList.Count > 0)
                         {
