@@ -898,7 +898,7 @@ namespace com.ibm.team.scm.workitem.wizards
                 var rootlist = List.SubItems;
                 if (rootlist != null && rootlist.Count > 0)
                 {
-                    foreach (TreeItem item in rootlist)
+                    foreach (TreeItem item in rootlist.Cast<TreeItem>().ToList())
                     {
                         if (item is SourceWorkItemTreeItem)
                         {
@@ -1927,10 +1927,12 @@ namespace com.ibm.team.scm.workitem.wizards
             if (exception != null)
             {
                 RTCTrace.Msg(TraceLevel.Error, exception.Message);
-                // A missing snapshot gives a null result here, which is passed on to
-                // TargetInputDetails as it is.
+                // A missing snapshot gives a null result, and then no target is added.
                 return;
             }
+
+            if (result == null)
+                return;
 
             TargetInputDetails targetItem = new TargetInputDetails(result, argument.Description);
             if (!this.currentTargetsDisplayed.Exists(matchItem => matchItem.ItemId == targetItem.ItemId))
