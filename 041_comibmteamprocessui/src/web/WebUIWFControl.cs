@@ -90,11 +90,11 @@ namespace com.ibm.team.process.ui.web
 
             if (doc != null)
             {
-                // DocumentCompleted can fire several times, for frames and later pages. The flag
-                // keeps doc_Click from being attached more than once.
-                if (!ClickEventAdded)
+                // DocumentCompleted can fire several times, for frames and later pages. Removing
+                // the handler first keeps doc_Click from being attached more than once per document.
                 {
                     ClickEventAdded = true;
+                    doc.Click -= new HtmlElementEventHandler(doc_Click);
                     doc.Click += new HtmlElementEventHandler(doc_Click);
                 }
             }
