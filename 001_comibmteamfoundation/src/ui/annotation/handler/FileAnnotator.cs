@@ -38,6 +38,7 @@ namespace com.ibm.team.foundation.ui.annotation.handler
             private IntPtr handle;
             private Dictionary<string, AnnotationTextMarker> hash;
             internal AnnotationTextMarker[] markers;
+            private readonly List<IVsTextLineMarker> lineMarkers = new List<IVsTextLineMarker>();
             private const int NUMBER_OF_PRINT_COLUMNS = 8;
             private bool isTextChangeListenerRegistered;
 
@@ -121,6 +122,11 @@ namespace com.ibm.team.foundation.ui.annotation.handler
 					PrepareMarkers(blames, callbackHandler);
 
                     RTCTrace.Msg(TraceLevel.Verbose, "********Annotation Check point 5 - Prepared markers. number of lines=" + lines);
+					foreach (IVsTextLineMarker oldMarker in lineMarkers)
+					{
+						oldMarker.Invalidate();
+					}
+					lineMarkers.Clear();
 					
 					for (int i = 0;  i < lines; ++i)
 					{
@@ -136,7 +142,12 @@ namespace com.ibm.team.foundation.ui.annotation.handler
 
 						// A line whose change set is null has a null entry in markers, and that
 						// null is cast and passed as the marker client.
+						ppBenigns = new IVsTextLineMarker[1];
 						textBuffer.CreateLineMarker(iType, i, 0, i, 0, (IVsTextMarkerClient)markers[i], ppBenigns);
+						if (ppBenigns[0] != null)
+						{
+							lineMarkers.Add(ppBenigns[0]);
+						}
 					}
 					
 					IVsTextLineMarker pLineMarker;
