@@ -580,13 +580,13 @@ namespace com.ibm.team.foundation.annotation.handler
                     {
                         // Pressing Enter at the end of line 4 gives start 4, old end 4 and new end
                         // 5. This yields the added range 5..5, while line 4 is edited in place.
-                        added.Add(new LineRange(ptlc.iStartLine + 1, ptlc.iNewEndLine));
+                        added.Add(new LineRange(ptlc.iOldEndLine + 1, ptlc.iNewEndLine));
                     }
                     else if (ptlc.iNewEndLine < ptlc.iOldEndLine)
                     {
-                        // Lines after the start line up to the old end are removed; the start line
+                        // Lines after the new end line up to the old end are removed; the start line
                         // itself remains.
-                        deleted.Add(new LineRange(ptlc.iStartLine + 1, ptlc.iOldEndLine));
+                        deleted.Add(new LineRange(ptlc.iNewEndLine + 1, ptlc.iOldEndLine));
                     }
                 }
 

@@ -515,11 +515,11 @@ namespace com.ibm.team.foundation.ui.annotation.handler
 						    modifiedLines.Add(modifiedLine);
 					    }
                     } else if (change.iOldEndLine < change.iNewEndLine) {
-                        // Lines after the start line count as new, up to the new end line. For
-                        // example, start 4 and new end 6 gives lines 5 to 6, so Size is 2.
-                        addedLines.Add(new LineRange(change.iStartLine + 1, change.iNewEndLine));
+                        // Lines after the old end line count as new, up to the new end line. For
+                        // example, old end 4 and new end 6 gives lines 5 to 6, so Size is 2.
+                        addedLines.Add(new LineRange(change.iOldEndLine + 1, change.iNewEndLine));
 					} else if (change.iNewEndLine < change.iOldEndLine) {
-                        deletedLines.Add(new LineRange(change.iStartLine + 1, change.iOldEndLine));
+                        deletedLines.Add(new LineRange(change.iNewEndLine + 1, change.iOldEndLine));
 					}
 				}
 				
