@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.Drawing;
+using System.Runtime.CompilerServices;
 using System.Text;
 using Microsoft.VisualStudio;
 using Microsoft.VisualStudio.Shell;
@@ -53,8 +54,23 @@ namespace com.ibm.team.foundation.annotation.handler
         public int AnnotateFile(IVsTextView textView, IVsWindowFrame windowFrame, IList<string> blames, com.ibm.team.scm.common.IMarkerClickCallbackHandler callbackHandler)
         {
             AnnotationHelper annotator = new AnnotationHelper(textView, windowFrame, blames, callbackHandler);
+            // The helper that annotated the same view before is detached first, so the view keeps
+            // one text-change listener.
+            if (textView != null)
+            {
+                AnnotationHelper previous;
+                if (helpers.TryGetValue(textView, out previous))
+                {
+                    previous.Detach();
+                    helpers.Remove(textView);
+                }
+                helpers.Add(textView, annotator);
+            }
             return annotator.Annotate(true);
         }
+
+        // The helper that last annotated each view.
+        private static readonly ConditionalWeakTable<IVsTextView, AnnotationHelper> helpers = new ConditionalWeakTable<IVsTextView, AnnotationHelper>();
         #endregion
 
         #region AnnotationHelper class
@@ -84,6 +100,8 @@ namespace com.ibm.team.foundation.annotation.handler
             private TextMarkerPackage package;
             private Dictionary<string, AnnotationTextMarker> hash;
             private List<IVsTextLineMarker> lineMarkers = new List<IVsTextLineMarker>();
+            private IConnectionPoint textLinesConnectionPoint;
+            private uint textLinesCookie;
             /// <summary>
             /// Set once per helper. Re-annotation after edits reuses the same helper, so the buffer
             /// gets only one listener.
@@ -441,7 +459,27 @@ namespace com.ibm.team.foundation.annotation.handler
                     // The listener holds this helper, so each edit to the buffer updates blames
                     // and re-annotates through it.
                     connectionPoint.Advise(new TextChangeListener(this), out cookie);
+                    textLinesConnectionPoint = connectionPoint;
+                    textLinesCookie = cookie;
                 }
+            }
+
+            /// <summary>
+            /// Removes this helper's text-change listener and line markers, when a later annotate
+            /// request on the view replaces it.
+            /// </summary>
+            internal void Detach()
+            {
+                if (textLinesConnectionPoint != null)
+                {
+                    textLinesConnectionPoint.Unadvise(textLinesCookie);
+                    textLinesConnectionPoint = null;
+                }
+                foreach (IVsTextLineMarker oldMarker in lineMarkers)
+                {
+                    oldMarker.Invalidate();
+                }
+                lineMarkers.Clear();
             }
 
             #region Edit experiment

@@ -16,6 +16,7 @@ using Microsoft.VisualStudio.OLE.Interop;
 using com.ibm.team.RTC.NET.diagnostic;
 using com.ibm.team.scm.common;
 using System.Diagnostics;
+using System.Runtime.CompilerServices;
 
 namespace com.ibm.team.foundation.ui.annotation.handler
 {
@@ -41,6 +42,8 @@ namespace com.ibm.team.foundation.ui.annotation.handler
             private readonly List<IVsTextLineMarker> lineMarkers = new List<IVsTextLineMarker>();
             private const int NUMBER_OF_PRINT_COLUMNS = 8;
             private bool isTextChangeListenerRegistered;
+            private IConnectionPoint textLinesConnectionPoint;
+            private uint textLinesCookie;
 
             public AnnotationHelper(IVsTextView textView, IVsWindowFrame frame, IList<string> blames, IMarkerClickCallbackHandler callbackHandler)
             {
@@ -402,13 +405,33 @@ namespace com.ibm.team.foundation.ui.annotation.handler
 					
 					prov.FindConnectionPoint(ref guidTextLinesEvents, out pPoint);
 					#region Advise	
-					// The cookie is not kept, so the listener stays attached for as long as the
-					// buffer lives.
+					// The cookie is kept so that Detach can remove the listener when the view is
+					// annotated again.
 					pPoint.Advise(new TextChangeListener(this), out pdwCookie);
+					textLinesConnectionPoint = pPoint;
+					textLinesCookie = pdwCookie;
 					#endregion Advise	
 					#endregion Find IConnectionPoint
 				}
             }
+
+			/// <summary>
+			/// Removes this helper's text-change listener and line markers, when a later annotate
+			/// request on the view replaces it.
+			/// </summary>
+			internal void Detach()
+			{
+				if (textLinesConnectionPoint != null)
+				{
+					textLinesConnectionPoint.Unadvise(textLinesCookie);
+					textLinesConnectionPoint = null;
+				}
+				foreach (IVsTextLineMarker oldMarker in lineMarkers)
+				{
+					oldMarker.Invalidate();
+				}
+				lineMarkers.Clear();
+			}
 			
 			/// <summary>
 			/// Puts one eight-column placeholder record at each new line. Inserting at the same
@@ -550,6 +573,9 @@ namespace com.ibm.team.foundation.ui.annotation.handler
 		    }
 		}
 		#endregion Private Classes
+
+		// The helper that last annotated each view.
+		private static readonly ConditionalWeakTable<IVsTextView, AnnotationHelper> helpers = new ConditionalWeakTable<IVsTextView, AnnotationHelper>();
 		#endregion Private Properties
 		#region Public Methods
 		/*
@@ -591,9 +617,20 @@ namespace com.ibm.team.foundation.ui.annotation.handler
 		 */
 		public int AnnotateFile(IVsTextView textView, IVsWindowFrame windowFrame, IList<string> blames, IMarkerClickCallbackHandler callbackHandler)
 		{
-            // A new helper is made on every call, so annotating the same view twice registers a
-            // second text-change listener.
-            return new AnnotationHelper(textView, windowFrame, blames, callbackHandler).Annotate(true);
+            // A new helper is made on every call; the one that annotated the same view before is
+            // detached first, so the view keeps one text-change listener.
+            var helper = new AnnotationHelper(textView, windowFrame, blames, callbackHandler);
+            if (textView != null)
+            {
+                AnnotationHelper previous;
+                if (helpers.TryGetValue(textView, out previous))
+                {
+                    previous.Detach();
+                    helpers.Remove(textView);
+                }
+                helpers.Add(textView, helper);
+            }
+            return helper.Annotate(true);
         }
 		#endregion Public Methods
 	}
