@@ -102,37 +102,39 @@ namespace com.ibm.team.foundation.ui.annotation.marker
 
         public int DrawGlyphWithColors(IntPtr hdc, RECT[] pRect, int iMarkerType, IVsTextMarkerColorSet pMarkerColors, uint dwGlyphDrawFlags, int iLineHeight)
         {
-            Graphics graphics = Graphics.FromHdc(hdc);
-            
-            // An empty rectangle array gives E_FAIL, and nothing is painted.
-            if (pRect.Length < 1)
+            using (Graphics graphics = Graphics.FromHdc(hdc))
             {
-                return VSConstants.E_FAIL;    
+                // An empty rectangle array gives E_FAIL, and nothing is painted.
+                if (pRect.Length < 1)
+                {
+                    return VSConstants.E_FAIL;    
+                }
+
+                RECT renderRect = pRect[0];
+
+                int startX = renderRect.left;
+                int startY = renderRect.top;
+                int width = renderRect.right - renderRect.left;
+                int height = renderRect.bottom - renderRect.top;
+
+                // The colour is looked up from the rectangle's top pixel; LineDataCache turns that
+                // pixel into a buffer line of the active code window. Color.Empty means the line has
+                // no annotation, so nothing is painted.
+                Color toPaint = LineDataCache.Instance.GetColorFromPosition(startY);
+
+                if (toPaint == Color.Empty)
+                {
+                    return VSConstants.S_OK;                
+                }
+
+                // Alpha 128 paints the annotation colour at half opacity over the margin.
+                using (Brush brush = new SolidBrush(Color.FromArgb(128, toPaint)))
+                {
+                    graphics.FillRectangle(brush, startX, startY, width, height);
+                }
+
+                return VSConstants.S_OK;
             }
-
-            RECT renderRect = pRect[0];
-
-            int startX = renderRect.left;
-            int startY = renderRect.top;
-            int width = renderRect.right - renderRect.left;
-            int height = renderRect.bottom - renderRect.top;
-
-            // The colour is looked up from the rectangle's top pixel; LineDataCache turns that
-            // pixel into a buffer line of the active code window. Color.Empty means the line has
-            // no annotation, so nothing is painted.
-            Color toPaint = LineDataCache.Instance.GetColorFromPosition(startY);
-
-            if (toPaint == Color.Empty)
-            {
-                return VSConstants.S_OK;                
-            }
-
-            // Alpha 128 paints the annotation colour at half opacity over the margin.
-            Brush brush = new SolidBrush(Color.FromArgb(128, toPaint));
-
-            graphics.FillRectangle(brush, startX, startY, width, height);
-
-            return VSConstants.S_OK;
         }
 
         public int GetDisplayName(out String pbstrDisplayName)
