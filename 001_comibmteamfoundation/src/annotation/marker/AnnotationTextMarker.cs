@@ -164,13 +164,18 @@ namespace com.ibm.team.foundation.annotation.marker
 
         public int GetMarkerCommandInfo( IVsTextMarker pMarker, int iItem, string[] pbstrText, uint[] pcmdf )
         {
-            // Only these two command items report a click. Any other item id returns S_OK without
-            // calling back.
+            // Only these two command items are reported as supported and enabled. Any other item
+            // id returns S_OK without filling anything.
             if ( pcbstrDisplay == iItem || pcbstrUseThisMarker == iItem )
             {
-                // callbackHandler is null when the parameterless constructor was used, so this
-                // call needs an instance built with a handler.
-                this.callbackHandler.HandleCallBack( this );
+                if ( pbstrText != null && pbstrText.Length > 0 )
+                {
+                    pbstrText[ 0 ] = this.tooltip;
+                }
+                if ( pcmdf != null && pcmdf.Length > 0 )
+                {
+                    pcmdf[ 0 ] = ( uint )( OLECMDF.OLECMDF_SUPPORTED | OLECMDF.OLECMDF_ENABLED );
+                }
             }
             return VSConstants.S_OK;
         }
