@@ -52,6 +52,7 @@ namespace com.ibm.team.foundation.annotation.utils
             // Reads from the currently active code view, which is not necessarily the view that
             // was annotated.
             textManager.GetActiveView2(1, null, (uint)_VIEWFRAMETYPE.vftCodeWindow, out textView);
+            if (textView == null) return defC;
 
             IntPtr handle = (IntPtr)textView.GetWindowHandle();
             if (!windowFrameCache.ContainsKey(handle)) return defC;
