@@ -2,8 +2,10 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 using com.ibm.team.foundation.ui.annotation.handler;
+using com.ibm.team.foundation.ui.annotation.marker;
 using com.ibm.team.foundation.ui.annotation.utils;
 using com.ibm.team.scm.common;
+using Microsoft.VisualStudio.OLE.Interop;
 using Microsoft.VisualStudio.TextManager.Interop;
 using Xunit;
 
@@ -78,6 +80,37 @@ namespace Tests.annotation
             listener.OnChangeLineText(new[] { new TextLineChange { iStartLine = 0, iOldEndLine = 1, iNewEndLine = 0 } }, 1);
             Assert.Equal(16, blames.Count);
             Assert.Equal("B", blames[10]);
+        }
+
+        [Fact]
+        public void PastingOverASelectionShiftsLaterLinesByTheLinesGainedOrLost()
+        {
+            var blames = new List<string>();
+            foreach (var changeSet in new[] { "A", "B", "C", "D" }) Line(blames, changeSet, Now);
+            var listener = new FileAnnotator.TextChangeListener(new FileAnnotator.AnnotationHelper(null, null, blames, null));
+
+            // Three lines pasted over lines 1 to 2 add one line, so D moves from line 3 to 4.
+            listener.OnChangeLineText(new[] { new TextLineChange { iStartLine = 1, iOldEndLine = 2, iNewEndLine = 3 } }, 1);
+            Assert.Equal(40, blames.Count);
+            Assert.Equal("D", blames[4 * 8 + 2]);
+
+            // Two lines typed over lines 0 to 2 remove one, so D is back on line 3.
+            listener.OnChangeLineText(new[] { new TextLineChange { iStartLine = 0, iOldEndLine = 2, iNewEndLine = 1 } }, 1);
+            Assert.Equal(32, blames.Count);
+            Assert.Equal("D", blames[3 * 8 + 2]);
+        }
+
+        [Fact]
+        public void AskingForAMarkerCommandReportsItWithoutClicking()
+        {
+            var clicks = new ClickRecorder();
+            var marker = new AnnotationTextMarker("tip", "A", clicks, Color.Red);
+            var flags = new uint[1];
+
+            Assert.Equal(0, marker.GetMarkerCommandInfo(null, 0x0101, new string[1], flags));
+
+            Assert.Empty(clicks.Clicked);
+            Assert.Equal((uint)(OLECMDF.OLECMDF_SUPPORTED | OLECMDF.OLECMDF_ENABLED), flags[0]);
         }
 
         [Fact]
