@@ -152,6 +152,24 @@ namespace Tests.scm
             Assert.Equal(requests, server.Requests.Count);
         }
 
+        private class LoadedNode : TreeItemViewModel
+        {
+            public int Unloads;
+            public LoadedNode() : base(null, false) { Children.Add(new TreeItemViewModel(this, false)); }
+            protected override void UnloadChildItems() { Unloads++; isOpComplete = true; }
+        }
+
+        [Fact]
+        public void ANodeWithItsChildrenLoadedExpandsAndCollapsesAgain()
+        {
+            LoadedNode node = new LoadedNode();
+
+            node.IsExpanded = true;
+            Assert.True(node.IsExpanded);
+            node.IsExpanded = false;
+            Assert.Equal(1, node.Unloads);
+        }
+
         [Fact]
         public void AFailedLoadShowsOneProblemRowAndABadInputIsRefused()
         {
