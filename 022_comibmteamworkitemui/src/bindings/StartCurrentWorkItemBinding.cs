@@ -238,6 +238,10 @@ namespace com.ibm.team.workitem.ui.bindings
 					}
 
 					teamRpo = RepositoryConnectionUtils.ValidateRepositoryConnection((DependencyObject)menuItem, displayWrapper.RepositoryURL);
+					if (teamRpo == null)
+					{
+						return;
+					}
 					int workItemID = 0;
 					// The display id is converted through its string form. If parsing fails,
 					// workItemID stays 0.
