@@ -172,6 +172,7 @@ namespace com.ibm.team.workitem.ui.bindings
                     WorkItemDisplayWrapper wi = mi.CommandParameter as WorkItemDisplayWrapper;
                     if (wi == null) return;
                     repo = RepositoryConnectionUtils.ValidateRepositoryConnection(mi, wi.RepositoryURL);
+                    if (repo == null) return;
 
                     int id = 0;
                     // The id is parsed from its string form; if parsing fails, id stays 0 and the
