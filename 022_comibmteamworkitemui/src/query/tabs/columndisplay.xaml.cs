@@ -132,7 +132,7 @@ namespace com.ibm.team.workitem.ui.query.tabs
             {
                 // An attribute is never listed twice. A duplicate is skipped in both the list box
                 // and columnids.
-                if (!rightlistbox.Items.Contains(curitem))
+                if (curitem != null && !rightlistbox.Items.Contains(curitem))
                 {
                     rightlistbox.Items.Add(curitem);
                     columnids.Add(curitem.Id);
@@ -200,6 +200,10 @@ namespace com.ibm.team.workitem.ui.query.tabs
             }
             foreach (AttributeDTO curselected in bottomleftlistbox.SelectedItems)
             {
+                if (curselected == null)
+                {
+                    continue;
+                }
                 Grid newsorter = new Grid();
                 newsorter.ColumnDefinitions.Add(new ColumnDefinition() { Width = GridLength.Auto });
                 newsorter.ColumnDefinitions.Add(new ColumnDefinition() { Width = GridLength.Auto });
