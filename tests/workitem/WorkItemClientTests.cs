@@ -12,6 +12,8 @@ using com.ibm.team.workitem.client.internalimpl;
 using com.ibm.team.workitem.client.util;
 using com.ibm.team.workitem.query.rest.dto;
 using com.ibm.team.workitem.rest.dto;
+using com.ibm.team.workitem.web.location;
+using TeamRepository = com.ibm.team.repository.client.internalimpl.TeamRepository;
 using Newtonsoft.Json.Linq;
 using stubs.RepositoryServer;
 using Xunit;
@@ -198,6 +200,14 @@ namespace Tests.workitem
             Assert.Equal(new[] { "crash", "_pa" }, new[] { (string)open["text"], (string)open["projectAreaItemId"] });
             Assert.Equal(new[] { false, false }, new[] { (bool)open["currentUserOnly"], (bool)open["includeResolved"] });
             Assert.Equal(new[] { true, true }, new[] { (bool)all["currentUserOnly"], (bool)all["includeResolved"] });
+        }
+
+        [Fact]
+        public void AWebLocationOfARepositoryWithoutAnAddressHasNoWebUrl()
+        {
+            ProjectLocation location = new ProjectLocation(new TeamRepository(new TeamRepositoryConnectionInfo(), null), "Project", null, null);
+
+            Assert.Null(location.WebURL);
         }
     }
 }
