@@ -72,15 +72,15 @@ namespace com.ibm.team.workitem.ui.query.widgets
             label.Text = present.Attribute.Label;
             // Setting operator box and selecting the operator
             int i = 0;
-            // Falls back to the first operator when none matches op; this is set before any item
-            // is added.
+            // Falls back to the first operator when none matches op; it is set again as the first
+            // item is added.
             operatorbox.SelectedIndex = 0;
             if (present.Operators != null)
             {
                 foreach (OperatorDTO child in present.Operators)
                 {
                     operatorbox.Items.Add(child.Label);
-                    if (child.Id == op)
+                    if (child.Id == op || i == 0)
                     {
                         // If several operators share the id, the last match wins.
                         operatorbox.SelectedIndex = i;
