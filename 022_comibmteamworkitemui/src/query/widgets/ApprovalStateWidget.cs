@@ -71,7 +71,7 @@ namespace com.ibm.team.workitem.ui.query.widgets
             foreach (OperatorDTO operator1 in present.Operators)
             {
                 this.operatorbox.Items.Add(operator1.Label);
-                if (operator1.Id == op)
+                if (operator1.Id == op || index == 0)
                 {
                     this.operatorbox.SelectedIndex = index;
                 }
