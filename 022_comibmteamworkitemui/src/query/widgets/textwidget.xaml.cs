@@ -93,15 +93,15 @@ namespace com.ibm.team.workitem.ui.query.widgets
             Grid grid, UIItemSetDTO queryvals, PresentationDTO present, string selected, string op)
         {
             this.label.Text = present.Attribute.Label;
-            // Index 0 is set before any item exists, so it has no effect; the operator whose Id
-            // equals op is selected below, otherwise none.
+            // Index 0 is the default when no operator Id equals op; it is set again as the first
+            // item is added.
             this.operatorbox.SelectedIndex = 0;
             int z = 0;
             if (present.Operators != null)
                 foreach (var x in present.Operators)
                 {
                     this.operatorbox.Items.Add(x.Label);
-                    if (x.Id == op) this.operatorbox.SelectedIndex = z;
+                    if (x.Id == op || z == 0) this.operatorbox.SelectedIndex = z;
                     ++z;
                 }
             this.textBox.Text = selected;
