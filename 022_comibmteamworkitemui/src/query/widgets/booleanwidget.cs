@@ -70,7 +70,7 @@ namespace com.ibm.team.workitem.ui.query.widgets
                     {
                         //get operator name
                         this.operatorbox.Items.Add(operain.Label);
-                        if (operain.Id == op)
+                        if (operain.Id == op || index == 0)
                         {
                             this.operatorbox.SelectedIndex = index;
                         }
