@@ -95,8 +95,8 @@ namespace com.ibm.team.workitem.ui.query.widgets
             Grid grid, UIItemSetDTO queryvals, PresentationDTO present, string selected, string op)
         {
             this.label.Text = present.Attribute.Label;
-            // Index 0 is set before any item exists, so it has no effect; the operator whose Id
-            // equals op is selected below, otherwise none.
+            // Index 0 is the default when no operator Id equals op; it is set again as the first
+            // item is added.
             this.operatorbox.SelectedIndex = 0;
             int z = 0;
             if (present.Operators != null)
@@ -104,7 +104,7 @@ namespace com.ibm.team.workitem.ui.query.widgets
                 {
                     this.operatorbox.Items.Add(x.Label);
                     // Matches op by Id, as ProcessAreaWidget does.
-                    if (x.Id == op) this.operatorbox.SelectedIndex = z;
+                    if (x.Id == op || z == 0) this.operatorbox.SelectedIndex = z;
                     ++z;
                 }
             // The stored value is shown as-is; several tags are typed as one comma-separated
