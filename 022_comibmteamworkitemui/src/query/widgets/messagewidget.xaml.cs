@@ -54,7 +54,7 @@ namespace com.ibm.team.workitem.ui.query.widgets
                 foreach (com.ibm.team.workitem.query.rest.dto.OperatorDTO s in present.Operators)
                 {
                     this.operatorbox.Items.Add(s.Label);
-                    if (s.Id == op)
+                    if (s.Id == op || index == 0)
                     {
                         this.operatorbox.SelectedIndex = index;
                     }
