@@ -222,6 +222,7 @@ namespace com.ibm.team.workitem.ui.query.widgets
             JsonExpressionDTO newd = new JsonExpressionDTO();
             newd.Attribute = this.presentation.Attribute.Id;
             string whoselected = this.operatorbox.SelectedItem as string;
+            if (this.presentation.Operators != null)
             foreach (OperatorDTO operatorDTO in this.presentation.Operators)
             {
                 if (operatorDTO.Label == whoselected)
