@@ -243,6 +243,7 @@ namespace com.ibm.team.workitem.ui.query.widgets
 
             // Find Correct Operation 
             String selectedoperator = operatorbox.SelectedItem as String;
+            if (presentation.Operators != null)
             foreach (OperatorDTO op in presentation.Operators)
             {
                 // Operators are matched by their display label, so two operators with the same
