@@ -29,9 +29,9 @@ namespace com.ibm.team.workitem.ui.utils
             : base(displayName, icon, parent, ohandle)
         {
             base.IsCurrent = GetCurrentStatus(ohandle);
-            // The handler is attached to a long-lived default instance, and this class never
-            // detaches it.
-            CurrentWorkItemManager.DefaultInstance.PropertyChanged += DefaultInstance_PropertyChanged;           
+            // The handler is attached weakly to the long-lived default instance, so a discarded
+            // node can still be collected.
+            PropertyChangedEventManager.AddHandler(CurrentWorkItemManager.DefaultInstance, DefaultInstance_PropertyChanged, string.Empty);
         }
         /// <summary>
         /// The item is current only when both its item ID and its repository URL match the current
