@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using com.ibm.team.filesystem.rest.client.sync;
+using com.ibm.team.foundation.core.preferences;
 using com.ibm.team.process.common;
 using com.ibm.team.workitem.common.expression;
 using ProjectAreaDTO = com.ibm.team.process.@internal.common.rest.ProjectAreaDTO;
@@ -14,6 +15,8 @@ using com.ibm.team.workitem.query.rest.dto;
 using com.ibm.team.workitem.rest.dto;
 using com.ibm.team.workitem.web.location;
 using TeamRepository = com.ibm.team.repository.client.internalimpl.TeamRepository;
+using com.ibm.team.workitem.ui.workitemhistory.data;
+using com.ibm.team.workitem.ui.wrappers;
 using Newtonsoft.Json.Linq;
 using stubs.RepositoryServer;
 using Xunit;
@@ -187,6 +190,20 @@ namespace Tests.workitem
             Assert.Equal(new[] { 1, 3 }, page.WorkItemSummaryDTOs.Select(s => s.Id));
             Assert.Equal("Defect", page.WorkItemSummaryDTOs[1].TypeName);
             Assert.Equal((string)server.Contributor("carol")["itemId"], page.WorkItemSummaryDTOs[1].OwnerItemId);
+        }
+
+        [Fact]
+        public void StoringTheHistoryListDropsTheEntriesItNoLongerHolds()
+        {
+            string file = "workitem-" + Guid.NewGuid().ToString("N") + ".prefs";
+            WIHistoryPersistenceManager history = new WIHistoryPersistenceManager(file);
+            WorkItemHistoryWrapper first = new WorkItemHistoryWrapper(server.Url, "_wi1", "Crash on start", 1, null, "2");
+            WorkItemHistoryWrapper second = new WorkItemHistoryWrapper(server.Url, "_wi2", "Slow search", 2, null, "1");
+
+            history.StoreWorkItemHistoryEntry(new List<WorkItemHistoryWrapper> { first, second });
+            history.StoreWorkItemHistoryEntry(new List<WorkItemHistoryWrapper> { first });
+
+            Assert.Equal(new[] { "_wi1" }, UserPreferences.ReloadCurrentPreferences(file).GetPreferences("historyentry").Select(p => p.Get("itemid")));
         }
 
         [Fact]
