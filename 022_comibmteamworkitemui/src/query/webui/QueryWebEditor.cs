@@ -362,7 +362,7 @@ namespace com.ibm.team.workitem.ui.query.webui
         private QueryDTO FetchQueryDetailsInBackground(string itemId, ProjectAreaWorkingCopy projectArea)
         {
             QueryDTO queryDto = null;
-            VsStatusbarProgressViewer viewerAbstr = new VsStatusbarProgressViewer(Dispatcher.CurrentDispatcher, WorkItemUIResources.QueryDescriptorWorkItemSource_FETCHING_QUERY);
+            VsStatusbarProgressViewer viewerAbstr = new VsStatusbarProgressViewer(this.Dispatcher, WorkItemUIResources.QueryDescriptorWorkItemSource_FETCHING_QUERY);
             OperationRunner<string, QueryDTO> runner = new OperationRunner<string, QueryDTO>(viewerAbstr);
             runner.IsBlocking = true;
             runner.Run(delegate(String queryItemId, IProgressMonitor monitor)
