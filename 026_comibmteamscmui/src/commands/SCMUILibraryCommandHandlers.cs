@@ -262,7 +262,7 @@ namespace com.ibm.team.scm.ui.commands
                 TreeItem ti = (TreeItem)tree.SelectedItem;
 
                 // Only a selected workspace can take a new component. Other selections do nothing.
-                WorkspaceWorkingCopy wwc = ti.Handle as WorkspaceWorkingCopy;
+                WorkspaceWorkingCopy wwc = ti != null ? ti.Handle as WorkspaceWorkingCopy : null;
                 if (wwc != null)
                 {
                     CreateNewComponentDialog d = new CreateNewComponentDialog(tree, false);
@@ -299,7 +299,7 @@ namespace com.ibm.team.scm.ui.commands
 
                 // The Streams folder node opens a blank stream editor. A workspace node opens the
                 // wizard that creates a stream from that workspace.
-                if (ti.Handle == ScmTreeItem.StreamsDummyHandle)
+                if (ti != null && ti.Handle == ScmTreeItem.StreamsDummyHandle)
                 {
                     WorkspaceEditorData data = new WorkspaceEditorData(true);
                     RtcEditViewController vController = RtcEditorManager.DefaultInstance.GetControllerForNew(tree, WorkspaceEditViewControllerFactory.DefaultInstance);
@@ -320,7 +320,7 @@ namespace com.ibm.team.scm.ui.commands
                     return;
                 }
 
-                if (ti.Handle is WorkspaceWorkingCopy)
+                if (ti != null && ti.Handle is WorkspaceWorkingCopy)
                 {
                     WorkspaceWorkingCopy wwc = ti.Handle as WorkspaceWorkingCopy;
                     com.ibm.team.scm.Workspace workspace = wwc.DTO;
@@ -407,7 +407,7 @@ namespace com.ibm.team.scm.ui.commands
 
                 // Works only on the Streams folder node, and only when its parent is a project
                 // area. Other selections are ignored.
-                if (ti.Handle == ScmTreeItem.StreamsDummyHandle)
+                if (ti != null && ti.Handle == ScmTreeItem.StreamsDummyHandle)
                 {
                     TreeItem streamsParentTI = ti.Parent;
                     if (streamsParentTI.Handle is com.ibm.team.process.common.ProjectAreaWorkingCopy)
@@ -464,7 +464,7 @@ namespace com.ibm.team.scm.ui.commands
                 TreeItem ti = (TreeItem)tree.SelectedItem;
 
                 // A workspace group node carries the repository itself as its handle.
-                if (ti.Handle is ITeamRepository)
+                if (ti != null && ti.Handle is ITeamRepository)
                 {
                     ScmEventMediator.DefaultInstance.OnWorkspaceGroupRefreshed(tree, ti.Handle as ITeamRepository);
                 }
@@ -487,7 +487,7 @@ namespace com.ibm.team.scm.ui.commands
 
                 // The top-level groups node is marked by a DummyHandle from the process UI, not by
                 // ScmTreeItem.StreamsDummyHandle.
-                if (ti.Handle is com.ibm.team.process.ui.internalimpl.DummyHandle)
+                if (ti != null && ti.Handle is com.ibm.team.process.ui.internalimpl.DummyHandle)
                 {
                     ScmEventMediator.DefaultInstance.OnWorkspaceGroupsRefreshed(tree);
                 }
