@@ -184,9 +184,8 @@ namespace com.ibm.team.scm.ui.historyview.view.inputs
                         {
                             ScmChangeSetWithUserDetails tmp = new ScmChangeSetWithUserDetails();
                             tmp.ScmChangeSet = scs;
-                            // The indexer throws if an author was not returned by GetUserDetails;
-                            // the file branch uses GetUser, which returns null instead.
-                            tmp.Contributor = userMap[scs.AuthorId];
+                            // An author not returned by GetUserDetails gets a null contributor.
+                            tmp.Contributor = GetUser(scs.AuthorId, userMap);
                             changeSetsWithDetails.Add(tmp);
                         }
 
