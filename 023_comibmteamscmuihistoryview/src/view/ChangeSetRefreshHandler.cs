@@ -165,9 +165,8 @@ namespace com.ibm.team.scm.ui.historyview.view
                 {
                     ScmChangeSetWithUserDetails details = new ScmChangeSetWithUserDetails();
                     details.ScmChangeSet = changeSet;
-                    // Every author id must be in the contributor reply. A missing one throws
-                    // KeyNotFoundException out of RunUpdate.
-                    details.Contributor = authorMap[changeSet.AuthorId];
+                    // An author missing from the contributor reply gets a null contributor.
+                    details.Contributor = ChangeSetResultInput.GetUser(changeSet.AuthorId, authorMap);
                     results.Add(details);
                 }
 
