@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.IO;
 using System.Net.Sockets;
 using com.ibm.team.filesystem.client;
@@ -113,6 +114,21 @@ namespace Tests.filesystem
                 client.StopDaemon(sandbox, null);
                 client.StopDaemon(other, null);
             }
+        }
+
+        /// <summary>
+        /// A tool that exits at once (here: the sandbox folder is missing) fails the start with
+        /// its error as soon as it has exited, not after the whole polling time.
+        /// </summary>
+        [Fact]
+        public void AToolThatExitsAtStartFailsAtOnceWithItsError()
+        {
+            Stopwatch watch = Stopwatch.StartNew();
+
+            FSDaemonConnectionException e = Assert.Throws<FSDaemonConnectionException>(() => new FilesystemDaemon(Path.Combine(tool.Root, "missing")).Start(null));
+
+            Assert.Contains("does not exist", e.Message);
+            Assert.True(watch.Elapsed < TimeSpan.FromSeconds(30), watch.Elapsed.ToString());
         }
 
         [Fact]
