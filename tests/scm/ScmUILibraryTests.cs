@@ -16,6 +16,7 @@ using com.ibm.team.repository.client;
 using com.ibm.team.repository.common;
 using com.ibm.team.scm.common;
 using com.ibm.team.scm.ui;
+using com.ibm.team.scm.ui.handlers;
 using com.ibm.team.scm.ui.util;
 using com.ibm.team.scm.ui.wizards.newrepositoryworkspace;
 using com.ibm.team.scm.ui.wizards.newstream;
@@ -302,6 +303,20 @@ namespace Tests.scm.ScmUILibrary
             Assert.Equal(result.ChangeSetsCommitted.Single(), (string)checkIn["changeSetItemId"]);
             Assert.Equal(new[] { "_a" }, checkIn["versionableItemIds"].Select(t => (string)t).ToArray());
             Assert.Equal(new[] { ":/Core/a.cs" }, daemon.Outgoing("_ws", "_core"));
+        }
+
+        /// <summary>
+        /// Local changes are unresolved changes of their component, not conflicts (the new baseline
+        /// command refuses a component with conflicts).
+        /// </summary>
+        [Fact]
+        public void LocalChangesAreUnresolvedButNotConflicting()
+        {
+            SyncCache.Instance.SetCurrentCopyFileArea(sandbox, new NullProgressMonitor());
+            ComponentWorkingCopy core = new ComponentWorkingCopy("_core", "Core", new com.ibm.team.scm.Workspace { ItemId = "_ws" }, null, null, -1, null, new SourceArtifactVisibility(null, null));
+
+            Assert.True(CheckLoadedComponentChangesUtility.HasUnresolvedChanges(core));
+            Assert.False(CheckLoadedComponentChangesUtility.HasConflictingChanges(core));
         }
 
         [Fact]
