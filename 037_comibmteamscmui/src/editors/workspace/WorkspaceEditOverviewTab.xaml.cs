@@ -57,10 +57,9 @@ namespace com.ibm.team.scm.ui.editors.workspace
 
         public WorkspaceEditOverviewTab()
         {
-            // The events key is a timestamp to the second; mediator events carrying a different
-            // key came from another editor and are ignored. Two tabs built within the same second
-            // share a key and would both accept each other's add and replace events.
-            this.eventsKey = System.DateTime.Now.ToString("yyyyMMdd-HHmmss");
+            // The events key is unique per tab; mediator events carrying a different key came
+            // from another editor and are ignored.
+            this.eventsKey = System.Guid.NewGuid().ToString();
         }
 
         /// <summary>
