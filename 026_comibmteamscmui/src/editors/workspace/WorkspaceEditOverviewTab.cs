@@ -640,11 +640,10 @@ namespace com.ibm.team.scm.ui.editors.workspace
                 {
                     List<ContributorWorkingCopy> contributorList = d.GetSelectedContributors();
                     // The contributor is replaced only when exactly one is selected and it differs
-                    // from the current owner. If OwningContributor is null, no owner is set here
-                    // at all.
+                    // from the current owner; with no current owner, the picked one is set.
                     if (contributorList.Count == 1)
                     {
-                        if ((editorData.OwningContributor != null) && (!contributorList[0].ItemId.Equals(editorData.OwningContributor.ItemId)))
+                        if ((editorData.OwningContributor == null) || (!contributorList[0].ItemId.Equals(editorData.OwningContributor.ItemId)))
                         {
                             editorData.OwningContributor = contributorList[0];
                             controller.RaisePageDirty(sender, e);
