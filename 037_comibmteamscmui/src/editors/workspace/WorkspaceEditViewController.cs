@@ -748,7 +748,7 @@ namespace com.ibm.team.scm.ui.editors.workspace
                 // that order. Flow targets and owner both read WorkspaceDetails and Workspace,
                 // which are refreshed just before them.
                 this.SetComponentDetails(new SubProgressMonitor(monitor, 20));
-                WorkspaceDTO result = ScmClient.DefaultInstance.GetWorkspace(data.Repository, data.WorkspaceId, new SubProgressMonitor(monitor, 20));
+                WorkspaceDTO result = ScmClient.DefaultInstance.GetWorkspace(data.Repository, data.WorkspaceDetails.ItemId, new SubProgressMonitor(monitor, 20));
                 if (result != null)
                 {
                     this.data.Workspace = result.Workspace;
