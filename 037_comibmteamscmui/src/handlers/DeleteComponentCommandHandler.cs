@@ -50,6 +50,8 @@ namespace com.ibm.team.scm.ui.handlers
 			// Becomes false as soon as any selected component is loaded, switching to the
 			// unload-and-delete confirmation.
 			bool canUnloadDeleteComponents = true;
+			numberOfComponentsPendingChanges = 0;
+			numberOfComponentsOutgoingChanges = 0;
 			if (param is CustomTreeView) {
 				CustomTreeView customTreeView = (CustomTreeView)param;
 				List<Object> selectedTreeItems = customTreeView.GetSelectedItems();
