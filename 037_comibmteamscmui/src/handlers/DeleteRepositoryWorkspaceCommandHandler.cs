@@ -41,6 +41,8 @@ namespace com.ibm.team.scm.ui.handlers
 		public void CmdExecuted_DeleteWorkspace(object sender, ExecutedRoutedEventArgs e) {
 			object param = e.Parameter;
 			bool canUnloadDeleteWorkspaces = true;
+			numberOfWorkspacesPendingChanges = 0;
+			numberOfWorkspacesOutgoingChanges = 0;
 			bool isWorkspaceOpen = false;
 			string selectedCopyArea = FilesystemClient.DefaultInstance.CurrentSandbox;
 			if (param is CustomTreeView) {
