@@ -53,6 +53,8 @@ namespace com.ibm.team.scm.ui.handlers
         {
             Object element = e.Parameter;
             bool isAllOfffline = true;
+            numberOfComponentsPendingChanges = 0;
+            numberOfComponentsOutgoingChanges = 0;
 
             if (element is CustomTreeView)
             {
