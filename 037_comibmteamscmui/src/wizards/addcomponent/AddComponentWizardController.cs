@@ -123,7 +123,10 @@ namespace com.ibm.team.scm.ui.wizards.addcomponent
                 if (data.SelectBaselineSetAsSource)// user picked a Snapshot
                 {
                     if (!data.ReplaceComponent)
+                    {
+                        data.BaselinedComponentsFromSelectedSnapshot.Clear();
                         data.BaselinedComponentsFromSelectedSnapshot.AddRange(GetBaselinedComponentsFromSnapshot(new SubProgressMonitor(monitor, 40)));
+                    }
                     else
                     {
                         // Only the baseline whose component matches the one being replaced is
