@@ -88,6 +88,7 @@ namespace com.ibm.team.scm.ui.wizards
                 monitor.Worked(10);
                 if (data.SelectBaselineSetAsSource)
                 {
+                    data.BaselinedComponentsFromSelectedSnapshot.Clear();
                     data.BaselinedComponentsFromSelectedSnapshot.AddRange(GetBaselinedComponentsFromSnapshot(new SubProgressMonitor(monitor, 40)));
                 }
 
