@@ -218,9 +218,10 @@ namespace com.ibm.team.filesystem.ui.searchui
                     savedRepoSelection = GetRepositoryInfo();
                 }
 
-                // A repository change makes the stream list and any chosen file out of date, so
-                // both are reset.
+                // A repository change makes the stream list, the component and any chosen file
+                // out of date, so all are reset.
                 InitializeLocationCombo();
+                InitializeComponentCombo();
                 ClearModifiesItem();
                 UpdateControls();
             }
