@@ -62,10 +62,14 @@ namespace com.ibm.team.filesystem.ui.searchui
             changesetListView.DataContext = new ObservableCollection<ChangesetViewObject>();
 
             // Only inputs described with this view's ID are computed; other inputs leave the list
-            // empty.
+            // empty and clear the wait cursor.
             if (input.Description.Equals(ID))
             {
                 FetchAndLoadResults(input);
+            }
+            else
+            {
+                searchView.Cursor = null;
             }
         }
 
