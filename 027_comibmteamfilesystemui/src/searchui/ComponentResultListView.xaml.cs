@@ -127,7 +127,7 @@ namespace com.ibm.team.filesystem.ui.searchui
         override public void LoadResults(ISearchInput input)
         {
             // The wait cursor is cleared in WorkerCompleted. If the description does not match, no
-            // worker runs and the cursor stays on wait.
+            // worker runs and the cursor is cleared here.
             searchView.Cursor = Cursors.Wait;
 
             // Clear results to start over
@@ -137,6 +137,10 @@ namespace com.ibm.team.filesystem.ui.searchui
             {
                 // load the results
                 FetchAndLoadResults(input);
+            }
+            else
+            {
+                searchView.Cursor = null;
             }
         }
 
