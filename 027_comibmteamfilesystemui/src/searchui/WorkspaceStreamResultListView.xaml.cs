@@ -51,8 +51,8 @@ namespace com.ibm.team.filesystem.ui.searchui
         */
         public override void LoadResults(ISearchInput input)
         {
-            // The wait cursor is reset in WorkerCompleted's finally block, so it is not reset here
-            // when the Description does not match.
+            // The wait cursor is reset in WorkerCompleted's finally block, or here when the
+            // Description does not match.
             searchView.Cursor = System.Windows.Input.Cursors.Wait;
 
             // Binds a fresh empty list first, so results from an earlier search never show while
@@ -61,6 +61,10 @@ namespace com.ibm.team.filesystem.ui.searchui
             if (input.Description.Equals(ID))
             {
                 FetchAndLoadResults(input);
+            }
+            else
+            {
+                searchView.Cursor = null;
             }
         }
 
