@@ -93,6 +93,10 @@ namespace com.ibm.team.filesystem.ui.searchui
             {
                 this.FetchAndLoadResults(input);
             }
+            else
+            {
+                this.searchView.Cursor = null;
+            }
         }
 
         public override void Dispose()
