@@ -165,9 +165,9 @@ namespace com.ibm.team.filesystem.ui.codeanalysis
               // The tool XML sits as text inside the precondition element and must be parsed again
               // as a separate document.
               toolData.InnerXml = CodeAnalysisUtil.PreProcessArgumentXml(node.InnerText);
-              if (toolData.FirstChild != null && toolData.FirstChild.FirstChild != null)
+              if (toolData.DocumentElement != null && toolData.DocumentElement.FirstChild != null)
               {
-                XmlNode toolDataNode = toolData.FirstChild.FirstChild;
+                XmlNode toolDataNode = toolData.DocumentElement.FirstChild;
                 if (toolDataNode != null)
                 {
                   XPathNavigator toolTypeNav = toolDataNode.CreateNavigator();
@@ -175,7 +175,7 @@ namespace com.ibm.team.filesystem.ui.codeanalysis
                   {
                     String toolTypeId = toolTypeNav.GetAttribute("id", toolDataNode.NamespaceURI);
                     // get the tool
-                    configData = CodeAnalysisFactory.DefaultInstance.GetConfigData(toolTypeId, isOverrulable, toolData.FirstChild.InnerXml);
+                    configData = CodeAnalysisFactory.DefaultInstance.GetConfigData(toolTypeId, isOverrulable, toolData.DocumentElement.InnerXml);
                   }
                 }
               }
