@@ -195,6 +195,20 @@ namespace Tests.filesystem.pendingchanges
         }
 
         [Fact]
+        public void TheSearchDialogsComponentListKeepsItsAnyAndBrowseEntriesOnceFilled()
+        {
+            string stream = scm.AddWorkspace("Main", true);
+            scm.AddComponent(stream, "Core");
+            RepositoryInfo info = new RepositoryInfo(repository);
+
+            info.FillComponents(new NullProgressMonitor(), null);
+
+            Assert.True(info.Components[0].IsAnyComponentNode);
+            Assert.True(info.Components[1].IsBrowseNode);
+            Assert.Equal(new[] { "Core" }, info.Components.Skip(2).Select(c => c.Name).ToArray());
+        }
+
+        [Fact]
         public void TheSearchForAnotherOwnerFindsNone()
         {
             SnapshotSearchData search = new SnapshotSearchData("snapshots", server.Url, "_someoneElse", "_ws", "Dana's workspace", null, false);
@@ -221,6 +235,16 @@ namespace Tests.filesystem.pendingchanges
             Assert.Equal(ToolFxCop.TOOL_ID + " C:\\FxCop FxCopCmd.exe", config.ToolID + " " + config.ToolHome + " " + config.Command);
             Assert.Equal(new[] { "Tests", "Setup" }, config.ExcludedProjects);
             Assert.False(config.IsOverrulable);
+        }
+
+        [Fact]
+        public void AGenericToolsConfigurationIsReadFromItsElementAfterAComment()
+        {
+            string xml = "<!-- custom tool --><tool name=\"Lint\" home=\"C:\\Lint\" command=\"lint.exe\" arguments=\"\" />";
+
+            var config = CodeAnalysisFactory.DefaultInstance.GetConfigData(ToolGeneric.TOOL_ID, true, xml);
+
+            Assert.Equal("Lint C:\\Lint lint.exe", config.ToolName + " " + config.ToolHome + " " + config.Command);
         }
     }
 }
