@@ -45,6 +45,8 @@ namespace com.ibm.team.filesystem.ui.sandboxexplorer.handlers
         protected override void PerformExecute(object sender, ExecutedRoutedEventArgs args)
         {
 			string currentSandbox = SyncCache.Instance.GetCopyFileArea();
+			needToChangeSandbox = false;
+			closeFileAreasAndSolution = false;
 			
 			// A missing current sandbox or one with a different path, ignoring case, means the
 			// switch is needed.
