@@ -84,9 +84,9 @@ namespace com.ibm.team.filesystem.ui.sandboxexplorer.handlers
                     // active workspace.
                     MessageBoxResult confirmResult = MessageDialog.OkCancel(parent, SandboxExplorerResources.REMOVE_SANDBOX_DIALOG_TITLE, dialogMessage, MessageBoxResult.Cancel);
                     
-                    // The flag is set before the confirmation result is checked and is never
-                    // reset, so once a solution has been open it stays true for later runs of this
-                    // handler.
+                    // The flag is set before the confirmation result is checked, from whether a
+                    // solution is open now.
+                    closeFileAreasAndSolution = false;
                     if (!string.IsNullOrEmpty(ScmUtil.GetSolutionDirectory()))
                     {
                         closeFileAreasAndSolution = true;
