@@ -217,6 +217,10 @@ namespace com.ibm.team.repository.client.internalimpl
 						pref.Put(CERTIFICATE_PASSWORD, encryption);
 					}
 				}
+				else
+				{
+					pref.Put(CERTIFICATE_PASSWORD, null);
+				}
 				pref.Put(CERTIFICATE_LOCATION, connectionInfo.CertificateLocation);
 				if (!String.IsNullOrEmpty(connectionInfo.UserName))
 				{
