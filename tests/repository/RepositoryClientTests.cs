@@ -272,5 +272,34 @@ namespace Tests.repository
                 File.Delete(path);
             }
         }
+
+        [Fact]
+        public void TurningPasswordSavingOffRemovesTheSavedPassword()
+        {
+            string file = "repositories-" + Guid.NewGuid().ToString("N") + ".prefs";
+            TeamRepositoryClient client = new TeamRepositoryClient(file);
+            TeamRepositoryConnectionInfo info = new TeamRepositoryConnectionInfo();
+            info.RepositoryURI = "http://127.0.0.1:1/one/";
+            info.UserName = "alice";
+            info.Password = "s3cret-pw";
+            info.SavePassword = true;
+            ITeamRepository repository = client.CreateNewRepositoryConnection(info);
+
+            string path = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData),
+                EnvironmentUtil.GetRelativeApplicationDirectory().Replace('\\', Path.DirectorySeparatorChar), file);
+            try
+            {
+                repository.ConnectionInfo.SavePassword = false;
+                client.StoreTeamRepositoryPreferences(repository);
+
+                UserPreference pref = UserPreferences.ReloadCurrentPreferences(file).GetPreferences("repository", "http://127.0.0.1:1/one/");
+                Assert.Equal("alice", pref.Get("username"));
+                Assert.Null(pref.Get("password"));
+            }
+            finally
+            {
+                File.Delete(path);
+            }
+        }
     }
 }
