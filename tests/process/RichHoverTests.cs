@@ -56,6 +56,8 @@ namespace Tests.process
             Assert.True(data.RequiresAuthentication);
             Assert.Equal("label", data.Title);
             Assert.Equal("http://icons/given.gif", data.IconUrl);
+            answer = new JObject { { item, new JObject { { "oauthRequired", "true" }, { "token", "t" } } } };
+            Assert.True(RichHoverUtil.GetHoverData(repository, item, null, "label").RequiresAuthentication);
 
             answer = "<rdf:RDF xmlns:dc=\"http://purl.org/dc/terms/\" xmlns:jp=\"http://jazz.net/xmlns/prod/jazz/presentation/1.0/\" xmlns:rdf=\"http://www.w3.org/1999/02/22-rdf-syntax-ns#\">"
                 + "<jp:CompactRendering><dc:title>2 Story</dc:title><jp:smallPreview rdf:resource=\"" + item + "?x\" jp:preferred_width=\"2em\" jp:preferred_height=\"21px\"/></jp:CompactRendering></rdf:RDF>";
