@@ -71,6 +71,7 @@ namespace com.ibm.team.scm.ui.itemssources.filebrowser
 					{
                         if (HasRealChildren()) {
                             //This is the case when an exception is shown in expanded node.
+                            _isExpanded = value;
                             return;
                         }
 
