@@ -56,6 +56,8 @@ namespace com.ibm.team.scm.ui.handlers
 		{
 		  object o = e.Parameter;
 		  bool noneLoaded = true;
+		  numberOfWorkspacesPendingChanges = 0;
+		  numberOfWorkspacesOutgoingChanges = 0;
 		  // Read once so that every workspace in this run is tested and unloaded against the same
 		  // sandbox.
 		  string currentSandbox = FilesystemClient.DefaultInstance.CurrentSandbox;
@@ -87,8 +89,6 @@ namespace com.ibm.team.scm.ui.handlers
 		      if (workspaceLoaded) {
 		        hasOutgoingWorkspaceChanges = WorkspaceOperationHandlerUtils.HasOutgoingChanges(wwc);
 		        if (hasOutgoingWorkspaceChanges) {
-		          // The change counters are base-class fields that are never reset here, so totals
-		          // from an earlier run carry over.
 		          numberOfWorkspacesOutgoingChanges++;
 		        }
 		        hasUnresolvedWorkspaceChanges = WorkspaceOperationHandlerUtils.HasUnresolvedChanges(wwc);
