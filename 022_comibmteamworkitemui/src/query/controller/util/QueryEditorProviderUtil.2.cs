@@ -57,9 +57,9 @@ namespace com.ibm.team.workitem.ui.query.controller.util
         {
             try
             {
-                // Timestamp to the second, for example "070324153012". Two creations within the
-                // same second get the same key.
-                string uniqueFileName = DateTime.Now.ToString("ddMMyyHHmmss"); //I need some unique name
+                // Timestamp to the second, for example "070324153012", and a new Guid, so two
+                // creations within the same second get keys of their own.
+                string uniqueFileName = DateTime.Now.ToString("ddMMyyHHmmss") + "-" + Guid.NewGuid().ToString("N"); //I need some unique name
 
                 bool wasAlreadyOpen;
                 var controller = RtcEditorManager.DefaultInstance.GetController(depObject, uniqueFileName, out wasAlreadyOpen, QueryEditorControllerFactory.DefaultInstance);

@@ -48,9 +48,9 @@ namespace com.ibm.team.workitem.ui.query.controller.util
 
         internal static void CreateNewQueryEditorInstance(DependencyObject depObject, ProjectAreaWorkingCopy projectArea)
         {
-            // The timestamp serves as the controller key, so each call gets its own editor key
-            // instead of sharing one.
-            var dateTimeNow = DateTime.Now.ToString("ddmmyyhhmmss");
+            // The timestamp and a new Guid serve as the controller key, so each call gets its own
+            // editor key, also within the same second.
+            var dateTimeNow = DateTime.Now.ToString("ddmmyyhhmmss") + "-" + Guid.NewGuid().ToString("N");
             try
             {
                 bool isExisting;
