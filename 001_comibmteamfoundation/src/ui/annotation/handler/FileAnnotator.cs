@@ -146,7 +146,7 @@ namespace com.ibm.team.foundation.ui.annotation.handler
 						// A line whose change set is null has a null entry in markers, and that
 						// null is cast and passed as the marker client.
 						ppBenigns = new IVsTextLineMarker[1];
-						textBuffer.CreateLineMarker(iType, i, 0, i, 0, (IVsTextMarkerClient)markers[i], ppBenigns);
+						textBuffer.CreateLineMarker(iType, i, 0, i, 0, markers[i], ppBenigns);
 						if (ppBenigns[0] != null)
 						{
 							lineMarkers.Add(ppBenigns[0]);

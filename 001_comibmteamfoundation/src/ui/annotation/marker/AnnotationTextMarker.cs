@@ -69,7 +69,7 @@ namespace com.ibm.team.foundation.ui.annotation.marker
             {
                 // The flags are combined as int, and unchecked lets the result be cast to uint
                 // even when the sign bit is set.
-                pdwVisualFlags = (uint)((int)MARKERVISUAL.MV_CONTEXT_CONTRIBUTION_FOR_BODY | (int)MARKERVISUAL.MV_TIP_FOR_BODY);
+                pdwVisualFlags = (int)MARKERVISUAL.MV_CONTEXT_CONTRIBUTION_FOR_BODY | (int)MARKERVISUAL.MV_TIP_FOR_BODY;
             }
             return VSConstants.S_OK;                   
         }
@@ -88,7 +88,7 @@ namespace com.ibm.team.foundation.ui.annotation.marker
 
         public int GetBehaviorFlags(out uint pdwFlags)
         {
-            pdwFlags = (uint)((int)MARKERBEHAVIORFLAGS.MB_MULTILINESPAN);            
+            pdwFlags = (int)MARKERBEHAVIORFLAGS.MB_MULTILINESPAN;            
             return VSConstants.S_OK;                   
         }
 
