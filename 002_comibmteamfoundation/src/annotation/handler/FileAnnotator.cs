@@ -243,7 +243,7 @@ namespace com.ibm.team.foundation.annotation.handler
                     cpc.FindConnectionPoint(ref textLinesEventsGuid, out cp);
                     // The cookie is kept so the listener can be unadvised when a later annotate
                     // request on the view replaces this helper.
-                    cp.Advise((object)new TextChangeListener(this), out cookie);
+                    cp.Advise(new TextChangeListener(this), out cookie);
                     textLinesConnectionPoint = cp;
                     textLinesCookie = cookie;
                 }
