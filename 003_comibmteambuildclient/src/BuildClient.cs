@@ -966,7 +966,7 @@ namespace com.ibm.team.build.client
             try
             {
                 monitor = ProgressMonitorUtil.BeginWork(monitor, string.Empty, 100);
-                FillResultWrapper(bldResultWrapper, resultRecord as BuildResultRecordDTO);
+                FillResultWrapper(bldResultWrapper, resultRecord);
                 monitor.Worked(20);
                 bldResultWrapper.PresentationBuildResultContributionWrappers = BuildClient.GetBuildResultContributions(repository, resultRecord.Contributions);
 
