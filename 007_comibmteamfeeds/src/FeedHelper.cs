@@ -160,7 +160,7 @@ namespace com.ibm.team.feeds
             FeedsToolWindow window = null;
             if (provider != null)
             {
-                window = (FeedsToolWindow)provider.CreateFeedsToolWindow();
+                window = provider.CreateFeedsToolWindow();
                 window.Caption = channel.getTitle();
                 FeedsToolWindowCache.DefaultInstance.AddToolWindow(channel.getUrl(), window);
 
