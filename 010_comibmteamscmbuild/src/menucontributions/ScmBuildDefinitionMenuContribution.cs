@@ -35,7 +35,7 @@ namespace com.ibm.team.scm.build.menucontributions
                 requestBuild.Command = ScmBuildCommands.RequestBuild;
                 requestBuild.Icon = BuildImageCollection.GetImage(BuildImageCollection.REQUEST_BUILD);
                 // Safe to take the first element because the count is known to be one here.
-                requestBuild.CommandParameter = ((object[])selection.SelectedElements)[0];
+                requestBuild.CommandParameter = selection.SelectedElements[0];
                 requestBuild.Header = BuildUIResourceUtil.RequestBuild_Menu;
                 requestBuild.CommandBindings.Add(ScmBuildCommandHandler.CreateRequestBuildCommandBinding());
                 requestBuild.MenuGroup = MenuGroup.BUILD_DEFINITION;

@@ -44,7 +44,7 @@ namespace com.ibm.team.scm.build.menucontributions
                openRepoWorkspace.Command = ScmBuildCommands.OpenRepoWorkspace;
                // The first element is passed even when several are selected; the IsEnabled check
                // keeps the command from running then.
-               openRepoWorkspace.CommandParameter = ((object[])selection.SelectedElements)[0];
+               openRepoWorkspace.CommandParameter = selection.SelectedElements[0];
                // Each item carries its own binding, so the command works without a handler
                // registered higher in the tree.
                openRepoWorkspace.CommandBindings.Add(ScmBuildCommandHandler.CreateOpenRepoWorkspaceCommandBinding());
@@ -59,7 +59,7 @@ namespace com.ibm.team.scm.build.menucontributions
                openBuildSnapshot.Relevance = 98;
                
                openBuildSnapshot.Command = ScmBuildCommands.OpenBuildSnapshot;
-               openBuildSnapshot.CommandParameter = ((object[])selection.SelectedElements)[0];
+               openBuildSnapshot.CommandParameter = selection.SelectedElements[0];
                openBuildSnapshot.CommandBindings.Add(ScmBuildCommandHandler.CreateOpenBuildSnapshotCommandBinding());
                result.Add(openBuildSnapshot);
 
@@ -73,7 +73,7 @@ namespace com.ibm.team.scm.build.menucontributions
                abandonBuild.IsEnabled = selection.Count == 1;
            
                abandonBuild.Command = ScmBuildCommands.AbandonBuild;
-               abandonBuild.CommandParameter = ((object[])selection.SelectedElements)[0];
+               abandonBuild.CommandParameter = selection.SelectedElements[0];
                abandonBuild.CommandBindings.Add(ScmBuildCommandHandler.CreateAbandonBuildCommandBinding());
                result.Add(abandonBuild);
 
@@ -85,7 +85,7 @@ namespace com.ibm.team.scm.build.menucontributions
                cancelBuild.Relevance = 210;
                cancelBuild.IsEnabled = selection.Count == 1;
                cancelBuild.Command = ScmBuildCommands.CancelBuild;
-               cancelBuild.CommandParameter = ((object[])selection.SelectedElements)[0];
+               cancelBuild.CommandParameter = selection.SelectedElements[0];
                cancelBuild.CommandBindings.Add(ScmBuildCommandHandler.CreateCancelBuildCommandBinding());
                result.Add(cancelBuild);
 
@@ -98,7 +98,7 @@ namespace com.ibm.team.scm.build.menucontributions
                compareWithWorkspaceOrStream.Relevance = 200;
                compareWithWorkspaceOrStream.IsEnabled = selection.Count == 1;
                compareWithWorkspaceOrStream.Command = ScmBuildCommands.CompareWithWorkspaceOrStream;
-               compareWithWorkspaceOrStream.CommandParameter = ((object[])selection.SelectedElements)[0];
+               compareWithWorkspaceOrStream.CommandParameter = selection.SelectedElements[0];
                compareWithWorkspaceOrStream.CommandBindings.Add(ScmBuildCommandHandler.CreateCompareWithWorkspaceOrStreamCommandBinding());
                result.Add(compareWithWorkspaceOrStream);
 
@@ -109,7 +109,7 @@ namespace com.ibm.team.scm.build.menucontributions
                compareWithLatestInStream.Relevance = 200;
                compareWithLatestInStream.IsEnabled = selection.Count == 1;
                compareWithLatestInStream.Command = ScmBuildCommands.CompareWithLatestInStream;
-               compareWithLatestInStream.CommandParameter = ((object[])selection.SelectedElements)[0];
+               compareWithLatestInStream.CommandParameter = selection.SelectedElements[0];
                compareWithLatestInStream.CommandBindings.Add(ScmBuildCommandHandler.CreateCompareWithLatestInStreamCommandBinding());
                result.Add(compareWithLatestInStream);
 
@@ -123,7 +123,7 @@ namespace com.ibm.team.scm.build.menucontributions
                compareBuilds.Command = ScmBuildCommands.CompareBuilds;
                // Unlike the other items, the whole selection array is the parameter, so the
                // handler receives both results.
-               compareBuilds.CommandParameter = (object[])selection.SelectedElements;
+               compareBuilds.CommandParameter = selection.SelectedElements;
                compareBuilds.CommandBindings.Add(ScmBuildCommandHandler.CreateCompareBuildResultCommandBinding());
                result.Add(compareBuilds);
 
@@ -137,7 +137,7 @@ namespace com.ibm.team.scm.build.menucontributions
                createStreamFromBuild.Relevance = 198;
                createStreamFromBuild.IsEnabled = selection.Count == 1;
                createStreamFromBuild.Command = ScmBuildCommands.CreateNewStream;
-               createStreamFromBuild.CommandParameter = ((object[])selection.SelectedElements)[0];
+               createStreamFromBuild.CommandParameter = selection.SelectedElements[0];
                createStreamFromBuild.CommandBindings.Add(ScmBuildCommandHandler.CreateNewStreamCommandBinding());
                result.Add(createStreamFromBuild);
 
@@ -150,7 +150,7 @@ namespace com.ibm.team.scm.build.menucontributions
                createWorkspaceFromBuild.Relevance = 197;
                createWorkspaceFromBuild.IsEnabled = selection.Count == 1;
                createWorkspaceFromBuild.Command = ScmBuildCommands.NewWorksapceFromBuild;
-               createWorkspaceFromBuild.CommandParameter = ((object[])selection.SelectedElements)[0];
+               createWorkspaceFromBuild.CommandParameter = selection.SelectedElements[0];
                createWorkspaceFromBuild.CommandBindings.Add(ScmBuildCommandHandler.CreateNewWorkspaceCommandBinding());
                result.Add(createWorkspaceFromBuild);
 
@@ -162,7 +162,7 @@ namespace com.ibm.team.scm.build.menucontributions
                showChangesforBuild.Relevance = 196;
                showChangesforBuild.IsEnabled = selection.Count == 1;
                showChangesforBuild.Command = ScmBuildCommands.ShowChangesForBuild;
-               showChangesforBuild.CommandParameter = ((object[])selection.SelectedElements)[0];
+               showChangesforBuild.CommandParameter = selection.SelectedElements[0];
                showChangesforBuild.CommandBindings.Add(ScmBuildCommandHandler.CreateShowChangesCommandBinding());
                result.Add(showChangesforBuild);
 
@@ -176,7 +176,7 @@ namespace com.ibm.team.scm.build.menucontributions
                deleteBuildResult.Relevance = 194;
                deleteBuildResult.IsEnabled = selection.Count == 1;
                deleteBuildResult.Command = ScmBuildCommands.DeleteBuildResult;
-               deleteBuildResult.CommandParameter = ((object[])selection.SelectedElements)[0];
+               deleteBuildResult.CommandParameter = selection.SelectedElements[0];
                deleteBuildResult.CommandBindings.Add(ScmBuildCommandHandler.CreateDeleteBuildResultCommandBinding());
                result.Add(deleteBuildResult);
 
@@ -187,7 +187,7 @@ namespace com.ibm.team.scm.build.menucontributions
                tagBuildResult.Relevance = 195;
                tagBuildResult.IsEnabled = selection.Count == 1;
                tagBuildResult.Command = ScmBuildCommands.TagBuildResult;
-               tagBuildResult.CommandParameter = ((object[])selection.SelectedElements)[0];
+               tagBuildResult.CommandParameter = selection.SelectedElements[0];
                tagBuildResult.CommandBindings.Add(ScmBuildCommandHandler.CreateTagBuildResultCommandBinding());
                result.Add(tagBuildResult);
 

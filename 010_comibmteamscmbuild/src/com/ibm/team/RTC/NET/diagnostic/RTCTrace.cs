@@ -63,7 +63,7 @@ namespace com.ibm.team.RTC.NET.diagnostic
             // compare the same way on every machine.
             string item = DateTime.Now.ToString("MM/dd/yyyy HH:mm:ss");
             string catagory = item + " " + RTCTrace.assemblyName.Name;
-            string Message = string.Format("Exception {0} occurred; Message: {1}; Stack Trace: {2}", (object)ex.GetType().ToString(), (object)ex.Message, (object)ex.StackTrace);
+            string Message = string.Format("Exception {0} occurred; Message: {1}; Stack Trace: {2}", ex.GetType().ToString(), ex.Message, ex.StackTrace);
             Trace.WriteLine(Message, catagory);
         }
 
