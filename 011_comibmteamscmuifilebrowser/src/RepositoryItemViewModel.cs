@@ -156,13 +156,13 @@ namespace com.ibm.team.scm.ui.filebrowser{
                         // through the "as" cast instead of throwing.
                         _fileItemWrapper = new FileItemWrapper(GetComponentWrapper(), ItemId,
                                  Name, _versionableItem as com.ibm.team.filesystem.FileItem, null);
-                        _fileItemWrapper.ViewHint = (WrapperViewContext)WrapperViewContext.Wide;
+                        _fileItemWrapper.ViewHint = WrapperViewContext.Wide;
                         return _fileItemWrapper;
                     case RepositoryItemType.SYM_LINK:
                         return _symlinkWrapper = new SymbolicLinkItemWrapper(GetComponentWrapper(), ItemId,
                                 Name, _versionableItem as com.ibm.team.filesystem.SymbolicLink, null)
                         {
-                            ViewHint = (WrapperViewContext)WrapperViewContext.Wide
+                            ViewHint = WrapperViewContext.Wide
                         };
                     default:
                         return null;
@@ -184,7 +184,7 @@ namespace com.ibm.team.scm.ui.filebrowser{
         private FolderWrapper GetFolderWrapper()
         {
             FolderWrapper folderWrapper = new FolderWrapper(GetComponentWrapper(), ItemId, _versionableItem as Folder, null);
-            folderWrapper.ViewHint = (WrapperViewContext)WrapperViewContext.Wide;
+            folderWrapper.ViewHint = WrapperViewContext.Wide;
             return folderWrapper;
         }
 
@@ -270,8 +270,8 @@ namespace com.ibm.team.scm.ui.filebrowser{
             {
                 monitor = ProgressMonitorUtil.BeginWork(monitor,RepositoryBrowserResources.LoadingChildren, 100);
             
-                VersionableDTO versionableDTO = (VersionableDTO)scmclient.GetVersionableForPath(repository, 
-                    workspaceId,componentId, _path, new com.ibm.team.foundation.core.operationrunner.SubProgressMonitor(monitor, 1));
+                VersionableDTO versionableDTO = scmclient.GetVersionableForPath(repository,
+                    workspaceId, componentId, _path, new com.ibm.team.foundation.core.operationrunner.SubProgressMonitor(monitor, 1));
                 Versionable[] children = versionableDTO.Children;
                 if (children == null)
                 {
@@ -331,7 +331,7 @@ namespace com.ibm.team.scm.ui.filebrowser{
         {
             List<TreeItemViewModel> viewModelChildren = new List<TreeItemViewModel>();
             bool isContentLoaded = false;
-            if (input.ContextHint != null && input.ContextHint == (WrapperViewContext)WrapperViewContext.Document)
+            if (input.ContextHint != null && input.ContextHint == WrapperViewContext.Document)
             {
                 isContentLoaded = true;
             }
