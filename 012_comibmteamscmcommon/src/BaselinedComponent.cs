@@ -23,7 +23,7 @@ namespace com.ibm.team.scm.common
         {
             Baseline = baseline;            // required, Component Baseline ref
             // The id is read from the component viewed as a repository item.
-            ComponentId= ((com.ibm.team.repository.Item)component).ItemId;
+            ComponentId= component.ItemId;
             ComponentName = component.Name;
         }
 

@@ -58,7 +58,7 @@ namespace com.ibm.team.scm.common
                 else{
                     // With no team area, the owner shown is the project area. Its DTO must be a
                     // ProcessAreaDTO, or the cast throws.
-                    DisplayName = string.Format("{0} {2}({1})",DTO.Name,((com.ibm.team.process.@internal.common.rest.ProcessAreaDTO)ParentProjectArea.DTO).Name,LRM);
+                    DisplayName = string.Format("{0} {2}({1})",DTO.Name, ParentProjectArea.DTO.Name,LRM);
                 }
             }
         }
@@ -121,7 +121,7 @@ namespace com.ibm.team.scm.common
             this.ParentProjectArea = projectArea;
             this.Repository = projectArea.Parent;
             this.DTO = dto;
-            DisplayName = string.Format("{0} {2}({1})",DTO.Name,((com.ibm.team.process.@internal.common.rest.ProcessAreaDTO)ParentProjectArea.DTO).Name,LRM);
+            DisplayName = string.Format("{0} {2}({1})",DTO.Name, ParentProjectArea.DTO.Name,LRM);
         }
 
         /// <summary>
@@ -134,7 +134,7 @@ namespace com.ibm.team.scm.common
             if (StreamVisibility != null)
             {
                 if(StreamVisibility.Visibility.Equals(VisibilityData.PROCESS_AREA_OWNED_PROJECT_SCOPE) || StreamVisibility.Visibility.Equals(VisibilityData.CONTRIBUTOR_OWNED_PROJECT_SCOPE)){
-                    return  ((com.ibm.team.process.@internal.common.rest.ProcessAreaDTO)ParentProjectArea.DTO).Name;
+                    return ParentProjectArea.DTO.Name;
                 }
                 else
                 if (StreamVisibility.Visibility.Equals(VisibilityData.TEAM_AREA_OWNED_PRIVATE_SCOPE))
@@ -156,7 +156,7 @@ namespace com.ibm.team.scm.common
                 DisplayName = string.Format("{0} {2}({1})",DTO.Name,ParentTeamArea.Name,LRM);
             }
             else{
-                DisplayName = string.Format("{0} {2}({1})",DTO.Name,((com.ibm.team.process.@internal.common.rest.ProcessAreaDTO)ParentProjectArea.DTO).Name,LRM);
+                DisplayName = string.Format("{0} {2}({1})",DTO.Name, ParentProjectArea.DTO.Name,LRM);
             }
         }
     }
