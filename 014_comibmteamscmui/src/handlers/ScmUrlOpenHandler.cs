@@ -101,7 +101,7 @@ namespace com.ibm.team.scm.ui.handlers
         private static bool OpenWorkspace(string url)
         {
             //Progress
-            var mon = new ProgressMonitorDialog((DependencyObject)null, ScmUIResources.FETCHING);
+            var mon = new ProgressMonitorDialog(null, ScmUIResources.FETCHING);
             var fetchWs = new OperationRunner<string, WorkspaceWrapper>(mon);
             // The workspace is fetched in the background and then opened by the completion
             // callback, so true here means the fetch was started, not that it succeeded.

@@ -66,7 +66,7 @@ namespace com.ibm.team.scm.ui.menucontributions
 
         private bool IsRemoteFile(FileItemWrapper wrapper)
         {
-            var viewContext = ((Wrapper)wrapper).ViewHint;
+            var viewContext = wrapper.ViewHint;
             // Only files shown in the change set explorer count as remote; every other view hint
             // counts as local.
             if (viewContext == WrapperViewContext.CHANGESET_EXPLORER && viewContext != null)
@@ -77,7 +77,7 @@ namespace com.ibm.team.scm.ui.menucontributions
 
         private ITeamRepository GetRepository(FileItemWrapper wrapper)
         {
-            return TeamRepositoryClient.DefaultInstance.GetTeamRepository(((Wrapper)wrapper).RepositoryURL);
+            return TeamRepositoryClient.DefaultInstance.GetTeamRepository(wrapper.RepositoryURL);
         }
     }
 }

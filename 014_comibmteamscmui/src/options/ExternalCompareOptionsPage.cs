@@ -40,7 +40,7 @@ namespace com.ibm.team.scm.ui.options
             get {
                 // The tool list is built with this page as the current tool, so the user's saved
                 // tool takes part in the list.
-                return ExternalCompareTools.GetList(this as IExternalCompareTool);
+                return ExternalCompareTools.GetList(this);
             }
         }
 
@@ -53,7 +53,7 @@ namespace com.ibm.team.scm.ui.options
         public string DisplayName {
             get
             {
-                return ExternalCompareTools.GetDisplayName(this as IExternalCompareTool);
+                return ExternalCompareTools.GetDisplayName(this);
             }
         }
 

@@ -62,7 +62,7 @@ namespace com.ibm.team.scm.ui.options
                 // Each call builds a new host and control, so the field always points at the
                 // latest one; OnActivate and OnApply read the control through it.
                 host = new ElementHost();
-                host.Child = new SccProviderOptionsControl() { SccProviderOptionsPage = (ISccProviderOptions)this };
+                host.Child = new SccProviderOptionsControl() { SccProviderOptionsPage = this };
                 return host;
             }
         }
@@ -164,9 +164,9 @@ namespace com.ibm.team.scm.ui.options
                     },
                     // the argument into the lambda expression.  In this case, there is no
                     // argument to pass.
-                    (object)null,
+                    null,
                     // no completion callback is needed after the FileSystemClient operation is completed.
-                    (OperationRunner<object, object>.RunCompleted)null
+                    null
                 );
             }
 			catch (Exception exp)

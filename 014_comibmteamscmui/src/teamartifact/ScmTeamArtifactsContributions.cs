@@ -171,7 +171,7 @@ namespace com.ibm.team.scm.ui.teamartifact
                     {
                         if (data == null)
                         {
-                            data = new MWDataProvider((TreeItem)taItem, new SubProgressMonitor(monitor, 50));
+                            data = new MWDataProvider(taItem, new SubProgressMonitor(monitor, 50));
                         }
                         else
                         {

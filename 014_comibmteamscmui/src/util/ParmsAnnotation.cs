@@ -25,7 +25,7 @@ namespace com.ibm.team.scm.ui.util
         public String WorkspaceId
         {
             // The cast throws unless Wrapper is actually a ResourceWrapper.
-            get { return ((ResourceWrapper)Wrapper).WorkspaceId; }
+            get { return Wrapper.WorkspaceId; }
         }
         public String ComponentId
         {
