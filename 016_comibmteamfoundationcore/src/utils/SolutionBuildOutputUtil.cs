@@ -141,7 +141,7 @@ namespace com.ibm.team.foundation.core.utils
                 // On any failure the caller gets an empty dictionary, never a partial one.
                 errorDetailsDictionary.Clear();
             }
-            return errorDetailsDictionary as IDictionary<string, MessageInfomation>;
+            return errorDetailsDictionary;
         }
         /// <summary>
         /// Retreives the projects having errors in the Error List wondow. 
