@@ -100,7 +100,7 @@ namespace com.ibm.team.foundation.ui
             {
                 return true;
             }
-            return any ? (bool?)null : false;
+            return any ? null : false;
         }
     }
 }

@@ -163,7 +163,7 @@ namespace com.ibm.team.foundation.ui
             Application app = Application.Current;
             if (app != null && !app.Dispatcher.CheckAccess())
             {
-                return (MessageBoxResult)app.Dispatcher.Invoke(show);
+                return app.Dispatcher.Invoke(show);
             }
             return show();
         }
