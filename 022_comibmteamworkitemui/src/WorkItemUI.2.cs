@@ -57,7 +57,7 @@ namespace com.ibm.team.workitem.ui
             {
                 if (value is ProjectAreaDTO)
                 {
-                    return ((ProcessAreaDTO)(ProjectAreaDTO)value).Name;
+                    return ((ProjectAreaDTO)value).Name;
                 }
                 return value.ToString();
             }

@@ -148,7 +148,7 @@ namespace com.ibm.team.workitem.ui.bindings
             IWorkItemQuery currentInput = control.GetCurrentInput();
             if (currentInput != null)
             {
-                QueryView view = (QueryView)currentInput.View;
+                QueryView view = currentInput.View;
                 // The view gets the columns in the map's enumeration order, not the order of the
                 // original view.
                 view.Columns = new List<QueryViewColumn>(queryViewColumns.Values);

@@ -304,11 +304,11 @@ namespace com.ibm.team.workitem.ui.bindings
         {
             if (sender is RunQueryDialog)
             {
-                return (((RunQueryDialog)sender) as DependencyObject).Dispatcher;
+                return ((RunQueryDialog)sender).Dispatcher;
             }
             else if (sender is TreeView)
             {
-                return (((TreeView)sender) as DependencyObject).Dispatcher;
+                return ((TreeView)sender).Dispatcher;
             }
             else if (sender is MenuItem)
             {
@@ -324,7 +324,7 @@ namespace com.ibm.team.workitem.ui.bindings
                 
                 if (menuParameter != null)
                 {
-                    return (menuParameter as DependencyObject).Dispatcher;
+                    return menuParameter.Dispatcher;
                 }
             }
 

@@ -137,17 +137,17 @@ namespace com.ibm.team.workitem.ui.bindings
             textString = null;
             // The casts assume every WorkItemDisplayWrapper given here is a WorkItemWrapper. Any
             // other type throws, and the caller catches and logs it.
-            ResourceLocation rl = com.ibm.team.workitem.ui.utils.WorkItemWebUrl.GetViewWorkItemWebUrl(((WorkItemWrapper)wiWrapper).WorkItemID.ToString(), repo);
-            string id = ((WorkItemWrapper)wiWrapper).WorkItemID.ToString();
+            ResourceLocation rl = com.ibm.team.workitem.ui.utils.WorkItemWebUrl.GetViewWorkItemWebUrl(wiWrapper.WorkItemID.ToString(), repo);
+            string id = wiWrapper.WorkItemID.ToString();
             string summary = System.Web.HttpUtility.HtmlDecode(HtmlToStringConverter.Convert(wiWrapper.Summary));
             string idAndSummary = id + WorkItemUIResources.COLON + summary;
             // For the -99999 ID, the numeric ID is left out of the text, and the link is built
             // from WorkItemItemID rather than from the number.
-            if (((WorkItemWrapper)wiWrapper).WorkItemID == -99999)
+            if (wiWrapper.WorkItemID == -99999)
             {
                 idAndSummary = summary;
                 textString += (idAndSummary + "\r\n");
-                rl = com.ibm.team.workitem.ui.utils.WorkItemWebUrl.GetViewWorkItemWebUrlFromItemID(((WorkItemWrapper)wiWrapper).WorkItemItemID, repo);
+                rl = com.ibm.team.workitem.ui.utils.WorkItemWebUrl.GetViewWorkItemWebUrlFromItemID(wiWrapper.WorkItemItemID, repo);
             }
             else
             {

@@ -115,15 +115,15 @@ namespace com.ibm.team.workitem.ui.bindings
             urlString = new Dictionary<string, System.Uri>();
             textString = null;
             string summary = System.Web.HttpUtility.HtmlDecode(HtmlToStringConverter.Convert(wiWrapper.Summary));
-            string id = ((WorkItemWrapper)wiWrapper).WorkItemID.ToString();
+            string id = wiWrapper.WorkItemID.ToString();
             string idAndSummary = string.Format(WorkItemUIResources.WorkItemCopyIdSummaryText, summary, id);
-            ResourceLocation rl = com.ibm.team.workitem.ui.utils.WorkItemWebUrl.GetViewWorkItemWebUrl(((WorkItemWrapper)wiWrapper).WorkItemID.ToString(), repo);
+            ResourceLocation rl = com.ibm.team.workitem.ui.utils.WorkItemWebUrl.GetViewWorkItemWebUrl(wiWrapper.WorkItemID.ToString(), repo);
             // For the -99999 ID, the summary alone becomes the label, and the URL is built from
             // WorkItemItemID rather than the number.
-            if (((WorkItemWrapper)wiWrapper).WorkItemID == -99999)
+            if (wiWrapper.WorkItemID == -99999)
             {
                 idAndSummary = summary;
-                rl = com.ibm.team.workitem.ui.utils.WorkItemWebUrl.GetViewWorkItemWebUrlFromItemID(((WorkItemWrapper)wiWrapper).WorkItemItemID, repo);
+                rl = com.ibm.team.workitem.ui.utils.WorkItemWebUrl.GetViewWorkItemWebUrlFromItemID(wiWrapper.WorkItemItemID, repo);
             }
             // Only this path checks the location for null. When it is null, the text stays null
             // and nothing is mapped.

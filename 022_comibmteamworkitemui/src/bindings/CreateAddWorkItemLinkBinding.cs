@@ -53,7 +53,7 @@ namespace com.ibm.team.workitem.ui.bindings
                     {
                         // If the results are not a List<WorkItemSummary>, the cast gives null and
                         // nothing further happens.
-                        newLinkedWorkItems = dialog.GetResults() as List<WorkItemSummary>;
+                        newLinkedWorkItems = dialog.GetResults();
                     }
 
                     if (newLinkedWorkItems != null && newLinkedWorkItems.Count > 0)

@@ -112,7 +112,7 @@ namespace com.ibm.team.workitem.ui.bindings {
                 if (argument.ContainsKey("type")) {
                     // The type is cast through Literal to read its Identifier; an empty identifier
                     // skips the presentation fetch.
-                    type = ((com.ibm.team.workitem.ui.explorer.attributes.Literal)(WorkItemType)argument["type"]).Identifier;
+                    type = ((WorkItemType)argument["type"]).Identifier;
                 }
 
                 //Fetch the Editor Presentation Description from the Web service

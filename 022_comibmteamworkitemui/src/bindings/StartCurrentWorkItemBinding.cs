@@ -195,7 +195,7 @@ namespace com.ibm.team.workitem.ui.bindings
 						WorkItemListViewItem selectedItem = list[0];
                         // Validating the connection here may involve the user, which is why the
                         // explorer is passed as the parent.
-                        teamRpo = RepositoryConnectionUtils.ValidateRepositoryConnection((DependencyObject)explorer, selectedItem.ProjectArea.Parent.ConnectionInfo.RepositoryURI);
+                        teamRpo = RepositoryConnectionUtils.ValidateRepositoryConnection(explorer, selectedItem.ProjectArea.Parent.ConnectionInfo.RepositoryURI);
                         if (teamRpo == null)
                         {
                             return;
@@ -204,7 +204,7 @@ namespace com.ibm.team.workitem.ui.bindings
 						wrapper.ProjectArea = selectedItem.ProjectArea;
 						// The project area item id is read from the DTO cast as a RepoItemDTO, so
 						// the history entry records which area the item belongs to.
-						wrapper.ProjectAreaItemId= ((RepoItemDTO)selectedItem.ProjectArea.DTO).ItemId;
+						wrapper.ProjectAreaItemId= selectedItem.ProjectArea.DTO.ItemId;
 						wrapper.Type = selectedItem.WorkItemType;
 					}
 				}
@@ -227,7 +227,7 @@ namespace com.ibm.team.workitem.ui.bindings
 					}
 
 					wrapper = treeItem.Handle as WorkItemHistoryWrapper;
-					teamRpo = RepositoryConnectionUtils.ValidateRepositoryConnection((DependencyObject)menuItem, wrapper.RepositoryURL);
+					teamRpo = RepositoryConnectionUtils.ValidateRepositoryConnection(menuItem, wrapper.RepositoryURL);
 				}
 				else
 				{
@@ -237,7 +237,7 @@ namespace com.ibm.team.workitem.ui.bindings
 						return;
 					}
 
-					teamRpo = RepositoryConnectionUtils.ValidateRepositoryConnection((DependencyObject)menuItem, displayWrapper.RepositoryURL);
+					teamRpo = RepositoryConnectionUtils.ValidateRepositoryConnection(menuItem, displayWrapper.RepositoryURL);
 					if (teamRpo == null)
 					{
 						return;
@@ -264,7 +264,7 @@ namespace com.ibm.team.workitem.ui.bindings
 				}
 
 				wrapper = tag as WorkItemHistoryWrapper;
-				teamRpo = RepositoryConnectionUtils.ValidateRepositoryConnection((DependencyObject)menuItem, wrapper.RepositoryURL);
+				teamRpo = RepositoryConnectionUtils.ValidateRepositoryConnection(menuItem, wrapper.RepositoryURL);
 		    }
  
 			// A wrapper is set only after the repository is validated and STARTED. A failed or

@@ -49,7 +49,7 @@ namespace com.ibm.team.workitem.client.util
         /// <summary>Unresolved work items only, unless resolved ones are included too.</summary>
         public static Expression CreateStateExpression(bool includeResolved)
         {
-            return includeResolved ? (Expression)new Term(Operator.And) : Condition("stateGroup", IS_NOT, "closed");
+            return includeResolved ? new Term(Operator.And) : Condition("stateGroup", IS_NOT, "closed");
         }
 
         public static Expression CreateProjectAreaExpression(ProjectAreaWorkingCopy projectArea)

@@ -47,7 +47,7 @@ namespace com.ibm.team.workitem.ui.navigator
             switch (type)
             {
                 case RootNodeType.ProjectArea:
-                    pa = (ProcessAreaDTO)projectArea.DTO;
+                    pa = projectArea.DTO;
                     rootItemName = pa.Name;
 
                     //Create Project Area TreeItem
@@ -163,7 +163,7 @@ namespace com.ibm.team.workitem.ui.navigator
 
                       // Fetched once, outside the loop, and reused to test every query. This
                       // avoids one server round trip per query.
-                      ScopedQueriesDTO[] result = QueryClient.DefaultInstance.GetScopedQueries(projectArea, (int?)WorkItemTreeItemConstants.SCOPE_OTHER_CONTRIBUTORS, false, new SubProgressMonitor(monitor, 900));
+                      ScopedQueriesDTO[] result = QueryClient.DefaultInstance.GetScopedQueries(projectArea, WorkItemTreeItemConstants.SCOPE_OTHER_CONTRIBUTORS, false, new SubProgressMonitor(monitor, 900));
 
                     foreach (QueryDTO query in loggedInQueries)
                     {
@@ -282,7 +282,7 @@ namespace com.ibm.team.workitem.ui.navigator
 
             try
             {
-                ScopedQueriesDTO[] result = QueryClient.DefaultInstance.GetScopedQueries(projectArea, (int?)WorkItemTreeItemConstants.SCOPE_OTHER_CONTRIBUTORS, true, new SubProgressMonitor(monitor, 900));
+                ScopedQueriesDTO[] result = QueryClient.DefaultInstance.GetScopedQueries(projectArea, WorkItemTreeItemConstants.SCOPE_OTHER_CONTRIBUTORS, true, new SubProgressMonitor(monitor, 900));
                 if (result != null && result.Length > 0)
                 {
                     // Integer division, e.g. 3 groups give 33 units each, 99 in total. With more
@@ -331,7 +331,7 @@ namespace com.ibm.team.workitem.ui.navigator
             DateTime t2 = DateTime.Now;
             try
             {
-                ScopedQueriesDTO[] result = QueryClient.DefaultInstance.GetScopedQueries(projectArea, (int?)WorkItemTreeItemConstants.SCOPE_OTHER_CONTRIBUTORS, false, new SubProgressMonitor(monitor, 900));
+                ScopedQueriesDTO[] result = QueryClient.DefaultInstance.GetScopedQueries(projectArea, WorkItemTreeItemConstants.SCOPE_OTHER_CONTRIBUTORS, false, new SubProgressMonitor(monitor, 900));
                 if (result != null && result.Length > 0)
                 {
                     // Integer division, e.g. 4 groups give 25 units each. Empty groups add no

@@ -367,11 +367,11 @@ namespace com.ibm.team.workitem.ui.teamartifact
 
                         // The provider is only made once, so after a reload it is handed the new
                         // root that is shown.
-                        InitializeWIHistoryTreeDataProvider((TreeItem)WorkItemHistoryRoot);
-                        dataProvider.RootItem = (TreeItem)WorkItemHistoryRoot;
+                        InitializeWIHistoryTreeDataProvider(WorkItemHistoryRoot);
+                        dataProvider.RootItem = WorkItemHistoryRoot;
 
                         updater = VisualStudioWorkItemHistoryNodeUpdater.DefaultInstance;
-                        updater.SetWorkItemHistoryTreeRoot((TreeItem)WorkItemHistoryRoot);
+                        updater.SetWorkItemHistoryTreeRoot(WorkItemHistoryRoot);
                     }
                 }
                 else

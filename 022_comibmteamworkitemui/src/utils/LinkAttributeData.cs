@@ -56,7 +56,7 @@ namespace com.ibm.team.workitem.ui.utils
             if (!string.IsNullOrEmpty(url))
             {
                 // A part that opens such URLs in the IDE does so; otherwise the browser shows it.
-                if (!OpenUrlListenerRegistry.DefaultInstance.NotifyListeners(parent as DependencyObject, url) && NavigateUri != null)
+                if (!OpenUrlListenerRegistry.DefaultInstance.NotifyListeners(parent, url) && NavigateUri != null)
                 {
                     com.ibm.team.workitem.ui.web.internalimpl.VisualStudioWorkItemWebUIProvider.Instance.OpenWebURL(NavigateUri);
                 }

@@ -200,7 +200,7 @@ namespace com.ibm.team.workitem.ui.utils
         {
             if (wrapper != null)
             {
-                ITeamRepository repo = TeamRepositoryClient.DefaultInstance.GetTeamRepository(wrapper.RepositoryURL) as ITeamRepository;
+                ITeamRepository repo = TeamRepositoryClient.DefaultInstance.GetTeamRepository(wrapper.RepositoryURL);
                 if (repo != null)
                 {
                     IWorkItemUIProvider provider = Package.GetGlobalService(typeof(SWorkItemUIProvider)) as IWorkItemUIProvider;

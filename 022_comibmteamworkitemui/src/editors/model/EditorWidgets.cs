@@ -151,7 +151,7 @@ namespace com.ibm.team.workitem.ui.editors.widgets
             string text = value is bool ? value.ToString() : value is string ? (string)value
                 : value is ContentDTO ? ((ContentDTO)value).Content : value is UIItemDTO ? ((UIItemDTO)value).Id : null;
             bool result;
-            return Boolean.TryParse(text, out result) ? result : (bool?)null;
+            return Boolean.TryParse(text, out result) ? result : null;
         }
 
         private void Show(object value)

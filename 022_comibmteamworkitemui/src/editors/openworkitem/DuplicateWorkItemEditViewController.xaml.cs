@@ -97,7 +97,7 @@ namespace com.ibm.team.workitem.ui.editors.openworkitem
                     editorData = WorkItemEditorControllerUtils.RetrieveEditorDataForNewWorkItem(editorData, new SubProgressMonitor(monitor, 20));
                     monitor.Worked(20);
 
-                    WorkItemDTO sourceworkItemDTO = WorkItemClient.DefaultInstance.GetWorkItem(sourceWorkItemWrapper.WorkItemItemID, editorData.Repository, true, false, false, false, (IProgressMonitor) new SubProgressMonitor(monitor, 20));
+                    WorkItemDTO sourceworkItemDTO = WorkItemClient.DefaultInstance.GetWorkItem(sourceWorkItemWrapper.WorkItemItemID, editorData.Repository, true, false, false, false, new SubProgressMonitor(monitor, 20));
 
                     List<String> attributeIds = sourceAttributesToBeCopied.Select(attr => attr.AttributeId).ToList();
                     attributeModifiedList = EditorWorkItemUtils.GetAttributesValuemapForGivenIds(

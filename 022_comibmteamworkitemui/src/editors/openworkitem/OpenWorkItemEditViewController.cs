@@ -1095,7 +1095,7 @@ namespace com.ibm.team.workitem.ui.editors.openworkitem
                 SetEditHeader(workItemTypeId + " " + WID);
 
                 // Path to image file
-                SetItemIcon(((Literal)data.Type).IconURL);
+                SetItemIcon(data.Type.IconURL);
                 WorkItemDisplayWrapper wrapper = new WorkItemDisplayWrapper(data.Repository.ConnectionInfo.RepositoryURI, data.ItemId, WISummary, WID)
                 {
                     ViewHint = WrapperViewContext.THUMBNAIL

@@ -652,7 +652,7 @@ namespace com.ibm.team.workitem.ui.editors.utils
                 case "com.ibm.team.workitem.kind.list.checkbox":
                     return new EditorBooleanCheckBoxWidget() { HorizontalAlignment = HorizontalAlignment.Stretch, VerticalAlignment = VerticalAlignment.Center, Margin = new Thickness(1), IsEnabled = !(attribute.IsReadOnly) };
                 case "com.ibm.team.workitem.kind.contributor":
-                    return attribute.IsReadOnly ? new EditorTextBlockWidget() { HorizontalAlignment = HorizontalAlignment.Stretch, VerticalAlignment = VerticalAlignment.Center, Margin = new Thickness(1) } : (IWorkItemEditorWidget) new EditorContributorComboWidget() { HorizontalAlignment = HorizontalAlignment.Stretch, VerticalAlignment = VerticalAlignment.Center, Margin = new Thickness(1) };
+                    return attribute.IsReadOnly ? new EditorTextBlockWidget() { HorizontalAlignment = HorizontalAlignment.Stretch, VerticalAlignment = VerticalAlignment.Center, Margin = new Thickness(1) } : new EditorContributorComboWidget() { HorizontalAlignment = HorizontalAlignment.Stretch, VerticalAlignment = VerticalAlignment.Center, Margin = new Thickness(1) };
                 case "com.ibm.team.workitem.kind.contributorList":
                     return new EditorSubscribersWidget() { HorizontalAlignment = HorizontalAlignment.Stretch, VerticalAlignment = VerticalAlignment.Stretch, Margin = new Thickness(1) };
                 case "com.ibm.team.workitem.kind.decimal":
@@ -720,13 +720,13 @@ namespace com.ibm.team.workitem.ui.editors.utils
                 case "com.ibm.team.workitem.kind.smallhtml":
                     return new EditorSmallHTMLWidget() { HorizontalAlignment = HorizontalAlignment.Stretch, VerticalAlignment = VerticalAlignment.Center, Margin = new Thickness(1), IsEnabled = !(attribute.IsReadOnly) };
                 case "com.ibm.team.workitem.kind.timestamp":
-                    return attribute.IsReadOnly ? new EditorTextBlockWidget() { HorizontalAlignment = HorizontalAlignment.Stretch, VerticalAlignment = VerticalAlignment.Center, Margin = new Thickness(1) } : (IWorkItemEditorWidget) new EditorDateMonthPickerWidget() { HorizontalAlignment = HorizontalAlignment.Stretch, VerticalAlignment = VerticalAlignment.Center, Margin = new Thickness(1) };
+                    return attribute.IsReadOnly ? new EditorTextBlockWidget() { HorizontalAlignment = HorizontalAlignment.Stretch, VerticalAlignment = VerticalAlignment.Center, Margin = new Thickness(1) } : new EditorDateMonthPickerWidget() { HorizontalAlignment = HorizontalAlignment.Stretch, VerticalAlignment = VerticalAlignment.Center, Margin = new Thickness(1) };
                 case "com.ibm.team.apt.kind.internal.timespent":
                     return new EditorTimeSpentWidget() { HorizontalAlignment = HorizontalAlignment.Stretch, VerticalAlignment = VerticalAlignment.Center, Margin = new Thickness(1), IsEnabled = !(attribute.IsReadOnly) };
                 case "com.ibm.team.workitem.kind.timeDuration":
                     return new EditorDurationTextBoxWidget() { HorizontalAlignment = HorizontalAlignment.Stretch, VerticalAlignment = VerticalAlignment.Center, Margin = new Thickness(1), IsEnabled = !(attribute.IsReadOnly) };
                 case "com.ibm.team.workitem.kind.text":
-                    return attribute.IsReadOnly ? new EditorTextBlockWidget() { HorizontalAlignment = HorizontalAlignment.Stretch, VerticalAlignment = VerticalAlignment.Center, Margin = new Thickness(1) } : (IWorkItemEditorWidget) new EditorTextAttributeWidget() { HorizontalAlignment = HorizontalAlignment.Stretch, VerticalAlignment = VerticalAlignment.Stretch, Margin = new Thickness(1) };
+                    return attribute.IsReadOnly ? new EditorTextBlockWidget() { HorizontalAlignment = HorizontalAlignment.Stretch, VerticalAlignment = VerticalAlignment.Center, Margin = new Thickness(1) } : new EditorTextAttributeWidget() { HorizontalAlignment = HorizontalAlignment.Stretch, VerticalAlignment = VerticalAlignment.Stretch, Margin = new Thickness(1) };
                 case "com.ibm.team.workitem.kind.internal.teamarea":
                     return new EditorTextBlockWidget() { HorizontalAlignment = HorizontalAlignment.Stretch, VerticalAlignment = VerticalAlignment.Center, Margin = new Thickness(1) };
                 case "com.ibm.team.workitem.kind.internal.target":

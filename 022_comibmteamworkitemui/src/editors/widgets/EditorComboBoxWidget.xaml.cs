@@ -244,7 +244,7 @@ namespace com.ibm.team.workitem.ui.editors.widgets {
                 // The work item type comes from the Type literal's Identifier when it is loaded,
                 // and from TypeId otherwise.
                 string type = (EditorTab.GetEditorData() != null && EditorTab.GetEditorData().Type != null) ?
-                                ((Literal)EditorTab.GetEditorData().Type).Identifier : EditorTab.GetEditorData().TypeId;
+                                EditorTab.GetEditorData().Type.Identifier : EditorTab.GetEditorData().TypeId;
                 return client.GetValues(EditorTab.GetEditorData().ProjectArea, type,
                                                          AttributeIdentifier, new string[] { argument.PropertyAttributeId },
                                                          new string[] { argument.PropertyAttributeValue },

@@ -198,7 +198,7 @@ namespace com.ibm.team.workitem.ui.editors.widgets {
                     String wiIdSummary = String.Format(WorkItemUIResources.WorkItemCopyIdSummaryText, wim.Summary, wim.Id);
                     // Create  a hyperlink to add to the Rich TextBox.
                     Hyperlink link = new Hyperlink(commentsTextBox.Selection.Start, commentsTextBox.Selection.Start);
-                    link.NavigateUri = ((com.ibm.team.workitem.web.location.Location)rLocation).WebURL;
+                    link.NavigateUri = rLocation.WebURL;
                     link.TargetName = "_blank";
                     link.Inlines.Add(wiIdSummary);
                     // Moves the caret past the new link text, falling back to the current position

@@ -190,9 +190,9 @@ namespace com.ibm.team.workitem.ui.editors.widgets
                     {
                         UIItemDTO selectedProject = new UIItemDTO()
                         {
-                            Id = ((RepoItemDTO)selectedProjectArea.DTO).ItemId,
+                            Id = selectedProjectArea.DTO.ItemId,
                             Label = selectedProjectArea.DisplayName,
-                            IsArchived = ((com.ibm.team.process.@internal.common.rest.ProjectAreaDTO)selectedProjectArea.DTO).Archived
+                            IsArchived = selectedProjectArea.DTO.Archived
                         };
                         WidgetTextBlock.Text = selectedProject.Label;
                         currentValue = selectedProject;

@@ -229,7 +229,7 @@ namespace com.ibm.team.workitem.ui.editors.widgets
 			}
 			else if (error != null)
 			{
-				ExceptionHandler.Handle(WorkItemUIResources.ERROR_TITLE, String.Format(WorkItemUIResources.ERROR_CHANGING_WORK_ITEM_ATTRIBUTE, ((DetailsAttribute)this.ControlAttribute).Label), error);
+				ExceptionHandler.Handle(WorkItemUIResources.ERROR_TITLE, String.Format(WorkItemUIResources.ERROR_CHANGING_WORK_ITEM_ATTRIBUTE, ControlAttribute.Label), error);
 				RTCTrace.Msg(TraceLevel.Warning, error.Message);
 
 			}
@@ -251,7 +251,7 @@ namespace com.ibm.team.workitem.ui.editors.widgets
 					// loaded.
 					if (result.Status != null && result.Status.Severity > 0 && !string.IsNullOrEmpty(result.Status.Message))
 					{
-						GenericOperation genericOperation = new GenericOperation(string.Empty, com.ibm.team.foundation.core.data.Severity.WARNING, ((DetailsAttribute)this.ControlAttribute).Label);
+						GenericOperation genericOperation = new GenericOperation(string.Empty, com.ibm.team.foundation.core.data.Severity.WARNING, ControlAttribute.Label);
 						SubOperationData subOperationData = new SubOperationData(string.Empty)
 						{
 							Problem = result.Status.Message,
@@ -294,7 +294,7 @@ namespace com.ibm.team.workitem.ui.editors.widgets
 			{
 				IWorkItemClient client = WorkItemClient.DefaultInstance;
 				String type = (EditorTab.GetEditorData() != null) ? (EditorTab.GetEditorData().Type != null) ?
-						(((com.ibm.team.workitem.ui.explorer.attributes.Literal)EditorTab.GetEditorData().Type).Identifier) : EditorTab.GetEditorData().TypeId : string.Empty;
+						(EditorTab.GetEditorData().Type.Identifier) : EditorTab.GetEditorData().TypeId : string.Empty;
 				OpenWorkItemEditorData workItemEditorData = EditorTab.GetEditorData();
 				// New work items have no item id yet, so the value set is requested without one.
 				return (workItemEditorData.IsNewFlagOn) ?

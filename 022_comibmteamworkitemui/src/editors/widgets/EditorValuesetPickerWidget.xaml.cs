@@ -98,7 +98,7 @@ namespace com.ibm.team.workitem.ui.editors.widgets
             }
             // Uses the type literal's identifier when the type object is loaded, otherwise falls
             // back to the plain type id.
-            string workItemType = data.Type != null ?((com.ibm.team.workitem.ui.explorer.attributes.Literal) data.Type).Identifier : data.TypeId;
+            string workItemType = data.Type != null ? data.Type.Identifier : data.TypeId;
 
             ValuesetPickerDialog dialog;
             // A new work item has no item id yet, so the dialog gets null in place of it.

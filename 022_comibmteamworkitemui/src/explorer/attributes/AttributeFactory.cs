@@ -44,7 +44,7 @@ namespace com.ibm.team.workitem.ui.explorer.attributes
         /// </summary>
         private static String GetMapKeyString(ProjectAreaWorkingCopy projectArea)
         {
-            return projectArea != null ? projectArea.Parent.ConnectionInfo.RepositoryURI + ((RepoItemDTO)projectArea.DTO).ItemId : null;
+            return projectArea != null ? projectArea.Parent.ConnectionInfo.RepositoryURI + projectArea.DTO.ItemId : null;
         }
 
         /// <summary> Serves as a cache to store attributes retrieved from server effieciently </summary>
@@ -112,7 +112,7 @@ namespace com.ibm.team.workitem.ui.explorer.attributes
                             // skipped, and nested children are not visited.
                             if (t.Item != null && t.Item is AttributeDTO)
                             {
-                                AttributeDTO client = (AttributeDTO)t.Item;
+                                AttributeDTO client = t.Item;
                                 Attribute a = new Attribute(client.Id, client.AttributeTypeId, client.Label, client.IsBulkEditable);
                                 a.IsListAttributeType = client.IsMultiValued;
                                 a.IsEnumeration = client.IsEnumeration;

@@ -212,7 +212,7 @@ namespace com.ibm.team.workitem.ui.explorer
                     case "id":
                         return;
                 }
-                value = icon != null ? (object)new Literal(uiItem.Id, attributeId, uiItem.Label, icon, projectArea) : uiItem.Label;
+                value = icon != null ? new Literal(uiItem.Id, attributeId, uiItem.Label, icon, projectArea) : uiItem.Label;
             }
             switch (attributeId)
             {
@@ -266,7 +266,7 @@ namespace com.ibm.team.workitem.ui.explorer
                     case "projectArea":
                         break;
                     default:
-                        item.SetAttribute(attributeId, icon != null ? (object)new Literal(label, attributeId, label, icon, projectArea) : label);
+                        item.SetAttribute(attributeId, icon != null ? new Literal(label, attributeId, label, icon, projectArea) : label);
                         break;
                 }
             }

@@ -36,7 +36,7 @@ namespace com.ibm.team.workitem.ui.feeds.view
                     com.ibm.team.process.common.ProjectAreaWorkingCopy projectArea = com.ibm.team.workitem.ui.navigator.WorkItemTeamArtifactsMenuManager.GetProjectArea(wti);
                     com.ibm.team.workitem.query.rest.dto.QueryDTO query = (com.ibm.team.workitem.query.rest.dto.QueryDTO)wti.Handle;
                     if (projectArea != null && query != null) {
-                        com.ibm.team.repository.common.ITeamRepository repo = (com.ibm.team.repository.common.ITeamRepository)projectArea.Parent;
+                        com.ibm.team.repository.common.ITeamRepository repo = projectArea.Parent;
                         // A failed subscription is only traced, so the dialog still closes and the
                         // user sees no error.
                         try {

@@ -351,7 +351,7 @@ namespace com.ibm.team.workitem.ui.query.controller
                    
                     foreach (TreeDTO item in items)
                     {
-                        AttributeDTO temp = item.Item as AttributeDTO;
+                        AttributeDTO temp = item.Item;
                         // Labels are matched exactly, and the first tree item whose label
                         // equals the selected name wins. If nothing matches, selectedattrib
                         // stays a new empty AttributeDTO rather than null, so selectwidget still
@@ -538,7 +538,7 @@ namespace com.ibm.team.workitem.ui.query.controller
                 {
                     if (child.Item != null && child.Item is AttributeDTO)
                     {
-                        AttributeDTO attrdto = child.Item as AttributeDTO;
+                        AttributeDTO attrdto = child.Item;
                         templistbox.Items.Add(attrdto.Label);
                     }
                 }

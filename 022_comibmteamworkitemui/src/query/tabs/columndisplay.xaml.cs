@@ -36,7 +36,7 @@ namespace com.ibm.team.workitem.ui.query.tabs
             // not an AttributeDTO is added as null.
             foreach (TreeDTO curitem in data.TreeDto.Children)
             {
-                var curatt = curitem.Item as AttributeDTO;
+                var curatt = curitem.Item;
                 leftlistbox.Items.Add(curatt);
                 bottomleftlistbox.Items.Add(curatt);
             }
@@ -113,7 +113,7 @@ namespace com.ibm.team.workitem.ui.query.tabs
             // present in the tree.
             foreach (TreeDTO curitem in data.TreeDto.Children)
             {
-                var curatt = curitem.Item as AttributeDTO;
+                var curatt = curitem.Item;
                 if (curatt != null && columnids.Contains(curatt.Id))
                 {
                     rightlistbox.Items.Add(curatt);

@@ -137,7 +137,7 @@ namespace com.ibm.team.workitem.ui.query.widgets
         {
             if (sender is Button)
             {
-                filteredwidget w = this as filteredwidget;
+                filteredwidget w = this;
 
                 if (w != null)
                 {

@@ -85,7 +85,7 @@ namespace com.ibm.team.workitem.ui.query.widgets
         {
             if (sender is Button)
             {
-                listwidget w = this as listwidget;
+                listwidget w = this;
 
                 if (w != null)
                 {

@@ -71,7 +71,7 @@ namespace com.ibm.team.workitem.ui.query.widgets
         {
             if (sender is Button)
             {
-                messagewidget w = this as messagewidget;
+                messagewidget w = this;
 
                 if (w != null)
                 {

@@ -5,14 +5,14 @@ namespace com.ibm.team.workitem.ui.utils.comparer
 
 		public int Compare(com.ibm.team.process.common.ProjectAreaWorkingCopy A, com.ibm.team.process.common.ProjectAreaWorkingCopy B)
 		{
-			string aName = ((com.ibm.team.process.@internal.common.rest.ProcessAreaDTO)A.DTO).Name;
+			string aName = A.DTO.Name;
 			// A missing name sorts after any present one. Two missing names also return 1 rather
 			// than 0, so such pairs have no stable order.
 			if (aName == null)
 			{
 				return 1;
 			}
-			string bName = ((com.ibm.team.process.@internal.common.rest.ProcessAreaDTO)B.DTO).Name;
+			string bName = B.DTO.Name;
 			if (bName == null)
 			{
 				return -1;

@@ -70,7 +70,7 @@ namespace com.ibm.team.workitem.ui.utils.converters
           ProjectAreaWorkingCopy projectArea = (ProjectAreaWorkingCopy)value;
           // Assumes the working copy's DTO is a ProcessAreaDTO; any other DTO type throws on the
           // cast.
-          return ( (ProcessAreaDTO)projectArea.DTO ).Name;
+          return projectArea.DTO.Name;
         }
       else
         //Ignore

@@ -34,7 +34,7 @@ namespace com.ibm.team.workitem.ui.wizards.newworkitem
             if (wizard.DialogResult == true)
             {
                 // The cast with "as" yields null when the chosen area is not a working copy.
-                ProjectAreaWorkingCopy projArea = (wizard.ProjectArea as ProjectAreaWorkingCopy);
+                ProjectAreaWorkingCopy projArea = wizard.ProjectArea;
                 string typeId = wizard.Type.Identifier;
 
                 CreateWorkItem(projArea, typeId);
@@ -50,7 +50,7 @@ namespace com.ibm.team.workitem.ui.wizards.newworkitem
             WPFUtil.ShowModalDialog(wizard);
             if (wizard.DialogResult == true)
             {
-                ProjectAreaWorkingCopy projArea = (wizard.ProjectArea as ProjectAreaWorkingCopy);
+                ProjectAreaWorkingCopy projArea = wizard.ProjectArea;
                 string typeId = wizard.Type.Identifier;
 
                 CreateWorkItem(projArea, typeId);

@@ -137,7 +137,7 @@ namespace com.ibm.team.workitem.ui.wizards.newworkitem
                     UIItemDTO[] itemDtoArray = typeSetArray[0].UiItems;
                     if (itemDtoArray != null && itemDtoArray.Length > 0)
                     {
-                        int workPerItem = (int)(300 / (itemDtoArray.Length));
+                        int workPerItem = 300 / (itemDtoArray.Length);
                         for (int i = 0; i < itemDtoArray.Length; i++)
                         {
                             // Icon lookup goes to the repository that owns the project area,

@@ -189,7 +189,7 @@ namespace com.ibm.team.workitem.ui.workitemhistory.currentwork
                     {
                         // The changed wrapper replaces the current one only on a match of both
                         // ItemId and repository URL. If several entries match, the last one wins.
-                        if (currentWorkItem.ItemId.Equals(s.ItemId) && ((Wrapper)currentWorkItem).RepositoryURL.Equals(((Wrapper)s).RepositoryURL))
+                        if (currentWorkItem.ItemId.Equals(s.ItemId) && currentWorkItem.RepositoryURL.Equals(s.RepositoryURL))
                         {
                             CurrentWorkItem = s;
                         }
@@ -216,7 +216,7 @@ namespace com.ibm.team.workitem.ui.workitemhistory.currentwork
 
                 // Only the current slot is cleared. The map entry for this repository stays, so
                 // the next login restores it through the map without a fetch.
-                if (CurrentWorkItem != null && ((Wrapper)currentWorkItem).RepositoryURL.Equals(repo))
+                if (CurrentWorkItem != null && currentWorkItem.RepositoryURL.Equals(repo))
                 {
                     RaiseCurrentWorkStatusChangedEvents(currentWorkItem, CurrentWorkItemState.CURRENT);
                     CurrentWorkItem = null;
@@ -297,7 +297,7 @@ namespace com.ibm.team.workitem.ui.workitemhistory.currentwork
                 {
                     if (CurrentWorkItem == null)
                     {
-                        CurrentWorkItem = (WorkItemHistoryWrapper)currentWorkItemsMap[repository.ConnectionInfo.RepositoryURI];
+                        CurrentWorkItem = currentWorkItemsMap[repository.ConnectionInfo.RepositoryURI];
                     }
                     return;
                 }
@@ -306,7 +306,7 @@ namespace com.ibm.team.workitem.ui.workitemhistory.currentwork
                     // Fallback to the list read from preferences at construction. The stored item
                     // is refetched and skipped if it is now resolved or closed. A skipped item
                     // never enters the map, so each later login refetches it.
-                    item = currentList.Find(wiHistory => ((Wrapper)wiHistory).RepositoryURL == repository.ConnectionInfo.RepositoryURI);
+                    item = currentList.Find(wiHistory => wiHistory.RepositoryURL == repository.ConnectionInfo.RepositoryURI);
                     if (item != null)
                     {
                         WorkItemDTO dto = WorkItemClient.DefaultInstance.GetWorkItem(item.ItemId, repository, true, false, false, false, null);
@@ -315,10 +315,10 @@ namespace com.ibm.team.workitem.ui.workitemhistory.currentwork
                         {
                             // Add cannot hit a duplicate key here: the ContainsKey check above
                             // used the same URI that Find matched on.
-                            currentWorkItemsMap.Add(((Wrapper)item).RepositoryURL, item);
+                            currentWorkItemsMap.Add(item.RepositoryURL, item);
                             if (CurrentWorkItem == null)
                             {
-                                CurrentWorkItem = (WorkItemHistoryWrapper)item;
+                                CurrentWorkItem = item;
                             }
                         }
                     }
@@ -376,7 +376,7 @@ namespace com.ibm.team.workitem.ui.workitemhistory.currentwork
             // even when the map holds an item.
             if (repository != null && repository.State == TeamRepositoryState.STATE_LOGGED_IN && currentWorkItemsMap.Count > 0 && currentWorkItemsMap.ContainsKey(repository.ConnectionInfo.RepositoryURI))
             {
-                return (WorkItemHistoryWrapper)currentWorkItemsMap[repository.ConnectionInfo.RepositoryURI];
+                return currentWorkItemsMap[repository.ConnectionInfo.RepositoryURI];
             }
             return null;
         }
@@ -391,11 +391,11 @@ namespace com.ibm.team.workitem.ui.workitemhistory.currentwork
             {
                 // The map entry for the repository is dropped whatever item it held. The current
                 // slot is cleared only when both repository and ItemId match.
-                if (currentWorkItemsMap.ContainsKey(((Wrapper)wiWrapper).RepositoryURL))
+                if (currentWorkItemsMap.ContainsKey(wiWrapper.RepositoryURL))
                 {
-                    currentWorkItemsMap.Remove(((Wrapper)wiWrapper).RepositoryURL);
+                    currentWorkItemsMap.Remove(wiWrapper.RepositoryURL);
                 }
-                if (CurrentWorkItem != null && ((Wrapper)CurrentWorkItem).RepositoryURL.Equals(((Wrapper)wiWrapper).RepositoryURL) && CurrentWorkItem.ItemId.Equals(wiWrapper.ItemId))
+                if (CurrentWorkItem != null && CurrentWorkItem.RepositoryURL.Equals(wiWrapper.RepositoryURL) && CurrentWorkItem.ItemId.Equals(wiWrapper.ItemId))
                 {
                     CurrentWorkItem = null;
                 }
@@ -421,16 +421,16 @@ namespace com.ibm.team.workitem.ui.workitemhistory.currentwork
             {
                 // With a null wrapper this clears the current slot but leaves the map and
                 // preferences untouched. RaiseCurrentWorkChangedEvents then raises nothing.
-                CurrentWorkItem = (WorkItemHistoryWrapper)wiWrapper;
+                CurrentWorkItem = wiWrapper;
                 if (wiWrapper != null)
                 {
                     // Removing before Add avoids the exception Dictionary.Add throws on a
                     // duplicate key and keeps one entry per repository URL.
-                    if (currentWorkItemsMap.ContainsKey(((Wrapper)wiWrapper).RepositoryURL))
+                    if (currentWorkItemsMap.ContainsKey(wiWrapper.RepositoryURL))
                     {
-                        currentWorkItemsMap.Remove(((Wrapper)wiWrapper).RepositoryURL);
+                        currentWorkItemsMap.Remove(wiWrapper.RepositoryURL);
                     }
-                    currentWorkItemsMap.Add(((Wrapper)wiWrapper).RepositoryURL, (WorkItemHistoryWrapper)wiWrapper);
+                    currentWorkItemsMap.Add(wiWrapper.RepositoryURL, wiWrapper);
                     SaveCurrentWorkPreferences();
                 }
                 RaiseCurrentWorkChangedEvents();
@@ -446,7 +446,7 @@ namespace com.ibm.team.workitem.ui.workitemhistory.currentwork
         {
             // Both ItemId and repository URL must match, since the same ItemId string is not
             // assumed unique across repositories.
-            if ( IsCurrentWorkOptionEnabled && wiWrapper != null && currentWorkItem != null && wiWrapper.ItemId.Equals(currentWorkItem.ItemId) && ((Wrapper)wiWrapper).RepositoryURL.Equals(((Wrapper)currentWorkItem).RepositoryURL))
+            if ( IsCurrentWorkOptionEnabled && wiWrapper != null && currentWorkItem != null && wiWrapper.ItemId.Equals(currentWorkItem.ItemId) && wiWrapper.RepositoryURL.Equals(currentWorkItem.RepositoryURL))
             {
                 // The status event is raised before removal, while the item is still current, so
                 // listeners still see it as current. The history update comes last, after the slot
@@ -519,7 +519,7 @@ namespace com.ibm.team.workitem.ui.workitemhistory.currentwork
             monitor = ProgressMonitorUtil.BeginWork(monitor, WorkItemUIResources.Current_WorkItem_Start_Working, 100);
             try
             {
-                ITeamRepository repository = RepositoryConnectionUtils.ValidateRepositoryConnection(null, ((Wrapper)wiWrapper).RepositoryURL);
+                ITeamRepository repository = RepositoryConnectionUtils.ValidateRepositoryConnection(null, wiWrapper.RepositoryURL);
                 WorkItemDTO dto = WorkItemClient.DefaultInstance.GetWorkItem(wiWrapper.ItemId, repository, true, false, false, false, new SubProgressMonitor(monitor, 50));
                 monitor.Worked(50);
                 wiWrapper = WorkItemWrapperUtil.GetWorkItemWrapper(dto, wiWrapper, repository, new SubProgressMonitor(monitor, 50));
@@ -559,7 +559,7 @@ namespace com.ibm.team.workitem.ui.workitemhistory.currentwork
             }
             try
             {
-                ITeamRepository repository = RepositoryConnectionUtils.ValidateRepositoryConnection(null, ((Wrapper)wiWrapper).RepositoryURL);
+                ITeamRepository repository = RepositoryConnectionUtils.ValidateRepositoryConnection(null, wiWrapper.RepositoryURL);
                 // A No answer, or no logged-in contributor, ends the operation without making the
                 // item current.
                 bool changeRequired = ConfirmChangeOwnerState(wiWrapper, repository);
@@ -595,7 +595,7 @@ namespace com.ibm.team.workitem.ui.workitemhistory.currentwork
         {
             // 10 units in total, with each SubProgressMonitor below taking 10 of them.
             monitor = ProgressMonitorUtil.BeginWork(monitor, WorkItemUIResources.Current_WorkItem_Start_Working, 10);
-            ITeamRepository repository = RepositoryConnectionUtils.ValidateRepositoryConnection(null, ((Wrapper)wiWrapper).RepositoryURL);
+            ITeamRepository repository = RepositoryConnectionUtils.ValidateRepositoryConnection(null, wiWrapper.RepositoryURL);
             WorkItemDTO dto = null;
             try
             {
@@ -825,8 +825,8 @@ namespace com.ibm.team.workitem.ui.workitemhistory.currentwork
                 WorkItemDragObject witem = data as WorkItemDragObject;
                 if (witem != null)
                 {
-                    String itemId = ((RTCDragObject)witem).ItemId;
-                    String repositoryURL = ((RTCDragObject)witem).RepositoryURL;
+                    String itemId = witem.ItemId;
+                    String repositoryURL = witem.RepositoryURL;
                     ITeamRepository repository = RepositoryConnectionUtils.ValidateRepositoryConnection(grid, repositoryURL);
                     // Drops for a repository that is not logged in are ignored.
                     if (repository != null && repository.State == TeamRepositoryState.STATE_LOGGED_IN)
@@ -835,7 +835,7 @@ namespace com.ibm.team.workitem.ui.workitemhistory.currentwork
                         {
                             // The wrapper is built only from drag data. Full details are fetched
                             // by SetCurrentWorkItemOperation.
-                            WorkItemHistoryWrapper dWrapper = new WorkItemHistoryWrapper(repositoryURL, itemId, ((RTCDragObject)witem).Description, witem.Id, repository);
+                            WorkItemHistoryWrapper dWrapper = new WorkItemHistoryWrapper(repositoryURL, itemId, witem.Description, witem.Id, repository);
                             SetCurrentWorkItemOperation(dWrapper, repository);
                         }
                         catch (Exception ex)

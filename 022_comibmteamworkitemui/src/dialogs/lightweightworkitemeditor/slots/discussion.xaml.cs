@@ -152,7 +152,7 @@ namespace com.ibm.team.workitem.ui.dialogs.lightweightworkitemeditor.slots
                     TreeViewItem secondLevelItem = new TreeViewItem();
                     // The HTML markup is stripped first, then entities are decoded, so "&amp;lt;"
                     // in stored text shows as "&lt;".
-                    secondLevelItem.Header = HttpUtility.HtmlDecode(HtmlToStringConverter.Convert(((dtos.ContentDTO)comment).Content));
+                    secondLevelItem.Header = HttpUtility.HtmlDecode(HtmlToStringConverter.Convert(comment.Content));
                     firstLevelItem.Items.Add(secondLevelItem);
 
                     firstLevelItem.IsExpanded = true;

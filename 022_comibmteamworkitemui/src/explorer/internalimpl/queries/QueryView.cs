@@ -149,7 +149,7 @@ namespace  com.ibm.team.workitem.ui.explorer.internalimpl.queries
                         // The second argument is true only for ASCENDING. Every other direction
                         // that is not NONE passes false.
                         sortCriteria.Add(new SortCriteria(col.AttributeIdentifier,
-                                ((Object)(col.Sorting)).Equals(QueryViewColumnSortDirection.ASCENDING)));
+                                col.Sorting.Equals(QueryViewColumnSortDirection.ASCENDING)));
 
                     }
                 }
@@ -311,7 +311,7 @@ namespace  com.ibm.team.workitem.ui.explorer.internalimpl.queries
             int minSortOrder = int.MaxValue;
             for (int i = 0; i < columns.Count; i++)
             {
-                if (!((Object)(columns[i].Sorting)).Equals(QueryViewColumnSortDirection.NONE)
+                if (!columns[i].Sorting.Equals(QueryViewColumnSortDirection.NONE)
                         && columns[i].SortOrder < minSortOrder)
                 {
                     minSortOrder = columns[i].SortOrder;
