@@ -91,7 +91,7 @@ namespace com.ibm.team.scm.workitem.util
                         String repoUrl = FilesystemClients.DefaultInstance.GetRepositoryUrl(properties.Share.RepositoryId);
                         // The connection is validated on the current dispatcher because this
                         // callback can show UI, such as a login prompt.
-                        ITeamRepository repo = RepositoryConnectionUtils.ValidateRepositoryConnection((DependencyObject)null, repoUrl);
+                        ITeamRepository repo = RepositoryConnectionUtils.ValidateRepositoryConnection(null, repoUrl);
                         if (RepositoryConnectionUtils.IsRepoLoggedIn(repo))
                         {
                             CheckInAndDeliverWithProgress(sandbox, sharedir, files, checkinOptions, deliverScmOptions, deliverWorkItemOptions);
