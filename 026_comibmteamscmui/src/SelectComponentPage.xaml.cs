@@ -308,7 +308,7 @@ namespace com.ibm.team.scm.ui
                 Handle handle = selected.Handle as Handle;                
                 if (handle != null)
                 {
-                    Scm.Component c = handle.Component as Scm.Component;
+                    Scm.Component c = handle.Component;
                     nextButton.IsEnabled = c != null;
                     newComponentButton.IsEnabled = c == null;
                     if (c != null)

@@ -50,7 +50,7 @@ namespace com.ibm.team.scm.ui
         protected virtual void GoNext()
         {
             OverridePageFunction page = this is SelectStreamPage && wizardInput.ShareRoots != null && wizardInput.ShareRoots.Count > 1
-                ? (OverridePageFunction)new SelectProjectsPage(wizardInput, wizardOutput)
+                ? new SelectProjectsPage(wizardInput, wizardOutput)
                 : new ReviewIgnoresPage(wizardInput, wizardOutput);
             page.OverrideReturn += delegate(object sender, ReturnEventArgs<WizardReturnEventArgs> e) { OverrideOnReturn(e); };
             NavigationService.Navigate(page);

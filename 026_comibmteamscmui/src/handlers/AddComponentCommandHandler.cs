@@ -24,7 +24,7 @@ namespace com.ibm.team.scm.ui.handlers
         private ITeamRepository repository;
 
         public AddComponentCommandHandler(TreeView parentUI)
-            : base((DependencyObject)parentUI, SCMUILibraryCommands.AddComponent) 
+            : base(parentUI, SCMUILibraryCommands.AddComponent) 
         {
             parent = parentUI;
             // Requires a selected TreeItem; a null or different selection type fails here, in the
@@ -71,7 +71,7 @@ namespace com.ibm.team.scm.ui.handlers
             if (workspace != null)
             {
                 AddComponentWizardController wizardController = new AddComponentWizardController(parent, this.repository, workspace);
-                ((WizardController)wizardController).Show();
+                wizardController.Show();
             }
         }
 

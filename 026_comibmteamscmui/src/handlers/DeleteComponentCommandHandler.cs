@@ -256,7 +256,7 @@ namespace com.ibm.team.scm.ui.handlers
                 string workspaceName = string.Empty;
                 // Uses the tree's primary SelectedItem rather than the multi-selection list; with
                 // one counted component, this is expected to be that component.
-                TreeItem item = ((TreeView)tree).SelectedItem as TreeItem;
+                TreeItem item = tree.SelectedItem as TreeItem;
                 if (item != null)
                 {
                     ComponentWorkingCopy componentWC = item.Handle as ComponentWorkingCopy;

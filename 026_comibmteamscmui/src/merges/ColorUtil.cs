@@ -22,7 +22,7 @@ namespace com.ibm.team.scm.ui.merges
       {
         byte[] bytes = new byte[3];
         r.NextBytes(bytes);
-        System.Windows.Media.Color c = System.Windows.Media.Color.FromArgb((byte)255, bytes[0], bytes[1], bytes[2]);
+        System.Windows.Media.Color c = System.Windows.Media.Color.FromArgb(255, bytes[0], bytes[1], bytes[2]);
         colors[i] = new System.Windows.Media.SolidColorBrush(c);
         // Frozen brushes can be shared across the UI and are never modified afterwards.
         if (colors[i].CanFreeze) {

@@ -136,7 +136,7 @@ namespace com.ibm.team.scm.ui.util
                     if (properties.Shared)
                     {
                         string url = FilesystemClient.DefaultInstance.GetRepositoryUrl(properties.Share.RepositoryId);
-                        ITeamRepository repo = RepositoryConnectionUtils.ValidateRepositoryConnection((System.Windows.DependencyObject)null, url);
+                        ITeamRepository repo = RepositoryConnectionUtils.ValidateRepositoryConnection(null, url);
                         if (RepositoryConnectionUtils.IsRepoLoggedIn(repo))
                         {
                             PostLogin.DynamicInvoke();

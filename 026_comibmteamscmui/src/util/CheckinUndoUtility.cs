@@ -53,7 +53,7 @@ namespace com.ibm.team.scm.ui.util {
 			        // The connection is validated on the dispatcher of the thread running this
 			        // callback, which may prompt for login; the check-in only runs if the
 			        // repository ends up logged in.
-			        com.ibm.team.repository.common.ITeamRepository iRepo = com.ibm.team.process.ui.authentication.RepositoryConnectionUtils.ValidateRepositoryConnection((System.Windows.DependencyObject)null, repositoryUrl);
+			        com.ibm.team.repository.common.ITeamRepository iRepo = com.ibm.team.process.ui.authentication.RepositoryConnectionUtils.ValidateRepositoryConnection(null, repositoryUrl);
 
 			        if (com.ibm.team.process.ui.authentication.RepositoryConnectionUtils.IsRepoLoggedIn(iRepo)) {
 				        // The preference decides whether the user is asked for a comment before
@@ -104,7 +104,7 @@ namespace com.ibm.team.scm.ui.util {
 				        return;
 				        
 			        string repositoryUrl = com.ibm.team.filesystem.client.FilesystemClient.DefaultInstance.GetRepositoryUrl(dto.Share.RepositoryId);
-			        com.ibm.team.repository.common.ITeamRepository iRepo = com.ibm.team.process.ui.authentication.RepositoryConnectionUtils.ValidateRepositoryConnection((System.Windows.DependencyObject)null, repositoryUrl);
+			        com.ibm.team.repository.common.ITeamRepository iRepo = com.ibm.team.process.ui.authentication.RepositoryConnectionUtils.ValidateRepositoryConnection(null, repositoryUrl);
 			        if (com.ibm.team.process.ui.authentication.RepositoryConnectionUtils.IsRepoLoggedIn(iRepo)) {
 				        // Starts empty so the check-in gets an empty comment when the user is not
 				        // asked for one.
@@ -168,7 +168,7 @@ namespace com.ibm.team.scm.ui.util {
 				        // does nothing.
 				        if (properties.Share.IsWorkspaceContext) {
 					        System.String contextItemId = properties.Share.ContextItemId;
-					        com.ibm.team.repository.common.ITeamRepository iRepo = com.ibm.team.process.ui.authentication.RepositoryConnectionUtils.ValidateRepositoryConnection((System.Windows.DependencyObject)null, repositoryUrl);
+					        com.ibm.team.repository.common.ITeamRepository iRepo = com.ibm.team.process.ui.authentication.RepositoryConnectionUtils.ValidateRepositoryConnection(null, repositoryUrl);
 					        if (com.ibm.team.process.ui.authentication.RepositoryConnectionUtils.IsRepoLoggedIn(iRepo)) {
 						
 						        bool additionsFound = false;

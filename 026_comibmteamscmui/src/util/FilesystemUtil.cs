@@ -1415,7 +1415,7 @@ namespace com.ibm.team.scm.ui.util {
 						{
 							if(createNewRepositoryConnection)
 							{
-								ITeamRepository repo = RepositoryConnectionUtils.ValidateRepositoryConnection((System.Windows.DependencyObject)null, null);
+								ITeamRepository repo = RepositoryConnectionUtils.ValidateRepositoryConnection(null, null);
 								if (!RepositoryConnectionUtils.IsRepoLoggedIn(repo))
 								return;
 							}
@@ -1424,7 +1424,7 @@ namespace com.ibm.team.scm.ui.util {
 						{
 							foreach (string repoUrl in repoUrls)
 							{
-								ITeamRepository repo = RepositoryConnectionUtils.ValidateRepositoryConnection((System.Windows.DependencyObject)null, repoUrl);
+								ITeamRepository repo = RepositoryConnectionUtils.ValidateRepositoryConnection(null, repoUrl);
 								// The logins are checked in order, and the first repository that
 								// is not logged in stops the loop. Repositories later in the list
 								// are then never prompted.

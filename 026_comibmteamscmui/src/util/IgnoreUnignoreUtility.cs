@@ -106,7 +106,7 @@ namespace com.ibm.team.scm.ui.util
                     if (properties.Shared)
                     {
                         String repoUrl = FilesystemClient.DefaultInstance.GetRepositoryUrl(properties.Share.RepositoryId);
-                        ITeamRepository repository = RepositoryConnectionUtils.ValidateRepositoryConnection((System.Windows.DependencyObject)null, repoUrl);
+                        ITeamRepository repository = RepositoryConnectionUtils.ValidateRepositoryConnection(null, repoUrl);
                         if (RepositoryConnectionUtils.IsRepoLoggedIn(repository))
                         {
                             // The user can back out here if the affected files have pending
@@ -142,7 +142,7 @@ namespace com.ibm.team.scm.ui.util
                 if (properties.Shared)
                 {
                     String repoUrl = FilesystemClient.DefaultInstance.GetRepositoryUrl(properties.Share.RepositoryId);
-                    ITeamRepository repository = RepositoryConnectionUtils.ValidateRepositoryConnection((System.Windows.DependencyObject)null, repoUrl);
+                    ITeamRepository repository = RepositoryConnectionUtils.ValidateRepositoryConnection(null, repoUrl);
                     if (RepositoryConnectionUtils.IsRepoLoggedIn(repository))
                     {
                         var array = new String[selectedFiles.Count];

@@ -23,8 +23,8 @@ namespace com.ibm.team.scm.ui.util
         {
             // The login and its dialogs run on the dispatcher's thread.
             ITeamRepository repository = dispatcher.CheckAccess()
-                ? RepositoryConnectionUtils.ValidateRepositoryConnection((System.Windows.DependencyObject)null, repositoryUrl)
-                : (ITeamRepository)dispatcher.Invoke(new Func<ITeamRepository>(() => RepositoryConnectionUtils.ValidateRepositoryConnection((System.Windows.DependencyObject)null, repositoryUrl)));
+                ? RepositoryConnectionUtils.ValidateRepositoryConnection(null, repositoryUrl)
+                : dispatcher.Invoke(new Func<ITeamRepository>(() => RepositoryConnectionUtils.ValidateRepositoryConnection(null, repositoryUrl)));
             if (repository == null)
             {
                 //the operation has been cancelled

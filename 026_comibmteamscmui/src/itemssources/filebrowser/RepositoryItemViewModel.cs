@@ -53,7 +53,7 @@ namespace com.ibm.team.scm.ui.itemssources.filebrowser
         /// One placeholder instance is shared by every node. RemovePendingItem finds it by
         /// reference at index 0.
         /// </summary>
-        private static RepositoryItemViewModel _pendingItemNode = new RepositoryItemViewModel(null, (TreeItemViewModel)null, SCMUILibraryResources.PendingMsg, RepositoryItemType.UNKNOWN, false);
+        private static RepositoryItemViewModel _pendingItemNode = new RepositoryItemViewModel(null, null, SCMUILibraryResources.PendingMsg, RepositoryItemType.UNKNOWN, false);
 		
 		private com.ibm.team.scm.Versionable _versionableItem = null;
 		
@@ -246,7 +246,7 @@ namespace com.ibm.team.scm.ui.itemssources.filebrowser
 
                     case RepositoryItemType.SYM_LINK:
                         _this = this;
-                        SymbolicLinkItemWrapper symbolicLinkItemWrapper1 = new SymbolicLinkItemWrapper(GetComponentWrapper(), ItemId, Name, ResourceHandle as SymbolicLink, (Value)null);
+                        SymbolicLinkItemWrapper symbolicLinkItemWrapper1 = new SymbolicLinkItemWrapper(GetComponentWrapper(), ItemId, Name, ResourceHandle as SymbolicLink, null);
                         symbolicLinkItemWrapper1.ViewHint = WrapperViewContext.LABEL | WrapperViewContext.ICON;
                         SymbolicLinkItemWrapper itemWrapper = symbolicLinkItemWrapper1;
                         _this._symlinkWrapper = symbolicLinkItemWrapper1;                     
@@ -288,7 +288,7 @@ namespace com.ibm.team.scm.ui.itemssources.filebrowser
             // name.
             return input.Workspace ??
                 new WorkspaceWrapper(input.repository.ConnectionInfo.RepositoryURI,
-                                     input.workspaceId, DUMMY, (Workspace)null, (Value)null, false);
+                                     input.workspaceId, DUMMY, null, null, false);
 
 		}
 		

@@ -118,7 +118,7 @@ namespace com.ibm.team.scm.ui.usercontrols.workspacestreampicker
 
                     foreach (BasicWorkspaceDetails workspace in cachedWorkspaceTargets)
                     {
-                        WorkspaceStreamItem itemToAdd = new WorkspaceStreamItem(workspace, GetOwner(workspace.Owner)) as WorkspaceStreamItem;
+                        WorkspaceStreamItem itemToAdd = new WorkspaceStreamItem(workspace, GetOwner(workspace.Owner));
 
                         if (itemToAdd.NameContainsText(searchText) || itemToAdd.OwnerContainsText(searchText))
                         {
@@ -134,7 +134,7 @@ namespace com.ibm.team.scm.ui.usercontrols.workspacestreampicker
 
                     foreach (BasicWorkspaceDetails stream in cachedStreamTargets)
                     {
-                        WorkspaceStreamItem itemToAdd = new WorkspaceStreamItem(stream, GetOwner(stream.Owner)) as WorkspaceStreamItem;
+                        WorkspaceStreamItem itemToAdd = new WorkspaceStreamItem(stream, GetOwner(stream.Owner));
                         if (itemToAdd.NameContainsText(searchText) || itemToAdd.OwnerContainsText(searchText))
                         {
                             localMatches.Add(itemToAdd);

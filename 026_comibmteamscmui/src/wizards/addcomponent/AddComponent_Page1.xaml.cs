@@ -20,7 +20,7 @@ namespace com.ibm.team.scm.ui.wizards.addcomponent
 		{
 			// The controller must be assigned first, because the wizard data is read from it on
 			// the next line.
-			Controller = controller as WizardController;
+			Controller = controller;
 			data = Controller.WizardData as AddComponentWizardData;
 			// The data context is set before InitializeComponent so bindings in the XAML resolve
 			// against the wizard data when they are created.

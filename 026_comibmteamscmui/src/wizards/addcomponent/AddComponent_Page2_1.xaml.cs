@@ -29,7 +29,7 @@ namespace com.ibm.team.scm.ui.wizards.addcomponent
 
 		public AddComponent_Page2_1_1(SelectionWizardController controller)
         {
-            this.Controller = controller as WizardController;
+            this.Controller = controller;
 			data = Controller.WizardData as AddComponentWizardData;
             InitializeComponent();
             ButtonPanel.SetNavigationHandler(this);

@@ -52,7 +52,7 @@ namespace com.ibm.team.scm.ui.wizards.addcomponent
 		public AddComponent_Page2_2(SelectionWizardController controller, SelectionWizardGoNextValidator validator = null)
         {
             this.validator = validator;
-            this.Controller = controller as WizardController;
+            this.Controller = controller;
 			data = this.Controller.WizardData as AddComponentWizardData;
             InitializeComponent();
 			this.DataContext = data;

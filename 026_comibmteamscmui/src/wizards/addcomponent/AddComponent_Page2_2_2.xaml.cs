@@ -55,8 +55,8 @@ namespace com.ibm.team.scm.ui.wizards.addcomponent {
 
 		public AddComponent_Page2_2_2(SelectionWizardController controller, SelectionWizardGoNextValidator validator = null) {
             this.validator = validator;
-			Controller = controller as WizardController;
-			data = (controller as WizardController).WizardData as AddComponentWizardData;
+			Controller = controller;
+			data = controller.WizardData as AddComponentWizardData;
 
 			InitializeComponent();
 			ButtonPanel.SetNavigationHandler(this);

@@ -77,9 +77,9 @@ namespace com.ibm.team.scm.ui.wizards.changeflowtarget
             // completion.
             EmbeddedProgressViewer viewer = new EmbeddedProgressViewer(picker.Block_Progress, true, null);
             OperationRunner<string, List<BasicWorkspaceDetails>> runner = new OperationRunner<string, List<BasicWorkspaceDetails>>(viewer);
-            runner.Run((OperationRunner<string, List<BasicWorkspaceDetails>>.RunWithProgress)
+            runner.Run(
                 GetFlowTarget
-            , data.Input.ActiveWorkspaceItemId, (OperationRunner<string, List<BasicWorkspaceDetails>>.RunCompleted)
+            , data.Input.ActiveWorkspaceItemId,
                 GetFlowTargetRunCompleted
             );
         }
@@ -164,9 +164,9 @@ namespace com.ibm.team.scm.ui.wizards.changeflowtarget
             EmbeddedProgressViewer viewer = new EmbeddedProgressViewer(picker.Block_Progress, true, null);
             OperationRunner<FlowTargetInputObject, object> saveRunner = new OperationRunner<FlowTargetInputObject, object>(viewer);
             saveRunner.IsBlocking = false;
-            saveRunner.Run((OperationRunner<FlowTargetInputObject, object>.RunWithProgress)
+            saveRunner.Run(
                 WorkerRunSave
-            , save_param, (OperationRunner<FlowTargetInputObject, object>.RunCompleted)
+            , save_param,
                 WorkerCompletedSave
             );
 

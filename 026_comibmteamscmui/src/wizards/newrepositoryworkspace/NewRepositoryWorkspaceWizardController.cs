@@ -155,7 +155,7 @@ namespace com.ibm.team.scm.ui.wizards.newrepositoryworkspace
 
         public override Page CreateFirstPage()
         {
-            return data.ShowWorkspaceSourcePage ? (Page)new NewRepositoryWorkspace_Page1(this) : new NewRepositoryWorkspace_Page2(this);
+            return data.ShowWorkspaceSourcePage ? new NewRepositoryWorkspace_Page1(this) : new NewRepositoryWorkspace_Page2(this);
         }
 
         public override Page CreateNextPage(Page currentPage)
