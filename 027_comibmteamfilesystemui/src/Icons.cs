@@ -241,7 +241,7 @@ namespace com.ibm.team.filesystem.ui {
                 // return value is ignored and only hIcon is read.
                 Win32.SHGetFileInfo(path, 0, ref fileInfo,
                     (uint)Marshal.SizeOf(fileInfo),
-                    (uint)(Win32.SHGFI_SMALLICON | Win32.SHGFI_ICON));
+                    Win32.SHGFI_SMALLICON | Win32.SHGFI_ICON);
                 // If the shell returned no icon handle, the conversion throws and the generic FILE
                 // icon is used instead.
                 try

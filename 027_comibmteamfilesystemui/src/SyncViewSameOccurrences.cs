@@ -87,7 +87,7 @@ namespace com.ibm.team.filesystem.ui
 			// Multi-selection leaves the highlighting unchanged.
 			if (changeSets.Count == 1)
 			{
-				var selectedItem = ((TreeView)treeView).SelectedItem as TreeItem;
+				var selectedItem = treeView.SelectedItem as TreeItem;
 				var handle = selectedItem == null ? null : selectedItem.Handle;
 
 				Update(handle);

@@ -132,7 +132,7 @@ namespace com.ibm.team.filesystem.ui
                     {
                         // The trailing "?? null" adds nothing; the value is null when both
                         // decorators are null.
-                        string targetWorkspaceName = (child.Decorator1 as string) ?? (child.Decorator4 as string) ?? null;
+                        string targetWorkspaceName = child.Decorator1 ?? child.Decorator4 ?? null;
                         if (syncDTO.TargetWorkspaceItemId != defaultFlowId)
                         {
                             child.Decorator1 = string.Empty;
@@ -257,7 +257,7 @@ namespace com.ibm.team.filesystem.ui
             bool isOffline_targetworkspace = false;
             workspace.Update(workspaceDTO.WorkspaceName, TreeItemType.WORKSPACE, null, workspaceDTO, cfa);
             // Only flow decorator for foreign workspace.
-            workspace.Decorator1 = workspaceDTO.TargetWorkspaceName as string;
+            workspace.Decorator1 = workspaceDTO.TargetWorkspaceName;
             if (workspace.Decorator1 != null && workspace.Decorator1 != string.Empty)
             {
                 workspace.LeftFlow = "images\\outchg_obj.gif";
@@ -337,8 +337,8 @@ namespace com.ibm.team.filesystem.ui
             {
                 ComponentSyncDTO componentDTO = componentDTOs[i];
                 bool isOffline = isOffline_targetworkspace;
-                child.Update(componentDTO.ComponentName, TreeItemType.COMPONENT, parent, componentDTO, parent.CFA as string);
-                child.Decorator1 = componentDTO.TargetWorkspaceName as string ?? string.Empty;
+                child.Update(componentDTO.ComponentName, TreeItemType.COMPONENT, parent, componentDTO, parent.CFA);
+                child.Decorator1 = componentDTO.TargetWorkspaceName ?? string.Empty;
                 if (child.Decorator1 != null && child.Decorator1 != string.Empty)
                 {
                     child.LeftFlow = "images\\outchg_obj.gif";
@@ -351,7 +351,7 @@ namespace com.ibm.team.filesystem.ui
                     Uri targetUri = new Uri(componentDTO.TargetRepositoryUrl);
                     ITeamRepository targetRepo = TeamRepositoryClient.DefaultInstance.GetTeamRepository(componentDTO.TargetRepositoryUrl);
                     string targetConnName = targetRepo != null ? targetRepo.ConnectionInfo.Name : targetUri.Host;
-                    string targetName = (componentDTO.TargetWorkspaceName as string ?? string.Empty) + " [" + targetConnName + "]";
+                    string targetName = (componentDTO.TargetWorkspaceName ?? string.Empty) + " [" + targetConnName + "]";
                     if (targetRepo != null && targetRepo.State != TeamRepositoryState.STATE_LOGGED_IN)
                     {
                         child.LeftFlow = "images\\outchgdis_obj.gif";
@@ -447,7 +447,7 @@ namespace com.ibm.team.filesystem.ui
         private static TreeItem MakeUnresolvedNode(UnresolvedFolderSyncDTO[] unresolveds, TreeItem parent, bool queryForLocks, bool isOffline)
         {
             TreeItem unresolved = UpdateChildren(parent, TreeItemType.UNRESOLVED);
-            unresolved.Update(FilesystemUIResources.Unresolved, TreeItemType.UNRESOLVED, parent, unresolveds, parent.CFA as string);
+            unresolved.Update(FilesystemUIResources.Unresolved, TreeItemType.UNRESOLVED, parent, unresolveds, parent.CFA);
             PopulateUnresolvedFolders(unresolved, unresolveds, queryForLocks, isOffline);
             if (queryForLocks)
             {
@@ -471,7 +471,7 @@ namespace com.ibm.team.filesystem.ui
             foreach (TreeItem unresolvedFolder in unresolvedFolders)
             {
                 UnresolvedFolderSyncDTO unresolvedFolderDTO = unresolvedFolderDTOs[i];
-                unresolvedFolder.Update(LabelUtil.AddLRMinFilePath(unresolvedFolderDTO.Path), TreeItemType.UNRESOLVED_FOLDER, parent, unresolvedFolderDTO, parent.CFA as string);
+                unresolvedFolder.Update(LabelUtil.AddLRMinFilePath(unresolvedFolderDTO.Path), TreeItemType.UNRESOLVED_FOLDER, parent, unresolvedFolderDTO, parent.CFA);
 
                 UpdateLocalChangesAndConflicts(unresolvedFolder, unresolvedFolderDTO, queryForLocks, isOffline);
 
@@ -516,7 +516,7 @@ namespace com.ibm.team.filesystem.ui
 
         private static void UpdateLocalChange(TreeItem localChange, TreeItem parent, LocalChangeSyncDTO localChangeDTO, bool queryForLocks, bool isOffline)
         {
-            localChange.Update(localChangeDTO.Name, TreeItemType.LOCALCHANGE, parent, localChangeDTO, parent.CFA as string);
+            localChange.Update(localChangeDTO.Name, TreeItemType.LOCALCHANGE, parent, localChangeDTO, parent.CFA);
             if (FilesystemClient.IsFolder(localChangeDTO))
             {
                 localChange.Icon = "images\\folder_obj.gif";                
@@ -577,7 +577,7 @@ namespace com.ibm.team.filesystem.ui
 
         private static void UpdateConflict(TreeItem conflict, TreeItem parent, ConflictSyncDTO conflictDTO, bool queryForLocks)
         {
-            conflict.Update(conflictDTO.Name, TreeItemType.CONFLICT, parent, conflictDTO, parent.CFA as string);
+            conflict.Update(conflictDTO.Name, TreeItemType.CONFLICT, parent, conflictDTO, parent.CFA);
             if (FilesystemClient.IsFolder(conflictDTO))
             {
                 conflict.Icon = "images\\folder_obj.gif";
@@ -609,7 +609,7 @@ namespace com.ibm.team.filesystem.ui
             // an item built while offline is not reused once the component is online again, and
             // the reverse.
             TreeItem outgoing = UpdateChildren(parent, (isOffline) ? TreeItemType.OUTGOING_GROUP_DIS : TreeItemType.OUTGOING);
-            outgoing.Update(FilesystemUIResources.Outgoing, (isOffline) ? TreeItemType.OUTGOING_GROUP_DIS : TreeItemType.OUTGOING, parent, null, parent.CFA as string);
+            outgoing.Update(FilesystemUIResources.Outgoing, (isOffline) ? TreeItemType.OUTGOING_GROUP_DIS : TreeItemType.OUTGOING, parent, null, parent.CFA);
 
             outgoing.Decorator2 = GetMergedDecorator(componentDTO);
 
@@ -653,7 +653,7 @@ namespace com.ibm.team.filesystem.ui
         private static TreeItem MakeIncomingNode(ComponentSyncDTO componentDTO, TreeItem parent, bool queryForLocks)
         {
             TreeItem incoming = UpdateChildren(parent, TreeItemType.INCOMING);
-            incoming.Update(FilesystemUIResources.Incoming, TreeItemType.INCOMING, parent, null, parent.CFA as string);
+            incoming.Update(FilesystemUIResources.Incoming, TreeItemType.INCOMING, parent, null, parent.CFA);
             if (componentDTO.Replaced) { incoming.Decorator2 = FilesystemUIResources.ReplacedDecorator; }
             TreeItem[] children = UpdateChildren(incoming, componentDTO.IncomingChangeSetsAfterBasis, componentDTO.IncomingBaselines, false);
 
@@ -690,7 +690,7 @@ namespace com.ibm.team.filesystem.ui
         private static TreeItem MakeSuspendedNode(ChangeSetSyncDTO[] suspendeds, TreeItem parent, bool queryForLocks)
         {
             TreeItem suspended = UpdateChildren(parent, TreeItemType.SUSPENDED);
-            suspended.Update(FilesystemUIResources.Suspended, TreeItemType.SUSPENDED, parent, suspendeds, parent.CFA as string);
+            suspended.Update(FilesystemUIResources.Suspended, TreeItemType.SUSPENDED, parent, suspendeds, parent.CFA);
 
             // The suspendeds argument is never null on the only call path shown. Note that this
             // branch clears the component node, not the suspended node.
@@ -735,19 +735,19 @@ namespace com.ibm.team.filesystem.ui
 
                 if (parent.Type == TreeItemType.OUTGOING_GROUP_DIS || parent.Type == TreeItemType.OUTGOING)
                 {
-                    baseline.Update(name, TreeItemType.OUTGOING_BASELINE, parent, baselineDTO, parent.CFA as string);
+                    baseline.Update(name, TreeItemType.OUTGOING_BASELINE, parent, baselineDTO, parent.CFA);
                 }
                 else if (parent.Type == TreeItemType.INCOMING)
                 {
-                    baseline.Update(name, TreeItemType.INCOMING_BASELINE, parent, baselineDTO, parent.CFA as string);
+                    baseline.Update(name, TreeItemType.INCOMING_BASELINE, parent, baselineDTO, parent.CFA);
                 }
 
-                baseline.Decorator1 = baselineDTO.CreationDate as string;
+                baseline.Decorator1 = baselineDTO.CreationDate;
 
                 if (!baselineDTO.ChangeSetsResolved)
                 {
                     baseline.Clear();
-                    baseline.Add(new TreeItem(FilesystemUIResources.FetchingChangeSets, TreeItemType.UNKNOWN, baseline, null, parent.CFA as string));
+                    baseline.Add(new TreeItem(FilesystemUIResources.FetchingChangeSets, TreeItemType.UNKNOWN, baseline, null, parent.CFA));
                     return;
                 }
 
@@ -780,19 +780,19 @@ namespace com.ibm.team.filesystem.ui
         {
             if (parent.Type == TreeItemType.PENDING_PATCHES)
             {
-                changeset.Update(changesetDTO.ChangeSetComment, TreeItemType.PATCH, parent, changesetDTO, parent.CFA as string);
+                changeset.Update(changesetDTO.ChangeSetComment, TreeItemType.PATCH, parent, changesetDTO, parent.CFA);
             }
             else if (parent.Type == TreeItemType.OUTGOING || parent.Type == TreeItemType.OUTGOING_GROUP_DIS || parent.Type == TreeItemType.OUTGOING_BASELINE)
             {
-                changeset.Update(changesetDTO.ChangeSetComment, TreeItemType.OUTGOING_CHANGESET, parent, changesetDTO, parent.CFA as string);
+                changeset.Update(changesetDTO.ChangeSetComment, TreeItemType.OUTGOING_CHANGESET, parent, changesetDTO, parent.CFA);
             }
             else if (parent.Type == TreeItemType.INCOMING || parent.Type == TreeItemType.INCOMING_BASELINE)
             {
-                changeset.Update(changesetDTO.ChangeSetComment, TreeItemType.INCOMING_CHANGESET, parent, changesetDTO, parent.CFA as string);
+                changeset.Update(changesetDTO.ChangeSetComment, TreeItemType.INCOMING_CHANGESET, parent, changesetDTO, parent.CFA);
             }
             else if (parent.Type == TreeItemType.SUSPENDED)
             {
-                changeset.Update(changesetDTO.ChangeSetComment, TreeItemType.SUSPENDED_CHANGESET, parent, changesetDTO, parent.CFA as string);
+                changeset.Update(changesetDTO.ChangeSetComment, TreeItemType.SUSPENDED_CHANGESET, parent, changesetDTO, parent.CFA);
             }
 
             if (changeset.Type == TreeItemType.OUTGOING_CHANGESET)
@@ -996,27 +996,27 @@ namespace com.ibm.team.filesystem.ui
 
         private static void UpdateChangeValue(TreeItem changeValue, TreeItem parent, string label, TreeItemType itemType, object handle)
         {
-            changeValue.Update(label, itemType, parent, handle, parent.CFA as string);
+            changeValue.Update(label, itemType, parent, handle, parent.CFA);
         }
 
         private static void UpdateChangeFolder(TreeItem changeFolder, TreeItem parent, ChangeFolderSyncDTO changeFolderDTO, bool queryForLocks, bool isOffline)
         {
             if (parent.Type == TreeItemType.PATCH)
             {
-                changeFolder.Update(LabelUtil.AddLRMinFilePath(changeFolderDTO.Path), TreeItemType.PATCH_FOLDER, parent, changeFolderDTO, parent.CFA as string);
+                changeFolder.Update(LabelUtil.AddLRMinFilePath(changeFolderDTO.Path), TreeItemType.PATCH_FOLDER, parent, changeFolderDTO, parent.CFA);
             }
             else if (parent.Type == TreeItemType.OUTGOING_CHANGESET)
             {
-                changeFolder.Update(LabelUtil.AddLRMinFilePath(changeFolderDTO.Path), TreeItemType.OUTGOING_FOLDER, parent, changeFolderDTO, parent.CFA as string);
+                changeFolder.Update(LabelUtil.AddLRMinFilePath(changeFolderDTO.Path), TreeItemType.OUTGOING_FOLDER, parent, changeFolderDTO, parent.CFA);
                 changeFolder.Decorator2 = GetMergedDecorator(changeFolderDTO);
             }
             else if (parent.Type == TreeItemType.INCOMING_CHANGESET)
             {
-                changeFolder.Update(LabelUtil.AddLRMinFilePath(changeFolderDTO.Path), TreeItemType.INCOMING_FOLDER, parent, changeFolderDTO, parent.CFA as string);                
+                changeFolder.Update(LabelUtil.AddLRMinFilePath(changeFolderDTO.Path), TreeItemType.INCOMING_FOLDER, parent, changeFolderDTO, parent.CFA);                
             }
             else if (parent.Type == TreeItemType.SUSPENDED_CHANGESET)
             {
-                changeFolder.Update(LabelUtil.AddLRMinFilePath(changeFolderDTO.Path), TreeItemType.SUSPENDED_FOLDER, parent, changeFolderDTO, parent.CFA as string);
+                changeFolder.Update(LabelUtil.AddLRMinFilePath(changeFolderDTO.Path), TreeItemType.SUSPENDED_FOLDER, parent, changeFolderDTO, parent.CFA);
             }
 
             PopulateChanges(changeFolderDTO.Changes, changeFolder, parent.Type, queryForLocks, isOffline);
@@ -1056,12 +1056,12 @@ namespace com.ibm.team.filesystem.ui
                     {
                         name = changeDTO.VersionableName;
                     }
-                    treeItem.Update(name, TreeItemType.CHANGE_PATCH, parent, changeDTO, parent.CFA as string);
+                    treeItem.Update(name, TreeItemType.CHANGE_PATCH, parent, changeDTO, parent.CFA);
                     treeItem.Decorator2 = GetPatchDecorator(changeDTO);
                 }
                 else if (changesetType == TreeItemType.OUTGOING_CHANGESET)
                 {
-                    treeItem.Update(changeDTO.VersionableName, TreeItemType.CHANGE_OUTGOING, parent, changeDTO, parent.CFA as string);
+                    treeItem.Update(changeDTO.VersionableName, TreeItemType.CHANGE_OUTGOING, parent, changeDTO, parent.CFA);
                     // Display Renamed From information
                     if (changeDTO.MoveType && ResilientPath.ValidateRepositoryPath(changeDTO.PathHint))
                     {
@@ -1071,11 +1071,11 @@ namespace com.ibm.team.filesystem.ui
                 }
                 else if (changesetType == TreeItemType.INCOMING_CHANGESET)
                 {
-                    treeItem.Update(changeDTO.VersionableName, TreeItemType.CHANGE_INCOMING, parent, changeDTO, parent.CFA as string);
+                    treeItem.Update(changeDTO.VersionableName, TreeItemType.CHANGE_INCOMING, parent, changeDTO, parent.CFA);
                 }
                 else if (changesetType == TreeItemType.SUSPENDED_CHANGESET)
                 {
-                    treeItem.Update(changeDTO.VersionableName, TreeItemType.CHANGE_SUSPENDED, parent, changeDTO, parent.CFA as string);
+                    treeItem.Update(changeDTO.VersionableName, TreeItemType.CHANGE_SUSPENDED, parent, changeDTO, parent.CFA);
                 }
 
                 if (FilesystemClient.IsFolder(changeDTO))

@@ -98,7 +98,7 @@ namespace com.ibm.team.filesystem.ui.codeanalysis
                 {
                     // A failure is shown to the user in a generic error dialog, and the path and
                     // exception message go only to the trace.
-                    MessageDialog.Error((DependencyObject)null, FilesystemUIResources.OpenFileTitle, FilesystemUIResources.ErrorOpeningLogFile);
+                    MessageDialog.Error(null, FilesystemUIResources.OpenFileTitle, FilesystemUIResources.ErrorOpeningLogFile);
                     RTCTrace.Msg(TraceLevel.Warning, string.Format("Unable to open the FxCop file {0}", outputFile));
                     RTCTrace.Msg(TraceLevel.Warning, e.Message);
                 }

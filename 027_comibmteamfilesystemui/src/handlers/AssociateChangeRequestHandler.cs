@@ -163,7 +163,7 @@ namespace com.ibm.team.filesystem.ui.handlers
 			
                 // Have user choose ChangeRequest Type
                 // create the items based on result array
-                List<SelectionListItem> items = new List<SelectionListItem>((int)result.Length);
+                List<SelectionListItem> items = new List<SelectionListItem>(result.Length);
                 foreach (AssociateChangeRequestInfoDTO dto in result)
                 {
                     items.Add(new SelectionListItem(dto.ProjectLinkLabel, dto));
@@ -349,7 +349,7 @@ namespace com.ibm.team.filesystem.ui.handlers
 		{
 			if (csWrappers != null && csWrappers.Length > 0)
 			{
-				List<string> items = new List<string>((int)csWrappers.Length);
+				List<string> items = new List<string>(csWrappers.Length);
 				foreach (ChangeSetWrapper wrapper in csWrappers)
 				{
 					items.Add(wrapper.ChangeSetId);
@@ -365,7 +365,7 @@ namespace com.ibm.team.filesystem.ui.handlers
         {
             if (csWrappers != null && csWrappers.Length > 0)
             {
-                List<string> items = new List<string>((int)csWrappers.Length);
+                List<string> items = new List<string>(csWrappers.Length);
                 foreach (ChangeSetWrapper wrapper in csWrappers)
                 {
                     items.Add(wrapper.GetWebURI());
@@ -381,7 +381,7 @@ namespace com.ibm.team.filesystem.ui.handlers
         {
             if (csWrappers != null && csWrappers.Length > 0)
             {
-                List<string> items = new List<string>((int)csWrappers.Length);
+                List<string> items = new List<string>(csWrappers.Length);
                 foreach (ChangeSetWrapper wrapper in csWrappers)
                 {
                     items.Add(wrapper.ChangeSetComment);
@@ -402,7 +402,7 @@ namespace com.ibm.team.filesystem.ui.handlers
 				return null;
 			}
 			
-			List<string> items = new List<string>((int)projectAreas.Count);
+			List<string> items = new List<string>(projectAreas.Count);
 			foreach (ProjectAreaWorkingCopy projectArea in projectAreas)
 			{
 				items.Add(projectArea.DTO.ItemId);
@@ -690,7 +690,7 @@ namespace com.ibm.team.filesystem.ui.handlers
 					{
 						// let user select among multiple types
 						// create the items based on result array
-						List<SelectionListItem> items = new List<SelectionListItem>((int)dlgList.Count);
+						List<SelectionListItem> items = new List<SelectionListItem>(dlgList.Count);
                         foreach (object node in dlgList)
 			            {
 							if (node is XmlElement)

@@ -67,7 +67,7 @@ namespace com.ibm.team.filesystem.ui.handlers
             {
                 // Cancel is the default button. OK continues, Cancel stops the operation, and any
                 // other result falls through and continues.
-                MessageBoxResult result = MessageDialog.DetailedOkCancel(control as DependencyObject, 
+                MessageBoxResult result = MessageDialog.DetailedOkCancel(control, 
                     handler.ActionTitle, 
                     FilesystemUIResources.PartialDeliverWarning,
                     string.Join("\n", deliverList.ToArray()),

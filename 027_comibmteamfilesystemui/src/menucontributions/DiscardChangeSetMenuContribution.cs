@@ -41,7 +41,7 @@ namespace com.ibm.team.filesystem.ui.menucontributions
 
             ChangeSetWrapper firstWrapper = selection.SelectedElements[0] as ChangeSetWrapper;
             // The first element sets the repository and workspace every other element must match.
-            string repositoryUrl = firstWrapper.RepositoryURL as string;
+            string repositoryUrl = firstWrapper.RepositoryURL;
             string wsItemId = firstWrapper.WorkspaceId;
             // Sized for the whole selection; trimmed to the matched ids before it is passed to the
             // handler.

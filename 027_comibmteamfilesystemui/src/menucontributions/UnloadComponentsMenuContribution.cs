@@ -31,7 +31,7 @@ namespace com.ibm.team.filesystem.ui.menucontributions
             bool isStream = false;
 
             List<String> componentItemIds = new List<String>(selection.Count);
-            foreach (ComponentWrapper selected in (object[])selection.SelectedElements)
+            foreach (ComponentWrapper selected in selection.SelectedElements)
             {
                 if (commonWrapper == null)
                 {

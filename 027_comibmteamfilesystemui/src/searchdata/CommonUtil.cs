@@ -68,7 +68,7 @@ namespace com.ibm.team.filesystem.ui.searchdata
                     if (!nameMap.TryGetValue(itemId, out ownerName))
                     {
                         var pa = ProcessClient.GetInstance().GetProjectAreaByUUID(repository, itemId, null);
-                        ownerName = ((ProcessAreaDTO)(pa.DTO)).Name;
+                        ownerName = pa.DTO.Name;
                         nameMap[itemId] = ownerName;
                     }
                     break;
@@ -78,7 +78,7 @@ namespace com.ibm.team.filesystem.ui.searchdata
                         var ta = ProcessClient.GetInstance().GetTeamAreaByUUID(repository, itemId, null);
                         // A team area name carries its development line, for example "Team
                         // A[Main]", so two teams that share a name still show apart.
-                        ownerName = string.Format(CultureInfo.CurrentCulture, "{0}[{1}]", ((ProcessAreaDTO)ta).Name, ta.DevelopmentLine.Label);
+                        ownerName = string.Format(CultureInfo.CurrentCulture, "{0}[{1}]", ta.Name, ta.DevelopmentLine.Label);
                         nameMap[itemId] = ownerName;
                     }
                     break;

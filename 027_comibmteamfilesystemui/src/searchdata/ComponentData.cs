@@ -33,7 +33,7 @@ namespace com.ibm.team.filesystem.ui.searchdata
         public ComponentData(ComponentDTO component, String owner)
                 : base()
         {
-            ItemID = ((Item)component.Component).ItemId;
+            ItemID = component.Component.ItemId;
             Name = component.Component.Name;
             Owner = owner;
             IsSpecial = false;
@@ -53,7 +53,7 @@ namespace com.ibm.team.filesystem.ui.searchdata
         public ComponentData(Component component, String owner)
             : base()
         {
-            ItemID = ((Item)component).ItemId;
+            ItemID = component.ItemId;
             Name = component.Name;
             Owner = owner;
             IsSpecial = false;

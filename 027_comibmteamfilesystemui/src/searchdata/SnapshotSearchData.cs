@@ -45,7 +45,7 @@ namespace com.ibm.team.filesystem.ui.searchdata
         {
             this.id = id;
             this.prefix = prefix;
-            this.repositoryURL = ((Wrapper)workspaceWrapper).RepositoryURL;
+            this.repositoryURL = workspaceWrapper.RepositoryURL;
             this.ownerItemID = null;
             this.workspaceID = workspaceWrapper.ItemId;
             this.workspaceWrapper = workspaceWrapper;

@@ -123,7 +123,7 @@ namespace com.ibm.team.filesystem.ui.searchdata
                                     itemDto.Workspace.Stream, GetOwnerType(itemDto.Workspace.Owner))
                                 {
                                     Name = itemDto.Workspace.Name,
-                                    Owner = CommonUtil.GetName(((IItemHandle)itemDto.Workspace.Owner).ItemId,
+                                    Owner = CommonUtil.GetName(itemDto.Workspace.Owner.ItemId,
                                         GetOwnerType(itemDto.Workspace.Owner), repository, userNameMap)
                                 };
                                 resultCollection.Add(item);
@@ -147,10 +147,10 @@ namespace com.ibm.team.filesystem.ui.searchdata
             {
                 foreach (WorkspaceListItemDTO dto in listDto.Items)
                 {
-                    if (((IItemHandle)dto.Workspace.Owner).TypeName.Equals("com.ibm.team.repository.Contributor") &&
-                        !contributers.Contains(((IItemHandle)dto.Workspace.Owner).ItemId))
+                    if (dto.Workspace.Owner.TypeName.Equals("com.ibm.team.repository.Contributor") &&
+                        !contributers.Contains(dto.Workspace.Owner.ItemId))
                     {
-                        contributers.Add(((IItemHandle)dto.Workspace.Owner).ItemId);
+                        contributers.Add(dto.Workspace.Owner.ItemId);
                     }
                 }
             }
@@ -171,7 +171,7 @@ namespace com.ibm.team.filesystem.ui.searchdata
             {
                 return true;
             }
-            return ownedUser.Equals(((IItemHandle)dto.Workspace.Owner).ItemId);
+            return ownedUser.Equals(dto.Workspace.Owner.ItemId);
         }
 
         /// <summary>

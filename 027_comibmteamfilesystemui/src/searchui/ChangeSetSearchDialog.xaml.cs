@@ -512,13 +512,13 @@ namespace com.ibm.team.filesystem.ui.searchui {
         private long? GetCreatedAfterDate() {
             return createdAfterDate.Checked
                 ? GetTimeStampFromDate(createdAfterDate.Value.ToUniversalTime())
-                : (long?) null;
+                : null;
         }
 
         private long? GetCreatedBeforeDate() {
             return createdBeforeDate.Checked
                 ? GetTimeStampFromDate(createdBeforeDate.Value.ToUniversalTime())
-                : (long?) null;
+                : null;
         }
 
         private long GetTimeStampFromDate(DateTime date) {

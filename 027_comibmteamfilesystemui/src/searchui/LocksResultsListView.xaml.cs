@@ -152,7 +152,7 @@ namespace com.ibm.team.filesystem.ui.searchui
                         foreach (var value in input.SearchEntries)
                             resultCollection.Add(value as LocksViewObject);
                         // The first row is selected so that the context menu has a selection.
-                        locksListView.SetValue(Selector.SelectedIndexProperty, (int)0);
+                        locksListView.SetValue(Selector.SelectedIndexProperty, 0);
                     }
                     else
                     {

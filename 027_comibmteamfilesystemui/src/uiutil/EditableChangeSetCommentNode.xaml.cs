@@ -148,7 +148,7 @@ namespace com.ibm.team.filesystem.ui.uiutil
                 {
                     // If focus fails while layout is pending, it is queued at Input priority to
                     // try again.
-                    _textBox.Dispatcher.BeginInvoke((System.Windows.Threading.DispatcherPriority)System.Windows.Threading.DispatcherPriority.Input, new System.Threading.ThreadStart(delegate
+                    _textBox.Dispatcher.BeginInvoke(System.Windows.Threading.DispatcherPriority.Input, new System.Threading.ThreadStart(delegate
                     {
                         _textBox.Focus();
                     }));
