@@ -93,7 +93,7 @@ namespace com.ibm.team.filesystem.changeset.ui
                 return;
             }
             activePage = ChangeSetConfigInput.STRUCTURAL.Equals(pageID)
-                ? (ChangeSetBaseControl)new StructuralChangesControl(currentDataProvider)
+                ? new StructuralChangesControl(currentDataProvider)
                 : new ChangeSetChangesControl(currentDataProvider);
             ChangesetTreeItem.control = activePage;
             pageHost.Content = activePage;
