@@ -37,7 +37,7 @@ namespace com.ibm.team.process.ui.itemssources
         {
             // Shows the product and license names joined by a hyphen; the cast to LicenseTypeDTO
             // throws if the handle is not one.
-            this.Name =((LicenseTypeDTO)handle).ProductName+"-"+ handle.Name;
+            this.Name = handle.ProductName+"-"+ handle.Name;
             this.Handle = handle;
 
         }

@@ -94,7 +94,7 @@ namespace com.ibm.team.process.ui.usercontrols.processareapicker
 
                         foreach (ProjectAreaWorkingCopy pr1 in prjAreas)
                         {
-                            ProcessAreaTreeItem pat = new ProcessAreaTreeItem(((ProcessAreaDTO)pr1.DTO).Name, ProcessAreaTreeItemType.PROJECTAREA, pr1);
+                            ProcessAreaTreeItem pat = new ProcessAreaTreeItem(pr1.DTO.Name, ProcessAreaTreeItemType.PROJECTAREA, pr1);
                             if (ShowTeamAreas)
                             {
                                 // The placeholder gives the node an expander so team areas can
