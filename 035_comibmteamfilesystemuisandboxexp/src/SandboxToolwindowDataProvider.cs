@@ -898,7 +898,7 @@ namespace com.ibm.team.filesystem.ui.sandboxexplorer
                         {
                             fileSystemInfo = (sandboxItem as SandboxItemWrapper).Handle;
                         }
-                        string childPath = (fileSystemInfo as FileSystemInfo).FullName;
+                        string childPath = fileSystemInfo.FullName;
                         if (ResilientPath.Equals(childPath, folderPath))
                         {
                             item = (child as SandboxTreeItem);
@@ -952,7 +952,7 @@ namespace com.ibm.team.filesystem.ui.sandboxexplorer
                         }
                         // This expects every SandboxTreeItem child to wrap a FileSystemInfo. A
                         // child without a wrapper handle would fail on the null here.
-                        string childPath = (fileSystemInfo as FileSystemInfo).FullName;
+                        string childPath = fileSystemInfo.FullName;
                         if (ResilientPath.Equals(childPath, folderPath))
                         {
                             item = (child as SandboxTreeItem);

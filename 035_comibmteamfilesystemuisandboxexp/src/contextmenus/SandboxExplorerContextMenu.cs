@@ -71,7 +71,7 @@ namespace com.ibm.team.filesystem.ui.sandboxexplorer.contextmenus
             {
                 // The wrappers argument is not read by CreateSandboxContextMenu. Every decision
                 // there is taken from the tree view's own selected items.
-                CreateSandboxContextMenu(selection.ParentView as CustomTreeView, (object[])selection.SelectedElements as SandboxItemWrapper[], result);
+                CreateSandboxContextMenu(selection.ParentView as CustomTreeView, selection.SelectedElements as SandboxItemWrapper[], result);
             }
         }
         /**

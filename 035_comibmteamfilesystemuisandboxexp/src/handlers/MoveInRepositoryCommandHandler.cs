@@ -74,7 +74,7 @@ namespace com.ibm.team.filesystem.ui.sandboxexplorer.handlers {
         if (param is CustomTreeView)
         {
             CustomTreeView browseTreeView = (CustomTreeView)param;
-            SandboxTreeItem parentItem = ((TreeView)browseTreeView).SelectedItem as SandboxTreeItem;
+            SandboxTreeItem parentItem = browseTreeView.SelectedItem as SandboxTreeItem;
 
             if (parentItem != null)
             {

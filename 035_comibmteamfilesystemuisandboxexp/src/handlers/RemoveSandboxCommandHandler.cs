@@ -118,7 +118,7 @@ namespace com.ibm.team.filesystem.ui.sandboxexplorer.handlers
         private void RemoveSandboxFromHistory(TreeItem treeItem)
         {
             //remove the tree item and remove the entry from the file
-            ((System.Collections.ObjectModel.Collection<TreeItem>)treeItem.Parent).Remove(treeItem);
+            treeItem.Parent.Remove(treeItem);
             SandboxHistoryManager.DefaultInstance.RemoveHistoryEntry(treeItem.Handle as SandboxWorkingCopy);
         }
 
