@@ -66,7 +66,7 @@ namespace com.ibm.team.scm.ui.editors.component
                 {
                     monitor.Done();
                 }
-            }, new object(), (OperationRunner<object, object>.RunCompleted)null);
+            }, new object(), null);
         }
         /// <summary>
         /// DataContext and editorData are set before subscribing, so event handlers never run

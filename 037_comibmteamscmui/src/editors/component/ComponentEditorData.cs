@@ -164,7 +164,7 @@ namespace com.ibm.team.scm.ui.editors.component
                 {
                     OwnerIcon = SCMImageCollection.GetImageUri("projectarea_obj.gif");
 
-                    Owner = ((ProcessAreaDTO)owningProjectArea.DTO).Name;
+                    Owner = owningProjectArea.DTO.Name;
                 }
 
             }

@@ -1082,7 +1082,7 @@ namespace com.ibm.team.scm.ui.editors.workspace
                             ownerName = ownerChange.OwningContributor.Name;
                             newOwner = new ComponentOwnerWorkingCopy(ownerId, ownerName);
                             currentComponent.SetVisibility(new SourceArtifactVisibility(VisibilityData.PRIVATE_SCOPE,
-                                                                       (string)null));
+                                                                       null));
                         }
                         else if (ownerDialog.SelectedTeamArea != null)
                         {
@@ -1093,7 +1093,7 @@ namespace com.ibm.team.scm.ui.editors.workspace
                             if (ownerDialog.RestrictedToTeamArea)
                             {
                                 currentComponent.SetVisibility(new SourceArtifactVisibility(VisibilityData.TEAM_AREA_OWNED_PRIVATE_SCOPE,
-                                                                          (string)null));
+                                                                          null));
                             }
                             else
                             {
