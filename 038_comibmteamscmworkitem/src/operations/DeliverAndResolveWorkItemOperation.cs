@@ -76,7 +76,7 @@ namespace com.ibm.team.scm.workitem.operations
                                                   bool isDueDateSet = false,
                                                   long dueDate = 0)
         {
-            this.dueDate = isDueDateSet ? dueDate : (long?)null;
+            this.dueDate = isDueDateSet ? dueDate : null;
             this.repositoryUrl = repositoryUrl;
             this.targetRepositoryUrl = targetRepositoryUrl;
 
@@ -153,7 +153,7 @@ namespace com.ibm.team.scm.workitem.operations
                 // Checked before the server call, so a cancel during setup sends nothing to the
                 // server.
                 ProgressMonitorUtil.CheckCancel(monitor);
-                Result = (DeliverResultDTO)FilesystemWorkItemClient.DefaultInstance.DeliverAndResolve(parms, new SubProgressMonitor(monitor, 8));
+                Result = FilesystemWorkItemClient.DefaultInstance.DeliverAndResolve(parms, new SubProgressMonitor(monitor, 8));
 
                 // Locks held by others turn a completed server call into a cancelled result, and
                 // the operation then reports failure.

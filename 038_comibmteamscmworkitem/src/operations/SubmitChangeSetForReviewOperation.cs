@@ -50,7 +50,7 @@ namespace com.ibm.team.scm.workitem.operations
         public SubmitChangeSetForReviewOperation(string repositoryUrl, string sourceId, string[] changeSetIds, HashSet<string> workItemItemIds, 
             string workItemComment, bool suspendChangeSets, string[] reviewerItemIds , string approvalSubject, bool isDueDateSet = false, long dueDate = 0)
         {
-            this.dueDate = isDueDateSet ? dueDate : (long?)null;
+            this.dueDate = isDueDateSet ? dueDate : null;
             this.repositoryUrl = repositoryUrl;
             this.sourceId = sourceId;
             this.changeSetIds = changeSetIds;

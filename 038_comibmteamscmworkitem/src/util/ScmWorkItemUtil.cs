@@ -145,7 +145,7 @@ namespace com.ibm.team.scm.workitem.util
                             WorkItemHistoryWrapper workItemWrapper = new WorkItemHistoryWrapper(repositoryURL, item.ItemId, item.Summary, item.Id, repository);
                             // The project area DTO is cast to RepoItemDTO; any other DTO type
                             // throws and is caught below.
-                            workItemWrapper.ProjectAreaItemId = ((RepoItemDTO)item.ProjectArea.DTO).ItemId;
+                            workItemWrapper.ProjectAreaItemId = item.ProjectArea.DTO.ItemId;
                             workItemWrapper.ProjectArea = item.ProjectArea;
                             workItemWrapper.OwnerItemId = item.OwnerItemId;
                             workItemWrapper.Type = item.Type;
