@@ -44,7 +44,7 @@ namespace com.ibm.team.process.ui.authentication
         /// </summary>
         public bool ChallengeUser(ITeamRepository repository)
         {
-            return (bool)dispatcher.Invoke(new Func<bool>(delegate
+            return dispatcher.Invoke(new Func<bool>(delegate
             {
                 LoginDialog dialog = new LoginDialog(repository);
                 WPFUtil.ParentToWin32Window(parent, dialog);
@@ -54,7 +54,7 @@ namespace com.ibm.team.process.ui.authentication
 
         public bool CheckForLoginRetries(ITeamRepository repository)
         {
-            return (bool)dispatcher.Invoke(new Func<bool>(delegate
+            return dispatcher.Invoke(new Func<bool>(delegate
             {
                 return MessageDialog.YesNo(parent, AuthenticationUIResources.Login_Failed_Title,
                     String.Format(AuthenticationUIResources.Login_Retry_Question, repository.ConnectionInfo.DisplayName, repository.ErrorMessage),
