@@ -222,7 +222,7 @@ namespace stubs.RepositoryServer
 
         private static IEnumerable<JToken> Array(JToken token)
         {
-            return token is JArray ? (IEnumerable<JToken>)token : new JToken[0];
+            return token is JArray ? token : new JToken[0];
         }
 
         /// <summary>

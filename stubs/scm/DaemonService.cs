@@ -342,7 +342,7 @@ namespace stubs.scm
                 states.Add(string.Join("\t", Entry(new DirectoryInfo(Full(root)), root, "_" + Guid.NewGuid().ToString("N"))));
                 foreach (string entry in Directory.GetFileSystemEntries(Full(root), "*", SearchOption.AllDirectories).Where(e => !IsIgnored(Relative(e))))
                 {
-                    FileSystemInfo info = File.Exists(entry) ? (FileSystemInfo)new FileInfo(entry) : new DirectoryInfo(entry);
+                    FileSystemInfo info = File.Exists(entry) ? new FileInfo(entry) : new DirectoryInfo(entry);
                     string itemId = "_" + Guid.NewGuid().ToString("N");
                     states.Add(string.Join("\t", Entry(info, Relative(entry), itemId)));
                     if (info is FileInfo)
@@ -682,7 +682,7 @@ namespace stubs.scm
                     string[] state = change.Value;
                     string itemId = state == null ? AddedItemId(change.Key) : state[1];
                     string kind = state == null ? "add" : !Exists(change.Key) ? "delete" : Column(state, 5) == "add" ? "add" : "modify";
-                    FileSystemInfo info = File.Exists(Full(change.Key)) ? (FileSystemInfo)new FileInfo(Full(change.Key)) : new DirectoryInfo(Full(change.Key));
+                    FileSystemInfo info = File.Exists(Full(change.Key)) ? new FileInfo(Full(change.Key)) : new DirectoryInfo(Full(change.Key));
                     string[] entry = kind == "delete" ? state.Take(4).ToArray() : Entry(info, change.Key, itemId);
                     states[change.Key] = entry.Concat(new[] { changeSet, kind }).ToArray();
                     if (info is FileInfo && info.Exists)
