@@ -174,8 +174,7 @@ namespace com.ibm.team.foundation.ui.editors {
         // This method is necessary within the editor control because of the use of tab controls.
         public TabItem GetTabItem( string caption ) {
             if( tabs.ContainsKey( caption ) ) {
-                TabItem tabItem = tabs[caption];
-                return tabItem;
+                return tabs[caption];
             }
             return null;
         }
