@@ -26,27 +26,23 @@ namespace com.ibm.team.feeds
 
         public Channel CreateChannel()
         {
-            Channel channel = new ChannelImpl();
-            return channel;
+            return new ChannelImpl();
         }
 
         public Channels CreateChannels()
         {
-            Channels channels = new ChannelsImpl();
-            return channels;
+            return new ChannelsImpl();
         }
 
         public NewsItem CreateNewsItem()
         {
             // Wraps a new, empty SyndicationItem.
-            NewsItem item = new NewsItemImpl(new SyndicationItem());
-            return item;
+            return new NewsItemImpl(new SyndicationItem());
         }
 
         public NewsItem CreateNewsItem(SyndicationItem item)
         {
-            NewsItem newitem = new NewsItemImpl(item);
-            return newitem;
+            return new NewsItemImpl(item);
         }
 
         public void AddProjectAreaFeed(ProjectAreaWorkingCopy projectArea)

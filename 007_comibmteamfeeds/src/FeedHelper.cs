@@ -186,8 +186,7 @@ namespace com.ibm.team.feeds
         /// </summary>
         public static com.ibm.team.feeds.model.Channels CreateDefaultFeedsOnLogon(ITeamRepository repository)
         {
-            Channels chnls = FeedFactory.DefaultInstance().CreateChannels();
-            return chnls;
+            return FeedFactory.DefaultInstance().CreateChannels();
         }
 
         public static com.ibm.team.feeds.model.Channels CreateDefaultFeedsOnProjArea(ITeamRepository repository, ProjectAreaDTO dto)
@@ -199,16 +198,14 @@ namespace com.ibm.team.feeds
 
         public static com.ibm.team.feeds.model.Channel CreateFeedForProjectArea(ITeamRepository repository, ProjectAreaDTO dto)
         {
-            Channel channel = CreateDefaultProjectAreaFeed(repository, dto);
-            return channel;
+            return CreateDefaultProjectAreaFeed(repository, dto);
         }
 
         public static com.ibm.team.feeds.model.Channel CreateFeedForTeamArea(ITeamRepository repository, TeamAreaWorkingCopy taDto)
         {
             // The project area id comes from the team area's parent, so the parent and its DTO
             // must be set.
-            Channel channel = CreateDefaultTeamAreaFeed(repository, taDto.Parent.DTO, taDto);
-            return channel;
+            return CreateDefaultTeamAreaFeed(repository, taDto.Parent.DTO, taDto);
         }
 
         public static void RemoveFeedsOnDeleteConnection(ITeamRepository repository)

@@ -15,8 +15,7 @@ namespace com.ibm.team.feeds.commands
         {
             NewTeamSubscriptionHandler commandHandler = new NewTeamSubscriptionHandler(selectedTreeView);
 
-            CommandBinding bind = new CommandBinding(FeedsCommands.NewTeamEventSubscription, commandHandler.CmdExecuted, commandHandler.CmdCanExecute);
-            return bind;
+            return new CommandBinding(FeedsCommands.NewTeamEventSubscription, commandHandler.CmdExecuted, commandHandler.CmdCanExecute);
 
         }
 
@@ -24,8 +23,7 @@ namespace com.ibm.team.feeds.commands
         {
             RefreshFeedsFolderHandler commandHandler = new RefreshFeedsFolderHandler(selectedTreeView);
 
-            CommandBinding bind = new CommandBinding(FeedsCommands.RefreshFeedsFolder, commandHandler.CmdExecuted, commandHandler.CmdCanExecute);
-            return bind;
+            return new CommandBinding(FeedsCommands.RefreshFeedsFolder, commandHandler.CmdExecuted, commandHandler.CmdCanExecute);
 
 
         }
@@ -37,8 +35,7 @@ namespace com.ibm.team.feeds.commands
         {
             OpenFeedCommandHandler commandHandler = new OpenFeedCommandHandler(sender, selectedTreeView);
 
-            CommandBinding bind = new CommandBinding(FeedsCommands.OpenFeed, commandHandler.CmdExecuted, commandHandler.CmdCanExecute);
-            return bind;
+            return new CommandBinding(FeedsCommands.OpenFeed, commandHandler.CmdExecuted, commandHandler.CmdCanExecute);
 
         }
 
@@ -46,8 +43,7 @@ namespace com.ibm.team.feeds.commands
         {
             MarkFeedReadCommandHandler commandHandler = new MarkFeedReadCommandHandler(selectedTreeView);
 
-            CommandBinding bind = new CommandBinding(FeedsCommands.MarkFeedRead, commandHandler.CmdExecuted, commandHandler.CmdCanExecute);
-            return bind;
+            return new CommandBinding(FeedsCommands.MarkFeedRead, commandHandler.CmdExecuted, commandHandler.CmdCanExecute);
 
         }
 
@@ -55,8 +51,7 @@ namespace com.ibm.team.feeds.commands
         {
             DeleteFeedCommandHandler commandHandler = new DeleteFeedCommandHandler(selectedTreeView);
 
-            CommandBinding bind = new CommandBinding(FeedsCommands.DeleteFeed, commandHandler.CmdExecuted, commandHandler.CmdCanExecute);
-            return bind;
+            return new CommandBinding(FeedsCommands.DeleteFeed, commandHandler.CmdExecuted, commandHandler.CmdCanExecute);
 
         }
 
@@ -64,8 +59,7 @@ namespace com.ibm.team.feeds.commands
         {
             RefreshFeedItemHandler commandHandler = new RefreshFeedItemHandler(selectedTreeView);
 
-            CommandBinding bind = new CommandBinding(FeedsCommands.RefreshFeed, commandHandler.CmdExecuted, commandHandler.CmdCanExecute);
-            return bind;
+            return new CommandBinding(FeedsCommands.RefreshFeed, commandHandler.CmdExecuted, commandHandler.CmdCanExecute);
 
         }
 
@@ -73,8 +67,7 @@ namespace com.ibm.team.feeds.commands
         {
             OpenFeedPropertiesHandler commandHandler = new OpenFeedPropertiesHandler(selectedTreeView);
 
-            CommandBinding bind = new CommandBinding(FeedsCommands.OpenFeedProperties, commandHandler.CmdExecuted, commandHandler.CmdCanExecute);
-            return bind;
+            return new CommandBinding(FeedsCommands.OpenFeedProperties, commandHandler.CmdExecuted, commandHandler.CmdCanExecute);
 
         }
 
@@ -82,8 +75,7 @@ namespace com.ibm.team.feeds.commands
         {
             AddFeedSubscriptionHandler commandHandler = new AddFeedSubscriptionHandler(selectedTreeView);
 
-            CommandBinding bind = new CommandBinding(FeedsCommands.AddNewFeedSubscription, commandHandler.CmdExecuted, commandHandler.CmdCanExecute);
-            return bind;
+            return new CommandBinding(FeedsCommands.AddNewFeedSubscription, commandHandler.CmdExecuted, commandHandler.CmdCanExecute);
 
         }
 
