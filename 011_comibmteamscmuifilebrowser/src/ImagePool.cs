@@ -44,8 +44,7 @@ namespace com.ibm.team.scm.ui.filebrowser
             try
             {
                 Uri uri = GetImageUri(iconName);
-                BitmapImage img = new BitmapImage(uri);
-                return img;
+                return new BitmapImage(uri);
             }
             catch (Exception e)
             {

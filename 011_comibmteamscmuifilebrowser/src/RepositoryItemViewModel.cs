@@ -401,15 +401,13 @@ namespace com.ibm.team.scm.ui.filebrowser{
         private Object WorkerLoadChildItems(ParmsRepositoryFileBrowser input, IProgressMonitor monitor)
         {
             ScmClient scmclient = ScmClient.DefaultInstance;
-            List<TreeItemViewModel> children= LoadChildItems(input.repository, scmclient, input.workspaceId, _componentId, monitor);
-            return children;
+            return LoadChildItems(input.repository, scmclient, input.workspaceId, _componentId, monitor);
         }
 
         private Object WorkerLoadComponentAsChild(ParmsRepositoryFileBrowser input, IProgressMonitor monitor)
         {
             ScmClient scmclient = ScmClient.DefaultInstance;
-            List<TreeItemViewModel> children = LoadComponentAsChildItem(input.repository, scmclient, input.workspaceId, monitor);
-            return children;
+            return LoadComponentAsChildItem(input.repository, scmclient, input.workspaceId, monitor);
         }
 
         /// <summary>
