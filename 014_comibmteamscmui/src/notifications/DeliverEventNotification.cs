@@ -28,8 +28,7 @@ namespace com.ibm.team.scm.ui.notifications
             string message = newsItems.Count == 1 ? XMLString.createFromXMLText(newsItems[0].Title).getPlainText() : string.Format(ScmUIResources.NewsListener_ChangesDelivered, newsItems.Count);
 
             // The title is the resource text and the workspace name, a separator between them.
-            NotificationInfo notificationInfo = new DeliverEventNotificationInfo { Category = "com.ibm.team.scm.eventCategory.delivery", Message = message, Priority = 3, Severity = 2, Title = ScmUIResources.NewsListener_ChangesDeliveredTitle + ": " + workspace.Name };
-            return notificationInfo;
+            return new DeliverEventNotificationInfo { Category = "com.ibm.team.scm.eventCategory.delivery", Message = message, Priority = 3, Severity = 2, Title = ScmUIResources.NewsListener_ChangesDeliveredTitle + ": " + workspace.Name };
         }
 
         public void DisplayPopup()
