@@ -217,8 +217,7 @@ namespace com.ibm.team.foundation.core.client
 
         public string GetLanguage()
         {
-            string fullLanguage = CultureInfo.CurrentUICulture.Name.Replace('-', '_');
-            return fullLanguage;
+            return CultureInfo.CurrentUICulture.Name.Replace('-', '_');
         }
 
         #endregion

@@ -17,8 +17,7 @@ namespace com.ibm.team.foundation.core.utils
                 
                 // The URL is path-encoded and then handed to the shell, which opens it with the
                 // application registered for its scheme.
-                Process result = Process.Start(HttpUtility.UrlPathEncode(url));
-                return result;
+                return Process.Start(HttpUtility.UrlPathEncode(url));
             }
             catch (Exception e)
             {

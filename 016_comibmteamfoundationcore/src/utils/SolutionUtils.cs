@@ -21,8 +21,7 @@ namespace com.ibm.team.foundation.core.utils
         public static ProjectInfo[] GetAllProjectInSolution()
         {
             List<string> projectNames = new List<string>(GetProjectSolutionInfo());
-            ProjectInfo[] projects = GetProjectInfo(projectNames);
-            return projects;
+            return GetProjectInfo(projectNames);
         }
 
         /// <summary>
