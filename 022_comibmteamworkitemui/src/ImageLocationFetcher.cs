@@ -101,8 +101,7 @@ namespace com.ibm.team.workitem.ui
 			monitor = ProgressMonitorUtil.BeginWork(monitor, WorkItemUIResources.FETCHING_ICON, 100);
 			try
 			{
-				String imageLocation = ImageContentClient.DefaultInstance.GetImageLocation(iconURL, repository, monitor);
-				return imageLocation;
+				return ImageContentClient.DefaultInstance.GetImageLocation(iconURL, repository, monitor);
 			}
 			finally
 			{

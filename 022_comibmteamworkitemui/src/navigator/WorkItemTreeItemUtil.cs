@@ -59,8 +59,7 @@ namespace com.ibm.team.workitem.ui.navigator
 			// Icons are resolved against this type's own assembly, so the images must ship in the
 			// assembly that defines this class.
 			string assemblyName = this.GetType().Assembly.GetName().Name;
-			Uri uri = WorkItemImagePool.GetImageUri(iconPath, "Navigator/", assemblyName);
-			return uri;
+			return WorkItemImagePool.GetImageUri(iconPath, "Navigator/", assemblyName);
 		}
 
 		#region "Generic Action Methods"

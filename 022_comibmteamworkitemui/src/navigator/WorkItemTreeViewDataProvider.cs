@@ -135,8 +135,7 @@ namespace com.ibm.team.workitem.ui.navigator
             AddSharedQueriesChildren(item_sq_folder);
 
             // Order here is display order: personal folder first, then shared.
-            List<TreeItem> foldersList = new List<TreeItem> { item_pq_folder, item_sq_folder };
-            return foldersList;
+            return new List<TreeItem> { item_pq_folder, item_sq_folder };
         }
 
         /// <summary>
@@ -469,8 +468,7 @@ namespace com.ibm.team.workitem.ui.navigator
         /// </summary>
         public QueryTreeViewItem GetQueryTreeItem(TreeItem parent, QueryDTO query)
         {
-            QueryTreeViewItem item_query = new QueryTreeViewItem(query.Name, WorkItemTreeItemType.QUERY, parent, query);
-            return item_query;
+            return new QueryTreeViewItem(query.Name, WorkItemTreeItemType.QUERY, parent, query);
         }
 
         /// <summary>

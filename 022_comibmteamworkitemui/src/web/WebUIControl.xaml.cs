@@ -166,8 +166,7 @@ namespace com.ibm.team.workitem.ui.web
 		/// <returns></returns>
 		private CookieCollection GetRepositorySessionCookies(ITeamRepository repository) {
 			try {
-				CookieCollection cookieCollection = WebUIUtils.GetRepositorySessionCookies(repository);
-				return cookieCollection;
+				return WebUIUtils.GetRepositorySessionCookies(repository);
 			} catch (AuthenticationRequiredException) {
 				/* The required authentication is not present, we'll do it now required. */
 			}

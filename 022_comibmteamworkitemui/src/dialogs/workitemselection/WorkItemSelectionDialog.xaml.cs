@@ -196,8 +196,7 @@ namespace com.ibm.team.workitem.ui.dialogs.workitemselection
 
       if ( this.DialogResult == true )
       {
-        List<WorkItemSummary> results = GetResults();
-        return results;
+        return GetResults();
       }
 
       // Null, not an empty list, means cancelled; an accepted dialog with nothing chosen returns

@@ -37,8 +37,7 @@ namespace com.ibm.team.workitem.ui.editors.openworkitem
         public RtcEditViewController CreateController(DependencyObject parent, String uniqueFileName, uint uniqueDocumentId, bool newArtifact)
         {
             // A new controller is created for every editor document.
-            OpenWorkItemEditViewController controller = new OpenWorkItemEditViewController(parent, uniqueFileName, uniqueDocumentId, newArtifact);
-            return controller;
+            return new OpenWorkItemEditViewController(parent, uniqueFileName, uniqueDocumentId, newArtifact);
         }
     }
 }

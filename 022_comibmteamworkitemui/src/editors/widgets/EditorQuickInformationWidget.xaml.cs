@@ -905,8 +905,7 @@ namespace com.ibm.team.workitem.ui.editors.widgets
 
             String toolTipText = String.Format(WorkItemUIResources.ProgressBarWidget_ToolTip_Format1, cumulativeCount, approvalCount);  
             String approvalPercent = String.Format(WorkItemUIResources.WorkItemCopyIdSummaryText , linkHeader.CumulativeState.Label, toolTipText);
-            String titleText = String.Format(WorkItemUIResources.QuickInfo_ToolTip_FORMAT, linkHeader.Name, approvalPercent);
-            return titleText;
+            return String.Format(WorkItemUIResources.QuickInfo_ToolTip_FORMAT, linkHeader.Name, approvalPercent);
         }
 
         /// <summary>

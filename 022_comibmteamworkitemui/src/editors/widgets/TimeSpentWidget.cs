@@ -421,8 +421,7 @@ namespace com.ibm.team.workitem.ui.editors.widgets
 						if (long.TryParse(estimateDTO.Id, out estimateValueInMilisec) && long.TryParse(spendTimeInMilisec, out spendtTimeInMilisec) && (estimateValueInMilisec >= 0) && (spendtTimeInMilisec >= 0))
 						{
 							// Integer division cuts the remaining time down to whole hours.
-							string timeSpentInHours = (Math.Max(0, (estimateValueInMilisec - spendtTimeInMilisec) / (1000 * 60 * 60)).ToString(CultureInfo.InvariantCulture));
-							return timeSpentInHours;
+							return (Math.Max(0, (estimateValueInMilisec - spendtTimeInMilisec) / (1000 * 60 * 60)).ToString(CultureInfo.InvariantCulture));
 						}
 					}
 				}
@@ -431,8 +430,7 @@ namespace com.ibm.team.workitem.ui.editors.widgets
 					String timeSpentInMilliSec = ((string.IsNullOrEmpty(context.Id) || context.Id.Equals("-1")) ? "0" : context.Id);
 					long spendtTimeInMilisec;
 					if (long.TryParse(timeSpentInMilliSec, out spendtTimeInMilisec)) {
-						string timeSpentInHours = TimeSpan.FromMilliseconds(spendtTimeInMilisec).TotalHours.ToString(CultureInfo.InvariantCulture);
-						return timeSpentInHours;
+						return TimeSpan.FromMilliseconds(spendtTimeInMilisec).TotalHours.ToString(CultureInfo.InvariantCulture);
 					}
 				}
 			}

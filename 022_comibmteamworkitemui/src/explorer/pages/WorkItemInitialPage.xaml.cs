@@ -324,8 +324,7 @@ namespace com.ibm.team.workitem.ui.explorer.pages
             try
             {
                 IQueryClient client = QueryClient.DefaultInstance;
-                QueryDTO result = client.GetQueryById(arg.ItemId, arg.ProjectArea, monitor);
-                return result;
+                return client.GetQueryById(arg.ItemId, arg.ProjectArea, monitor);
             }
             finally
             {

@@ -32,8 +32,7 @@ namespace com.ibm.team.workitem.ui.query.controller
         public RtcEditViewController CreateController(DependencyObject parent, string uniqueFileName, uint uniqueDocumentId, bool newArtifact)
         {
             // Each editor document gets its own controller; nothing is shared between them.
-            var result = new QueryEditorController(parent, uniqueFileName, uniqueDocumentId,newArtifact);
-            return result;
+            return new QueryEditorController(parent, uniqueFileName, uniqueDocumentId,newArtifact);
         }
     }
 }

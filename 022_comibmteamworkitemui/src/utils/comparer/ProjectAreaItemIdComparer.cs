@@ -15,8 +15,7 @@ namespace com.ibm.team.workitem.ui.utils.comparer
 			// 0.
 			string xItemId = x.DTO.ItemId;
 			string yItemId = y.DTO.ItemId;
-			bool isEqual = string.Equals(xItemId, yItemId);
-			return isEqual;
+			return string.Equals(xItemId, yItemId);
 		}
 
 		public override int GetHashCode(ProjectAreaWorkingCopy obj)

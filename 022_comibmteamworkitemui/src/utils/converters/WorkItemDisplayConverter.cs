@@ -28,8 +28,7 @@ namespace com.ibm.team.workitem.ui.utils.converters
                 // or Equals throws.
                 if (historyWrapper != null && historyWrapper.ItemId.Equals("_NO_CURRENT_WORK_ID_"))
                 {
-                    string label = "< " + historyWrapper.Summary + " >";
-                    return label;
+                    return "< " + historyWrapper.Summary + " >";
                 }
 
                 if (parameter is string)
@@ -53,8 +52,7 @@ namespace com.ibm.team.workitem.ui.utils.converters
                     else
                     {
                         // Summaries are HTML-decoded before display, so "&amp;" shows as "&".
-                        string label = historyWrapper.Id + WorkItemUIResources.COLON + HttpUtility.HtmlDecode(historyWrapper.Summary);
-                        return label;
+                        return historyWrapper.Id + WorkItemUIResources.COLON + HttpUtility.HtmlDecode(historyWrapper.Summary);
                     }
                 }
             }

@@ -43,8 +43,7 @@ namespace com.ibm.team.workitem.ui.utils.converters
                     }
 
                     // The summary is stored HTML-encoded, so it is decoded before display.
-                    String result = workItemSummary.Id + WorkItemUIResources.COLON + HttpUtility.HtmlDecode(workItemSummary.Summary);
-                    return result;
+                    return workItemSummary.Id + WorkItemUIResources.COLON + HttpUtility.HtmlDecode(workItemSummary.Summary);
                 }
             }
 

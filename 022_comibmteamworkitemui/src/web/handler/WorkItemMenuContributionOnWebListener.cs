@@ -256,8 +256,7 @@ namespace com.ibm.team.workitem.ui.web.handler
             Type type = typeof(CanExecuteRoutedEventArgs);
             BindingFlags bindingAttr = BindingFlags.NonPublic | BindingFlags.Instance;
             Object obj = Activator.CreateInstance(type, bindingAttr, null, new object[] { command, null }, null);
-            CanExecuteRoutedEventArgs e = obj as CanExecuteRoutedEventArgs;
-            return e;
+            return obj as CanExecuteRoutedEventArgs;
         }
     }
 }

@@ -70,8 +70,7 @@ namespace com.ibm.team.workitem.ui.wizards.newworkitem
             OperationRunner<ProjectAreaWorkingCopy, String> runner = new OperationRunner<ProjectAreaWorkingCopy, string>(progressViewer);
             runner.Run((ProjectAreaWorkingCopy projAreaWC, IProgressMonitor monitor) =>
             {
-                string time = GetTimeFromRepository(projAreaWC, monitor);
-                return time;
+                return GetTimeFromRepository(projAreaWC, monitor);
             },
             projectArea,
             (ProjectAreaWorkingCopy projectAreaWorkingCopy, string timeStamp, bool isCancelled, Exception error) =>

@@ -39,8 +39,7 @@ namespace com.ibm.team.workitem.ui.wizards.teamdashboard
 
         public override Page CreateFirstPage()
         {
-            RTCPage addquerypage = new AddQueryPage(WorkItemUIResources.TeamDashboard_ConfigureQuerySection, this);
-             return addquerypage;
+             return new AddQueryPage(WorkItemUIResources.TeamDashboard_ConfigureQuerySection, this);
         }
 
         /// <summary>

@@ -361,8 +361,7 @@ namespace com.ibm.team.workitem.ui.workitemhistory.currentwork
         private WorkItemHistoryWrapper UpdateWorkItemWrapper(WorkItemHistoryWrapper item, ITeamRepository repository)
         {
             WorkItemDTO dto = WorkItemClient.DefaultInstance.GetWorkItem(item.ItemId, repository, true, false, false, false, null);
-            WorkItemHistoryWrapper wrapper = WorkItemWrapperUtil.GetWorkItemWrapper(dto, item, repository, null);
-            return wrapper;
+            return WorkItemWrapperUtil.GetWorkItemWrapper(dto, item, repository, null);
         }
 
         /// <summary>
