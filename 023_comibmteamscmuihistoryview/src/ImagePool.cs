@@ -52,8 +52,7 @@ namespace com.ibm.team.scm.ui.historyview
             String path = PACK_NAME + assemblyName + COMPONENT_RESOURCE_PATH + relativePath + iconName;
             // The string must parse as an absolute URI; otherwise the constructor throws
             // UriFormatException.
-            Uri u = new Uri(path, UriKind.Absolute);
-            return u;
+            return new Uri(path, UriKind.Absolute);
         }
         public static String GetResourcePath(String iconName, String relativePath)
         {
@@ -64,8 +63,7 @@ namespace com.ibm.team.scm.ui.historyview
         {
             Uri u = GetImageUri(iconName, relativePath, assemblyName);
             // The BitmapImage is not frozen, so it belongs to the thread that created it.
-            BitmapImage src = new BitmapImage(u);
-            return src;
+            return new BitmapImage(u);
         }
         public static ImageSource GetImageSource(String iconName, String relativePath)
         {

@@ -152,8 +152,7 @@ namespace com.ibm.team.scm.ui.historyview.handlers {
 						}
 					}
 				}  
-				MultipleClaimerData container = new MultipleClaimerData(claimers);
-				return container;
+				return new MultipleClaimerData(claimers);
 			}
 			return null;
 		}

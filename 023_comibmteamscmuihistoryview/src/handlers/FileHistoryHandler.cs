@@ -70,8 +70,7 @@ namespace com.ibm.team.scm.ui.historyview.handlers
         /// </summary>
         protected override Boolean EvaluateCanExecute(Object sender, CanExecuteRoutedEventArgs args)
         {
-            var enabled = true;
-            return enabled;
+            return true;
         }
     }
 }

@@ -133,8 +133,7 @@ namespace com.ibm.team.scm.ui.historyview.view
                     // becomes 1970-01-02 00:00 UTC, then shifts to local time.
                     DateTime timeStampDate = EPOCH.AddSeconds(DeletedOnDateTimeStamp / 1000d).ToLocalTime();
                     // "f" gives the long date and short time in the current culture.
-                    String deletedOnDateLabel = String.Format("{0:f}", timeStampDate);
-                    return deletedOnDateLabel;
+                    return String.Format("{0:f}", timeStampDate);
                 }
                 catch (Exception e)
                 {
