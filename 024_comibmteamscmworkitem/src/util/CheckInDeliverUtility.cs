@@ -330,8 +330,7 @@ namespace com.ibm.team.scm.workitem.util
                         // check-in.
                         if (!result.Cancelled && result.ChangeSetsCommitted != null && result.ChangeSetsCommitted.Length == 1)
                         {
-                            OutgoingFileSyncInformation[] outgoingSyncInfo = FilesystemUtil.GetOutgoingChangeSetInfoFromChangeSetIds(new SubProgressMonitor(monitor, 20), result.ChangeSetsCommitted);
-                            return outgoingSyncInfo;
+                            return FilesystemUtil.GetOutgoingChangeSetInfoFromChangeSetIds(new SubProgressMonitor(monitor, 20), result.ChangeSetsCommitted);
                         }
                         return null;
                     }
