@@ -663,8 +663,7 @@ namespace com.ibm.team.scm.ui
             {
                 get
                 {
-                    ServerInformation info = new ServerInformation();
-                    return info;
+                    return new ServerInformation();
                 }
                 set
                 {

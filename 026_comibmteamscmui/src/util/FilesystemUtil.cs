@@ -290,8 +290,7 @@ namespace com.ibm.team.scm.ui.util {
 			{
 				monitor = ProgressMonitorUtil.BeginWork(monitor,SCMUILibraryResources.Checking_outofsync_workspaces, 10);
 				FilesystemClient client = FilesystemClient.DefaultInstance;
-				bool hasOutOfSync = client.AreThereOutofSyncWorkspaces(out outOfSyncComponentNames, new SubProgressMonitor(monitor, 5));
-				return hasOutOfSync;
+				return client.AreThereOutofSyncWorkspaces(out outOfSyncComponentNames, new SubProgressMonitor(monitor, 5));
 			}
 			catch (Exception)
 			{
@@ -414,8 +413,7 @@ namespace com.ibm.team.scm.ui.util {
 					}
 					// This sub-monitor is worth 30 against a total equal to the number of files.
 					// For small file counts, progress goes past the end.
-					OutgoingFileSyncInformation[] table = GetOutgoingChangeSetInfoFromChangeSetIds(new SubProgressMonitor(monitor, 30), commitedSets.ToArray());
-					return table;
+					return GetOutgoingChangeSetInfoFromChangeSetIds(new SubProgressMonitor(monitor, 30), commitedSets.ToArray());
 				}
 				finally
 				{

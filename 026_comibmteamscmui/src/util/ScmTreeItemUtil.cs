@@ -46,13 +46,11 @@ namespace com.ibm.team.scm.ui.util {
 					icon = "folder_obj.gif"; break;
 			}
 
-			Uri imageIconUri = SCMImageCollection.GetImageUri(icon);
-			return imageIconUri;
+			return SCMImageCollection.GetImageUri(icon);
 		}
 
 		public static Uri GetIconUri(string iconName) {
-			Uri imageIconUri = SCMImageCollection.GetImageUri(iconName);
-			return imageIconUri;
+			return SCMImageCollection.GetImageUri(iconName);
 		}
 
 		/// <summary>

@@ -206,8 +206,7 @@ namespace com.ibm.team.scm.ui.wizards.addcomponent
                         // The owning workspace is taken from the first returned component. An
                         // empty or null result gives null, so there is no refresh.
                         com.ibm.team.scm.Workspace workspaceWC = components[0].Parent;
-                        WorkspaceWithComponents result = new WorkspaceWithComponents(data.Repository, workspaceWC, components);
-                        return result;
+                        return new WorkspaceWithComponents(data.Repository, workspaceWC, components);
                     }
                 }
                 return null;
@@ -236,8 +235,7 @@ namespace com.ibm.team.scm.ui.wizards.addcomponent
                     if(components != null && components.Count > 0)
                     {
                         com.ibm.team.scm.Workspace workspaceWC = components[0].Parent;
-                        WorkspaceWithComponents result = new WorkspaceWithComponents(data.Repository, workspaceWC, components);
-                        return result;
+                        return new WorkspaceWithComponents(data.Repository, workspaceWC, components);
                     }
                 }
                 return null;
@@ -267,8 +265,7 @@ namespace com.ibm.team.scm.ui.wizards.addcomponent
                     if (components != null && components.Count > 0)
                     {
                         com.ibm.team.scm.Workspace workspaceWC = components[0].Parent;
-                        WorkspaceWithComponents result = new WorkspaceWithComponents(data.Repository, workspaceWC, components);
-                        return result;
+                        return new WorkspaceWithComponents(data.Repository, workspaceWC, components);
                     }
                 }
                 return null;
@@ -289,8 +286,7 @@ namespace com.ibm.team.scm.ui.wizards.addcomponent
             try
             {
                 monitor.Worked(10);
-                List<string> results = com.ibm.team.scm.client.ScmClient.DefaultInstance.GetComponentIdsByWorkspace(data.Repository, data.Workspace.ItemId, new SubProgressMonitor(monitor, 70));
-                return results;
+                return com.ibm.team.scm.client.ScmClient.DefaultInstance.GetComponentIdsByWorkspace(data.Repository, data.Workspace.ItemId, new SubProgressMonitor(monitor, 70));
             }
             finally
             {

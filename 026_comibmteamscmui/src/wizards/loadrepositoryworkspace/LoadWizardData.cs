@@ -176,8 +176,7 @@ namespace com.ibm.team.scm.ui.wizards.loadrepositoryworkspace
         }
         private bool ValidateLoad(DependencyObject parent)
         {
-            bool bValid = ScmClientUIEnvironment.CurrentClientLoadHelper.VaildateLoad(parent, this);
-            return bValid;
+            return ScmClientUIEnvironment.CurrentClientLoadHelper.VaildateLoad(parent, this);
         }
         /// <summary>
         /// Tracking returns null, and loading returns the LoadResultDTO that RunCompleted inspects.

@@ -121,8 +121,7 @@ namespace com.ibm.team.scm.ui.wizards.newrepositoryworkspace
             {
                 get
                 {
-                    ServerInformation serverInfo = new ServerInformation();
-                    return serverInfo;
+                    return new ServerInformation();
                 }
                 set
                 {
