@@ -799,8 +799,7 @@ namespace com.ibm.team.filesystem.ui
                 // unchanged.
                 int startIndex = label.IndexOf (":") + 1;
                 int condlength = label.Length - startIndex;
-                string summary = label.Substring (startIndex, condlength);
-                return summary;
+                return label.Substring (startIndex, condlength);
             }
             return label;
         }

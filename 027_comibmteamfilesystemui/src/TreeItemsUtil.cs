@@ -1717,8 +1717,7 @@ namespace com.ibm.team.filesystem.ui
                     UnresolvedFolderSyncDTO unresDTO = treeitem.Handle as UnresolvedFolderSyncDTO;
                     if (unresDTO != null)
                     {
-                        bool hasLocalChanges = unresDTO.LocalChanges != null && unresDTO.LocalChanges.Length > 0;
-                        return hasLocalChanges;
+                        return unresDTO.LocalChanges != null && unresDTO.LocalChanges.Length > 0;
                     }
                 }
                 else if (treeitem.Type == TreeItemType.LOCALCHANGE)
