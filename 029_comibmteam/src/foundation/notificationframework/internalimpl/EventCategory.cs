@@ -184,8 +184,7 @@ namespace com.ibm.team.foundation.notificationframework.internalimpl{
 		}
 		
 		public EventType duplicate(EventCategory category) {
-			EventType eventType = new EventType(category,Id,Name);
-			return eventType;
+			return new EventType(category,Id,Name);
 		}
 
 		
