@@ -231,8 +231,7 @@ namespace com.ibm.team.process.ui.usercontrols.processareapicker
                     ProcessAreaTreeItem processAreaTreeItem = (ProcessAreaTreeItem)parent;
                     if (dataProvider != null)
                     {
-                        List<TreeItem> items = dataProvider.PopulateChildrenTeamAreas(processAreaTreeItem, new SubProgressMonitor(monitor, 80));
-                        return items;
+                        return dataProvider.PopulateChildrenTeamAreas(processAreaTreeItem, new SubProgressMonitor(monitor, 80));
                     }
                 }
             }

@@ -26,19 +26,16 @@ namespace com.ibm.team.process.ui.usercontrols.processareapicker
 					{
 						// TryFindResource returns null when the key is not found, so a missing
 						// resource yields a null template.
-						HierarchicalDataTemplate t = ((FrameworkElement)container).TryFindResource("PAPickerTeamAreaDataTemplate") as HierarchicalDataTemplate;
-						return t;
+						return ((FrameworkElement)container).TryFindResource("PAPickerTeamAreaDataTemplate") as HierarchicalDataTemplate;
 					}
 					if (producer.Type.Equals(ProcessAreaTreeItemType.PROJECTAREA))
 					{
-						HierarchicalDataTemplate t = ((FrameworkElement)container).TryFindResource("PAPickerProjectAreaDataTemplate") as HierarchicalDataTemplate;
-						return t;
+						return ((FrameworkElement)container).TryFindResource("PAPickerProjectAreaDataTemplate") as HierarchicalDataTemplate;
 					}
 				}
 			}
 			
-			HierarchicalDataTemplate tem = ((FrameworkElement)container).TryFindResource("PACommonDataTemplate") as HierarchicalDataTemplate;
-			return tem;
+			return ((FrameworkElement)container).TryFindResource("PACommonDataTemplate") as HierarchicalDataTemplate;
 		}
 	}
 

@@ -51,8 +51,7 @@ namespace com.ibm.team.process.ui.usercontrols.processareapicker
                     strURI = "user_obj.gif";
                     break;
             }
-            Uri image = ProcessImageCollection.GetImageUri(strURI);
-            return image;
+            return ProcessImageCollection.GetImageUri(strURI);
         }
     }
 }

@@ -86,8 +86,7 @@ namespace com.ibm.team.process.ui.usercontrols.userteamareapicker
 
             }
 
-            Uri imageUri = ProcessImageCollection.GetImageUri(iconPath);
-            return imageUri;
+            return ProcessImageCollection.GetImageUri(iconPath);
         }
 
     }
@@ -269,8 +268,7 @@ namespace com.ibm.team.process.ui.usercontrols.userteamareapicker
 
                         // Of the 100 work units, this fetch gets 80; the 10 before it and the 10
                         // in the finally block make up the total.
-                        List<TreeItem> children = dataProvider.PopulateChildrenTeamAreas(node, new SubProgressMonitor(monitor, 80));
-                        return children;
+                        return dataProvider.PopulateChildrenTeamAreas(node, new SubProgressMonitor(monitor, 80));
                     }
                 }
 
