@@ -158,15 +158,13 @@ namespace com.ibm.team.repository.client.internalimpl
 		public bool GetSavePassword(String repositoryURI)
 		{
 			UserPreference pref = repositoryPreferences.GetPreferences(REPOSITORY, repositoryURI);
-			bool savePassword = Boolean.Parse(pref.Get(SAVEPASSWORD));
-			return savePassword;
+			return Boolean.Parse(pref.Get(SAVEPASSWORD));
 		}
 
 		public bool GetAutoLogin(String repositoryURI)
 		{
 			UserPreference pref = repositoryPreferences.GetPreferences(REPOSITORY, repositoryURI);
-			bool autoLogin = bool.Parse(pref.Get(AUTOLOGIN));
-			return autoLogin;
+			return bool.Parse(pref.Get(AUTOLOGIN));
 		}
 
 		/// <summary>
