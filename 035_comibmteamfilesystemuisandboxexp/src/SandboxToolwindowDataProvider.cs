@@ -857,8 +857,7 @@ namespace com.ibm.team.filesystem.ui.sandboxexplorer
         private SandboxTreeItem FindParentItem(string fullPath)
         {
             String parentPath = GetParentPath(fullPath);
-            SandboxTreeItem parent = FindSandboxItem(parentPath);
-            return parent;
+            return FindSandboxItem(parentPath);
         }
 
         private SandboxTreeItem FindLastValidParentInPath(string fullPath)
