@@ -661,8 +661,7 @@ namespace com.ibm.team.scm.workitem.handlers
                     // back unchanged, and null or empty comes back as given.
                     int strLength = label.IndexOf(":") + 1;
                     int getlength = label.Length - strLength;
-                    String summary = label.Substring(strLength, getlength);
-                    return summary;
+                    return label.Substring(strLength, getlength);
                 }
             }
             return label;
