@@ -208,8 +208,7 @@ namespace com.ibm.team.process.ui.web
         {
             try
             {
-                CookieCollection cookieContainer = WebUIUtils.GetRepositorySessionCookies(repository);
-                return cookieContainer;
+                return WebUIUtils.GetRepositorySessionCookies(repository);
             }
             catch (AuthenticationRequiredException)
             {
