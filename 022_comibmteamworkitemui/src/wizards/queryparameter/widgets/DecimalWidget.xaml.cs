@@ -92,11 +92,11 @@ namespace com.ibm.team.workitem.ui.wizards.queryparameter.widgets
             }
 
             string[] numbers = value.Split(',');
-            bool error;
+            bool isValid;
             foreach (string number in numbers)
             {
-                string convertedValue = DecimalUtilsLocale.ConvertToRaw(number, out error);
-                if (error)
+                string convertedValue = DecimalUtilsLocale.ConvertToRaw(number, out isValid);
+                if (isValid)
                 {
                     result.Add(convertedValue);
                 }
