@@ -276,9 +276,8 @@ namespace com.ibm.team.scm.ui.teamartifact
                         else if (scmItem.Handle is ComponentFolderWorkingCopy)
                         {
                             // A component folder is shared by both trees: under a repository node
-                            // it belongs to My Workspaces, otherwise it sits under a stream, and
-                            // the stream's parent is the Streams root whose parent holds the
-                            // project area.
+                            // it belongs to My Workspaces, otherwise it sits beside the streams under
+                            // the Streams root, whose parent holds the project area.
                             TreeItem taItemParent = scmItem.Parent;
                             if (taItemParent != null)
                             {
