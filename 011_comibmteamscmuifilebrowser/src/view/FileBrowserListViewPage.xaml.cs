@@ -64,21 +64,21 @@ namespace com.ibm.team.scm.ui.filebrowser.view
 
             try
             {
-            repositoryTree = new RepositoryFileTree();
-            repositoryTree.InitializeTree(input);
+                repositoryTree = new RepositoryFileTree();
+                repositoryTree.InitializeTree(input);
 
-            this.grid1.DataContext = repositoryTree;
+                this.grid1.DataContext = repositoryTree;
 
-            // Null when the parameterless constructor was used, so the view label is only
-            // refreshed when a view was given.
-            if (fileBrowserView != null)
-            {
-                fileBrowserView.SetLabelContent();
-            }
+                // Null when the parameterless constructor was used, so the view label is only
+                // refreshed when a view was given.
+                if (fileBrowserView != null)
+                {
+                    fileBrowserView.SetLabelContent();
+                }
             }
             finally
             {
-            RepositoryBrowserView.IsOperationRunning = false;
+                RepositoryBrowserView.IsOperationRunning = false;
             }
 		}
 
