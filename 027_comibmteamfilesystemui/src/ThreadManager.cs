@@ -158,14 +158,14 @@ namespace com.ibm.team.filesystem.ui {
                             // A TeamRepositoryException here is routed to dlgt and ends the run.
                             try
                             {
-                            getExceptionOperationRunner.Run(delegate(object obj, IProgressMonitor monitor)
-                            {
-                                inSyncResultDTO = FilesystemClient.DefaultInstance.GetOutOfSyncItems(workspace.RepositoryUrl,
-                                                                                            workspace.WorkspaceItemId, null,
-                                                                                            false /*searchForCSDetails*/, stProgressViewer as IProgressMonitor);
-                                return null;
-                            }, null, null);
-                            stProgressViewer.Finish(false);
+                                getExceptionOperationRunner.Run(delegate(object obj, IProgressMonitor monitor)
+                                {
+                                    inSyncResultDTO = FilesystemClient.DefaultInstance.GetOutOfSyncItems(workspace.RepositoryUrl,
+                                                                                                workspace.WorkspaceItemId, null,
+                                                                                                false /*searchForCSDetails*/, stProgressViewer as IProgressMonitor);
+                                    return null;
+                                }, null, null);
+                                stProgressViewer.Finish(false);
                             }
                             catch (TeamRepositoryException e)
                             {
