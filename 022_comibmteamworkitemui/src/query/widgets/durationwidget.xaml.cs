@@ -115,11 +115,11 @@ namespace com.ibm.team.workitem.ui.query.widgets
             DateTime date = date0.AddMilliseconds(mSec);
             // Whole hours are counted from the milliseconds, so a duration past 24 hours stays as
             // hours: 90061000 ms gives 25h 1m 1s.
-            Int64 day = mSec / 3600000;
+            Int64 hours = mSec / 3600000;
             int min = date.Minute;
             int sec = date.Second;
 
-            textBox.Text = day + "h " + min + "m " + sec + "s";
+            textBox.Text = hours + "h " + min + "m " + sec + "s";
         }
 
         private void closeattributebox(object sender, RoutedEventArgs e)
