@@ -111,8 +111,6 @@ namespace com.ibm.team.scm.ui.dialogs
                     ListBox_ComponentDetailItem component = o as ListBox_ComponentDetailItem;
                     // Selection is read from the list itself, so rows without a generated
                     // container still count.
-                    ListBoxItem item = this.ListBox_Components.ItemContainerGenerator.ContainerFromItem(o) as ListBoxItem;
-
                     if (component != null && this.ListBox_Components.SelectedItems.Contains(o))
                     {
                         SelectedComponents.Add(component.ComponentId);
