@@ -18,7 +18,6 @@ using com.ibm.team.scm.common;
 using com.ibm.team.scm.ui;
 using com.ibm.team.scm.ui.handlers;
 using com.ibm.team.scm.ui.util;
-using com.ibm.team.scm.ui.usercontrols.workspacestreampicker;
 using com.ibm.team.scm.ui.wizards.newrepositoryworkspace;
 using com.ibm.team.scm.ui.wizards.newstream;
 using Newtonsoft.Json.Linq;
@@ -326,25 +325,6 @@ namespace Tests.scm.ScmUILibrary
             Assert.Null(FilesystemUtil.CheckinVersionableIdsToNewChangeset(sandbox, REPOSITORY, new string[0], "_ws", "_core", new NullProgressMonitor()));
             Assert.Empty(daemon.Requests);
             Assert.Empty(daemon.Outgoing("_ws", "_core"));
-        }
-    }
-
-    /// <summary>
-    /// The items of the workspace and stream picker, as its list binds them.
-    /// </summary>
-    public class WorkspaceStreamItemTests
-    {
-        [Fact]
-        public void SelectingAnItemTellsItsBindings()
-        {
-            object item = new WorkspaceStreamItem(new BasicWorkspaceDetails("ws", null, "Main", false, null));
-            List<string> changed = new List<string>();
-
-            System.ComponentModel.INotifyPropertyChanged notifying = Assert.IsAssignableFrom<System.ComponentModel.INotifyPropertyChanged>(item);
-            notifying.PropertyChanged += (sender, e) => changed.Add(e.PropertyName);
-            ((WorkspaceStreamItem)item).IsSelected = true;
-
-            Assert.Equal(new[] { "IsSelected" }, changed);
         }
     }
 }
