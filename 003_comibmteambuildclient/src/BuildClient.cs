@@ -904,9 +904,12 @@ namespace com.ibm.team.build.client
                 bldResultWrapper.Label = resultRecord.BuildResult.Label;
                 bldResultWrapper.Tags = resultRecord.BuildResult.Tags;
                 bldResultWrapper.StartTime = resultRecord.BuildResult.BuildStartTime;
-                // BuildAverageData is dereferenced without a null check, unlike the other nested
-                // records here, so a record with a build result but no average data throws.
-                bldResultWrapper.EstimatedCompletion = resultRecord.BuildAverageData.AverageBuildTimeTaken;
+                // A record without average data (no completed builds to average) leaves the
+                // estimate untouched, as for the other absent sections.
+                if (resultRecord.BuildAverageData != null)
+                {
+                    bldResultWrapper.EstimatedCompletion = resultRecord.BuildAverageData.AverageBuildTimeTaken;
+                }
                 bldResultWrapper.Duration = resultRecord.BuildResult.BuildTimeTaken;
                 bldResultWrapper.ItemId = resultRecord.BuildResult.ItemId;
                 bldResultWrapper.PersonalBuild = resultRecord.BuildResult.PersonalBuild;

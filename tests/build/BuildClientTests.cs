@@ -110,6 +110,16 @@ namespace Tests.build
             Assert.Equal(new[] { "_r1", "_r4" }, Ids(buildClient.GetBuildActivity(repo, "_e1")));
             Assert.Null(buildClient.GetBuildQueue(repo, "_pa3"));
         }
+
+        [Fact]
+        public void ActivityOfAnEngineWithAResultThatHasNoAverageData()
+        {
+            BuildEngine engine = Engine("_e1", "_pa1", true);
+            build.AddResult(Result("_r1", null, engine, "IN_PROGRESS"));
+            build.AddResult(Result("_r2", Definition("_d1", "nightly", "_pa1"), engine, "NOT_STARTED"));
+
+            Assert.Equal(new[] { "_r1", "_r2" }, Ids(buildClient.GetBuildActivity(repo, "_e1")));
+        }
     }
 
     [Collection("repository")]
