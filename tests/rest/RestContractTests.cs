@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using System.Reflection;
 using System.Runtime.Serialization;
+using com.ibm.team.apt.rest.dto;
 using com.ibm.team.build.service.rest;
 using com.ibm.team.process;
 using com.ibm.team.process.@internal.common.rest;
@@ -48,6 +49,17 @@ namespace Tests.rest
             Assert.True(area.Archived);
             Assert.Equal("ann", area.Members[0].UserId);
             Assert.Equal("Team", area.Children[0].Name);
+        }
+
+        /// <summary>
+        /// A team member's work environment carries one workday entry per day of the week.
+        /// </summary>
+        [Fact]
+        public void WorkEnvironmentReadsOneWorkdayPerDay()
+        {
+            TeamMemberWorkEnvironmentDTO environment = JsonConvert.DeserializeObject<TeamMemberWorkEnvironmentDTO>(
+                "{\"contributor\":\"_u1\",\"workDays\":[{\"day\":1,\"workingTime\":28800000},{\"day\":2,\"workingTime\":14400000}]}");
+            Assert.Equal(new long[] { 28800000, 14400000 }, environment.WorkDays.Select(d => d.WorkingTime));
         }
     }
 }

@@ -202,10 +202,10 @@ namespace com.ibm.team.apt.rest.dto {
         public bool UsesDefaultAssignment { get; set; }
         
         /// <summary>
-        /// A single WorkdayDTO holds the whole work week rather than one entry per day.
+        /// One WorkdayDTO per day of the work week.
         /// </summary>
         [System.Runtime.Serialization.DataMemberAttribute(Name="workDays", Order=5)]
-        public WorkdayDTO WorkDays { get; set; }
+        public WorkdayDTO[] WorkDays { get; set; }
         
         /// <summary>
         /// An absent element deserializes as null, not an empty array, so callers must check for
