@@ -186,18 +186,17 @@ namespace com.ibm.team.filesystem.changesummary.view
                 return false;
             }
 
-            // The input is parsed into the data model before the READY check, so a request
-            // rejected as busy has still overwritten the model's parsed input.
-            if (!m_dataModel.ParseInputChangeSets(inputChangeSets))
-            {
-                RTCTrace.Msg(System.Diagnostics.TraceLevel.Error, "ChangeSummaryContentControl.ShowChangeSummary(): Error parsing input change set wrappers");
-                return false;
-            }
-
-            // A second request during a computation is dropped and not queued.
+            // A second request during a computation is dropped and not queued, before its input
+            // is parsed, so the worker keeps reading the model's input of the first.
             if (m_state != State.READY)
             {
                 RTCTrace.Msg(System.Diagnostics.TraceLevel.Warning, "ChangeSummaryContentControl.ShowChangeSummary(): State is not READY yet; ignoring the request");
+                return false;
+            }
+
+            if (!m_dataModel.ParseInputChangeSets(inputChangeSets))
+            {
+                RTCTrace.Msg(System.Diagnostics.TraceLevel.Error, "ChangeSummaryContentControl.ShowChangeSummary(): Error parsing input change set wrappers");
                 return false;
             }
 
