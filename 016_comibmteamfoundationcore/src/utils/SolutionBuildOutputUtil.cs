@@ -295,7 +295,7 @@ namespace com.ibm.team.foundation.core.utils
                         // Walk the tasks
                         for (int itemIndex = 1; itemIndex <= count; itemIndex++)
                        {
-                            if (errorList.ErrorItems.Item(itemIndex).ErrorLevel == vsBuildErrorLevel.vsBuildErrorLevelHigh) // errors only
+                            if (errorList.ErrorItems.Item(itemIndex).ErrorLevel == vsBuildErrorLevel.vsBuildErrorLevelHigh && !string.IsNullOrEmpty(errorList.ErrorItems.Item(itemIndex).FileName)) // errors with a file only
                             {
                                 // Full paths make relative and absolute forms of the same file
                                 // compare equal in the duplicate check.
@@ -313,7 +313,7 @@ namespace com.ibm.team.foundation.core.utils
                         // errors at items 2 and 7 returns only the file from item 2.
                         for (int itemIndex = 1; itemIndex <= count && itemIndex <= maxCount; itemIndex++)
                         {
-                            if (errorList.ErrorItems.Item(itemIndex).ErrorLevel == vsBuildErrorLevel.vsBuildErrorLevelHigh) // errors only
+                            if (errorList.ErrorItems.Item(itemIndex).ErrorLevel == vsBuildErrorLevel.vsBuildErrorLevelHigh && !string.IsNullOrEmpty(errorList.ErrorItems.Item(itemIndex).FileName)) // errors with a file only
                             {
                                 string fileName = System.IO.Path.GetFullPath(errorList.ErrorItems.Item(itemIndex).FileName);
                                 if (!retVal.Contains(fileName))
