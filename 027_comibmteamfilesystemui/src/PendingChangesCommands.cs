@@ -62,11 +62,7 @@ namespace com.ibm.team.filesystem.ui {
 		public static RoutedUICommand PromoteSnapshot = new RoutedUICommand(FilesystemUIResources.SnapshotPromote_Menu, "PromoteSnapshot", typeof(PendingChangesCommands));
 		public static RoutedUICommand DeleteSnapshot = new RoutedUICommand(FilesystemUIResources.SnapshotDelete_Menu, "DeleteSnapshot", typeof(PendingChangesCommands));
 		public static RoutedUICommand ExpandChildren = new RoutedUICommand(FilesystemUIResources.ExpandChildrenCommand, "ExpandChildren", typeof(PendingChangesCommands));
-		/// <summary>
-		/// Collapse uses the same text resource as expand, so its visible label matches the expand
-		/// command.
-		/// </summary>
-		public static RoutedUICommand CollapseChildren = new RoutedUICommand(FilesystemUIResources.ExpandChildrenCommand, "CollapseChildren", typeof(PendingChangesCommands));
+		public static RoutedUICommand CollapseChildren = new RoutedUICommand(FilesystemUIResources.CollapseChildrenTitle, "CollapseChildren", typeof(PendingChangesCommands));
 		public static RoutedUICommand RefreshLocalChanges = new RoutedUICommand(FilesystemUIResources.RefreshLocalChangesCommand, "RefreshLocalChanges", typeof(PendingChangesCommands));
 		public static RoutedUICommand SearchFiles = new RoutedUICommand(FilesystemUIResources.SearchFilesCommand, "SearchFiles", typeof(PendingChangesCommands));
 		public static RoutedUICommand OpenInCompareEditor = new RoutedUICommand(FilesystemUIResources.OpenInCompareEditorCommand, "OpenInCompareEditor", typeof(PendingChangesCommands));
