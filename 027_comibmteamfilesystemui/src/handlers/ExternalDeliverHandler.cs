@@ -16,7 +16,7 @@ namespace com.ibm.team.filesystem.ui.handlers
         private readonly List<TreeItem> treeitems;
 
         public ExternalDeliverHandler(PendingChangesControl control, List<TreeItem> changeSets)
-            : base(control, PendingChangesCommands.SuspendChangeSets)
+            : base(control, PendingChangesCommands.Deliver)
         {
             this.treeitems = changeSets;
         }
