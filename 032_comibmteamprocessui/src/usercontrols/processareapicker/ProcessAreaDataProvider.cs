@@ -157,6 +157,12 @@ namespace com.ibm.team.process.ui.usercontrols.processareapicker
                     TreeItem.InsertByName(children, pat);
                 }
 
+                foreach (ContributorWorkingCopy user in teamAreaContributors)
+                {
+                    // Users come after all team areas, sorted by name among themselves.
+                    TreeItem.InsertByName(children, new ProcessAreaTreeItem(user.Name, ProcessAreaTreeItemType.CONTRIBUTOR, user), teamAreaChildren.Count);
+                }
+
                 return children;
             }
             finally
