@@ -789,10 +789,12 @@ namespace com.ibm.team.filesystem.ui.sandboxexplorer
             SandboxItemSyncInfo sinfo = new SandboxItemSyncInfo();
             if (syncInfos.ContainsKey(path))
             {
-                // When the folder has its own entry, the aggregation below writes into that stored
-                // object, so the folder's cached flags are permanently raised to include its
-                // children's. When it has no entry, a fresh object is returned.
-                sinfo = syncInfos[path];
+                // A copy of the folder's own entry: the aggregation below must not raise the stored
+                // flags. Conflict and Unresolved go first, as their setters clear the directions.
+                SandboxItemSyncInfo own = syncInfos[path];
+                sinfo = new SandboxItemSyncInfo { Conflict = own.Conflict, Unresolved = own.Unresolved, Outgoing = own.Outgoing, Incoming = own.Incoming,
+                    Ignored = own.Ignored, Locked = own.Locked, Shared = own.Shared, Solution = own.Solution, PotentialConflict = own.PotentialConflict,
+                    Added = own.Added, Deleted = own.Deleted, Moved = own.Moved };
             }
 
             // walk the info for all children and include the sync info that is appropriate for the overlay.
