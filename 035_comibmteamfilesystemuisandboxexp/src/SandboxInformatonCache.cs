@@ -801,10 +801,9 @@ namespace com.ibm.team.filesystem.ui.sandboxexplorer
             Dictionary<string, SandboxItemSyncInfo>.KeyCollection keys = syncInfos.Keys;
             foreach (String key in keys)
             {
-                // Child matching is a plain substring test. Any key that contains path anywhere
-                // counts, not only true descendants; for example, "C:\sb\ab" matches "C:\sb\a". It
-                // is also case-sensitive and uses the current culture.
-                if (key.IndexOf(path) >= 0)
+                // The folder itself and the keys below it count; a sibling such as "C:\sb\ab" does
+                // not count for "C:\sb\a".
+                if (ResilientPath.IsSameOrChildOf(key, path))
                 {
                     SandboxItemSyncInfo info = syncInfos[key];
                     if (info.Incoming)

@@ -150,6 +150,24 @@ namespace Tests.sandboxexplorer
         }
 
         /// <summary>
+        /// A folder's state takes in the changes below it, not those of a sibling folder whose name
+        /// begins with its own.
+        /// </summary>
+        [Fact]
+        public void AFolderDoesNotShowTheChangesOfASiblingThatSharesItsNameStart()
+        {
+            ShareProject();
+            Directory.CreateDirectory(ProjectFile("src.tests"));
+            File.WriteAllText(ProjectFile("src.tests", "t.cs"), "class T {}");
+            SandboxInformatonCache cache = SandboxInformatonCache.DefaultInstance;
+
+            SyncCache.Instance.SetCurrentCopyFileArea(sandbox, new NullProgressMonitor());
+
+            Assert.True(cache.GetSandboxItemSyncInfoForFolder(ProjectFile("src.tests")).Unresolved);
+            Assert.False(cache.GetSandboxItemSyncInfoForFolder(ProjectFile("src")).Unresolved);
+        }
+
+        /// <summary>
         /// An item no longer changed drops out of the cache and is reported as updated, so its
         /// overlay is cleared.
         /// </summary>
