@@ -141,10 +141,19 @@ namespace com.ibm.team.scm.ui
 						String sLine = null;
 						while ((sLine = sr.ReadLine()) != null)
 						{
+							// The recursive keys are tested first because "core.ignore.recursive"
+							// also starts with "core.ignore".
+							if (sLine.StartsWith("core.global.ignore") || sLine.StartsWith("core.ignore.recursive"))
+							{
+								sTypeSuffix = "directory-recursive";
+							}
+							else if (sLine.StartsWith("core.ignore"))
+							{
+								sTypeSuffix = "directory-local";
+							}
 							// The scope comes from the most recent key line, so value lines are
-							// read only after a key has been seen. The key line itself is tested
-							// first, so a value on the same line as its key is read only when an
-							// earlier key was already seen.
+							// read only after a key has been seen. The key line is tested first,
+							// so a value on the same line as its key takes that key's scope.
 							if (sTypeSuffix != null)
 							{
 								String sValue = regex.Match(sLine).Value;
@@ -159,16 +168,6 @@ namespace com.ibm.team.scm.ui
 										preserved.Add(p);
 									}
 								}
-							}
-							// The recursive keys are tested first because "core.ignore.recursive"
-							// also starts with "core.ignore".
-							if (sLine.StartsWith("core.global.ignore") || sLine.StartsWith("core.ignore.recursive"))
-							{
-								sTypeSuffix = "directory-recursive";
-							}
-							else if (sLine.StartsWith("core.ignore"))
-							{
-								sTypeSuffix = "directory-local";
 							}
 						}
 						sr.BaseStream.Close();
