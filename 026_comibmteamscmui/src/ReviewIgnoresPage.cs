@@ -130,7 +130,7 @@ namespace com.ibm.team.scm.ui
 
 					monitor.Worked(5);
 
-					// Picks the first brace-delimited value on a line; for "  {*.class} \" the
+					// Picks each brace-delimited value on a line; for "  {*.class} \" the
 					// match is "{*.class}", which becomes the rule "*.class".
 					Regex regex = new Regex(@"\{[^\}]*\}");
 
@@ -156,16 +156,19 @@ namespace com.ibm.team.scm.ui
 							// so a value on the same line as its key takes that key's scope.
 							if (sTypeSuffix != null)
 							{
-								String sValue = regex.Match(sLine).Value;
-								if (sValue != String.Empty)
+								foreach (Match match in regex.Matches(sLine))
 								{
-									Pattern p = new Pattern(wizardInput.Sandbox, sValue.Trim(new char[] { '{', '}' }), sTypeSuffix, shareRoot, filename);
-									patterns.Add(p);
-									// When reviewing, a rule counts as preserved only if its
-									// ignore file lies in one of the selected subdirectories.
-									if (wizardInput.ReviewIgnores && ResilientPath.Contains(wizardInput.SubDirectoriesList, ResilientPath.GetDirectoryName(filename), true))
+									String sValue = match.Value;
+									if (sValue != String.Empty)
 									{
-										preserved.Add(p);
+										Pattern p = new Pattern(wizardInput.Sandbox, sValue.Trim(new char[] { '{', '}' }), sTypeSuffix, shareRoot, filename);
+										patterns.Add(p);
+										// When reviewing, a rule counts as preserved only if its
+										// ignore file lies in one of the selected subdirectories.
+										if (wizardInput.ReviewIgnores && ResilientPath.Contains(wizardInput.SubDirectoriesList, ResilientPath.GetDirectoryName(filename), true))
+										{
+											preserved.Add(p);
+										}
 									}
 								}
 							}
