@@ -424,6 +424,13 @@ namespace com.ibm.team.scm.ui.jazzproperties
         public IgnoredResourceExtender() : base()
         {
         }
+
+        /// <summary>
+        /// Constructor
+        /// </summary>
+        public IgnoredResourceExtender(IPropertyDataCache cache) : base(cache)
+        {
+        }
     }
 
 
@@ -447,6 +454,11 @@ namespace com.ibm.team.scm.ui.jazzproperties
                 return SCMUILibraryResources.VALUE_UNKNOWN;
             }
         }        
+
+        public IgnoredFileResourceExtender(IPropertyDataCache cache)
+            : base(cache)
+        {
+        }
     }
 
     /// <summary>
@@ -546,8 +558,8 @@ namespace com.ibm.team.scm.ui.jazzproperties
             SyncInfo syncStatus = SyncCache.Instance.GetSyncStatus(strFullPath);
 
             bool isException;
-            // Data is computed even for ignored items, but ignored extenders are built without the
-            // cache.
+            // Data is computed even for ignored items, and ignored extenders are built with the
+            // cache too.
             ResourcePropertyData propData = CreateResourcePropertyData(strFullPath, computeFully, out isException);
             IPropertyDataCache cache = PropertyDataCacheFactory.GetPropertyDataCache(strFullPath, propData, computeFully, mode);
 
@@ -558,7 +570,7 @@ namespace com.ibm.team.scm.ui.jazzproperties
                 if (syncStatus.Ignored)
                 {
                     // resource is a shared file, BUT it is "ignored"
-                    resourceExtender = new IgnoredFileResourceExtender();
+                    resourceExtender = new IgnoredFileResourceExtender(cache);
                 }
                 else
                 {
@@ -583,7 +595,7 @@ namespace com.ibm.team.scm.ui.jazzproperties
             }
             else if (syncStatus.Ignored)
             {
-                resourceExtender = new IgnoredResourceExtender();
+                resourceExtender = new IgnoredResourceExtender(cache);
             } 
             else
             {
