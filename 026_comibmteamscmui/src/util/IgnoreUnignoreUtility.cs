@@ -139,6 +139,7 @@ namespace com.ibm.team.scm.ui.util
                         FilesystemUtil.WarnOutOfSyncWorkspaces(error as WorkspaceOutofSyncException);
                     else
                         ExceptionHandler.Handle(SCMUILibraryResources.IGNORE, SCMUILibraryResources.ERROR_RESOURCE_PROPERTIES, error);
+                    return;
                 }
                 if (properties.Shared)
                 {
