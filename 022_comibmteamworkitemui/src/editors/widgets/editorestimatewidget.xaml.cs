@@ -134,12 +134,12 @@ namespace com.ibm.team.workitem.ui.editors.widgets {
 
             String value = this.EstimateTextBox.Text;
             int result;
-            // Text that is not a whole number is silently not saved, yet IsModified is still
-            // cleared below, so the edit is dropped.
+            // Text that is not a whole number is not saved, and IsModified stays set, so the
+            // edit is kept.
             if (int.TryParse(value, out result)) {    
                 this.EditorTab.UpdateSaveAttributeData(this.AttributeIdentifier, result.ToString(CultureInfo.InvariantCulture));
+                IsModified = false;
             }
-            IsModified = false;
         }
 
         /// <summary>
