@@ -177,10 +177,9 @@ namespace com.ibm.team.workitem.ui.navigator
                             {
 
                                 // A scope with no queries cannot match. Skipping it leaves the
-                                // current query included unless another scope matches.
+                                // flag as the earlier scopes set it.
                                 if (scopedQueriesDTO.Queries == null || scopedQueriesDTO.Queries.Length <= 0)
                                 {
-                                    isAdded = true;
                                     continue;
                                 }
 
@@ -188,9 +187,8 @@ namespace com.ibm.team.workitem.ui.navigator
                                 {
 
                                     // A match in any scope excludes the query. Later scopes cannot
-                                    // turn the flag back to true, because only an empty scope
-                                    // assigns true, and that assignment happens before any
-                                    // comparison for this scope.
+                                    // turn the flag back to true, because it is set to true only
+                                    // once per query, before the scopes are compared.
                                     if (pquery.ItemId.Equals(query.ItemId))
                                         isAdded = false;
 
