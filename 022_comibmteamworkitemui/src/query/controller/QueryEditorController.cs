@@ -180,13 +180,12 @@ namespace com.ibm.team.workitem.ui.query.controller
                 headerControlTab.SetTabData(editorData);
                 SetCaption(editorData.QueryDto != null ? editorData.QueryDto.Name : headerControlTab.QueryName);
                 conditionsBaseTab.UpdateTabView();
-                // The Columns and Details views are rebuilt on every display, but the tabs are
-                // added only the first time.
-                columnsTab = new columndisplay(editorData);
-                detailstab = new Detailstab(editorData);
+                // The Columns and Details views are built and added only the first time; a
+                // refresh keeps the shown ones, so the user's choices in them still count.
                 if (!refreshagain)
                 {
-
+                    columnsTab = new columndisplay(editorData);
+                    detailstab = new Detailstab(editorData);
                     this.AddTab(WorkItemUIResources.QueryEditor_DetailsTab, detailstab);
                     this.AddTab(WorkItemUIResources.QueryEditor_ColumnDisplay, columnsTab);
 
