@@ -78,7 +78,8 @@ namespace com.ibm.team.workitem.ui.teamartifact
                 //filter list so null & wrong wrapper list is removed
                 foreach (com.ibm.team.foundation.ui.TreeItem treeItem in tList)
                 {
-                    WorkItemQueryWrapper wrapper = GetWrapperObject(treeItem.Handle as WrapperData) as WorkItemQueryWrapper;
+                    WrapperData wrapperData = treeItem.Handle as WrapperData;
+                    WorkItemQueryWrapper wrapper = wrapperData != null ? GetWrapperObject(wrapperData) as WorkItemQueryWrapper : null;
                     if (wrapper != null)
                     {
                         ITeamRepository repo = TeamRepositoryClient.DefaultInstance.GetTeamRepository(wrapper.RepositoryURL);
