@@ -138,7 +138,8 @@ namespace com.ibm.team.workitem.ui.teamartifact
                 IDictionary<string, List<UpdateData>> repoToDataMap = new Dictionary<string, List<UpdateData>>();
                 foreach(com.ibm.team.foundation.ui.TreeItem treeItem in tList)
                 {
-                    WorkItemDisplayWrapper workitemWrapper = GetWrapperObject(treeItem.Handle as WrapperData) as WorkItemDisplayWrapper;
+                    WrapperData wrapperData = treeItem.Handle as WrapperData;
+                    WorkItemDisplayWrapper workitemWrapper = wrapperData != null ? GetWrapperObject(wrapperData) as WorkItemDisplayWrapper : null;
                     if(workitemWrapper != null)
                     {
                         ITeamRepository repo = TeamRepositoryClient.DefaultInstance.GetTeamRepository(workitemWrapper.RepositoryURL);			
