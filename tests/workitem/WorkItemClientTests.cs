@@ -15,6 +15,7 @@ using com.ibm.team.workitem.query.rest.dto;
 using com.ibm.team.workitem.rest.dto;
 using com.ibm.team.workitem.web.location;
 using TeamRepository = com.ibm.team.repository.client.internalimpl.TeamRepository;
+using com.ibm.team.workitem.ui.utils;
 using com.ibm.team.workitem.ui.workitemhistory.data;
 using com.ibm.team.workitem.ui.wrappers;
 using Newtonsoft.Json.Linq;
@@ -217,6 +218,12 @@ namespace Tests.workitem
             Assert.Equal(new[] { "crash", "_pa" }, new[] { (string)open["text"], (string)open["projectAreaItemId"] });
             Assert.Equal(new[] { false, false }, new[] { (bool)open["currentUserOnly"], (bool)open["includeResolved"] });
             Assert.Equal(new[] { true, true }, new[] { (bool)all["currentUserOnly"], (bool)all["includeResolved"] });
+        }
+
+        [Fact]
+        public void AnAttributeIdWithoutAWorkItemIsNullAlsoWithoutAMonitor()
+        {
+            Assert.Null(WorkItemsUtil.GetAttributeId(repository, null, "category", "Reading", null));
         }
 
         [Fact]

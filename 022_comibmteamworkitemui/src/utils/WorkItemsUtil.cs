@@ -28,11 +28,11 @@ namespace com.ibm.team.workitem.ui.utils
             RTCTrace.Msg(System.Diagnostics.TraceLevel.Verbose, "WorkItemsUtil: Entering GetAttributeId");
             try
             {
+                monitor = ProgressMonitorUtil.BeginWork(monitor, message, 100);
                 if (repository == null || workItemItemId == null)
                 {
                     return null;
                 }
-                monitor = ProgressMonitorUtil.BeginWork(monitor, message, 100);
                 WorkItemDTO workItemDTO = WorkItemClient.DefaultInstance.GetWorkItem(workItemItemId, repository, true, false, false, false, new SubProgressMonitor(monitor, 100));
                 // Ticks are 50 for the fetch, 40 for the lookup, and 10 in finally; the fetch
                 // itself reports through a 100-unit sub monitor.
