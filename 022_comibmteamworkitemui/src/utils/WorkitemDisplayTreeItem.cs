@@ -64,11 +64,10 @@ namespace com.ibm.team.workitem.ui.utils
         private void DefaultInstance_PropertyChanged(object sender, PropertyChangedEventArgs e)
         {
             string propertyChangeString = e.PropertyName;
-            // Cleared first, so any property change other than CurrentWorkItem leaves the node not
-            // current.
-            IsCurrent = false;
+            // Only a change of CurrentWorkItem is followed; it clears the node first.
             if (propertyChangeString != null && propertyChangeString.Equals("CurrentWorkItem"))
             {
+                IsCurrent = false;
                 WorkItemHistoryWrapper currentWorkItem = CurrentWorkItemManager.DefaultInstance.CurrentWorkItem;
                 if (Handle != null && Handle is WorkItemDisplayWrapper && currentWorkItem != null)
                 {

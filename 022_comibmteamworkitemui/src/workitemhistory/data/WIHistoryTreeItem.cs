@@ -252,17 +252,16 @@ namespace com.ibm.team.workitem.ui.workitemhistory.data
         }
 
         /// <summary>
-        /// The flag is cleared on every notification from the manager, whatever the property, and
-        /// set again only when the current work item matches this node.
+        /// The flag is cleared on a change of the manager's CurrentWorkItem, and set again only when
+        /// the current work item matches this node.
         /// </summary>
         private void DefaultInstance_PropertyChanged(object sender, PropertyChangedEventArgs e)
         {
             string propertyName = e.PropertyName;
 
-            this.IsCurrent = false;
-
             if (propertyName != null && propertyName.Equals("CurrentWorkItem"))
             {
+                this.IsCurrent = false;
                 WorkItemHistoryWrapper currentWI = CurrentWorkItemManager.DefaultInstance.CurrentWorkItem;
 
                 if (this.Handle != null
