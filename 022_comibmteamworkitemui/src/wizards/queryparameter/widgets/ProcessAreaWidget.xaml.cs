@@ -35,8 +35,8 @@ namespace com.ibm.team.workitem.ui.wizards.queryparameter.widgets
             // there is none, ParameterName stays null.
             parameterName = GetParameterName(presentation.AttributeExpressionDTO.Values);
             UpdateTitleAndOptions(presentation);
-            GetValuesAndUpdateUI(presentation);
             SetTeamAreaVisibility(presentation.Type);
+            GetValuesAndUpdateUI(presentation);
         }
 
         /// <summary>
