@@ -69,8 +69,9 @@ namespace com.ibm.team.workitem.ui.editors.widgets
             InitializeComponent();
 
             LinksTreeViewDataContext = new ObservableCollection<EditorLinksGroupItem>();
-            WorkItemEventMediator.DefaultInstance.OnEditorLinksTabLinkAdded += new EventHandler(LinksTab_OnNewLinkItemAdded);
-            WorkItemEventMediator.DefaultInstance.OnEditorLinksTabCALMLinkAdded += new EventHandler(LinksTabOnEditorLinksTabOslcLinkAddAdded);
+            // Attached weakly to the long-lived mediator, so a closed editor's widget can be collected.
+            WeakEventManager<WorkItemEventMediator, EventArgs>.AddHandler(WorkItemEventMediator.DefaultInstance, "OnEditorLinksTabLinkAdded", LinksTab_OnNewLinkItemAdded);
+            WeakEventManager<WorkItemEventMediator, EventArgs>.AddHandler(WorkItemEventMediator.DefaultInstance, "OnEditorLinksTabCALMLinkAdded", LinksTabOnEditorLinksTabOslcLinkAddAdded);
             LinksTreeView.DataContext = LinksTreeViewDataContext;
 
             CommandBindings.Add(new CreateRemoveWorkItemLinkBinding()); 
