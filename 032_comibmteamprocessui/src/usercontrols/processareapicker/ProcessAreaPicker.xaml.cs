@@ -90,6 +90,7 @@ namespace com.ibm.team.process.ui.usercontrols.processareapicker
                     {
                         monitor.Worked(10);
                         dataProvider.ShowTeamAreas = showTeamAreas;
+                        dataProvider.ShowUsers = showUsers;
                         dataProvider.SetRepositories(repos, new SubProgressMonitor(monitor, 80));
                         return null;
                     }
@@ -142,8 +143,7 @@ namespace com.ibm.team.process.ui.usercontrols.processareapicker
         }
 
         /// <summary>
-        /// Overload whose showUsers is false; the shown code passes that value on but never reads
-        /// it.
+        /// Overload whose showUsers is false.
         /// </summary>
         public void SetRepositories(List<ITeamRepository> repositories, bool showTeamAreas)
         {
