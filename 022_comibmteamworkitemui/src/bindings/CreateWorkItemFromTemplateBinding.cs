@@ -50,7 +50,7 @@ namespace com.ibm.team.workitem.ui.bindings
 			ProjectAreaWorkingCopy projectArea = CommandHandlersUtil.GetProjectArea(sender);
 			// Enabled whenever the repository is logged in, without the selection check that
 			// Executed applies, so it can be enabled yet do nothing.
-			e.CanExecute = projectArea != null && projectArea.Parent.State == TeamRepositoryState.STATE_LOGGED_IN;
+			e.CanExecute = projectArea != null && projectArea.Parent != null && projectArea.Parent.State == TeamRepositoryState.STATE_LOGGED_IN;
 		}
 	}
 }

@@ -67,9 +67,9 @@ namespace com.ibm.team.workitem.ui.bindings {
 
         private static void CreateWorkItemInEditorBinding_CanExecute(object sender, CanExecuteRoutedEventArgs e) {
             ProjectAreaWorkingCopy projectArea = CommandHandlersUtil.GetProjectArea(sender);
-            // Enabled only while the owning repository is logged in; this reads Parent without a
-            // null check, unlike the Executed handler.
-            e.CanExecute = (projectArea != null && projectArea.Parent.State == TeamRepositoryState.STATE_LOGGED_IN);
+            // Enabled only while the owning repository is logged in; an area without a repository
+            // leaves it disabled, as the Executed handler does nothing for it.
+            e.CanExecute = (projectArea != null && projectArea.Parent != null && projectArea.Parent.State == TeamRepositoryState.STATE_LOGGED_IN);
         }
         
         /// <summary>

@@ -43,7 +43,7 @@ namespace com.ibm.team.workitem.ui.bindings {
         private void DeleteQueryBinding_CanExecute(object sender, CanExecuteRoutedEventArgs e) {
             ProjectAreaWorkingCopy projectArea = CommandHandlersUtil.GetProjectArea(sender);
             // Enabled only when the repository is logged in and the query reports itself editable.
-            e.CanExecute = ((projectArea != null) && projectArea.Parent.State == TeamRepositoryState.STATE_LOGGED_IN) ? CommandHandlersUtil.GetQueryIsEditable(sender) : false;
+            e.CanExecute = ((projectArea != null) && projectArea.Parent != null && projectArea.Parent.State == TeamRepositoryState.STATE_LOGGED_IN) ? CommandHandlersUtil.GetQueryIsEditable(sender) : false;
         }
 
         /// <summary>

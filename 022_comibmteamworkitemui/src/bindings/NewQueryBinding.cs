@@ -35,7 +35,7 @@ namespace com.ibm.team.workitem.ui.bindings
             ProjectAreaWorkingCopy projectArea = CommandHandlersUtil.GetProjectArea(sender);
             // Requires a selected project area and a logged-in server connection; otherwise the
             // command stays disabled.
-            e.CanExecute = projectArea != null &&
+            e.CanExecute = projectArea != null && projectArea.Parent != null &&
                            projectArea.Parent.State == TeamRepositoryState.STATE_LOGGED_IN;
         }
 
