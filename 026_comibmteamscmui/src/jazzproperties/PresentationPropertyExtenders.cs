@@ -602,6 +602,8 @@ namespace com.ibm.team.scm.ui.jazzproperties
                 // Folders and paths that no longer exist on disk both end up here.
                 resourceExtender = new BasicResourceExtender(cache);
             }
+            // Tracked by path, so a later sync status change of the file marks its properties dirty.
+            trackedExtenders[strFullPath] = resourceExtender;
             return resourceExtender;
         }
 
