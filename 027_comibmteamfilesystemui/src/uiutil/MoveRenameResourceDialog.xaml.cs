@@ -262,9 +262,9 @@ namespace com.ibm.team.filesystem.ui.uiutil
                     // The segments are joined with '/'. For segments ["", "proj", "a.txt"],
                     // FullPath is "/proj/a.txt", ParentPath is "/proj" and Name is "a.txt".
                     this.FullPath = String.Join( System.IO.Path.AltDirectorySeparatorChar.ToString(), dto.Path.Segments);
-                    // This throws if the joined path contains no '/', which happens when there is
-                    // only one segment.
-                    this.ParentPath = this.FullPath.Remove(this.FullPath.LastIndexOf(System.IO.Path.AltDirectorySeparatorChar));
+                    // ParentPath joins all segments but the last, so a single segment has the
+                    // empty parent.
+                    this.ParentPath = String.Join(System.IO.Path.AltDirectorySeparatorChar.ToString(), dto.Path.Segments, 0, dto.Path.Segments.Length - 1);
                     this.Name = dto.Path.Segments[dto.Path.Segments.Length - 1];
                     this.DisplayName = FullPath;
                 }
