@@ -170,8 +170,8 @@ namespace com.ibm.team.workitem.ui.query.controller
         }
 
         /// <summary>
-        /// Runs after the fetch; errors are only traced, so a failed load shows a partly filled
-        /// editor.
+        /// Runs after the fetch; errors are traced and shown to the user, as the editor may be
+        /// only partly filled.
         /// </summary>
         protected override void DisplayInitialEditData()
         {
@@ -195,6 +195,7 @@ namespace com.ibm.team.workitem.ui.query.controller
             catch (System.Exception e)
             {
                 RTCTrace.Msg(System.Diagnostics.TraceLevel.Error, "Error displaying intial edit data " + e.Message);
+                ExceptionHandler.Handle(this.Parent, WorkItemUIResources.ERROR_TITLE, WorkItemUIResources.QueryEditor_Error_Opening, e);
             }
 
         }
